@@ -1,0 +1,7 @@
+namespace ExamStatisServer.Objects.Model
+{
+    public class StatisticsServiceReturn
+    {
+        public int status { set; get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ExamStatisServer.Request.RequestData
+{
+    public class StatisticeVersion
+    {
+        public string ver { get; set; }
+    }
+}

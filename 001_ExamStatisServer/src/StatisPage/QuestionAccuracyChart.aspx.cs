@@ -1,0 +1,427 @@
+using ExamStatisServer.Data;
+using ExamStatisServer.Data.Model;
+using ExamStatisServer.Data.Object;
+using ExamStatisServer.Objects.Model;
+using ExamStatisServer.Utility;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Text;
+using WelneZo.Datas;
+
+
+namespace ExamStatisServer.StatisPage
+{ 
+    public  partial class QuestionAccuracyChart : System.Web.UI.Page
+    {
+        private static string ItemID = string.Empty;
+        private static bool isShowAnswer = false;
+        public string string8 = string.Empty;//No this lesson        
+        public string string10 = string.Empty;//No this paper        
+        public string string9 = string.Empty;// No question content        
+        public string string12 = string.Empty;//No answer        
+        public string string25 = string.Empty;//A        
+        public string string26 = string.Empty;//Right        
+        public string string27 = string.Empty;//Wrong
+        public string string11 = string.Empty; //Unanswer
+        public string string29 = string.Empty;//Deploy answer
+        public string string30 = string.Empty;//Packup answer
+        public string string31 = string.Empty;//Deploy analyse
+        public string string32 = string.Empty;//Show answer
+
+        protected override void InitializeCulture()
+        {
+            base.InitializeCulture();
+            string8 = Resources.Resource.String8;
+            string10 = Resources.Resource.String10;
+            string9 = Resources.Resource.String9;
+            string12 = Resources.Resource.String12;
+            string25 = Resources.Resource.String25;
+            string26 = Resources.Resource.String26;
+            string27 = Resources.Resource.String27;
+            string11 = Resources.Resource.String11; 
+            string29 = Resources.Resource.String29;
+            string30 = Resources.Resource.String30;          
+            string31 = Resources.Resource.String31;
+            string32 = Resources.Resource.String32;         
+           
+        }
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            try
+            {
+
+                string itemID = this.Request["id"];
+
+                //Get Page state      
+                CustomResponse.GetResponse("lc");
+                CustomResponse.GetResponse("cl");
+                
+                //The operation command
+                string operString = CustomResponse.GetResponse("oper");
+
+                //Get Client id
+                CustomResponse.GetResponse("cd");
+
+                //Get the current subject to answer
+                string clickItemID = CustomResponse.GetResponse("id");
+
+                //Get the Library name
+                string choose = CustomResponse.GetResponse("choose");
+
+                if (itemID != QuestionAccuracyChart.ItemID)
+                {
+                    isShowAnswer = false;
+                }
+
+                switch (operString)
+                {
+                    case "loaddata":
+                        ItemID = itemID;
+                        LoadData(Page.Response, itemID,isShowAnswer);
+                        break;
+                    case "getstulist":
+                        GetStuList(Page.Response, choose, clickItemID);
+                        break;                   
+                }
+
+                if (this.Request["id"] != null)
+                {
+                    LoadItemInfo(itemID);
+
+                }
+
+                btnShowAnswer.Text = string32;
+
+            }
+            catch (Exception ex)
+            {
+                LogerHelper.WriteLog(ex.ToString());
+
+            }
+        }
+        /// <summary>
+        /// Load request item information
+        /// </summary>
+        /// <param name="itemID"></param>
+        private void LoadItemInfo(string itemID)
+        {
+            Session["itemid"] = itemID;
+            using (DataContext dc = new DataContext())
+            {
+                var examdata = dc.ExamData.FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
+                Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
+
+               
+
+                if (itemID == "0")
+                {                 
+                    itemID = "0.0";
+                }
+
+                var examstr = JsonCache.ReadFile(examdata.exampath);
+
+                String html = Tb7ExamHelper.GetItemHtml(examstr, itemID);  
+                divsubject.InnerHtml = html;
+
+
+            }
+        }
+
+        /// <summary>
+        /// Get student list
+        /// </summary>
+        /// <param name="response"></param>
+        ///  <param name="id"></param>
+        ///  <param name="choose"></param>
+        private void GetStuList(HttpResponse response, string choose, string id)
+        {
+          
+            List<StudentInfo> stuinfos = new List<StudentInfo>();
+            using (DataContext dc = new DataContext())
+            {
+                var itemnum = dc.ItemData.Where(data => data.lessionid == Config.Instance.CurrentLessionId && data.paperid == Config.Instance.CurrentPaperId).ToList();
+
+                StudentExamintionContentNew stuobj = null;
+                int itemtype = 0;
+                string cloudnum = string.Empty;
+
+                var examdata = dc.ExamData.FirstOrDefault(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId);
+                if (examdata != null)
+                {
+                    stuobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
+                    if (stuobj != null)
+                    {
+                        cloudnum = Common.Instance.GetQuestionidByItemnum(stuobj, id);
+                    }
+                }
+
+                if (choose != string11) // not in unanswer state
+                {
+                    
+                    if (examdata != null && stuobj != null)
+                    {
+                        itemtype = Common.Instance.GetItemType(stuobj, cloudnum);
+                    }
+
+                    List<ItemData> itemdata = new List<ItemData>();
+                    foreach (var item in itemnum)
+                    {
+                        var tempid = item.papermainnum + "." + item.paperquestionnum;
+                        switch (itemtype)
+                        {                         
+                            case 40:
+                            case 60:
+                            case 90:
+                            case 100:
+                                //just for select
+                                if (choose == string26) //Right
+                                {                                   
+                                    if (tempid == id && Common.Instance.GetItemScore(stuobj, cloudnum, item.paperoption) > 0)
+                                    {
+                                        itemdata.Add(item);
+                                    }
+                                }
+                                else if (choose == string27) //Wrong
+                                {                                 
+                                    if (tempid == id && Common.Instance.GetItemScore(stuobj, cloudnum, item.paperoption) <= 0)
+                                    {
+                                        itemdata.Add(item);
+                                    }
+                                }
+                                break;
+                            default:
+                                if (tempid == id && item.paperoption.Contains(choose))
+                                {
+                                    itemdata.Add(item);
+                                }
+                                break;
+                        }
+                    }
+                    foreach (var item in itemdata)
+                    {
+                        string time = (Math.Round(item.time / 1000d, 2).ToString());
+                        stuinfos.Add(new StudentInfo() { stuname = item.studentname, time = time, lessionid = Config.Instance.CurrentLessionId, studentid = item.studentid, paperid = Config.Instance.CurrentPaperId,questionid=cloudnum});
+
+                    }
+                }
+                else //In unanswer state
+                {
+                    var itemstu = dc.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == cloudnum).ToList();//此题已经选择的人 
+
+                    var allstu = dc.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
+                    allstu = allstu.Where(stu => !itemstu.Any(item => stu.studentid == item.studentid)).ToList();// Students in the class who have not answered this question          
+
+                    foreach (var item in allstu)
+                    {
+                        string time = "0";
+                        stuinfos.Add(new StudentInfo() { stuname = item.studentname, time = time, lessionid = Config.Instance.CurrentLessionId, studentid = item.studentid, paperid = Config.Instance.CurrentPaperId, questionid = cloudnum });
+
+                    }
+                }
+
+            }
+
+            response.Write(JsonConvert.SerializeObject(stuinfos));
+
+            response.End();
+
+        
+        
+        }
+
+        /// <summary>
+        /// Load the chart data
+        /// </summary>
+        /// <param name="response"></param>
+        /// <param name="itemID"></param>
+        private void LoadData(HttpResponse response,string itemID,bool isShowAnswer=false)
+        {
+            var df = new DataContext();
+            try
+            {
+                List<ExamItemInfo> model = new List<ExamItemInfo>();
+                StudentExamintionContentNew stobj = null;
+
+                var examdata = df.ExamData.FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
+                if (examdata != null)
+                {
+                    stobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
+                    if (stobj != null)
+                    {
+                        foreach (var i1 in stobj.palevel)
+                        {
+                            foreach (var i2 in i1.pacont)
+                            {
+                                foreach (var i3 in i2.paqacont)
+                                {
+                                    foreach (var i4 in i3.paqamaincont)
+                                    {
+                                        var item = new ExamItemInfo();
+                                        item.paperid = stobj.pauuid;
+                                        item.papermainnum = i3.paqamainnum; //main id
+                                        item.paperquestionnum = i4.paqanum;  //item num        
+                                        item.paperquestionid = i4.paqacloudnum; //item cloudnum
+                                        item.qans = i4.paqaitem.qans[0].qaitemcont; //item answer
+                                        item.type = i3.paqamaintype; //item type
+                                        item.qaitemlist = new List<OptionsEntity>();
+                                        item.qaitemlist = i4.paqaitem.qaitemlist;
+                                        model.Add(item);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
+                if (itemID == "0")
+                {
+                    itemID = "0.0";
+                }
+
+                var currentItem = model.Where(item => item.papermainnum + "." + item.paperquestionnum == itemID).FirstOrDefault();
+
+                if (currentItem == null)
+                {
+                    return;
+                }
+
+                Dictionary<string, int> dic = new Dictionary<string, int>();
+                if (currentItem.type == 40 ||
+                    currentItem.type == 60 ||
+                    currentItem.type == 90 ||
+                    currentItem.type == 100)
+                {
+                    int rightCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption == currentItem.qans);
+                    dic.Add(string26, rightCount);
+
+                    int errorCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption != currentItem.qans);
+                    dic.Add(string27, errorCount);
+
+                    var itemstu = df.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid).ToList();//此题已经选择的人 
+
+                    var allstu = df.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
+                    allstu = allstu.Where(stu => !itemstu.Any(item => stu.studentid == item.studentid)).ToList();// Students in the class who have not answered this question          
+                    dic.Add(string11, allstu.Count);
+                }
+                else //Fill in the blank
+                {
+                    //Right
+                    foreach (var j in currentItem.qaitemlist)
+                    {
+                        int rightCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption.Contains(j.qachoose));
+                        dic.Add(j.qachoose, rightCount);
+                    }
+
+                    var itemstu = df.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid).ToList();//All people have selected   
+
+                    var allstu = df.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
+                    allstu = allstu.Where(stu => !itemstu.Any(item => stu.studentid == item.studentid)).ToList();//Students who have not answered this question     
+                    dic.Add(string11, allstu.Count);
+                }
+
+                //Chart
+                StringBuilder json = new StringBuilder();
+                StringBuilder color = new StringBuilder();
+
+                json.Append("[");
+                color.Append("[");
+
+                int count = 1;
+                foreach (var item in dic)
+                {
+                    json.Append("'");
+                    json.Append(item.Key);
+                    json.Append("'");
+
+                    //For fill in blank question unedited, all shown wrong
+                    if (currentItem.type == 10 ||
+                        currentItem.type == 20 ||
+                        currentItem.type == 30)
+                    {
+                        bool isContains = Common.Instance.ItemIsContains(stobj, currentItem.paperquestionid, item.Key);
+                        if (isContains && isShowAnswer==true)
+                        {
+                            color.Append(string.Format("'{0}-{1}'", item.Value, "green"));
+                        }
+                        else
+                        {
+                            color.Append(string.Format("'{0}-{1}'", item.Value, "firebrick"));
+                        }
+                    }
+                    else //For select question
+                    {
+                        if (item.Key == string26 && isShowAnswer == true)
+                        {
+                            color.Append(string.Format("'{0}-{1}'", item.Value, "green"));
+                        }
+                        else
+                        {
+                            color.Append(string.Format("'{0}-{1}'", item.Value, "firebrick"));
+                        }
+                    }
+
+                    if (count < dic.Count)
+                    {
+                        json.Append(",");
+                        color.Append(",");
+                    }
+                    count++;
+                }
+                json.Append("]");
+                color.Append("]");
+
+                string data = json.ToString() + ";" + color.ToString() + ";" + itemID;
+                response.Write(data);
+                response.End();
+            }
+            finally
+            {
+                df?.Dispose();
+            }
+        }       
+
+        protected void btnShowAnswer_Click(object sender, EventArgs e)
+        {
+            string Jda = string.Empty;
+            string id = QuestionAccuracyChart.ItemID;
+            if (id == "0")
+            {              
+                id = "0.0";                
+            }
+
+            using (DataContext dc = new DataContext())
+            {
+                StudentExamintionContentNew stuinfo = null;
+                //查找答案
+              
+                var examdata = dc.ExamData.FirstOrDefault(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId);
+                if (examdata != null)
+                {
+                    stuinfo = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
+
+                    if (stuinfo != null && QuestionAccuracyChart.ItemID != null)
+                    {
+                        Jda = Common.Instance.GetItemAnswer(stuinfo, id);
+                    }
+                }
+            }
+
+            lblAnswer.Text = Jda;
+            if (QuestionAccuracyChart.ItemID != null)
+            {
+                QuestionAccuracyChart.isShowAnswer = true;
+            }
+
+        }
+
+        protected void ImageButton1_Click(object sender, ImageClickEventArgs e)
+        {
+            Response.Write("<script language=javascript>window.location.href='PaperAccuracyChart.aspx';</script>");
+        }
+    }
+}

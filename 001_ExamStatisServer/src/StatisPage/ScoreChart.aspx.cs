@@ -1,0 +1,239 @@
+using ExamStatisServer.Data;
+using ExamStatisServer.Data.Model;
+using ExamStatisServer.Data.Object;
+using ExamStatisServer.Request.Model;
+using ExamStatisServer.Utility;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using ExamStatisServer.BasePage;
+using ExamStatisServer.Objects.Model;
+namespace ExamStatisServer.StatisPage
+{
+    public class ScoreChart : System.Web.UI.Page
+    {
+        protected Label Label1;
+        protected Label Label2;
+        protected Label Label3;
+        protected Label Label4;
+        protected override void InitializeCulture()
+        {
+            base.InitializeCulture();
+            string16 = Resources.Resource.String16;
+            string17 = Resources.Resource.String17;
+            string18 = Resources.Resource.String18;
+            string19 = Resources.Resource.String19;
+            string20 = Resources.Resource.String20;
+            string22 = Resources.Resource.String22;
+            string25 = Resources.Resource.String25;
+            string31 = Resources.Resource.String31;
+        }
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            try
+            {
+                string lc = CustomResponse.GetResponse("lc");
+                string cl = CustomResponse.GetResponse("cl");
+                string oper = CustomResponse.GetResponse("oper");
+                string cd = CustomResponse.GetResponse("cd");
+                string id = CustomResponse.GetResponse("id");
+                string choose = CustomResponse.GetResponse("choose");
+
+                switch (oper)
+                {
+                    case "loaddata":
+                        LoadData(Response);
+                        break;
+                    case "getstulist":
+                        GetStuList(Response, choose, id);
+                        break;
+                    default:
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                LogerHelper.WriteLog(ex.ToString());
+            }
+        }
+        public string string16 = string.Empty;
+        public string string17 = string.Empty;
+        public string string18 = string.Empty;
+        public string string19 = string.Empty;
+        public string string20 = string.Empty;
+        public string string22 = string.Empty;
+        public string string25 = string.Empty;
+        public string string31 = string.Empty;
+        private void GetStuList(HttpResponse response,string choose, string id)
+        {
+            List<StudentScore> ltstu = new List<StudentScore>();
+            using (DataContext hd = new DataContext())
+            {
+
+                ExamStatisServer.Data.Model.ExamData exam = hd.ExamData.FirstOrDefault(e => e.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && e.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId);
+                double sum = 0;
+                if (exam == null)
+                    return;
+                var examobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                if (examobj == null)
+                    return;
+                sum = double.Parse(examobj.palevel[0].pacont[0].pamainallscore);
+                var ans = hd.AnswerData.Where(an => an.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && an.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId).ToList();
+                foreach (var item in ans)
+                {
+                    var stuan = Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    double right = 0;
+                    foreach (var mainitem in stuan.ans[0].anmainitem)
+                    {
+                        foreach (var subitem in mainitem.anpaqamainitem)
+                        {
+                            var result = Common.Instance.GetItemScore(examobj, subitem.anpaqacloudnum, subitem.ancont);
+                            right += result;
+                        }
+                    }
+                    var ff = Math.Round(right / sum, 2);
+
+                    ltstu.Add(new StudentScore()
+                    {
+                        studentid = stuan.anstuid,
+                        studentname = stuan.aname,
+                        right = (int)(ff * 100),
+                        score = right
+                    });
+
+                }
+                var students = hd.Students.Where(s => s.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && s.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId).ToList();
+                foreach (var stu in students.Where(stu => !ans.Any(item => stu.studentid == item.stuid)))
+                {
+                    var stusc = new StudentScore();
+                    stusc.studentid = stu.studentid;
+                    stusc.studentname = stu.studentname;
+
+
+                    double right = 0;
+                    List<ItemData> its = hd.ItemData.Where(i => i.studentid == stu.studentid).ToList();
+                    foreach (var it in its)
+                    {
+                        double reslt = Common.Instance.GetItemScore(examobj, it.paperquestionid, it.paperoption);
+                        right += reslt;
+                    }
+                    var ff = Math.Round(right / sum, 2);
+
+                    stusc.right = (int)(ff * 100);
+                    stusc.score = right;
+
+                    ltstu.Add(stusc);
+                }
+            }
+            List<StudentScore> result1 = new List<StudentScore>();
+            choose = choose.Substring(0, choose.IndexOf('('));
+            if (choose == string17)
+               
+                result1 = ltstu.Where(rs => rs.right >= 85).ToList();
+            else if (choose == string18)
+           
+                result1 = ltstu.Where(rs => rs.right >= 70 && rs.right < 85).ToList();
+            else if (choose == string19)
+               
+                result1 = ltstu.Where(rs => rs.right >= 60 && rs.right < 70).ToList();
+            else if (choose == string20)
+               
+                result1 = ltstu.Where(rs => rs.right < 60).ToList();
+
+            response.Write(JsonConvert.SerializeObject(result1));
+            response.End();
+        }
+        private void LoadData(HttpResponse response)
+        {
+            List<ScoreLevelInfo> result = new List<ScoreLevelInfo>();
+            List<StudentScore> ltstu = new List<StudentScore>();
+            using (DataContext hd = new DataContext())
+            {
+
+                ExamStatisServer.Data.Model.ExamData exam = hd.ExamData.FirstOrDefault(e => e.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && e.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId);
+                double sum = 0;
+                if (exam == null)
+                    return;
+                var examobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                if (examobj == null)
+                    return;
+                sum = double.Parse(examobj.palevel[0].pacont[0].pamainallscore);
+                var ans = hd.AnswerData.Where(an => an.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && an.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId).ToList();
+                foreach (var item in ans)
+                {
+                    var stuan = Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    double right = 0;
+                    foreach (var mainitem in stuan.ans[0].anmainitem)
+                    {
+                        foreach (var subitem in mainitem.anpaqamainitem)
+                        {
+                            var result1 = Common.Instance.GetItemScore(examobj, subitem.anpaqacloudnum, subitem.ancont);
+                            right += result1;
+                        }
+                    }
+                    var ff = Math.Round(right / sum, 2);
+
+                    ltstu.Add(new StudentScore()
+                    {
+                        studentid = stuan.anstuid,
+                        studentname = stuan.aname,
+                        right = (int)(ff * 100)
+                    });
+
+                }
+                var students = hd.Students.Where(s => s.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && s.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId).ToList();
+                foreach (var stu in students.Where(stu => !ans.Any(item => stu.studentid == item.stuid)))
+                {
+                    var stusc = new StudentScore();
+                    stusc.studentid = stu.studentid;
+                    stusc.studentname = stu.studentname;
+
+
+                    double right = 0;
+                    List<ItemData> its = hd.ItemData.Where(i => i.studentid == stu.studentid).ToList();
+                    foreach (var it in its)
+                    {
+                        double reslt = Common.Instance.GetItemScore(examobj, it.paperquestionid, it.paperoption);
+                        right += reslt;
+                    }
+                    var ff = Math.Round(right / sum, 2);
+
+                    stusc.right = (int)(ff * 100);
+                    stusc.score = right;
+
+                    ltstu.Add(stusc);
+                }
+            }
+
+            {
+                int lv1 = ltstu.Where(r => r.right < 60).Count();
+                int lv2 = ltstu.Where(r => r.right >= 60 && r.right < 70).Count();
+                int lv3 = ltstu.Where(r => r.right >= 70 && r.right < 85).Count();
+                int lv4 = ltstu.Where(r => r.right >= 85).Count();
+
+                if (lv1 > 0)
+                    result.Add(new ScoreLevelInfo()
+
+{ name = string20 + "(" + Math.Round(lv1 / (double)ltstu.Count, 4) * 100 + "%)", count = lv1, color = "firebrick" });
+                if (lv2 > 0)
+                    result.Add(new ScoreLevelInfo()
+
+{ name = string19 + "(" + Math.Round(lv2 / (double)ltstu.Count, 4) * 100 + "%)", count = lv2, color = "orange" });
+                if (lv3 > 0)
+                    result.Add(new ScoreLevelInfo()
+
+{ name = string18 + "(" + Math.Round(lv3 / (double)ltstu.Count, 4) * 100 + "%)", count = lv3, color = "turquoise" });
+                if (lv4 > 0)
+                    result.Add(new ScoreLevelInfo()
+
+{ name = string17 + "(" + Math.Round(lv4 / (double)ltstu.Count, 4) * 100 + "%)", count = lv4, color = "green" });
+                response.Write(JsonConvert.SerializeObject(result));
+                response.End();
+            }
+        }
+    }
+}

@@ -1,0 +1,203 @@
+using ExamStatisServer.Data;
+using ExamStatisServer.Data.Model;
+using ExamStatisServer.Data.Object;
+using ExamStatisServer.Objects.Model;
+using ExamStatisServer.ReadCoordinate;
+using ExamStatisServer.Request.Model;
+using ExamStatisServer.Utility;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.UI;
+
+namespace ExamStatisServer.StatisPage
+{
+    /// <summary>
+    /// 得分统计表（面板发送）
+    /// </summary>
+    public class ScoreChartToPad : System.Web.UI.Page
+    {
+        public string string16 = string.Empty;
+        public string string17 = string.Empty;       
+        public string string18 = string.Empty;
+        public string string19 = string.Empty;
+        public string string20 = string.Empty;
+        
+        public string string22 = string.Empty;
+        public string string25 = string.Empty;
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+
+        protected override void InitializeCulture()
+        {
+            base.InitializeCulture();
+            string16 = Resources.Resource.String16;
+            string17 = Resources.Resource.String17;
+            string18 = Resources.Resource.String18;
+            string19 = Resources.Resource.String19;
+            string20 = Resources.Resource.String20;
+            string22 = Resources.Resource.String22;
+            string25 = Resources.Resource.String25;
+        }
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            try
+            {
+                var LessionId = CustomResponse.GetResponse("lc");
+                var PaperId = CustomResponse.GetResponse("cl");
+                var oper = CustomResponse.GetResponse("oper");
+                var ClientId = CustomResponse.GetResponse("cd");
+                var id = CustomResponse.GetResponse("id");
+                var choose = CustomResponse.GetResponse("choose");
+                switch (oper)
+                {
+                    case "loaddata": LoadData(Page.Response); break;
+                    case "getstulist": GetStuList(Page.Response, choose, id); break;
+                }               
+            }
+            catch (Exception ex)
+            {
+                ExamStatisServer.Utility.LogerHelper.WriteLog(ex.ToString());
+            }
+
+        }
+
+        /// <summary>
+        /// 获取得分对应的学生
+        /// </summary>
+        /// <param name="response"></param>
+        /// <param name="choose"></param>
+        private void GetStuList(System.Web.HttpResponse response,string choose,string id)
+        {
+            var rightScores = new List<StudentScore>();
+            using (DataContext db = new DataContext())
+            {
+                double score = 0;
+                var exam = (from e in db.ExamData
+                            where e.lessonid == Config.Instance.CurrentLessionId
+                                && e.paperid == Config.Instance.CurrentPaperId
+                            select e).FirstOrDefault();
+                if (exam == null)
+                {
+                    return;
+                }
+                var exampaper = ExamStatisServer.Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                if (exampaper == null)
+                {
+                    return;
+                }
+                score = double.Parse(exampaper.palevel[0].pacont[0].pamainallscore);
+                var ans = (from an in db.AnswerData
+                           where an.lessonid == Config.Instance.CurrentLessionId
+                               && an.paperid == Config.Instance.CurrentPaperId
+                           select an).ToList();
+                foreach (var item in ans)
+                {
+                    var paper = Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    double total = 0;
+                    foreach (var anmainitem in paper.ans[0].anmainitem)
+                    {
+                        foreach (var item2 in anmainitem.anpaqamainitem)
+                        {
+                            var itemscore = ExamStatisServer.Utility.Common.Instance.GetItemScore(exampaper, item2.anpaqacloudnum, item2.ancont);
+                            total += itemscore;
+                        }
+                    }
+                    var r = Math.Round(total / score, 2);
+                    rightScores.Add(new StudentScore (){
+                    studentid =paper.anstuid,
+                    studentname = paper.aname,
+                    right = (int)(r * 100),
+                        score = total
+                    });
+                }  
+                var lstStu = db.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId
+                    && s.paperid == Config.Instance.CurrentPaperId).ToList();
+                var noans = lstStu.Where(stu => 
+                    !ans.Any(item => stu.studentid == item.stuid)).ToList();
+                noans.ForEach(us => rightScores.Add(new StudentScore(){
+                studentid =us.studentid,
+                    studentname = us.studentname,
+                right = 0
+                }));               
+            }
+            List<StudentScore> result = new List<StudentScore>();
+            if (choose==string17)
+            {
+               result= rightScores.Where(rs=>rs.right>=85).ToList();
+            }
+            else if (choose == string18)
+            {
+                result = rightScores.Where(rs => rs.right >= 70 && rs.right < 85).ToList();
+            }
+            else if (choose == string19)
+            {
+                result = rightScores.Where(rs => rs.right >= 60 && rs.right < 70).ToList();
+            }
+            else if (choose == string20)
+            {
+                result = rightScores.Where(rs => rs.right < 60).ToList();
+            }
+
+            response.Write(JsonConvert.SerializeObject(result));
+            response.End();
+        }
+        /// <summary>
+        /// 加载数据
+        /// </summary>
+        /// <param name="response"></param>
+        private void LoadData(System.Web.HttpResponse response)
+        {
+            var statis = new List<ScoreLevelInfo>();
+            var rightScores = new List<StudentScore>();
+            using (DataContext db = new DataContext())
+            {
+                double score = 0;
+                var exam = (from e in db.ExamData where e.lessonid == Config.Instance.CurrentLessionId 
+                                && e.paperid == Config.Instance.CurrentPaperId select e).FirstOrDefault();
+                if (exam == null){
+                    return;
+                }
+                var exampaper = ExamStatisServer.Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                if (exampaper == null){
+                    return;
+                }
+                score = double.Parse(exampaper.palevel[0].pacont[0].pamainallscore);
+                var ans = (from an in db.AnswerData where an.lessonid == Config.Instance.CurrentLessionId 
+                                && an.paperid == Config.Instance.CurrentPaperId select an).ToList();
+                foreach (var item in ans){
+                    var paper = Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    double total = 0;
+                    foreach (var anmainitem in paper.ans[0].anmainitem){
+                        foreach (var item2 in anmainitem.anpaqamainitem){
+                            var itemscore = ExamStatisServer.Utility.Common.Instance.GetItemScore(exampaper, item2.anpaqacloudnum, item2.ancont);
+                            total += itemscore;
+                        }
+                    }
+                    var r = Math.Round(total / score,2);
+                    rightScores.Add(new StudentScore (){
+                    studentid =paper.anstuid,
+                    studentname = paper.aname,
+                    right = (int)(r * 100)
+                    });
+                }
+                var lstStu = db.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId
+                    && s.paperid == Config.Instance.CurrentPaperId).ToList();
+                var noans = lstStu.Where(stu => !ans.Any(item => stu.studentid == item.stuid)).ToList();
+                noans.ForEach(us => rightScores.Add(new StudentScore(){
+                studentid =us.studentid,
+                    studentname = us.studentname,
+                right = 0
+                }));               
+            }
+            statis.Add(new ScoreLevelInfo(){ name = string17, count = rightScores.Where(r => r.right >= 85).Count() });
+            statis.Add(new ScoreLevelInfo(){ name = string18, count = rightScores.Where(r => r.right >= 70 && r.right < 85).Count() });
+            statis.Add(new ScoreLevelInfo(){ name = string19, count = rightScores.Where(r => r.right >= 60 && r.right < 70).Count() });
+            statis.Add(new ScoreLevelInfo(){ name = string20, count = rightScores.Where(r => r.right < 60).Count() });
+            response.Write(JsonConvert.SerializeObject(statis));
+            response.End();
+        }
+
+	}
+}

@@ -1,0 +1,280 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Security.Cryptography;
+namespace OSUseInfo
+{
+    // Symmetric cipher helper (DES/RC2/Rijndael) producing hexadecimal ciphertext.
+    public class SymmCrypto
+    {
+        public enum SymmProvEnum : int { DES, RC2, Rijndael }
+        SymmetricAlgorithm mobjCryptoService; //Cryptographic service provider
+        public SymmCrypto(SymmProvEnum NetSelected)
+        {
+            switch (NetSelected)
+            {
+                case SymmProvEnum.DES:
+                    mobjCryptoService = new DESCryptoServiceProvider();
+                    break;
+                case SymmProvEnum.RC2:
+                    mobjCryptoService = new RC2CryptoServiceProvider();
+                    break;
+                case SymmProvEnum.Rijndael:
+                    mobjCryptoService = new RijndaelManaged();
+                    break;
+            }
+        }
+        public SymmCrypto(SymmetricAlgorithm ServiceProvider)
+        {
+            //can inject specific DES / RC2 / Rijndael provider
+            mobjCryptoService = ServiceProvider;
+        }
+        //Get Key
+        private byte[] GetLegalKey(object ampKey, int ampKeyLong)
+        {
+            if (ampKey.GetType().FullName == "System.Byte[]")
+            {
+                byte[] key = ampKey as byte[];
+                return GetByteAry(key, ampKeyLong);
+            }
+            if (IsBit(ampKey.ToString()))
+            {
+                byte[] key = new byte[ampKeyLong];
+                string result = string.Empty;
+                try
+                {
+                    string source = ampKey.ToString();
+                    if (source.Substring(0, 2) == "0b" || source.Substring(0, 2) == "0B")
+                    {
+                        source = source.Substring(2);
+                    }
+                    for (int i = 0; i < ampKeyLong; i++)
+                    {
+                        string sub = source.Substring(i * 8, 8);
+                        int stoi = Convert.ToInt32(sub.ToString(), 2);
+                        result = Convert.ToString(stoi, 16);
+                        key[i] = byte.Parse(result, System.Globalization.NumberStyles.AllowHexSpecifier);
+                    }
+                }
+                catch
+                {
+                }
+                return key;
+            }
+            string keyString = ampKey as string;
+            string sLegalKey;
+            if (mobjCryptoService.LegalKeySizes.Length > 0)
+            {
+                //Key length is in bits
+                int lessSize = mobjCryptoService.LegalKeySizes[0].MinSize;
+                int moreSize = mobjCryptoService.LegalBlockSizes[0].MaxSize;
+                while (keyString.Length * 8 > lessSize)
+                {
+                    lessSize += mobjCryptoService.LegalKeySizes[0].SkipSize;
+                }
+                sLegalKey = keyString.PadRight(lessSize / 8, ' ');
+            }
+            else
+            {
+                sLegalKey = keyString;
+            }
+            //Convert your Key to byte array
+            byte[] keyArray = System.Text.Encoding.ASCII.GetBytes(sLegalKey);
+            byte[] legalKey = new byte[ampKeyLong];
+            //CustomSize key byte codes
+            if (keyArray.Length > ampKeyLong)
+            {
+                for (int i = 0; i < ampKeyLong; i++)
+                {
+                    legalKey[i] = keyArray[i];
+                }
+            }
+            else
+            {
+                for (int i = 0; i < keyArray.Length; i++)
+                {
+                    legalKey[i] = keyArray[i];
+                }
+            }
+            return legalKey;
+        }
+        // Normalize/pad or truncate byte[] key to target length.
+        private byte[] GetByteAry(byte[] ampByte, int ampKeyLong)
+        {
+            byte[] key = new byte[ampKeyLong];
+            if (ampByte.Length > ampKeyLong)
+            {
+                for (int i = 0; i < ampKeyLong; i++)
+                {
+                    key[i] = ampByte[i];
+                }
+            }
+            else
+            {
+                for (int i = 0; i < ampByte.Length; i++)
+                {
+                    key[i] = ampByte[i];
+                }
+            }
+            return key;
+        }
+        // Returns true if string contains only 0/1 characters (and b/B), i.e. a binary key.
+        private bool IsBit(string ampKey)
+        {
+            bool f = true;
+            for (int i = 0, count = ampKey.Length; i < count; i++)
+            {
+                if (ampKey[i] == '0' || ampKey[i] == 'B' || ampKey[i] == 'b' || ampKey[i] == '1')
+                {
+                }
+                else
+                {
+                    f = false;
+                    break;
+                }
+            }
+            return f;
+        }
+        public string Encrypting(string Source, object Key)
+        {
+            try
+            {
+                byte[] bytIn = Encoding.Default.GetBytes(Source);
+                int legalKeyLong = 0;
+                if (mobjCryptoService.GetType().FullName == "System.Security.Cryptography.RijndaelManaged")
+                {
+                    legalKeyLong = 16;
+                }
+                else
+                {
+                    legalKeyLong = 8;
+                }
+                byte[] KeyArray = GetLegalKey(Key, legalKeyLong);
+                mobjCryptoService.Key = KeyArray;
+                mobjCryptoService.IV = KeyArray;
+                MemoryStream ms = new MemoryStream();
+                ICryptoTransform encrypto = mobjCryptoService.CreateEncryptor();
+                CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write);
+                cs.Write(bytIn, 0, bytIn.Length);
+                cs.FlushFinalBlock();
+                StringBuilder ret = new StringBuilder();
+                foreach (byte b in ms.ToArray())
+                {
+                    ret.AppendFormat("{0:X2}", b);
+                }
+                ret.ToString();
+                return ret.ToString();
+            }
+            catch
+            {
+                return Source;
+            }
+            finally
+            {
+                mobjCryptoService = null;
+            }
+        }
+        public string Decrypting(string Source, object Key, bool IsGetSource)
+        {
+            try
+            {
+                byte[] bytIn = new byte[Source.Length / 2];
+                for (int x = 0; x < Source.Length / 2; x++)
+                {
+                    int i = (Convert.ToInt32(Source.Substring(x * 2, 2), 16));
+                    bytIn[x] = (byte)i;
+                }
+                int legalKeyLong = 0;
+                if (mobjCryptoService.GetType().FullName == "System.Security.Cryptography.RijndaelManaged")
+                {
+                    legalKeyLong = 16;
+                }
+                else
+                {
+                    legalKeyLong = 8;
+                }
+                byte[] KeyArray = GetLegalKey(Key, legalKeyLong);
+                mobjCryptoService.Key = KeyArray;
+                mobjCryptoService.IV = KeyArray;
+                MemoryStream ms = new MemoryStream();
+                ICryptoTransform encrypto = mobjCryptoService.CreateDecryptor();
+                CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write);
+                cs.Write(bytIn, 0, bytIn.Length);
+                cs.FlushFinalBlock();
+                string ret = System.Text.Encoding.Default.GetString(ms.ToArray());
+                return ret;
+            }
+            catch (System.Exception)
+            {
+                if (IsGetSource)
+                {
+                    return Source;
+                }
+                bool IsAdd = IsAddCry(Source);
+                if (IsAdd)
+                {
+                    return "******";
+                }
+                return Source;
+            }
+            finally
+            {
+                mobjCryptoService = null;
+            }
+        }
+        // Checks whether the text after the first 32 characters consists only of uppercase letters and digits.
+        private bool IsAddCry(string value)
+        {
+            bool IsAdd = true;
+            if (string.IsNullOrEmpty(value) || value.Length < 32)
+            {
+                IsAdd = false;
+                return IsAdd;
+            }
+            value = value.Substring(32);
+            string strs = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+            foreach (char c in value)
+            {
+                if (!strs.Contains(c.ToString()))
+                {
+                    IsAdd = false;
+                    break;
+                }
+            }
+            return IsAdd;
+        }
+    }
+    public class Crypto
+    {
+        public string EncryptDES(string Source, object Key)
+        {
+            OSUseInfo.SymmCrypto c = new OSUseInfo.SymmCrypto(SymmCrypto.SymmProvEnum.DES);
+            return c.Encrypting(Source, Key);
+        }
+        public string DecryptDES(string Source, object Key)
+        {
+            OSUseInfo.SymmCrypto c = new OSUseInfo.SymmCrypto(SymmCrypto.SymmProvEnum.DES);
+            return c.Decrypting(Source, Key, true);
+        }
+        public string EncryptRC2(string Source, object Key)
+        {
+            OSUseInfo.SymmCrypto c = new OSUseInfo.SymmCrypto(SymmCrypto.SymmProvEnum.RC2);
+            return c.Encrypting(Source, Key);
+        }
+        public string DecryptRC2(string Source, object Key)
+        {
+            OSUseInfo.SymmCrypto c = new OSUseInfo.SymmCrypto(SymmCrypto.SymmProvEnum.RC2);
+            return c.Decrypting(Source, Key, true);
+        }
+        public string EncryptRijndael(string Source, object Key)
+        {
+            OSUseInfo.SymmCrypto c = new OSUseInfo.SymmCrypto(SymmCrypto.SymmProvEnum.Rijndael);
+            return c.Encrypting(Source, Key);
+        }
+        public string DecryptRijndael(string Source, object Key, bool IsGetSource)
+        {
+            OSUseInfo.SymmCrypto c = new OSUseInfo.SymmCrypto(SymmCrypto.SymmProvEnum.Rijndael);
+            return c.Decrypting(Source, Key, IsGetSource);
+        }
+    }
+}

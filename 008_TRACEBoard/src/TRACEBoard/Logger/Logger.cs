@@ -1,0 +1,92 @@
+namespace TRACEBoard.Logger
+{
+    using System;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Text;
+    using System.Windows.Forms;
+    using TRACEboard_CloudProxy;
+
+    public class Logger : ILogger
+    {
+        private TextWriterTraceListener _listerner;
+        private string _logDir;
+        public static ILogger Instance
+        {
+            get
+            {
+                return Loger4Net.Instance;
+            }
+        }
+        private DateTime _currentLogFileDate = DateTime.Now.Date;
+        private Logger()
+        {
+            this._logDir = Path.Combine(Application.StartupPath, "logs");
+            if (!Directory.Exists(this._logDir))
+            {
+                Directory.CreateDirectory(this._logDir);
+            }
+
+            string logFilePath = Path.Combine(_logDir, _currentLogFileDate.ToString("yyyy-MM-dd") + ".txt");
+            FileStream stream = File.Create(logFilePath);
+            this._listerner = new TextWriterTraceListener(stream);
+            Trace.Listeners.Add(this._listerner);
+            Trace.AutoFlush = true;
+        }
+
+        public void Debug(string message, params object[] args)
+        {
+        }
+
+        public void Info(string message, params object[] args)
+        {
+            WriteMessage(DebugLevel.Info, message, args);
+        }
+
+        public void Error(string message, params object[] args)
+        {
+            WriteMessage(DebugLevel.Error, message, args);
+        }
+
+        public void Warn(string message, params object[] args)
+        {
+            WriteMessage(DebugLevel.Warn, message, args);
+        }
+
+        private void WriteMessage(DebugLevel level, string message, params object[] param)
+        {
+            BuildLogFile(); 
+
+            StringBuilder sbFormartedMessage = new StringBuilder(); 
+            sbFormartedMessage.AppendFormat("{0}:[{1}]:", DateTime.Now, level.ToString().ToUpper());           
+            sbFormartedMessage.Append(string.Format( message, param));
+            Trace.WriteLine(sbFormartedMessage.ToString()); 
+        }
+
+        private void BuildLogFile()
+        {          
+            if (DateTime.Compare(DateTime.Now.Date, this._currentLogFileDate.Date) != 0)
+            {                
+                this._currentLogFileDate = DateTime.Now.Date;
+                Trace.Flush();
+                if (this._listerner != null)
+                {
+                    Trace.Listeners.Remove(this._listerner);
+                }
+
+                string file = Path.Combine(_logDir, _currentLogFileDate.ToString("yyyy-MM-dd") + ".txt");
+                FileStream stream = File.Create(file);
+                this._listerner = new TextWriterTraceListener(stream);
+                Trace.Listeners.Add(this._listerner);
+            }
+        }
+
+        public void Close()
+        {
+              this._listerner.Close();        
+        }
+    }
+
+
+
+}

@@ -1,0 +1,15 @@
+namespace MouseKeyboardLibrary
+{
+    public enum StandardShortcut
+    {
+        Copy,
+        Cut,
+        Paste,
+        SelectAll,
+        Save,
+        Open,
+        New,
+        Close,
+        Print
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenmeNo.ClassCollect.LicenseValidatePack
+{
+    public enum NetworkCardMediaTypeTypes
+    {
+        PCI,
+        Wireless,
+        Virtual
+    }
+}

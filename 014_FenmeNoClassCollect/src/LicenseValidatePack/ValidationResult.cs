@@ -1,0 +1,11 @@
+namespace FenmeNo.ClassCollect.LicenseValidatePack
+{
+    public enum ValidationResult
+    {
+        Unknown,
+        Unauthorized,
+        NoLicenseFile,
+        Expired,
+        Succeed
+    }
+}

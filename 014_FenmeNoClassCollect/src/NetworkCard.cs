@@ -1,0 +1,11 @@
+using System.Net.NetworkInformation;
+
+namespace FenmeNo.ClassCollect
+{
+    public class NetworkCard
+    {
+        public string IpAddress { get; set; }
+        public PhysicalAddress MacAddress { get; set; }
+        public NetworkCardMediaTypeTypes MediaType { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenmeNo.ClassCollect
+{
+    public enum NetworkCardMediaTypeTypes
+    {
+        PCI,
+        Wireless,
+        Virtual
+    }
+}

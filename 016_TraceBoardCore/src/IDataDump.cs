@@ -1,0 +1,7 @@
+namespace TraceBoard.Core
+{
+    public interface IDataDump
+    {
+        void Dump(DataDumpWriter writer);
+    }
+}

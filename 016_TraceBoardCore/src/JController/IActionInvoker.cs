@@ -1,0 +1,7 @@
+namespace TraceBoard.Core.JController
+{
+    public interface IActionInvoker
+    {
+        ActionResult Execute();
+    }
+}

@@ -1,0 +1,11 @@
+namespace TraceBoard.Core.Service
+{
+    public enum NetworkStatus
+    {
+        NoSignal,
+        Weakness,
+        Medium,
+        MediumAbove,
+        Strong
+    }
+}

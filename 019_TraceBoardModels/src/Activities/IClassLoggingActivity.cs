@@ -1,0 +1,7 @@
+namespace TraceBoard.Models.Activities
+{
+    public interface IClassLoggingActivity : IHost
+    {
+        void Log(int actionId, string description, string ip);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace TraceBoard.Models.Activities
+{
+    public class ObjectEventArgs : EventArgs
+    {
+        public int ScreenIndex { get; set; }
+
+        public string ObjectId { get; set; }
+    }
+}

@@ -1,0 +1,40 @@
+namespace TraceBoard.Models.Activities
+{
+    public enum PreviewType
+    {
+        WelneZo = 0,
+        File = 1,
+        Prompt = 2,
+        ScreenView = 3,
+        WebPage = 4,
+        ExaminationStatistics = 5,
+        TimelyQuestionStatistics = 6,
+        TimelyTestingStatistics = 7,
+        HomeworkStatistics = 8,
+        Praising = 9,
+        Countdown = 10,
+        MultiResultsView = 11,
+        ExaminationService = 12,
+        ProgressHint = 13,
+        PreviewOnePage = 14,
+        SubmitStatisticsPage = 15,
+        AssistantPage = 16,
+        ScorePage = 17,
+        ImagePage = 18,
+        RecordPage = 19,
+        PPTPage = 20,
+        PPTErrorPage = 21,
+        TeacherTaskExamPage = 22,
+        SetScoreV25 = 23,
+        StudentGroup = 24,
+        PriseRankList = 25,
+        TimelyTestRandom = 26,
+        HomeWorkPreview = 27,
+        GroupPriseRankList = 28,
+        TaskToBoard = 29,
+        PreemptiveAnswer = 30,
+        ScanCodeSelectClass = 31,
+        QRCodeForm = 32,
+        OpenWeburl = 33
+    }
+}

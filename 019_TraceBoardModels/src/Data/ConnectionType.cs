@@ -1,0 +1,9 @@
+namespace TraceBoard.Models.Data
+{
+    public class ConnectionType
+    {
+        public const string WelneZo = "welnezo";
+        public const string Android = "android";
+        public const string Window = "window";
+    }
+}

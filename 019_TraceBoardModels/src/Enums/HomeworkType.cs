@@ -1,0 +1,8 @@
+namespace TraceBoard.Models.Enums
+{
+    public enum HomeworkType
+    {
+        Guidance,
+        Lession
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Forms;
+
+namespace TraceBoard.Models
+{
+    public interface IHost
+    {
+        IServiceHost Host { get; set; }
+    }
+
+    public enum UIStyle
+    {
+        Flower,
+        Score,
+        Star
+    }
+}

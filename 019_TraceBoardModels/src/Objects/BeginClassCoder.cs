@@ -1,0 +1,9 @@
+namespace TraceBoard.Models.Objects
+{
+    public class BeginClassCoder
+    {
+        public BeginClassCoder()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace TraceBoard.Models.Objects.Cloud
+{
+    public class GuidanceHomeworkAnwseringStates
+    {
+        public int pallrows { get; set; }
+        public List<HomeworkItem> parray { get; set; }
+    }
+}

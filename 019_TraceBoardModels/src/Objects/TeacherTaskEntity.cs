@@ -1,0 +1,22 @@
+using System;
+using System.Xml.Serialization;
+
+using WelneZo.PPTDocumentViewEventExtends;
+
+namespace TraceBoard.Models.Objects
+{
+    public class TeacherTaskEntity
+    {
+        public Int32 ppage { get; set; }
+
+        public String ptaskid { get; set; }
+
+        public String ptaskname { get; set; }
+
+        public Int32 ptasktype { get; set; }
+
+        public TBShapeResourceEntity PPTShape { get; set; }
+
+        public Object data { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using TraceBoard.Models.Data;
+
+namespace TraceBoard.Models.ClassModel
+{
+    internal partial class Global
+    {
+        private void UpdateLessonid(string newLessonid)
+        {
+            Current.LessionId = newLessonid;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+
+namespace TraceBoard.Models.CloudProxy.Cache
+{
+    /// <summary>
+    /// 缓存消息类
+    /// </summary>
+    [Serializable]
+    abstract class CachedMessage : ICachedMessage
+    {
+        public CachedMessage(CachedMessageType o)
+        {
+            Id = Guid.NewGuid().ToString();
+            MessageType = o;
+        }
+        public string Id { get; set; }
+        public CachedMessageType MessageType { get; private set; }
+        /// <summary>
+        /// 执行
+        /// </summary>
+        public abstract void Execute();
+
+        //触发错误事件
+        public void OnMessageError(CloudMessageErrorEventArgs e)
+        {
+            CachedMessagePool.Instance().OnMessageError(e);
+        }
+        //触发空闲事件
+        public void OnFree()
+        {
+            CachedMessagePool.Instance().OnFree();
+        }
+    }
+}

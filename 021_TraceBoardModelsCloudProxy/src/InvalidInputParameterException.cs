@@ -1,0 +1,11 @@
+namespace TraceBoard.Models.CloudProxy
+{
+    using System;
+
+    public class InvalidInputParameterException : Exception
+    {
+        public InvalidInputParameterException(string message):base(message)
+        {
+        }
+    }
+}

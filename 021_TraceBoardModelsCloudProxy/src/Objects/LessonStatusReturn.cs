@@ -1,0 +1,9 @@
+using TraceBoard.Models.CloudProxy.Enums;
+
+namespace TraceBoard.Models.CloudProxy.Objects
+{
+    public class LessonStatusReturn
+    {
+        public LessionStatusType status { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace TraceBoard.Models.CloudProxy.Objects
+{
+    public class QuestionResource
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace WelneZo.PPTDocumentViewEventExtends
+{
+  public enum ShapeActionTypes
+  {
+    Default,
+    QuestionSend,
+    ExamSend,
+    ExamView,
+  }
+}

@@ -1,0 +1,4 @@
+namespace WelneZo.PPTDocumentViewEventExtends
+{
+  public delegate void ShapeButtonEventHandler(object sender, ShapeButtonEventArgs e);
+}

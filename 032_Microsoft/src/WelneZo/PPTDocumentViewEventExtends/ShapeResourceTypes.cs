@@ -1,0 +1,11 @@
+namespace WelneZo.PPTDocumentViewEventExtends
+{
+  public enum ShapeResourceTypes
+  {
+    Default,
+    Question,
+    Exam,
+    Sound,
+    Movie,
+  }
+}

@@ -1,0 +1,11 @@
+using WelneZo.Logger;
+
+namespace SVGLib
+{
+    public class Config
+    {
+        public Config() { }
+
+        public static bool EmbedPowerPoint = true;
+    }
+}

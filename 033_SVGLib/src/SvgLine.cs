@@ -1,0 +1,805 @@
+namespace SVGLib
+{
+    using System;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Drawing.Drawing2D;
+    using System.Windows.Forms;
+
+    public class SvgLine : SvgBasicShape
+    {
+        public float nHeight;
+        public float nHeight0;
+        public float nWidth;
+        public float nWidth0;
+        public float nX1;
+        public float nX10;
+        public float nX2;
+        public float nX20;
+        public float nY1;
+        public float nY10;
+        public float nY2;
+        public float nY20;
+        public bool typeImage = true;
+
+        public SvgLine(SvgDoc doc) : base(doc)
+        {
+            this.Init();
+        }
+
+        public SvgLine(SvgDoc doc, string sX1, string sY1, string sX2, string sY2, Color col) : base(doc)
+        {
+            this.Init();
+            this.X1 = sX1;
+            this.Y1 = sY1;
+            this.X2 = sX2;
+            this.Y2 = sY2;
+            this.Fill = col;
+            if (this.X1.Length > 0)
+            {
+                this.nX1 = SvgDoc.ParseFloat(this.X1, SvgElement.localFormatProvider);
+            }
+            if (this.Y1.Length > 0)
+            {
+                this.nY1 = SvgDoc.ParseFloat(this.Y1, SvgElement.localFormatProvider);
+            }
+            if (this.X2.Length > 0)
+            {
+                this.nX2 = SvgDoc.ParseFloat(this.X2, SvgElement.localFormatProvider);
+            }
+            if (this.Y2.Length > 0)
+            {
+                this.nY2 = SvgDoc.ParseFloat(this.Y2, SvgElement.localFormatProvider);
+            }
+            this.nX10 = this.nX1;
+            this.nY10 = this.nY1;
+            this.nX20 = this.nX2;
+            this.nY20 = this.nY2;
+        }
+
+        public override string GetModifiableAttributes()
+        {
+            string str = this.Transform;
+            string str2 = str + ":";
+            str2 = str2 + this.X1 + " ";
+            str2 = str2 + this.Y1 + " ";
+            str2 = str2 + this.X2 + " ";
+            str2 = str2 + this.Y2 + " ";
+            str2 = str2 + this.CX + " ";
+            str2 = str2 + this.CY + " ";
+            str2 = str2 + this.RX + " ";
+            str2 = str2 + this.RY + " ";
+            str2 = str2 + this.Stroke.ToArgb().ToString() + " ";
+            return (str2 + this.StrokeWidth);
+        }
+
+        public override SvgOperation GetOperation(SvgOperation.OperationType type)
+        {
+            SvgOperation operation = base.GetOperation(type);
+            if (type != SvgOperation.OperationType.OperationType_SnapShot)
+            {
+                switch (type)
+                {
+                    case SvgOperation.OperationType.OperationType_Create:
+                    {
+                        SvgOperationCreate create = new SvgOperationCreate(type, this)
+                        {
+                            ptInitStretch = this.m_ptInitStretchCurrent
+                        };
+                        return create;
+                    }
+                    case SvgOperation.OperationType.OperationType_Move:
+                    {
+                        SvgOperationMove move = new SvgOperationMove(type, this)
+                        {
+                            m_nXCenter = this.m_nXCenter,
+                            m_nYCenter = this.m_nYCenter
+                        };
+                        return move;
+                    }
+                    case SvgOperation.OperationType.OperationType_Rotate:
+                    {
+                        SvgOperationRotate rotate = new SvgOperationRotate(type, this)
+                        {
+                            m_nRotateAngle = this.m_nRotateAngle
+                        };
+                        return rotate;
+                    }
+                    case SvgOperation.OperationType.OperationType_Stretch:
+                    {
+                        SvgOperationStretch stretch = new SvgOperationStretch(type, this, 0, 0)
+                        {
+                            point = this.m_ptStretchCurrent
+                        };
+                        return stretch;
+                    }
+                }
+            }
+            return operation;
+        }
+
+        private void Init()
+        {
+            this.m_strElementName = "line";
+            this.m_strElementFriendName = "直线";
+            this.m_ElementType = SvgElement.SvgElementType.typeLine;
+            this.nX1 = 0f;
+            this.nY1 = 0f;
+            this.nX2 = 0f;
+            this.nY2 = 0f;
+            this.nX10 = this.nX1;
+            this.nY10 = this.nY1;
+            this.nX20 = this.nX2;
+            this.nY20 = this.nY2;
+            this.m_nInitXPos = 0f;
+            this.m_nInitYPos = 0f;
+            this.initLink();
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrSpecific_X1, "");
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrSpecific_Y1, "");
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrSpecific_X2, "");
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrSpecific_Y2, "");
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrSpecific_CX, "");
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrSpecific_CY, "");
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrSpecific_RX, "");
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrSpecific_RY, "");
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrLine_StartArrow, SvgAttribute.SvgLineArrowType.attribute_not_set);
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrLine_EndArrow, SvgAttribute.SvgLineArrowType.attribute_not_set);
+            base.AddAttr(SvgAttribute.SvgAttributeType.attrPaint_LineStyle, SvgAttribute.SvgLineStyle.solid);
+        }
+
+        public override void DrawShape(Graphics g)
+        {
+            if (this.m_bRotated)
+            {
+                g.TranslateTransform(this.m_nXCenter - this.m_nXRotateCenter, this.m_nYCenter - this.m_nYRotateCenter);
+                g.RotateTransform(this.m_nRotateAngle, MatrixOrder.Append);
+                g.TranslateTransform(this.m_nXRotateCenter, this.m_nYRotateCenter, MatrixOrder.Append);
+            }
+            else
+            {
+                g.TranslateTransform(this.m_nXCenter, this.m_nYCenter);
+            }
+            PointF[] points = new PointF[1];
+            points[0].X = points[0].Y = 0f;
+            g.Transform.TransformPoints(points);
+            this.m_nXRealCenter = points[0].X;
+            this.m_nYRealCenter = points[0].Y;
+            this.Stroke = Color.FromArgb(this.m_nStrokeOpacity, this.Stroke);
+            Pen pen = new Pen(this.Stroke, this.m_nStrokeWidth);
+            float dblX = this.nWidth / 40f;
+            float dblY = this.nHeight / 40f;
+            double d = Convert.ToDouble(dblX);
+            double num3 = Convert.ToDouble(dblY);
+            double num4 = Math.Sqrt((d * d) + (num3 * num3));
+            new Font("Times New Roman", 15f, FontStyle.Regular);
+            if (this.m_bHorizFlipped)
+            {
+                g.ScaleTransform(-1f, 1f, MatrixOrder.Prepend);
+            }
+            if (this.m_bVertFlipped)
+            {
+                g.ScaleTransform(1f, -1f, MatrixOrder.Prepend);
+            }
+            float num5 = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
+            if ((this.LineStyle == SvgAttribute.SvgLineStyle.solid) || (this.LineStyle == SvgAttribute.SvgLineStyle.dot))
+            {
+                if (this.LineStyle == SvgAttribute.SvgLineStyle.dot)
+                {
+                    pen.DashStyle = DashStyle.Dot;
+                }
+                AdjustableArrowCap cap = new AdjustableArrowCap(2f, 4f, true)
+                {
+                    WidthScale = 1.5f
+                };
+                if (num5 >= 0f)
+                {
+                    if (this.nX20 > this.nX10)
+                    {
+                        if (this.StartArrow == SvgAttribute.SvgLineArrowType.normal)
+                        {
+                            pen.CustomStartCap = cap;
+                        }
+                        if (this.EndArrow == SvgAttribute.SvgLineArrowType.normal)
+                        {
+                            pen.CustomEndCap = cap;
+                        }
+                    }
+                    else
+                    {
+                        if (this.StartArrow == SvgAttribute.SvgLineArrowType.normal)
+                        {
+                            pen.CustomStartCap = cap;
+                        }
+                        if (this.EndArrow == SvgAttribute.SvgLineArrowType.normal)
+                        {
+                            pen.CustomEndCap = cap;
+                        }
+                    }
+                    g.DrawLine(pen, -this.nWidth / 2f, -this.nHeight / 2f, this.nWidth / 2f, this.nHeight / 2f);
+                }
+                else
+                {
+                    if (this.nX20 > this.nX10)
+                    {
+                        if (this.StartArrow == SvgAttribute.SvgLineArrowType.normal)
+                        {
+                            pen.CustomStartCap = cap;
+                        }
+                        if (this.EndArrow == SvgAttribute.SvgLineArrowType.normal)
+                        {
+                            pen.CustomEndCap = cap;
+                        }
+                    }
+                    else
+                    {
+                        if (this.StartArrow == SvgAttribute.SvgLineArrowType.normal)
+                        {
+                            pen.CustomStartCap = cap;
+                        }
+                        if (this.EndArrow == SvgAttribute.SvgLineArrowType.normal)
+                        {
+                            pen.CustomEndCap = cap;
+                        }
+                    }
+                    g.DrawLine(pen, -this.nWidth / 2f, this.nHeight / 2f, this.nWidth / 2f, -this.nHeight / 2f);
+                }
+            }
+            else if (this.LineStyle == SvgAttribute.SvgLineStyle.arrow)
+            {
+                AdjustableArrowCap cap2 = new AdjustableArrowCap(2f, 4f, true)
+                {
+                    WidthScale = 1.5f
+                };
+                if (this.nX2 > this.nX1)
+                {
+                    pen.CustomEndCap = cap2;
+                }
+                else
+                {
+                    pen.CustomStartCap = cap2;
+                }
+                if (num5 > 0f)
+                {
+                    g.DrawLine(pen, -this.nWidth / 2f, -this.nHeight / 2f, this.nWidth / 2f, this.nHeight / 2f);
+                }
+                else
+                {
+                    g.DrawLine(pen, -this.nWidth / 2f, this.nHeight / 2f, this.nWidth / 2f, -this.nHeight / 2f);
+                }
+            }
+            else
+            {
+                GraphicsPath path = new GraphicsPath();
+                if (num5 >= 0f)
+                {
+                    path.AddLine(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth / 2f, this.nHeight / 2f);
+                }
+                else
+                {
+                    path.AddLine(-this.nWidth / 2f, this.nHeight / 2f, this.nWidth / 2f, -this.nHeight / 2f);
+                }
+                path.Widen(pen);
+                HatchBrush brush = new HatchBrush(HatchStyle.SmallCheckerBoard, Color.FromArgb(0xff, 0xff, 0, 0), Color.FromArgb(0xff, 0, 0, 0xff));
+                g.FillPath(brush, path);
+                brush.Dispose();
+                path.Dispose();
+            }
+            pen.Dispose();
+            if (this.m_bSelected)
+            {
+                base.DrawSelectedMark(g, false);
+            }
+            else
+            {
+                g.ResetTransform();
+            }
+        }
+
+        public override void FinishEleAttr()
+        {
+            base.FinishEleAttr();
+            if (this.X1.Length > 0)
+            {
+                this.nX1 = SvgDoc.ParseFloat(this.X1, SvgElement.localFormatProvider);
+            }
+            if (this.Y1.Length > 0)
+            {
+                this.nY1 = SvgDoc.ParseFloat(this.Y1, SvgElement.localFormatProvider);
+            }
+            if (this.X2.Length > 0)
+            {
+                this.nX2 = SvgDoc.ParseFloat(this.X2, SvgElement.localFormatProvider);
+            }
+            if (this.Y2.Length > 0)
+            {
+                this.nY2 = SvgDoc.ParseFloat(this.Y2, SvgElement.localFormatProvider);
+            }
+            if (this.CX.Length > 0)
+            {
+                this.m_nXCenter = SvgDoc.ParseFloat(this.CX, SvgElement.localFormatProvider);
+            }
+            if (this.CY.Length > 0)
+            {
+                this.m_nYCenter = SvgDoc.ParseFloat(this.CY, SvgElement.localFormatProvider);
+            }
+            if (this.RX.Length > 0)
+            {
+                this.m_nXRotateCenter = SvgDoc.ParseFloat(this.RX, SvgElement.localFormatProvider);
+            }
+            if (this.RY.Length > 0)
+            {
+                this.m_nYRotateCenter = SvgDoc.ParseFloat(this.RY, SvgElement.localFormatProvider);
+            }
+            this.ParseTransformData(this.Transform);
+            if (this.m_doc.GetSvgRoot().m_bConvert)
+            {
+                float num = this.m_doc.GetSvgRoot().m_nXRatio;
+                float num2 = this.m_doc.GetSvgRoot().m_nYRatio;
+                this.m_nXCenter = (this.m_nXCenter * num) + ((SvgElement.m_nXDiff * num) - SvgElement.m_nXDiff);
+                this.m_nYCenter *= num2;
+                this.m_nXRotateCenter = (this.m_nXRotateCenter * num) + ((SvgElement.m_nXDiff * num) - SvgElement.m_nXDiff);
+                this.m_nYRotateCenter *= num2;
+                this.nX1 = (this.nX1 * num) + ((SvgElement.m_nXDiff * num) - SvgElement.m_nXDiff);
+                this.nY1 *= num2;
+                this.nX2 = (this.nX2 * num) + ((SvgElement.m_nXDiff * num) - SvgElement.m_nXDiff);
+                this.nY2 *= num2;
+                this.X1 = this.nX1.ToString("f2", SvgElement.localFormatProvider);
+                this.Y1 = this.nY1.ToString("f2", SvgElement.localFormatProvider);
+                this.X2 = this.nX2.ToString("f2", SvgElement.localFormatProvider);
+                this.Y2 = this.nY2.ToString("f2", SvgElement.localFormatProvider);
+                this.CX = this.m_nXCenter.ToString("f2", SvgElement.localFormatProvider);
+                this.CY = this.m_nYCenter.ToString("f2", SvgElement.localFormatProvider);
+                this.RX = this.m_nXRotateCenter.ToString("f2", SvgElement.localFormatProvider);
+                this.RY = this.m_nYRotateCenter.ToString("f2", SvgElement.localFormatProvider);
+                this.m_nXRotateCenter0 = this.m_nXRotateCenter;
+                this.m_nYRotateCenter0 = this.m_nYRotateCenter;
+                this.m_nRotateAngle0 = this.m_nRotateAngle;
+                this.SetTransformData();
+            }
+            this.nX10 = this.nX1;
+            this.nY10 = this.nY1;
+            this.nX20 = this.nX2;
+            this.nY20 = this.nY2;
+            if ((this.m_nXCenter == 0f) && (this.m_nYCenter == 0f))
+            {
+                this.m_nXCenter = (this.nX1 + this.nX2) / 2f;
+                this.m_nYCenter = (this.nY1 + this.nY2) / 2f;
+                this.m_nXCenter0 = this.m_nXCenter;
+                this.m_nYCenter0 = this.m_nYCenter;
+                this.m_nXRotateCenter = this.m_nXCenter;
+                this.m_nYRotateCenter = this.m_nYCenter;
+                this.m_nXRotateCenter0 = this.m_nXRotateCenter;
+                this.m_nYRotateCenter0 = this.m_nYRotateCenter;
+            }
+            else
+            {
+                this.m_nXRotateCenter0 = this.m_nXRotateCenter;
+                this.m_nYRotateCenter0 = this.m_nYRotateCenter;
+                this.m_nXCenter0 = this.m_nXCenter;
+                this.m_nYCenter0 = this.m_nYCenter;
+            }
+            this.nWidth = Math.Abs((float) (this.nX2 - this.nX1));
+            this.nHeight = Math.Abs((float) (this.nY2 - this.nY1));
+            this.nWidth = Math.Abs((float) (this.nX2 - this.nX1));
+            this.nHeight = Math.Abs((float) (this.nY2 - this.nY1));
+            this.nWidth0 = this.nWidth;
+            this.nHeight0 = this.nHeight;
+            this.m_rectBounding = new RectangleF(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth, this.nHeight);
+            float x = -this.m_nRotateCircleRadius;
+            float y = (-this.m_nRotateCircleHeight - (2f * this.m_nRotateCircleRadius)) - (this.nHeight / 2f);
+            this.m_rectMidtop = new RectangleF(x, y, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            x = this.nWidth / 2f;
+            y = this.nHeight / 2f;
+            this.m_rectRightbottom = new RectangleF(x, y, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            x = -this.nWidth / 2f;
+            y = this.nHeight / 2f;
+            this.m_rectLink = new RectangleF(x, y - this.m_nLinkRectangleLen, this.m_nLinkRectangleLen, this.m_nLinkRectangleLen);
+        }
+
+        public override void Replay(Panel panel, SvgOperation oper)
+        {
+            if (oper.operationtype == SvgOperation.OperationType.OperationType_Create)
+            {
+                this.IsHorizFliped = false;
+                this.IsVertFliped = false;
+            }
+            else
+            {
+                base.Replay(panel, oper);
+            }
+        }
+
+        public override SvgElement.PointPosition SearchPoint(PointF point)
+        {
+            if (this.m_bSelected)
+            {
+                return base.SearchPoint(point);
+            }
+            PointF ef = this.TranslatePointToCenter(point);
+            RectangleF empty = RectangleF.Empty;
+            empty = new RectangleF(this.m_rectBounding.X - 5f, this.m_rectBounding.Y - 5f, this.m_rectBounding.Width + 10f, this.m_rectBounding.Height + 10f);
+            if (empty.Contains(ef))
+            {
+                if (this.Fill != Color.Transparent)
+                {
+                    return SvgElement.PointPosition.ppSelect;
+                }
+                float num5 = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
+                if (num5 == 0f)
+                {
+                    if (this.nX20 == this.nX10)
+                    {
+                        if (Math.Abs(ef.X) < 5f)
+                        {
+                            return SvgElement.PointPosition.ppSelect;
+                        }
+                        return SvgElement.PointPosition.ppUndefined;
+                    }
+                    if (this.nY20 == this.nY10)
+                    {
+                        if (Math.Abs(ef.Y) < 5f)
+                        {
+                            return SvgElement.PointPosition.ppSelect;
+                        }
+                        return SvgElement.PointPosition.ppUndefined;
+                    }
+                    return SvgElement.PointPosition.ppUndefined;
+                }
+                if ((Math.Abs(ef.X) < 5f) || (Math.Abs(ef.Y) < 5f))
+                {
+                    return SvgElement.PointPosition.ppSelect;
+                }
+                if (num5 > 0f)
+                {
+                    double num4 = (ef.X - ((ef.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan((double) (this.nHeight / this.nWidth)));
+                    if (Math.Abs(num4) < 4.0)
+                    {
+                        return SvgElement.PointPosition.ppSelect;
+                    }
+                    return SvgElement.PointPosition.ppUndefined;
+                }
+                double num3 = (ef.X + ((ef.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan((double) (this.nHeight / this.nWidth)));
+                if (Math.Abs(num3) < 4.0)
+                {
+                    return SvgElement.PointPosition.ppSelect;
+                }
+                return SvgElement.PointPosition.ppUndefined;
+            }
+            return SvgElement.PointPosition.ppUndefined;
+        }
+
+        public override void SetModifiableAttributes(string attr)
+        {
+            char[] separator = new char[] { ':' };
+            string[] strArray = attr.Split(separator);
+            if (strArray.Length == 2)
+            {
+                this.ParseTransformData(strArray[0]);
+                this.Transform = strArray[0];
+                string[] strArray2 = strArray[1].Split(new char[] { ' ' });
+                if (strArray2.Length >= 10)
+                {
+                    this.X1 = strArray2[0];
+                    this.Y1 = strArray2[1];
+                    this.X2 = strArray2[2];
+                    this.Y2 = strArray2[3];
+                    this.CX = strArray2[4];
+                    this.CY = strArray2[5];
+                    this.RX = strArray2[6];
+                    this.RY = strArray2[7];
+                    this.Stroke = Color.FromArgb(int.Parse(strArray2[8]));
+                    this.StrokeWidth = SvgDoc.ParseFloat(strArray2[9], SvgElement.localFormatProvider);
+                    this.FinishEleAttr();
+                }
+            }
+        }
+
+        public override bool SvgEnd()
+        {
+            this.m_nXCenter0 = this.m_nXCenter;
+            this.m_nYCenter0 = this.m_nYCenter;
+            this.m_nXRotateCenter0 = this.m_nXRotateCenter;
+            this.m_nYRotateCenter0 = this.m_nYRotateCenter;
+            this.m_nRotateAngle0 = this.m_nRotateAngle;
+            this.nWidth0 = this.nWidth;
+            this.nHeight0 = this.nHeight;
+            float num = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
+            if (num >= 0f)
+            {
+                this.nX1 = this.m_nXCenter - (this.nWidth / 2f);
+                this.nY1 = this.m_nYCenter - (this.nHeight / 2f);
+                this.nX2 = this.m_nXCenter + (this.nWidth / 2f);
+                this.nY2 = this.m_nYCenter + (this.nHeight / 2f);
+            }
+            else
+            {
+                this.nX1 = this.m_nXCenter - (this.nWidth / 2f);
+                this.nY1 = this.m_nYCenter + (this.nHeight / 2f);
+                this.nX2 = this.m_nXCenter + (this.nWidth / 2f);
+                this.nY2 = this.m_nYCenter - (this.nHeight / 2f);
+            }
+            this.nX10 = this.nX1;
+            this.nY10 = this.nY1;
+            this.nX20 = this.nX2;
+            this.nY20 = this.nY2;
+            this.X1 = this.nX1.ToString("f2", SvgElement.localFormatProvider);
+            this.Y1 = this.nY1.ToString("f2", SvgElement.localFormatProvider);
+            this.X2 = this.nX2.ToString("f2", SvgElement.localFormatProvider);
+            this.Y2 = this.nY2.ToString("f2", SvgElement.localFormatProvider);
+            this.CX = this.m_nXCenter.ToString("f2", SvgElement.localFormatProvider);
+            this.CY = this.m_nYCenter.ToString("f2", SvgElement.localFormatProvider);
+            this.RX = this.m_nXRotateCenter.ToString("f2", SvgElement.localFormatProvider);
+            this.RY = this.m_nYRotateCenter.ToString("f2", SvgElement.localFormatProvider);
+            this.SetTransformData();
+            base.SvgEnd();
+            return true;
+        }
+
+        public override bool SvgScale(float scaleX, float scaleY)
+        {
+            this.m_nXCenter *= scaleX;
+            this.m_nYCenter *= scaleY;
+            this.nWidth *= scaleX;
+            this.nHeight *= scaleY;
+            this.SvgEnd();
+            return true;
+        }
+
+        public override bool SvgStretch(PointF point)
+        {
+            if (!base.SvgStretch(point))
+            {
+                return false;
+            }
+            if ((this.m_nXCenter != this.m_nXRotateCenter) || (this.m_nYCenter != this.m_nYRotateCenter))
+            {
+                this.ResetRotateCenter();
+            }
+            PointF ef = this.TranslatePointToCenterRaw(point);
+            float num = ef.X - (this.nWidth0 / 2f);
+            float num2 = ef.Y - (this.nHeight0 / 2f);
+            float num3 = this.nWidth0 + num;
+            float num4 = this.nHeight0 + num2;
+            if ((ef.X < ((-this.nWidth0 / 2f) + 1f)) || (ef.Y < ((-this.nHeight0 / 2f) + 1f)))
+            {
+                return false;
+            }
+            float num5 = 0f;
+            float num6 = 0f;
+            if (this.m_bRotated)
+            {
+                double num7 = (num * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) - (num2 * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0));
+                double num8 = (num2 * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) + (num * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0));
+                num5 = (float) num7;
+                num6 = (float) num8;
+            }
+            else
+            {
+                num5 = num;
+                num6 = num2;
+            }
+            this.m_nXCenter = this.m_nXCenter0 + (num5 / 2f);
+            this.m_nYCenter = this.m_nYCenter0 + (num6 / 2f);
+            this.m_nXRotateCenter = this.m_nXRotateCenter0 + (num5 / 2f);
+            this.m_nYRotateCenter = this.m_nYRotateCenter0 + (num6 / 2f);
+            this.nWidth = num3;
+            this.nHeight = num4;
+            this.m_rectBounding = new RectangleF(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth, this.nHeight);
+            float num9 = -this.m_nRotateCircleRadius;
+            float num10 = (-this.m_nRotateCircleHeight - (2f * this.m_nRotateCircleRadius)) - (this.nHeight / 2f);
+            this.m_rectMidtop = new RectangleF(num9, num10, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            num9 = this.nWidth / 2f;
+            num10 = this.nHeight / 2f;
+            this.m_rectRightbottom = new RectangleF(num9, num10, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            num9 = -this.nWidth / 2f;
+            num10 = this.nHeight / 2f;
+            this.m_rectLink = new RectangleF(num9, num10 - this.m_nLinkRectangleLen, this.m_nLinkRectangleLen, this.m_nLinkRectangleLen);
+            return true;
+        }
+
+        public override bool SvgStretch0(double dXref, double dYref)
+        {
+            if (((this.nWidth0 * dXref) > 4000.0) || ((this.nHeight0 * dYref) > 4000.0))
+            {
+                return false;
+            }
+            this.nWidth = (float) (this.nWidth0 * dXref);
+            this.nHeight = (float) (this.nHeight0 * dYref);
+            this.m_rectBounding = new RectangleF(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth, this.nHeight);
+            float x = -this.m_nRotateCircleRadius;
+            float y = (-this.m_nRotateCircleHeight - (2f * this.m_nRotateCircleRadius)) - (this.nHeight / 2f);
+            this.m_rectMidtop = new RectangleF(x, y, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            x = this.nWidth / 2f;
+            y = this.nHeight / 2f;
+            this.m_rectRightbottom = new RectangleF(x, y, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            x = -this.nWidth / 2f;
+            y = this.nHeight / 2f;
+            this.m_rectLink = new RectangleF(x, y - this.m_nLinkRectangleLen, this.m_nLinkRectangleLen, this.m_nLinkRectangleLen);
+            return true;
+        }
+
+        public override bool SvgStretchInit(PointF point)
+        {
+            this.m_ptInitStretchCurrent = point;
+            PointF ef = point;
+            float num = Math.Abs((float) (ef.X - this.m_nInitXPos));
+            float num2 = Math.Abs((float) (ef.Y - this.m_nInitYPos));
+            if ((Math.Abs(num) < 1f) && (Math.Abs(num2) < 1f))
+            {
+                return false;
+            }
+            this.nX1 = this.m_nInitXPos;
+            this.nY1 = this.m_nInitYPos;
+            this.nX2 = ef.X;
+            this.nY2 = ef.Y;
+            this.nX10 = this.nX1;
+            this.nY10 = this.nY1;
+            this.nX20 = this.nX2;
+            this.nY20 = this.nY2;
+            this.m_nXCenter = (this.nX1 + this.nX2) / 2f;
+            this.m_nYCenter = (this.nY1 + this.nY2) / 2f;
+            this.m_nXCenter0 = this.m_nXCenter;
+            this.m_nYCenter0 = this.m_nYCenter;
+            this.m_nXRotateCenter = this.m_nXCenter;
+            this.m_nYRotateCenter = this.m_nYCenter;
+            this.nWidth = Math.Abs((float) (this.nX2 - this.nX1));
+            this.nHeight = Math.Abs((float) (this.nY2 - this.nY1));
+            this.nWidth0 = this.nWidth;
+            this.nHeight0 = this.nHeight;
+            this.m_rectBounding = new RectangleF(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth, this.nHeight);
+            float x = -this.m_nRotateCircleRadius;
+            float y = (-this.m_nRotateCircleHeight - (2f * this.m_nRotateCircleRadius)) - (this.nHeight / 2f);
+            this.m_rectMidtop = new RectangleF(x, y, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            x = this.nWidth / 2f;
+            y = this.nHeight / 2f;
+            this.m_rectRightbottom = new RectangleF(x, y, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            x = -this.nWidth / 2f;
+            y = this.nHeight / 2f;
+            this.m_rectLink = new RectangleF(x, y - this.m_nLinkRectangleLen, this.m_nLinkRectangleLen, this.m_nLinkRectangleLen);
+            return true;
+        }
+
+        [DisplayName("线类型"), Category("绘制"), Description("线类型")]
+        public SvgAttribute.SvgLineStyle LineStyle
+        {
+            get
+            {
+                return (SvgAttribute.SvgLineStyle) this.GetAttributeValue(SvgAttribute.SvgAttributeType.attrPaint_LineStyle);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrPaint_LineStyle, value);
+            }
+        }
+
+        [Category("(Specific)"), Description("Center-Y."), Browsable(false)]
+        public string CY
+        {
+            get
+            {
+                return this.GetAttributeStringValue(SvgAttribute.SvgAttributeType.attrSpecific_CY);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_CY, value);
+            }
+        }
+
+        [Category("(Specific)"), Description("RotateCenter-Y."), Browsable(false)]
+        public string RY
+        {
+            get
+            {
+                return this.GetAttributeStringValue(SvgAttribute.SvgAttributeType.attrSpecific_RY);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_RY, value);
+            }
+        }
+
+        [Description(" RotateCenter  X."), Category("(Specific)"), Browsable(false)]
+        public string RX
+        {
+            get
+            {
+                return this.GetAttributeStringValue(SvgAttribute.SvgAttributeType.attrSpecific_RX);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_RX, value);
+            }
+        }
+
+        [Description(" Center  X."), Category("(Specific)"), Browsable(false)]
+        public string CX
+        {
+            get
+            {
+                return this.GetAttributeStringValue(SvgAttribute.SvgAttributeType.attrSpecific_CX);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_CX, value);
+            }
+        }
+
+        [Description("The y-axis coordinate of the end point of the line."), Category("(Specific)"), Browsable(false)]
+        public SvgAttribute.SvgLineArrowType EndArrow
+        {
+            get
+            {
+                return (SvgAttribute.SvgLineArrowType) this.GetAttributeValue(SvgAttribute.SvgAttributeType.attrLine_EndArrow);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrLine_EndArrow, value);
+            }
+        }
+
+        [Category("(Specific)"), Description("The y-axis coordinate of the end point of the line."), Browsable(false)]
+        public SvgAttribute.SvgLineArrowType StartArrow
+        {
+            get
+            {
+                return (SvgAttribute.SvgLineArrowType) this.GetAttributeValue(SvgAttribute.SvgAttributeType.attrLine_StartArrow);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrLine_StartArrow, value);
+            }
+        }
+
+        [Category("(Specific)"), Description("The x-axis coordinate of the end point of the line."), Browsable(false)]
+        public string X2
+        {
+            get
+            {
+                return this.GetAttributeStringValue(SvgAttribute.SvgAttributeType.attrSpecific_X2);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_X2, value);
+            }
+        }
+
+        [Category("(Specific)"), Description("The y-axis coordinate of the end point of the line."), Browsable(false)]
+        public string Y2
+        {
+            get
+            {
+                return this.GetAttributeStringValue(SvgAttribute.SvgAttributeType.attrSpecific_Y2);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_Y2, value);
+            }
+        }
+
+        [Category("(Specific)"), Description("The x-axis coordinate of the start point of the line."), Browsable(false)]
+        public string X1
+        {
+            get
+            {
+                return this.GetAttributeStringValue(SvgAttribute.SvgAttributeType.attrSpecific_X1);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_X1, value);
+            }
+        }
+
+        [Category("(Specific)"), Browsable(false), Description("The y-axis coordinate of the start point of the line.")]
+        public string Y1
+        {
+            get
+            {
+                return this.GetAttributeStringValue(SvgAttribute.SvgAttributeType.attrSpecific_Y1);
+            }
+            set
+            {
+                this.SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_Y1, value);
+            }
+        }
+    }
+}
