@@ -8,8 +8,9 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using TraceBoard.Vote.HSJC;
 
-namespace FenmeNo.Vote
+namespace TraceBoard.Vote
 {
     public class VoteHelper
     {

@@ -6,7 +6,7 @@
  */
 using System.Configuration;
 
-namespace FenmeNo.Vote
+namespace TraceBoard.Vote
 {
     /// <summary>
     /// 表决器操作类，用于开启和关闭表决器设备

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace FenmeNo.Vote.HSJC
+namespace TraceBoard.Vote.HSJC
 {
     public class VoteHelperHSJC
     {
