@@ -52,11 +52,11 @@ namespace TraceBoard.Controllers
                 info = ClassroomFacade.Instance.Lession.GetAcitivityInfo(ractivityid);
             }
             ClassroomFacade.Instance.Lession.SetPackageSentState(ractivityid, "Sent"); ;
-            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue(LessonStatusValues.Activity, info.pactivityid);
-            LessionState.Instance.SetCurrentTask(LessionPreviewType.Activity, info.pactivityid);
+            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue(LessonStatusValues.ActivityId, info.pactivityid);
+            LessionState.Instance.SetCurrentTask(LessionPreviewType.ClassAcitivity, info.pactivityid);
             sendTimeTicks = DateTime.UtcNow.Ticks;
             List<User> students = ClassroomFacade.Instance.ClassRoom.AllStudents;
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ActitityStatics, -1, true).Open(students, info.pactivityname);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Open(students, info.pactivityname);
             var bSendContent = ClassroomFacade.Instance.Lession.CheckActivityDataLength(ractivityid);
             if (bSendContent)
             {
@@ -92,7 +92,7 @@ namespace TraceBoard.Controllers
 
         public ActionResult ReceiveResultOfAcitivity()
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ActitityStatics, -1, true).Close(true);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Close(true);
 
             var info = ResourceCulture.Instance.GetString("controller_activity_message_002");
 
@@ -129,7 +129,7 @@ namespace TraceBoard.Controllers
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_001"), "rtaskid"));
             }
 
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ActitityStatics, -1, true).Call("Submit", rstudentid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call("Submit", rstudentid);
             ClassroomFacade.Instance.Lession.UploadActivityResult(rstudentid, rfiletype, rtaskid, rfilepath, sendTimeTicks);
             this.Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110003, new { pstudentid = rstudentid, ptype = 6, ptaskid = rtaskid });
             return new BooleanJsonResult(true);
@@ -137,7 +137,7 @@ namespace TraceBoard.Controllers
 
         public ActionResult SendCurrentPage()
         {
-            IPreviewPage page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PackageRelation, -1, true);
+            IPreviewPage page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.AssistantPage, -1, true);
             if (page != null)
             {
                 page.Call("HidePage");
@@ -150,10 +150,10 @@ namespace TraceBoard.Controllers
                 page.Call("ShowPage");
             }
 
-            LessionState.Instance.SetCurrentTask(LessionPreviewType.Activity, info.pactivityid);
+            LessionState.Instance.SetCurrentTask(LessionPreviewType.ClassAcitivity, info.pactivityid);
 
             var students = ClassroomFacade.Instance.ClassRoom.AllStudents;
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ActitityStatics, -1, true).Open(students);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Open(students);
             //发送给所有学生端， 210120：开始课堂活动
             students.ForEach(s => this.Response.PushDataTo(s.ConnectionId, 210120, info));
             return new ObjectJsonResult(info);

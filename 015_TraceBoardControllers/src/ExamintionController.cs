@@ -40,11 +40,11 @@ namespace TraceBoard.Controllers
             StudentExamintionContentNew examContent = ClassroomFacade.Instance.Lession.GetExamintionContent(rtestid);
 
             ClassroomFacade.Instance.Lession.SetPackageSentState(rtestid, "Sent"); ;
-            LessionState.Instance.SetCurrentTask(LessionPreviewType.Examintion, rtestid);
+            LessionState.Instance.SetCurrentTask(LessionPreviewType.Examination, rtestid);
 
 
 
-            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue(LessonStatusValues.Examintion, rtestid);
+            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue(LessonStatusValues.ExaminationId, rtestid);
 
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => this.Response.PushDataTo(s.ConnectionId, 210020, new { TestId = rtestid, Title = examContent == null ? string.Empty : examContent.paname, Url = examUrl }));
 
@@ -75,10 +75,10 @@ namespace TraceBoard.Controllers
                     examContent = examContent,
                     studentInfo = studentinfo
                 };
-                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent.pauuid, StatusType.PapersUp, System.DateTime.Now, data);
+                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
 
                 ClassroomFacade.Instance.Preview.EnableCourseware(false);
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.Examination, -1, true).Open(examContent.pauuid, StatisticsServicePageType.QuestionMeasure);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, true).Open(examContent.pauuid, StatisticsServicePageType.QuestionAccuracyChart);
             });
 
 
@@ -97,7 +97,7 @@ namespace TraceBoard.Controllers
 
             Observable.Start(() =>
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.Examination, -1, true).Close(true);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, true).Close(true);
                 ClassroomFacade.Instance.Preview.EnableCourseware(true);
             });
             isExamEnd = true;
@@ -164,14 +164,14 @@ namespace TraceBoard.Controllers
             {
                 throw new ClassModelException(ResourceCulture.Instance.GetString("controller_examination_message_003"));
             }
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StatisticsRateDisplay, -1, true).Open(examinationStatisticsInfo);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationStatistics, -1, true).Open(examinationStatisticsInfo);
             return new ObjectJsonResult(examinationStatisticsInfo);
         }
 
         //设为下一题
         public ActionResult AddUpExamNext(string rtestid, int rpage, string rid)
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StatisticsRateDisplay, -1, true).Next(rpage, rid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationStatistics, -1, true).Next(rpage, rid);
             return new BooleanJsonResult(true);
         }
         /// <summary>
@@ -197,7 +197,7 @@ namespace TraceBoard.Controllers
             userQuestionOption.QuestionId = rquestionid;
             userQuestionOption.UserId = ruserid;
             userQuestionOption.OptionKey = roptionkey;
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Examination, -1, true).Open(rtestid, userQuestionOption, (StatisticsServicePageType)rtype);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, true).Open(rtestid, userQuestionOption, (StatisticsServicePageType)rtype);
 
 
             LogNumAttribute nLog = new LogNumAttribute();
@@ -233,7 +233,7 @@ namespace TraceBoard.Controllers
 
         public ActionResult CloseExamService()
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Examination, -1, true).Close(true);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, true).Close(true);
             ClassroomFacade.Instance.Preview.EnableCourseware(true);
             return new BooleanJsonResult(true);
         }
@@ -249,7 +249,7 @@ namespace TraceBoard.Controllers
 
             var examContent = ClassroomFacade.Instance.Lession.GetExamintionContent(rtestid);
 
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SingleQuestionScore, -1, true).Open(examContent, rquestionid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.TeacherTaskExamPage, -1, true).Open(examContent, rquestionid);
             return new BooleanJsonResult(true);
         }
 
@@ -284,7 +284,7 @@ namespace TraceBoard.Controllers
                     examContent = examContent,
                     studentInfo = studentinfo
                 };
-                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent.pauuid, StatusType.PapersUp, System.DateTime.Now, data);
+                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
             });
 
 
@@ -299,7 +299,7 @@ namespace TraceBoard.Controllers
 
         public ActionResult ShowTeacherExamStatis(string rtestid, string rquestionid)
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SingleQuestionScore, -1, true).Statis();
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.TeacherTaskExamPage, -1, true).Statis();
             return new BooleanJsonResult(true);
         }
 

@@ -38,7 +38,7 @@ namespace TraceBoard.Controllers
             {
                 groups.pgroupinfo.Add(new PGroup { pgroup = i.ToString(), pgroupname = i.ToString() + "组" });
             }
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ShowImage, -1, true).Open(new object[] { groups, ClassroomFacade.Instance.ClassRoom.AllStudents });
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentGroup, -1, true).Open(new object[] { groups, ClassroomFacade.Instance.ClassRoom.AllStudents });
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)NotityIdType.StudentSelectDownSelectPage, groups));
             return new BooleanJsonResult(true);
         }
@@ -107,7 +107,7 @@ namespace TraceBoard.Controllers
                  pterms[0] = rgroupid;
                  pterms[1] = rstudentid;
                  pterms[2] = rstudentname;
-                 ClassroomFacade.Instance.Preview.GetPage(PreviewType.ShowImage, -1, true).Call("AddStudent", pterms);
+                 ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentGroup, -1, true).Call("AddStudent", pterms);
                  Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)NotityIdType.StudentEndDownSelectPage, new { pgroup = rgroupid, pgroupname = rgroupid + "组", pstudentid = rstudentid, pstudentname = rstudentname });
              }
             return new BooleanJsonResult(true);
@@ -125,7 +125,7 @@ namespace TraceBoard.Controllers
                 studentGroups.Add(new StudentGroup { rgroupid = student.rgroupid, rgroupname = student.rgroupname, rstudentid = student.rstudentid });
 
             }
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ShowImage, -1, true).Close(false);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentGroup, -1, true).Close(false);
             ClassroomFacade.Instance.Lession.AddStudentGroups(studentGroups.ToArray());
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)NotityIdType.AcceptGrouping, psgroup));
             return new BooleanJsonResult(true);

@@ -32,7 +32,7 @@ namespace TraceBoard.Controllers
             var guidanceCourse = new List<HomeworkState>();
             guidanceList.pcourse = guidanceCourse;
             //初始化课程学生预习状态列表
-            ClassroomFacade.Instance.ClassRoom.GetHomeworkStatus(HomeworkType.Guide).ForEach(homework =>
+            ClassroomFacade.Instance.ClassRoom.GetHomeworkStatus(HomeworkType.Guidance).ForEach(homework =>
             {
                 if (string.IsNullOrWhiteSpace(homework.pstudentid))
                 {
@@ -54,7 +54,7 @@ namespace TraceBoard.Controllers
         /// <returns>actionResult</returns>
         public ActionResult LookOverGuidance()
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.GuidanceDing, -1, true).Open(new object[] { ClassroomFacade.Instance.Lession.GetGuidanceUrl() });
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Open(new object[] { ClassroomFacade.Instance.Lession.GetGuidanceUrl() });
             return new BooleanJsonResult(true);
         }
 

@@ -22,11 +22,11 @@ namespace TraceBoard.Controllers
             if (rstudents!=null && rstudents.Count() >0)
             {
                 //找出所有要选中的学生
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkShow, -1, true).Open(new object[] { rworkid, rstudents });
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkPreview, -1, true).Open(new object[] { rworkid, rstudents });
             }
             else
             {
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkShow, -1, true).Close(false);
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkPreview, -1, true).Close(false);
             }
             return new BooleanJsonResult(true);
         }
@@ -35,11 +35,11 @@ namespace TraceBoard.Controllers
             if (rstudents != null && rstudents.Count() > 0)
             {
                 //找出所有要选中的学生
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkShow, -1, true).Call("CancelPreview", rstudents);
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkPreview, -1, true).Call("CancelPreview", rstudents);
             }
             else
             {
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkShow, -1, true).Close(false);
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkPreview, -1, true).Close(false);
             }
             return new BooleanJsonResult(true);
         }
@@ -47,11 +47,11 @@ namespace TraceBoard.Controllers
         {
             if (rstate == 1)
             {
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeworkStatistic, -1, true).Open(new object[] { rworkid, rclassid, rtype });
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeworkStatistics, -1, true).Open(new object[] { rworkid, rclassid, rtype });
             }
             else //关闭
             {
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeworkStatistic, -1, true).Close(false);
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeworkStatistics, -1, true).Close(false);
             }
             return new BooleanJsonResult(true);
         }

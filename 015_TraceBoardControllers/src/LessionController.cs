@@ -16,7 +16,7 @@ using System.Threading;
 using TraceBoard.Internationality;
 using WelneZo.LogNumAttribute;
 using Newtonsoft.Json;
-using TraceBoard.Models.Objects.ClassConfig;
+using static TraceBoard.Models.Objects.ClassConfig;
 using System.Reactive.Subjects;
 using TraceBoard.Models.Objects.NewExamFormat;
 using System.Reactive.Linq;
@@ -74,7 +74,7 @@ namespace TraceBoard.Controllers
         {
             if (rpage < 0)
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_002"), "rpage "));
-            ClassroomFacade.Instance.Preview.GetPage(TraceBoard.Models.Activities.PreviewType.Blackboard, -1, true).Next(rpage, null);
+            ClassroomFacade.Instance.Preview.GetPage(TraceBoard.Models.Activities.PreviewType.WelneZo, -1, true).Next(rpage, null);
             return new BooleanJsonResult(true);
         }
 
@@ -113,7 +113,7 @@ namespace TraceBoard.Controllers
             if(ClassConfig.Instance.ScreenStudentDatas.HasScreenData(rscreenindex))
                 ClassConfig.Instance.ScreenStudentDatas.RemoveScreenData(rscreenindex);
             ClassConfig.Instance.ScreenStudentDatas.Add(new ScreenStudent() { ScreenIndex = rscreenindex, StudentId = rstudentid });
-            ClassroomFacade.Instance.Preview.GetPage(TraceBoard.Models.Activities.PreviewType.Display, rscreenindex, true).Open(student);
+            ClassroomFacade.Instance.Preview.GetPage(TraceBoard.Models.Activities.PreviewType.ScreenView, rscreenindex, true).Open(student);
             Response.PushDataTo(student.ConnectionId, JProtocol.MSG_CUT_SCREEN, new { reqstudentid = rstudentid });
 
             ClassroomFacade.Instance.UserStatus.UpdateCutScreenStatus(rstudentid, true, rscreenindex);
@@ -202,7 +202,7 @@ namespace TraceBoard.Controllers
             Response.PushDataTo(student.ConnectionId, JProtocol.MSG_PRAISE, praise);            
 
             string userName = student.UserName;
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentPraise, -1, true).Open(new object[] { userName, 1, rstudentid });
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Praising, -1, true).Open(new object[] { userName, 1, rstudentid });
 
             ClassroomFacade.Instance.Lession.PraiseStudent(rstudentid, rpoint);
             return new BooleanJsonResult(true);
@@ -215,10 +215,10 @@ namespace TraceBoard.Controllers
         public ActionResult PraiseAllStudent()
         {
             string userName = ResourceCulture.Instance.GetString("controller_lession_message_008");
-            var preview = ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentPraise, -1, true);
+            var preview = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Praising, -1, true);
             if (preview != null)
                 preview.Close(true);
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentPraise, -1, true).Open(new object[] { userName, 1, "all" });
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Praising, -1, true).Open(new object[] { userName, 1, "all" });
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => {
                 Task.Factory.StartNew(() =>
                 {
@@ -320,7 +320,7 @@ namespace TraceBoard.Controllers
         /// </summary>
         public ActionResult ChangeToEraser()
         {
-            var success = ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.Earser);
+            var success = ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.Eraser);
             return new BooleanJsonResult(success);
         }
 
@@ -330,7 +330,7 @@ namespace TraceBoard.Controllers
         [LogNumAttribute(AppName = "20", OnlineValue = "00", UIType = "06", Fun3 = "06", Description = "智动课堂,通用,工具,拉幕")]
         public ActionResult ChangeToPullTheScreen()
         {
-            var success = ClassroomFacade.Instance.Board.OpenTools(BoardActions.PullTheScreen);
+            var success = ClassroomFacade.Instance.Board.OpenTools(BoardActions.Curtain);
             return new BooleanJsonResult(success);
         }
 
@@ -340,7 +340,7 @@ namespace TraceBoard.Controllers
         [LogNumAttribute(AppName = "20", OnlineValue = "00", UIType = "06", Fun3 = "07", Description = "智动课堂,通用,工具,聚光灯")]
         public ActionResult ChangeToCondenser()
         {
-            var success = ClassroomFacade.Instance.Board.OpenTools(BoardActions.Condenser);
+            var success = ClassroomFacade.Instance.Board.OpenTools(BoardActions.Spotlight);
             return new BooleanJsonResult(success);
         }
 
@@ -358,7 +358,7 @@ namespace TraceBoard.Controllers
         /// </summary>
         public ActionResult ChangeToSwitch()
         {
-            var success = ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.Switch);
+            var success = ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.AltTab);
             return new BooleanJsonResult(success);
         }
 
@@ -392,8 +392,8 @@ namespace TraceBoard.Controllers
         [LogNumAttribute(AppName = "20", OnlineValue = "00", UIType = "06", Fun3 = "01", Description = "智动课堂,通用,工具,广播")]
         public ActionResult StartBroadcasting()
         {
-            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<bool>(LessonStatusValues.Broadcasting, true);
-            int pagenum = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<int>(LessonStatusValues.PaintBoardPageNo);
+            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<bool>(LessonStatusValues.BroardcastStatus, true);
+            int pagenum = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<int>(LessonStatusValues.PageNumber);
             if (pagenum <= 0)
                 pagenum = 1;            
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => {
@@ -407,7 +407,7 @@ namespace TraceBoard.Controllers
         /// </summary>
         public ActionResult CloseingBroadcasting()
         {
-            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<bool>(LessonStatusValues.Broadcasting, false);
+            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<bool>(LessonStatusValues.BroardcastStatus, false);
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => {
                 Response.PushDataTo(s.ConnectionId, JProtocol.MSG_CLOSING_BORADCAST);
             });
@@ -421,7 +421,7 @@ namespace TraceBoard.Controllers
         {
             LessionState.Instance.ClearCurrentTask();
 
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.HomePage, -1, true).Close(false);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.AssistantPage, -1, true).Close(false);
             ClassroomFacade.Instance.UserStatus.StopUserStatusMonitor();
             ClassroomFacade.Instance.Lession.EndClass();
             return new BooleanJsonResult(true);
@@ -459,33 +459,33 @@ namespace TraceBoard.Controllers
             User student = ClassroomFacade.Instance.UserManagement.GetUser(rstudentid);
             switch (type)
             {
-                case LessionPreviewType.Instruction:
+                case LessionPreviewType.Homework:
                     Logger.Error("学生作业预览请使用Multipreview协议");
                     break;
                 // 预览指导作业
-                case LessionPreviewType.GroupActivity:
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CoursewarePlay, -1, true).Open(ClassroomFacade.Instance.Lession.GetStudentGuidanceHomework(rstudentid));
+                case LessionPreviewType.Guidance:
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(ClassroomFacade.Instance.Lession.GetStudentGuidanceHomework(rstudentid));
                     break;
                 case LessionPreviewType.ClassCheck:
                     var kctask = ClassroomFacade.Instance.Lession.GetResources(rstudentid,packageid);
                     if (kctask.Count() == 0)
                         throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("controller_lession_message_002"), student.UserName));
                     var html = kctask.First().Path.Replace(".json",".html");
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.H5Game, -1, true).Open(html);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Open(html);
                     break;
-                case LessionPreviewType.TimelyTest:
+                case LessionPreviewType.TimelyTesting:
                     var tstgf = ClassroomFacade.Instance.Lession.GetTimelyTestSubjectFileName(rstudentid);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CoursewarePlay, -1, true).Open(tstgf);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(tstgf);
                     break;
                 case LessionPreviewType.SelfPromotion:
-                    var scf1 = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.FocusedActivityId);
+                    var scf1 = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.ActivityId);
                     var scurl1 = ClassroomFacade.Instance.Lession.GetProbeFileUrl(scf1, rstudentid, ProbeType.SelfCheck);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CoursewarePlay, -1, true).Open(scurl1);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(scurl1);
                     break;
                 case LessionPreviewType.InsideActivity:
-                    var scf2 = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.FocusedActivityId);
+                    var scf2 = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.ActivityId);
                     var scurl2 = ClassroomFacade.Instance.Lession.GetProbeFileUrl(scf2, rstudentid, ProbeType.SelfPromotion);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CoursewarePlay, -1, true).Open(scurl2);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(scurl2);
                     break;
                 case LessionPreviewType.T2SStreet:
                     break;
@@ -521,9 +521,9 @@ namespace TraceBoard.Controllers
             if (rtype < 1 || rtype > 10)
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_003"), "rtype "));
             if (rscrolltype == 1)
-                ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.PreviousePage);
+                ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.PageUp);
             if (rscrolltype == 2)
-                ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.NextPage);
+                ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.PageDown);
             return new BooleanJsonResult(true);
         }
 
@@ -570,7 +570,7 @@ namespace TraceBoard.Controllers
 
             if (rstudents != null && rstudents.Count() > 0)
             {
-                if (type == LessionPreviewType.GroupActivity)
+                if (type == LessionPreviewType.Guidance)
                     throw new InvalidInputParameterException(ResourceCulture.Instance.GetString("controller_lession_message_006"));
 
                 if (rstudents.Count() == 1)
@@ -581,7 +581,7 @@ namespace TraceBoard.Controllers
                     var hasStudentResult = ClassroomFacade.Instance.Lession.HasStudentResult(type, rpackid, rstudent.rstudentid);
                     if (!hasStudentResult)
                     {
-                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.CustomPackagePreview, -1, true).Close();
+                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, -1, true).Close();
                         throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("preview_message_006"), rstudent.rstudentname ?? ""));
                     }
 
@@ -592,7 +592,7 @@ namespace TraceBoard.Controllers
                 var testtype = ClassroomFacade.Instance.Lession.GetTestType(rpackid);
 
 
-                if (type == LessionPreviewType.TimelyTest &&
+                if (type == LessionPreviewType.TimelyTesting &&
                     testtype == (int) LessionTestType.PhotoRecord)
                 {
                     var values = new List<object>();
@@ -612,7 +612,7 @@ namespace TraceBoard.Controllers
                         values.Add(paramObj);
                     }
 
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.SingleStudentProbePlay, -1, true)
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.RecordPage, -1, true)
                         .Open(type, values.ToArray());
                 }
                 else
@@ -628,18 +628,18 @@ namespace TraceBoard.Controllers
                         }
                         #endregion
                     }
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CustomPackagePreview, -1, true)
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, -1, true)
         .Open(type, rstudentlist.ToArray(), rpackid, rquestionid, rparentviewhandle);
                 }
             }
             else
             {
-                if (type == LessionPreviewType.TimelyTest)
+                if (type == LessionPreviewType.TimelyTesting)
                 {
                     var testtype = ClassroomFacade.Instance.Lession.GetTestType(rpackid);
                     if (testtype == (int) LessionTestType.PhotoRecord)
                     {
-                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.SingleStudentProbePlay, -1, true).Close();
+                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.RecordPage, -1, true).Close();
                     }
                     else
                     {
@@ -651,7 +651,7 @@ namespace TraceBoard.Controllers
                         }
                         else
                         {
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.CustomPackagePreview, -1, true).Close();
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, -1, true).Close();
                         }
                     }
                     
@@ -668,12 +668,12 @@ namespace TraceBoard.Controllers
                     }
                     else
                     {
-                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.CustomPackagePreview, -1, true).Close();
+                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, -1, true).Close();
                     }
                 }
                 else
                 {
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CustomPackagePreview, -1, true).Close();
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, -1, true).Close();
                     ClassroomFacade.Instance.Preview.ReturnCourseware();
                     ClassroomFacade.Instance.Preview.EnableCourseware(true);
                 }
@@ -701,31 +701,31 @@ namespace TraceBoard.Controllers
             User student = ClassroomFacade.Instance.UserManagement.GetUser(rstudentid);
             switch (type)
             {
-                case LessionPreviewType.Instruction:
+                case LessionPreviewType.Homework:
                     Logger.Error("学生作业预览请使用Multipreview协议");
                     break;
                 // 预览指导作业
-                case LessionPreviewType.GroupActivity:
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CoursewarePlay, -1, true).Open(ClassroomFacade.Instance.Lession.GetStudentGuidanceHomework(rstudentid));
+                case LessionPreviewType.Guidance:
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(ClassroomFacade.Instance.Lession.GetStudentGuidanceHomework(rstudentid));
                     break;
                 case LessionPreviewType.ClassCheck:
                     var kctask = ClassroomFacade.Instance.Lession.GetResources(rstudentid, rpackid);
                     if (kctask.Count() == 0)
                         throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("controller_lession_message_002"), student.UserName));
                     var html = kctask.First().Path.Replace(".json", ".html");
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.H5Game, -1, true).Open(html);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Open(html);
                     break;
-                case LessionPreviewType.TimelyTest:
+                case LessionPreviewType.TimelyTesting:
                     var tstgf = ClassroomFacade.Instance.Lession.GetTimelyTestSubjectFileName(rstudentid);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CoursewarePlay, -1, true).Open(tstgf);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(tstgf);
                     break;
                 case LessionPreviewType.SelfPromotion:
                     var scf1 = ClassroomFacade.Instance.Lession.GetProbeFileUrl(rpackid, rstudentid, ProbeType.SelfCheck);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CoursewarePlay, -1, true).Open(scf1);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(scf1);
                     break;
                 case LessionPreviewType.InsideActivity:
                     var scf2 = ClassroomFacade.Instance.Lession.GetProbeFileUrl(rpackid, rstudentid, ProbeType.SelfPromotion);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.CoursewarePlay, -1, true).Open(scf2);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(scf2);
                     break;
                 case LessionPreviewType.T2SStreet:
                     break;
@@ -754,7 +754,7 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => {
                 Response.PushDataTo(s.ConnectionId,JProtocol.MSG_EVALUATION);
             });            
-            var countpage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.CountDown, -1, true);
+            var countpage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Countdown, -1, true);
             countpage.Closed += LessionController_OnClosed;
             countpage.Open();
             return new BooleanJsonResult(true);
@@ -765,7 +765,7 @@ namespace TraceBoard.Controllers
             try
             {
                 Logger.Debug("LessionController::CountDown OnClosed");
-                ClassroomFacade.Instance.Preview.RemovePage(PreviewType.CountDown, 0);
+                ClassroomFacade.Instance.Preview.RemovePage(PreviewType.Countdown, 0);
                 ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<int>(LessonStatusValues.EvalutionStatus, (int)LessonEvalutionStatus.HasEvalution);
 
                 var teacher = ClassroomFacade.Instance.ClassRoom.Teacher;
@@ -822,7 +822,7 @@ namespace TraceBoard.Controllers
 
             string userName = ResourceCulture.Instance.GetString("controller_lession_message_004");
             double dScore = Convert.ToDouble(averagescore);
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ClassAverageStudnetScore, -1, true).Open(userName,(int)averagescore);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ScorePage, -1, true).Open(userName,(int)averagescore);
 
             Observable.Start(delegate
             {
@@ -835,7 +835,7 @@ namespace TraceBoard.Controllers
 
                 //停止状态监控
                 ClassroomFacade.Instance.UserStatus.StopUserStatusMonitor();
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.HomePage, -1, true).Close();                
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.AssistantPage, -1, true).Close();                
                 ClassroomFacade.Instance.Lession.EndClass();
             });
             return new BooleanJsonResult(true);
@@ -876,7 +876,7 @@ namespace TraceBoard.Controllers
             {
                 LessionState.Instance.LastTask = null;
             }
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.HomePage, -1, true).Open();
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.AssistantPage, -1, true).Open();
 
             //发布学生端正在上课消息
             JApplication.Current.JServer.SendToAll(JProtocol.MSG_SHOW_BEGIN_CLASS_STATUS,new{rstatus = 0});
@@ -916,12 +916,12 @@ namespace TraceBoard.Controllers
             if (rpage < 0)
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_002"), "rpage "));                                                       
            
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Blackboard, -1, true).Next(rpage, null);                        
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.WelneZo, -1, true).Next(rpage, null);                        
             ClassroomFacade.Instance.Preview.ReturnCourseware();
             ClassroomFacade.Instance.PreviewWPF.ReturnCourseware();
 
-            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<int>(LessonStatusValues.PaintBoardPageNo, rpage);
-            var broadcasting = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<bool>(LessonStatusValues.Broadcasting);
+            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<int>(LessonStatusValues.PageNumber, rpage);
+            var broadcasting = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<bool>(LessonStatusValues.BroardcastStatus);
             if (broadcasting)
             {
                 ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
@@ -946,10 +946,10 @@ namespace TraceBoard.Controllers
         }
         private void TurnPageAsync(int rpage)
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Blackboard, -1, true).Next(rpage, null);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.WelneZo, -1, true).Next(rpage, null);
             ClassroomFacade.Instance.Preview.EnableCourseware(true);
-            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<int>(LessonStatusValues.PaintBoardPageNo, rpage);
-            var broadcasting = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<bool>(LessonStatusValues.Broadcasting);
+            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<int>(LessonStatusValues.PageNumber, rpage);
+            var broadcasting = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<bool>(LessonStatusValues.BroardcastStatus);
             if (broadcasting)
             {
                 ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
@@ -1015,7 +1015,7 @@ namespace TraceBoard.Controllers
                         ClassroomFacade.Instance.Preview.ProcessSyncScreen(rprimaryscreenindex, rtype, rtasktype, rtaskid, rscreens);
                         break;
                     }
-                case MultiScreenPreviewType.Partition:
+                case MultiScreenPreviewType.CutScreen:
                     {
                         ClassroomFacade.Instance.Preview.PrimaryScreenIndex = rprimaryscreenindex;
                         ScreenStudents  bufscreenstudents = new ScreenStudents();
@@ -1071,7 +1071,7 @@ namespace TraceBoard.Controllers
                                     }
 
                                     bufscreenstudents.Add(new ScreenStudent() { ScreenIndex = screen.Key, StudentId = screenPreviews[0].rstudentid });
-                                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.Display, screen.Key, true).Open(student);
+                                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.ScreenView, screen.Key, true).Open(student);
 
                                     Response.PushDataTo(student.ConnectionId, JProtocol.MSG_CUT_SCREEN, new { reqstudentid = screenPreviews[0].rstudentid });
                                     ClassroomFacade.Instance.UserStatus.UpdateCutScreenStatus(screenPreviews[0].rstudentid, true, screen.Key);
@@ -1104,7 +1104,7 @@ namespace TraceBoard.Controllers
 
             if (rstudents != null && rstudents.Count() > 0)
             {
-                if (type == LessionPreviewType.GroupActivity)
+                if (type == LessionPreviewType.Guidance)
                     throw new InvalidInputParameterException(ResourceCulture.Instance.GetString("controller_lession_message_006"));               
 
                 if (rstudents.Count() == 1)
@@ -1117,13 +1117,13 @@ namespace TraceBoard.Controllers
                     #endregion
                 }
                 
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.CustomPackagePreview, -1, true).Open(type, rstudents, rpackid, rquestionid);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, -1, true).Open(type, rstudents, rpackid, rquestionid);
 
             }
             else
             {
                 ClassroomFacade.Instance.Preview.EnableCourseware(true);
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.CustomPackagePreview, -1, true).Close();
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, -1, true).Close();
             }
         }
 
@@ -1216,7 +1216,7 @@ namespace TraceBoard.Controllers
                     var data = ClassroomFacade.Instance.Lession.GetSelfProbe(currtask.taskid, 0);
                     Response.PushDataTo(student.ConnectionId, JProtocol.MSG_PRO_SELFPROBE_SYNC, data);
                 }
-                else if (currtask.type == LessionPreviewType.TimelyTest)
+                else if (currtask.type == LessionPreviewType.TimelyTesting)
                 {
                     var resultsubmit = ClassroomFacade.Instance.Lession.CheckTimelyQuestionUserIsCommit(rstudentid, currtask.taskid);
                     if (resultsubmit)
@@ -1279,7 +1279,7 @@ namespace TraceBoard.Controllers
             }
             else
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.TeacherSetStudentScore, -1, true).Call<int>("SetScore", rpoint);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.SetScoreV25, -1, true).Call<int>("SetScore", rpoint);
                 ClassroomFacade.Instance.ClassRoom.SaveFlowerData(rtoid, rpoint);
             }
             return new BooleanJsonResult(true);
@@ -1326,7 +1326,7 @@ namespace TraceBoard.Controllers
             });
             var student = ClassroomFacade.Instance.ClassRoom.GetStudent(ruserid);
             LessionPreviewType type = (LessionPreviewType)rtype;
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.TeacherSetStudentScore, -1, true).Open(type, student, rtaskid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SetScoreV25, -1, true).Open(type, student, rtaskid);
             return new BooleanJsonResult(true);
         }
 
@@ -1337,7 +1337,7 @@ namespace TraceBoard.Controllers
         {
             if (string.IsNullOrEmpty(rtaskid))
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_002"), "rtaskid "));
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.TeacherSetStudentScore, -1, true).Close();
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SetScoreV25, -1, true).Close();
             return new BooleanJsonResult(true);
         }
 
@@ -1362,7 +1362,7 @@ namespace TraceBoard.Controllers
             if (string.IsNullOrEmpty(ruserid))
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_002"), "ruserid "));
             var student = ClassroomFacade.Instance.ClassRoom.GetStudent(ruserid);
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.VotePlayPage, -1, true).Call<object[]>("SimulationVote", 
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.TeacherTaskExamPage, -1, true).Call<object[]>("SimulationVote", 
                 new object[] { ruserid , student.UserName, ranswer });
             return new BooleanJsonResult(true);
         }
@@ -1372,7 +1372,7 @@ namespace TraceBoard.Controllers
         /// </summary>
         public ActionResult PraiseGroupStudent(string rgroupname,RStudent[] rstudents)
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentPraise, -1, true).Open(rgroupname, 1);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Praising, -1, true).Open(rgroupname, 1);
             foreach(var rstudent in rstudents)
             {
                 var student = ClassroomFacade.Instance.ClassRoom.GetStudent(rstudent.rstudentid);
@@ -1394,7 +1394,7 @@ namespace TraceBoard.Controllers
             }
             else
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.StuPraiseListRank, -1, true).Close(true);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.PriseRankList, -1, true).Close(true);
             }
             return new BooleanJsonResult(true);
         }
@@ -1407,7 +1407,7 @@ namespace TraceBoard.Controllers
             }
             else
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.GroupPraiseRank, -1, true).Close(true);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.GroupPriseRankList, -1, true).Close(true);
             }
             return new BooleanJsonResult(true);
         }
@@ -1416,7 +1416,7 @@ namespace TraceBoard.Controllers
         /// </summary>
         public ActionResult StopRandom()
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.LuckDraw, -1, true).Call<string>("OnStop", "");
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.TimelyTestRandom, -1, true).Call<string>("OnStop", "");
             return new BooleanJsonResult(true);
         }
 
@@ -1452,7 +1452,7 @@ namespace TraceBoard.Controllers
             }
             else
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.ShowAudioTaskToBoard, -1, true).Close(true);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.TaskToBoard, -1, true).Close(true);
             }
             return new BooleanJsonResult(true);
         }
@@ -1536,11 +1536,11 @@ namespace TraceBoard.Controllers
         {
             if (rstate == 1)
             {
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.StuPraiseListRank, -1, true).Open(rtype, rtaskid);
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.PriseRankList, -1, true).Open(rtype, rtaskid);
             }
             else
             {
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.StuPraiseListRank, -1, true).Close(true);
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.PriseRankList, -1, true).Close(true);
             }
             return new BooleanJsonResult(true);
         }
@@ -1569,7 +1569,7 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.Lession.SaveTeacherAskQuestion(rtype, rstudentid, rscore);
             var student = ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid);
             string userName = student.UserName;
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentPraise, -1, true).Open(userName, 1, rstudentid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Praising, -1, true).Open(userName, 1, rstudentid);
             return new BooleanJsonResult(true);
         }
 
@@ -1601,11 +1601,11 @@ namespace TraceBoard.Controllers
         {
             if (rstate == 1)
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebUrl, -1, true).Open(rweburl);                
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Open(rweburl);                
             }
             else
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebUrl, -1, true).Close(false);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Close(false);
             }
             return new BooleanJsonResult(true);
         }
@@ -1617,7 +1617,7 @@ namespace TraceBoard.Controllers
         public ActionResult PlayAudio(string rtaskid,int rstatus)
         {
             var param = new object[]{rtaskid,rstatus};            
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SingleStudentProbePlay, -1, true).Call("PlayAudio",param);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.RecordPage, -1, true).Call("PlayAudio",param);
             return new BooleanJsonResult(true);
         }
     }

@@ -41,8 +41,8 @@ namespace TraceBoard.Controllers
             //首先修改资料下发的状态为已发送状态
             ClassroomFacade.Instance.Lession.SetPackageSentState(rprobeid, "Sent");
             //修改上课的状态为自主探究已经开始
-            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<string>(LessonStatusValues.自主探究, rprobeid);
-            LessionState.Instance.SetCurrentTask(LessionPreviewType.自主探究, rprobeid);
+            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<string>(LessonStatusValues.SelfProbeId, rprobeid);
+            LessionState.Instance.SetCurrentTask(LessionPreviewType.SelfProbe, rprobeid);
             //封装数据开始
             SelfProbe sp = new SelfProbe();
             //获取到当前任务自主探究ID包含当前页任务
@@ -51,7 +51,7 @@ namespace TraceBoard.Controllers
             List<TraceBoard.Models.Data.User> users = ClassroomFacade.Instance.ClassRoom.AllStudents;
 
             ClassroomFacade.Instance.Preview.EnableCourseware(false);
-            var test = ClassroomFacade.Instance.Preview.GetPage(PreviewType.自主探究, -1, true);
+            var test = ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true);
             test.Open(users, sp.pprobename);
 
             //向学生端发送自主探究题目
@@ -73,7 +73,7 @@ namespace TraceBoard.Controllers
         /// <returns></returns>
         public ActionResult CloseingExplorationSelf()
         {
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.自主探究, -1, true).Close(true);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Close(true);
             ClassroomFacade.Instance.Preview.EnableCourseware(true);
             string msg = ResourceCulture.Instance.GetString("controller_probe_message_002");
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
@@ -113,9 +113,9 @@ namespace TraceBoard.Controllers
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_001"), "rtaskid"));
             }
 
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.自主探究, -1, true).Call<string>("Submit",rstudentid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call<string>("Submit",rstudentid);
 
-            ClassroomFacade.Instance.Lession.UploadStudentProbeFile(rstudentid, rusetime, rfiletype, ProbeType.自主探究, rtaskid, rfilepath,sendTimeTicks);
+            ClassroomFacade.Instance.Lession.UploadStudentProbeFile(rstudentid, rusetime, rfiletype, ProbeType.Self, rtaskid, rfilepath,sendTimeTicks);
             StudentLessionState received = new StudentLessionState();
             received.pstudentid = rstudentid;
             received.ptype = (int)StudentStatusType.学生自主探究提交;

@@ -40,7 +40,7 @@ namespace TraceBoard.Controllers
             timeRate.pstudentname = ClassroomFacade.Instance.ClassRoom.GetRealname(timeRate.pstudentid);
             // 老師开启评分界面
             string showStr = string.Format(ResourceCulture.Instance.GetString("controller_timelyquestion_message_001"), timeRate.pstudentname);
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.老师评分, -1, true).Open(showStr);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Prompt, -1, true).Open(showStr);
 
 
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
@@ -120,7 +120,7 @@ namespace TraceBoard.Controllers
             string show = string.Format(ResourceCulture.Instance.GetString("controller_timelyquestion_message_002"), remarkedStudent.UserName);
 
             //更换老师评分版本为老师点评
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.老师点评, -1, true).Open(show, praise.pmark, remarkedStudent);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ScorePage, -1, true).Open(show, praise.pmark, remarkedStudent);
 
             // 对学生进行发送奖励
             Response.PushDataTo(remarkedStudent.ConnectionId, (int)CmdTypeValues.StudentGetPraise, praise);
@@ -141,7 +141,7 @@ namespace TraceBoard.Controllers
             QuestionAnswerType qatype = (QuestionAnswerType)rtype;
             switch (qatype)
             {
-                case QuestionAnswerType.引申练习:
+                case QuestionAnswerType.HandUp:
                     if (string.IsNullOrEmpty(rstudentid))
                     {
                         TimelyQuestionState.Instance.ClearState();
@@ -161,16 +161,16 @@ namespace TraceBoard.Controllers
                         ClassroomFacade.Instance.Lession.SaveTimelyQuestionHaveSuccess(rstudentid, TimelyQuestionState.Instance.TimelyQuestionID);
                         string realname = ClassroomFacade.Instance.ClassRoom.GetRealname(rstudentid);
                         string showPreemptiveStr = string.Format(ResourceCulture.Instance.GetString("controller_timelyquestion_message_004"), realname);
-                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.老师评分, -1, true).Open(showPreemptiveStr);
+                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.Prompt, -1, true).Open(showPreemptiveStr);
                     }
                     break;
-                case QuestionAnswerType.系统抢答:
+                case QuestionAnswerType.PreemptiveAnswer:
                     TimelyQuestionState.Instance.ClearState();
                     string timelyidquestion = ClassroomFacade.Instance.Lession.SaveTimelyQuestionRecord(qatype, rtaskid, -1);
                     TimelyQuestionState.Instance.SetPTimelyQuestionID(timelyidquestion);
 
                     //新打开的是WPF面板
-                    ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.抢答面板, -1, true).Open(question);
+                    ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.PreemptiveAnswer, -1, true).Open(question);
                     // 开始抢答后 对学生进行发送信息
                     ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
                     {
@@ -190,12 +190,12 @@ namespace TraceBoard.Controllers
 
                     ToolsForState.SetLogNumAttribute(attr);
                     break;
-                case QuestionAnswerType.老师提问:
+                case QuestionAnswerType.Random:
                     TimelyQuestionState.Instance.ClearState();
                     string timelyidtch = ClassroomFacade.Instance.Lession.SaveTimelyQuestionRecord(qatype, rtaskid, -1);
                     TimelyQuestionState.Instance.SetPTimelyQuestionID(timelyidtch);
                     // 打开抽派面板
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.随机抽选, -1, true).Open();
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.TimelyTestRandom, -1, true).Open();
 
                     LogNumAttribute attrs = new LogNumAttribute
                     {
@@ -208,7 +208,7 @@ namespace TraceBoard.Controllers
 
                     ToolsForState.SetLogNumAttribute(attrs);
                     break;
-                case QuestionAnswerType.抢答抽选器:
+                case QuestionAnswerType.PointOut:
                     TimelyQuestionState.Instance.ClearState();
                     string timelyidpls = ClassroomFacade.Instance.Lession.SaveTimelyQuestionRecord(qatype, rtaskid, -1);
                     TimelyQuestionState.Instance.SetPTimelyQuestionID(timelyidpls);
@@ -224,7 +224,7 @@ namespace TraceBoard.Controllers
                
                     // 老師开启评分界面
                     string showPreemptiveStrpls = string.Format(ResourceCulture.Instance.GetString("controller_timelyquestion_message_004"),pstudentname);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.老师评分, -1, true).Open(showPreemptiveStrpls);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.Prompt, -1, true).Open(showPreemptiveStrpls);
 
                     Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)CmdTypeValues.Student平时测验, question);
                     break;
@@ -254,18 +254,18 @@ namespace TraceBoard.Controllers
            
             if (flag&&string.IsNullOrEmpty(TimelyQuestionState.Instance.RemarkedStudentId))
             {
-                ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(rstudentid, QuestionAnswerType.系统抢答);
+                ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(rstudentid, QuestionAnswerType.PreemptiveAnswer);
                 TimelyQuestionState.Instance.SetRemarkedStudent(rstudentid);              
                 ClassroomFacade.Instance.Lession.SaveTimelyQuestionHaveSuccess(rstudentid, TimelyQuestionState.Instance.TimelyQuestionID);
 
                 //通知教师端抢答情况
                 //WPF的开启
                 string realname = ClassroomFacade.Instance.ClassRoom.GetRealname(rstudentid);
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.抢答面板, -1, true).Call<string>("SetStuName",realname);
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.PreemptiveAnswer, -1, true).Call<string>("SetStuName",realname);
 
                 TimelyQuestion received = new TimelyQuestion();
                 received.pstudentid = rstudentid;
-                received.ptype = (int)QuestionAnswerType.系统抢答;
+                received.ptype = (int)QuestionAnswerType.PreemptiveAnswer;
                 Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)CmdTypeValues.Teacher系统抢答成功, received);
 
                 //抢答成功之后，应该把抢答成功的学生ID发送到学生端 让学生端确认 抢答成功
@@ -290,12 +290,12 @@ namespace TraceBoard.Controllers
             {
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_001"), "rstudentid "));
             }
-            ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(rstudentid, QuestionAnswerType.引申练习);
+            ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(rstudentid, QuestionAnswerType.HandUp);
             ClassroomFacade.Instance.Lession.SaveTimelyQuestionUser(rstudentid,TimelyQuestionState.Instance.TimelyQuestionID,"","");
 
             TimelyQuestion received = new TimelyQuestion();
             received.pstudentid = rstudentid;
-            received.ptype = (int)QuestionAnswerType.引申练习;
+            received.ptype = (int)QuestionAnswerType.HandUp;
             Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)CmdTypeValues.Teacher系统抢答成功, received);
             return new BooleanJsonResult(true);
         }

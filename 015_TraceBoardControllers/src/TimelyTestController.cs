@@ -64,16 +64,16 @@ namespace TraceBoard.Controllers
             //设置课堂当可发送即时提问
             ClassroomFacade.Instance.ClassRoom.BeginTimelyTest();
             //保存提问记录
-            string id = ClassroomFacade.Instance.Lession.SaveTimelyQuestionRecord(Models.Enums.QuestionAnswerType.TimelyTestVoid, rtaskid, rtype);
+            string id = ClassroomFacade.Instance.Lession.SaveTimelyQuestionRecord(Models.Enums.QuestionAnswerType.TimelyTest, rtaskid, rtype);
             TimelyQuestionState.Instance.SetPTimelyQuestionID(id);
             //发送提问
             testinfo.psendtime = DateTime.Now.ToString("HH:mm");
-            LessionState.Instance.SetCurrentTask(LessionPreviewType.正常使用, rtaskid);
+            LessionState.Instance.SetCurrentTask(LessionPreviewType.TimelyTesting, rtaskid);
 
             #region 开启预览
 
             List<TraceBoard.Models.Data.User> students = ClassroomFacade.Instance.ClassRoom.AllStudents;
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.P1在线检测, -1, true).Open(students, testinfo.ptaskname);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Open(students, testinfo.ptaskname);
 
             #endregion
 
@@ -121,7 +121,7 @@ namespace TraceBoard.Controllers
         {
             _isCollect = true;
 
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.P1在线检测, -1, true).Close(false);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Close(false);
             String NoticeInfo = ResourceCulture.Instance.GetString("controller_timelytest_message_002");
 
 
@@ -150,7 +150,7 @@ namespace TraceBoard.Controllers
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_001"), "rstudentid "));
             }
             ClassroomFacade.Instance.Lession.SaveTimelyQuestionUser(rstudentid, TimelyQuestionState.Instance.TimelyQuestionID, ranswer, "");
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.P1在线检测, -1, true).Call<string>("Submit", rstudentid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call<string>("Submit", rstudentid);
 
 
             bool flage = ClassroomFacade.Instance.ClassRoom.StudentSubmitAnswer(rstudentid, ranswer, TimelyQuestionState.Instance.TimelyQuestionID);
@@ -186,7 +186,7 @@ namespace TraceBoard.Controllers
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_001"), "rfilepath"));
             }
             ClassroomFacade.Instance.Lession.SaveTimelyQuestionUser(rstudentid, TimelyQuestionState.Instance.TimelyQuestionID, "", rfilepath);
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.P1在线检测, -1, true).Call<string>("Submit", rstudentid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call<string>("Submit", rstudentid);
            
 
             ClassroomFacade.Instance.Lession.UploadTimelyTestSubjectAnswer(rstudentid, rfiletype, rfilepath);
@@ -212,7 +212,7 @@ namespace TraceBoard.Controllers
             {
                 throw new ClassModelException(ResourceCulture.Instance.GetString("controller_timelytesting_message_001"));
             }
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.P7答题统计, -1, true).Open(question);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.TimelyTestingStatistics, -1, true).Open(question);
             return new ObjectJsonResult(question);
         }
         /// <summary>
@@ -231,7 +231,7 @@ namespace TraceBoard.Controllers
             {
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_001"), "rstudentid "));
             }
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.P7答题统计, -1, true).Next(rpage, rid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.TimelyTestingStatistics, -1, true).Next(rpage, rid);
             return new BooleanJsonResult(true);
         }
         /// <summary>
@@ -271,7 +271,7 @@ namespace TraceBoard.Controllers
             {
                 ClassroomFacade.Instance.ClassRoom.StudentSubmitAnswer(rstudentid, ranswer, rtaskid);
             }
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.P1在线检测, -1, true).Call<string>("Submit", rstudentid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call<string>("Submit", rstudentid);
 
 
             TestingQuestion question = null;//返回的题统计信息
@@ -317,7 +317,7 @@ namespace TraceBoard.Controllers
             {
                 throw new InvalidInputParameterException("文件路径错误!");
             }
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.P8文档批注, -1, true).Open(rfilepath, "");
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ImagePage, -1, true).Open(rfilepath, "");
 
             return new BooleanJsonResult(true);
         }

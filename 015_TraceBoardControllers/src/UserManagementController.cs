@@ -45,7 +45,7 @@ namespace TraceBoard.Controllers
         public ActionResult ScancodeBeginClass(string riinum)
         {
             //关闭上一次访问云资源空间的预览页面
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.CloudResource, -1, true).Close(true);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Close(true);
             if (ClassConfig.Instance.ClassInProcessing)
             {
                 JApplication.Current.JServer.SendToAll((int)ClassStatus.ScancodeBeginClass, new { rresult =0});
@@ -73,14 +73,14 @@ namespace TraceBoard.Controllers
             ResumeConnectionStatus ret = new ResumeConnectionStatus();
             if (string.IsNullOrWhiteSpace(ruserid))
             {
-                ret.pstatus = ResumeErrorCode.Not;//3
+                ret.pstatus = ResumeErrorCode.UserError;//3
                 ret.pmessage = string.Format(ResourceCulture.Instance.GetString("common_message_001"), "ruserid ");
                 return new ObjectJsonResult(ret);
             }
 
             if (ClassConfig.Instance.ClassInProcessing == false)
             {
-                ret.pstatus = ResumeErrorCode.Not;//3
+                ret.pstatus = ResumeErrorCode.UserError;//3
                 ret.pmessage = string.Format(ResourceCulture.Instance.GetString("classmodel_message_057"), "ruserid ");
                 return new ObjectJsonResult(ret);
             }
@@ -108,7 +108,7 @@ namespace TraceBoard.Controllers
             }
             catch (Exception e)
             {
-                ret.pstatus = ResumeErrorCode.Other;//6
+                ret.pstatus = ResumeErrorCode.Others;//6
                 ret.pmessage = e.Message;
             }
             return new ObjectJsonResult(ret);
@@ -175,15 +175,15 @@ namespace TraceBoard.Controllers
         /// <returns></returns>
         public ActionResult OnlineStudentLogOn(string rname, string rpwd)
         {
-            if (LicenseValidater.AuthType == AuthorizationType.FreeOut && ClassConfig.Instance.FreeStuCount == 0)
+            if (LicenseValidater.AuthType == AuthorizationType.FreeVersion && ClassConfig.Instance.FreeStuCount == 0)
             {
                 throw new ClassModelException("智动课堂授权未成功,无法使用此功能！");
             }
-            if (LicenseValidater.AuthType == AuthorizationType.Expired)
+            if (LicenseValidater.AuthType == AuthorizationType.ExpiredVersion)
 			{
 				throw new ClassModelException("您正在使用的产品已过期，不能使用此功能，如需要使用请续费，谢谢！");
 			}
-            if(ClassConfig.Instance.NetWorkResult == NetworkResult.WIFI && !ClassConfig.Instance.IsAllowWifi)
+            if(ClassConfig.Instance.NetWorkResult == NetworkResult.UseWireless && !ClassConfig.Instance.IsAllowWifi)
             {
                 throw new ClassModelException("无线网络环境下学生端无法登录,建议使用有线网络上课！");
             }
@@ -258,15 +258,15 @@ namespace TraceBoard.Controllers
         /// <returns></returns>
         public ActionResult OfflineStudentLogOn(string rname)
         {
-            if (LicenseValidater.AuthType == AuthorizationType.FreeOut && ClassConfig.Instance.FreeStuCount == 0)
+            if (LicenseValidater.AuthType == AuthorizationType.FreeVersion && ClassConfig.Instance.FreeStuCount == 0)
             {
                 throw new ClassModelException("智动课堂授权未成功,无法使用此功能！");
             }
-            if (LicenseValidater.AuthType == AuthorizationType.Expired)
+            if (LicenseValidater.AuthType == AuthorizationType.ExpiredVersion)
 			{
 				throw new ClassModelException("您正在使用的产品已过期，不能使用此功能，如需要使用请续费，谢谢！");
 			}
-			if(ClassConfig.Instance.NetWorkResult == NetworkResult.WIFI && !ClassConfig.Instance.IsAllowWifi)
+			if(ClassConfig.Instance.NetWorkResult == NetworkResult.UseWireless && !ClassConfig.Instance.IsAllowWifi)
 			{
 				throw new ClassModelException("无线网络环境下学生端无法登录,建议使用有线网络上课！");
 			}

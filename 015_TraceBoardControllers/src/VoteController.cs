@@ -81,7 +81,7 @@ namespace TraceBoard.Controllers
             // presses are only logged.
             if (b && string.IsNullOrEmpty(TimelyQuestionState.Instance.RemarkedStudentId))
             {
-                ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(studentid, Models.Enums.QuestionAnswerType.Answer);
+                ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(studentid, Models.Enums.QuestionAnswerType.PreemptiveAnswer);
                 TimelyQuestionState.Instance.SetRemarkedStudent(studentid);
                 ClassroomFacade.Instance.Lession.SaveTimelyQuestionHaveSuccess(studentid, TimelyQuestionState.Instance.TimelyQuestionID);
 
@@ -89,7 +89,7 @@ namespace TraceBoard.Controllers
                 TimelyQuestion q = new TimelyQuestion();
                 q.pstudentid = studentid;
                 q.ptype = 1;
-                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.TimelyQuestion, -1, true).Call("SetStuName", realname);
+                ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.PreemptiveAnswer, -1, true).Call("SetStuName", realname);
 
                 JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110002, q);
 
@@ -142,7 +142,7 @@ namespace TraceBoard.Controllers
             // Unlike buzz-in mode, the pressed answer is stored with each press.
             ClassroomFacade.Instance.Lession.SaveTimelyQuestionUser(studentid, TimelyQuestionState.Instance.TimelyQuestionID, answer, "");
 
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.FastAnswer, -1, true).Call("Submit", studentid);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call("Submit", studentid);
 
             // The device stays open so every student can answer. The teacher is notified only when
             // StudentSubmitAnswer returns true.

@@ -15,7 +15,7 @@ namespace TraceBoard.ServiceCheck
             retMsg.Status = 0;
             retMsg.ErrorCode = new List<ErrorCode>();
             var networkResult = LicenseValidater.ValidateNetwork();
-            if (networkResult == NetworkResult.Nonework)
+            if (networkResult == NetworkResult.NoNetwork)
             {
                 retMsg.Status = 1;
                 retMsg.ErrorCode.Add(ServiceCheck.ErrorCode.NoNetwork);

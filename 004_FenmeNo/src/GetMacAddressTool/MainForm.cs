@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Data;
-using FenmeNo.Internationality;
+using TraceBoard.Internationality;
 using FenmeNo.TraceServer;
 
 namespace FenmeNo.GetMacAddressTool

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using FenmeNo.Internationality;
+using TraceBoard.Internationality;
 using System.Xml.Linq;
 using System.IO;
 

@@ -17,7 +17,8 @@ namespace TraceBoard.Models.Activities
         PageUp = 0x09,
         PageDown = 0x0A,
         ShowToolsForm = 0x0B,
-        CloseToolsForm = 0x0C
+        CloseToolsForm = 0x0C,
+        Home = 0x0D
     }
 
     public interface IBoardActivity : IHost

@@ -10,7 +10,8 @@ namespace TraceBoard.Models.Activities
         QuestionAccuracyChart = 3,
         ProcessChart = 4,
         ScoreChart = 5,
-        StatusChart = 6
+        StatusChart = 6,
+        StudentHistoryDetail = 7
     }
 
     public enum StatusType

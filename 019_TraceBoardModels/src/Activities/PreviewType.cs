@@ -35,6 +35,7 @@ namespace TraceBoard.Models.Activities
         PreemptiveAnswer = 30,
         ScanCodeSelectClass = 31,
         QRCodeForm = 32,
-        OpenWeburl = 33
+        OpenWeburl = 33,
+        LessionResultTitle = 34
     }
 }

@@ -18,6 +18,42 @@ namespace TraceBoard.Models.Enums
         /// 回顾
         /// </summary>
         Review,
+        /// <summary>
+        /// 正式上课
+        /// </summary>
+        Formal,
+        /// <summary>
+        /// 课前测试
+        /// </summary>
+        PreTest,
+        /// <summary>
+        /// 课前导学
+        /// </summary>
+        PreGuidance,
+        /// <summary>
+        /// 课前准备
+        /// </summary>
+        Preclass,
+        /// <summary>
+        /// 课中
+        /// </summary>
+        Class,
+        /// <summary>
+        /// 在线上课
+        /// </summary>
+        Online,
+        /// <summary>
+        /// 在线资源上课
+        /// </summary>
+        OnlineResource,
+        /// <summary>
+        /// 离线资源上课
+        /// </summary>
+        OfflineResource,
+        /// <summary>
+        /// 录播回放
+        /// </summary>
+        RECORDPLAYBACK,
     }
 
     /// <summary>
@@ -27,7 +63,23 @@ namespace TraceBoard.Models.Enums
     {
         Offline,
         Online,
-        OffOnline
+        OffOnline,
+        /// <summary>
+        /// 课前测试
+        /// </summary>
+        PreTest,
+        /// <summary>
+        /// 课前导学
+        /// </summary>
+        PreGuidance,
+        /// <summary>
+        /// 高清课堂
+        /// </summary>
+        HD,
+        /// <summary>
+        /// 远程课堂
+        /// </summary>
+        Remote
     }
 
     public enum ClassVersion

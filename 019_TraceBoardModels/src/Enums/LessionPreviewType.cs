@@ -39,6 +39,22 @@ namespace TraceBoard.Models.Enums
 
         Internet = 11,
 
-        General = 12   //普通预览类型，不需要交互等操作处理
+        General = 12,   //普通预览类型，不需要交互等操作处理
+
+        ClassCheck = 13,
+        EggBattle = 14,
+        InsideActivity = 15,
+        SelfPromotion = 16,
+        T2SStreet = 17,
+        Reviews = 18,
+        Dispense_Text = 19,
+        Image = 20,
+        VideoFile = 21,
+        PicturePro = 22,
+        PreviewPack = 23,
+        LessionSelecltion = 24,
+        LessionVote = 25,
+        Satisfaction = 26,
+        Recognize = 27
     }
 }

@@ -29,6 +29,10 @@ namespace TraceBoard.Models.Enums
         /// </summary>
         Aborted = 5,
         [Description("课堂ID已错误")]
-        ErrorLessionid = 6
+        ErrorLessionid = 6,
+        /// <summary>
+        /// 课堂暂停
+        /// </summary>
+        Pause = 7
     }
 }

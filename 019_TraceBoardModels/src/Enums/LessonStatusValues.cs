@@ -73,6 +73,26 @@ namespace TraceBoard.Models.Enums
         /// <summary>
         /// Pad端选择的主屏索引值
         /// </summary>
-        PrimaryScreenIndex = 16
+        PrimaryScreenIndex = 16,
+        /// <summary>
+        /// 课前作业ID，string
+        /// </summary>
+        CurrentHomeworkId = 17,
+        /// <summary>
+        /// 课堂评价状态，Int32
+        /// </summary>
+        EvalutionStatus = 18,
+        /// <summary>
+        /// 下课后的去向，Int32
+        /// </summary>
+        LS_EndResultAction = 19,
+        /// <summary>
+        /// 浏览状态，Int32
+        /// </summary>
+        Browse = 20,
+        /// <summary>
+        /// 在线、离线、双线，Int32
+        /// </summary>
+        ClassMode = 21
     }
 }

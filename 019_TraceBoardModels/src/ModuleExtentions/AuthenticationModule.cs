@@ -16,11 +16,11 @@ namespace TraceBoard.Models.ModuleExtentions
     public class AuthenticationModule : IJModule
     {
         private Dictionary<string, ModuleType> _modules = new Dictionary<string, ModuleType>(){
-                {"TimelyTestController" , ModuleType.TimelyTesting},
-                {"TimelyQuestionController" , ModuleType.TimelyQuestion},
+                {"TimelyTestController" , ModuleType.Testing},
+                {"TimelyQuestionController" , ModuleType.Question},
                 {"HomeworkController" , ModuleType.Homework},
                 {"GuidanceController" , ModuleType.Guidance},
-                {"ProbeController" , ModuleType.Probe},
+                {"ProbeController" , ModuleType.SelfProbe},
                 {"GroupProbeController" , ModuleType.GroupProbe},
                 {"ExerciseController" , ModuleType.Exercise},
                 {"ActivityController" , ModuleType.Activity},

@@ -1,6 +1,6 @@
 namespace TraceBoard.Models.Objects
 {
-    public class OfflineStudentState
+    public partial class OfflineStudentState
     {
         public string username { get; set; }
         public string userid { get; set; }

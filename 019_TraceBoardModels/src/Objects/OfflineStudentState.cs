@@ -4,7 +4,7 @@ namespace TraceBoard.Models.Objects
 {
     //离线方式下的学生信息和状态包
     [Serializable]
-    public class OfflineStudentState
+    public partial class OfflineStudentState
     {
         //学生唯一标识
         public string pstudentid { get; set; }

@@ -187,7 +187,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
 
                     }
                     //to retry execute
-                    foreach (ICachedMessage message in GetMessages(MessageStatus.Wait))
+                    foreach (ICachedMessage message in GetMessages(MessageStatus.Waiting))
                     {
                         if (_messageCountInQueue < _maxMessageQueueSize &&
                             !_queue.Contains(message))
@@ -217,7 +217,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
                         }
                     }
                     Thread.Sleep(5000);
-                    foreach (ICachedMessage message in GetMessages(MessageStatus.Failed))
+                    foreach (ICachedMessage message in GetMessages(MessageStatus.Error))
                     {
 
                         if (_messageCountInQueue < _maxMessageQueueSize && !_queue.Contains(message))
@@ -627,7 +627,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
         {
             var statusPrefix = GetMessageStatusPrefix(status);
             var dir = CachFileDir;
-            if (status == MessageStatus.Failed)
+            if (status == MessageStatus.Error)
             {
                 dir = CachFileDir;
             }
@@ -682,13 +682,13 @@ namespace TraceBoard.Models.CloudProxy.Cache
                 case MessageStatus.Blocked:
                     statusPrefix = "B-";
                     break;
-                case MessageStatus.Failed:
+                case MessageStatus.Error:
                     statusPrefix = "E-";
                     break;
-                case MessageStatus.Wait:
+                case MessageStatus.Waiting:
                     statusPrefix = "W-";
                     break;
-                case MessageStatus.Queued:
+                case MessageStatus.Processing:
                     statusPrefix = "P-";
                     break;
                 default:

@@ -1,4 +1,4 @@
-namespace FenmeNo.TraceServer
+namespace TraceBoard.TraceServer
 {
     partial class RegisterForm
     {
@@ -67,7 +67,7 @@ namespace FenmeNo.TraceServer
             // picLogo
             // 
             this.picLogo.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.picLogo.Image = global::FenmeNo.TraceServer.Properties.Resources.about;
+            this.picLogo.Image = global::TraceBoard.TraceServer.Properties.Resources.about;
             this.picLogo.Location = new System.Drawing.Point(0, 0);
             this.picLogo.Name = "picLogo";
             this.picLogo.Size = new System.Drawing.Size(147, 236);
@@ -104,7 +104,7 @@ namespace FenmeNo.TraceServer
             // 
             // pbCode
             // 
-            this.pbCode.Image = global::FenmeNo.TraceServer.Properties.Resources.qrcode;
+            this.pbCode.Image = global::TraceBoard.TraceServer.Properties.Resources.qrcode;
             this.pbCode.Location = new System.Drawing.Point(305, 24);
             this.pbCode.Name = "pbCode";
             this.pbCode.Size = new System.Drawing.Size(36, 64);

@@ -6,16 +6,16 @@ using System.Windows.Forms;
 using System.IO;
 using System.Threading.Tasks;
 using System.Net;
-using FenmeNo.Models;
-using FenmeNo.Models.License;
-using FenmeNo.Logger;
+using TraceBoard.Models;
+using TraceBoard.Models.License;
+using TRACEBoard.Logger;
 using Newtonsoft.Json;
 using System.Configuration;
-using FenmeNo.Models.NewAuthorize;
-using FenmeNo.Models.Objects;
-using FenmeNo.Internationality;
+using TraceBoard.Models.NewAuthorize;
+using TraceBoard.Models.Objects;
+using TraceBoard.Internationality;
 
-namespace FenmeNo.TraceServer
+namespace TraceBoard.TraceServer
 {
     public partial class RegisterForm : Form
     {
@@ -45,7 +45,7 @@ namespace FenmeNo.TraceServer
                     {
                         string flieName = openFile.FileName;
                         cerCode = File.ReadAllText(flieName, System.Text.Encoding.UTF8);
-                        byte[] bs = FenmeNo.Models.License.Encoder.DESDecryptByte(cerCode);
+                        byte[] bs = TraceBoard.Models.License.Encoder.DESDecryptByte(cerCode);
                         int length = BitConverter.ToInt32(bs, 0);
                         byte[] rs = new byte[length];
                         Buffer.BlockCopy(bs, 4, rs, 0, length);
@@ -89,7 +89,7 @@ namespace FenmeNo.TraceServer
         {
             try
             {
-                string url = string.Format("{0}terminalmanager/openlicense", FenmeNo.Models.Objects.ClassConfig.Instance.JavaInterfaceServer);
+                string url = string.Format("{0}terminalmanager/openlicense", TraceBoard.Models.Objects.ClassConfig.Instance.JavaInterfaceServer);
                 
                 WebClient wc = new WebClient();
                 wc.Headers.Add("Content-Type", "application/json");
@@ -131,7 +131,7 @@ namespace FenmeNo.TraceServer
                 }
                 //获取授权
                 string sLicense = retObj.data;
-                byte[] btLicense = FenmeNo.Models.License.Encoder.DESDecryptByte(sLicense);
+                byte[] btLicense = TraceBoard.Models.License.Encoder.DESDecryptByte(sLicense);
                 //保存文件
                 string fPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TraceClass");
                 string fileName = System.IO.Path.Combine(fPath, @"license.lic");
@@ -218,13 +218,13 @@ namespace FenmeNo.TraceServer
             NetworkResult result = LicenseValidater.ValidateNetwork();
             switch (result)
             {
-                case NetworkResult.None:
+                case NetworkResult.NoNetwork:
                     MessageBox.Show(ResourceCulture.Instance.GetString("tracetool_message_014"), ResourceCulture.Instance.GetString("tracetool_text_001"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     Environment.Exit(1);
                     flag = false;
                     break;
                 default:
-                    if (NetworkResult.Lan != (result & NetworkResult.Lan) && !flag1 && NetworkResult.Wireless == (result & NetworkResult.Wireless))
+                    if (NetworkResult.UseWireNetworkCard != (result & NetworkResult.UseWireNetworkCard) && !flag1 && NetworkResult.UseWireless == (result & NetworkResult.UseWireless))
                     {
                         MessageBox.Show(ResourceCulture.Instance.GetString("tracetool_message_019"), ResourceCulture.Instance.GetString("tracetool_text_001"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                         flag = false;

@@ -211,7 +211,7 @@ namespace TraceBoard.TraceServer
 
                 // Shutdown order is exam monitor preview, then the separate main window process,
                 // then the service and helper processes, and finally the message loop.
-                IPreviewPlayer preview = ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExamMonitor);
+                IPreviewPlayer preview = ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService);
                 preview.Close(false);
                 CloseUniteWindow();
                 CloseService();

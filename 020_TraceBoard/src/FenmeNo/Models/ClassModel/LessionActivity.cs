@@ -2,32 +2,32 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using FenmeNo.Core;
+using TraceBoard.Core;
 using System.IO;
 using Newtonsoft.Json;
-using FenmeNo.Models.Objects;
-using FenmeNo.Models.Class.Data;
+using TraceBoard.Models.Objects;
+using TraceBoard.Models.Class.Data;
 using System.Diagnostics;
-using FenmeNo.Internationality;
-using FenmeNo.Logger;
-using FenmeNo.Models.Data;
+using TraceBoard.Internationality;
+using TRACEBoard.Logger;
+using TraceBoard.Models.Data;
 using System.Windows.Forms;
-using FenmeNo.Models.Activities;
-using FenmeNo.Models.ClassModel.Utility.UDP.DataConvert;
-using FenmeNo.Models.ClassModel.Utility.UDP.TraceGate;
-using FenmeNo.Models.Answer;
-using FenmeNo.SvgCore;
+using TraceBoard.Models.Activities;
+using TraceBoard.Models.ClassModel.Utility.UDP.DataConvert;
+using TraceBoard.Models.ClassModel.Utility.UDP.TraceGate;
+using TraceBoard.Models.Answer;
+using TraceBoard.SvgCore;
 using ToolsLibrary;
-using FenmeNo.Models.ClassModel;
-using FenmeNo.Models.ClassModel.Utility;
+using TraceBoard.Models.ClassModel;
+using TraceBoard.Models.ClassModel.Utility;
 using System.Data.Entity;
-using FenmeNo.PPTDocumentViewEventExtends.core;
-using FenmeNo.Models.ClassModel.Data;
-using FenmeNo.Models.ClassModel.Utility.UDP.Packge;
-using FenmeNo.Models.ClassModel.Utility.BookLaunching;
-using FenmeNo.Models.Class;
+using TraceBoard.PPTDocumentViewEventExtends.core;
+using TraceBoard.Models.ClassModel.Data;
+using TraceBoard.Models.ClassModel.Utility.UDP.Packge;
+using TraceBoard.Models.ClassModel.Utility.BookLaunching;
+using TraceBoard.Models.Class;
 
-namespace FenmeNo.Models.ClassModel
+namespace TraceBoard.Models.ClassModel
 {
     public partial class LessionActivity : ILessionActivity, IHost
     {
@@ -38,7 +38,7 @@ namespace FenmeNo.Models.ClassModel
         /// <returns></returns>
         public LeaderboardData GetLeaderboardData(string rtaskid)
         {
-            FenmeNo.Logger.Logger.Instance.Debug("LessionActivity::GetLeaderboardData");
+            TRACEBoard.Logger.Logger.Instance.Debug("LessionActivity::GetLeaderboardData");
 
             LeaderboardData ld = new LeaderboardData();
             ld.psubmit = new List<submit>();
@@ -97,7 +97,7 @@ namespace FenmeNo.Models.ClassModel
                            int count = 1;
                            foreach (var r in rl)
                            {
-                               FenmeNo.Models.Objects.NewExamAnswerFormat.StudentExamintionAnswerNew sen = Common.GetNewAnswer(r.Path);
+                               TraceBoard.Models.Objects.NewExamAnswerFormat.StudentExamintionAnswerNew sen = Common.GetNewAnswer(r.Path);
                                var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.UserId);
                                if (user.UserType != 1)
                                {

@@ -4,20 +4,19 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Threading;
-using FenmeNo.Models.Enums;
-using FenmeNo.Models.Data;
-using FenmeNo.Utility;
-using FenmeNo.Models.ClassModel.Data;
+using TraceBoard.Models.Enums;
+using TraceBoard.Models.Data;
+using TraceBoard.Utility;
+using TraceBoard.Models.ClassModel.Data;
 using System.Data;
 using System.Data.Entity;
-using FenmeNo.Logger;
-using FenmeNo.Core;
-using FenmeNo.Core.Services;
-using FenmeNo.Models.Objects;
+using TRACEBoard.Logger;
+using TraceBoard.Core;
+using TraceBoard.Models.Objects;
 
-namespace FenmeNo.Models.ClassModel
+namespace TraceBoard.Models.ClassModel
 {
-    public class UsersStatusActivity : FenmeNo.Models.Activities.IUsersStatusActivity, IHost
+    public class UsersStatusActivity : TraceBoard.Models.Activities.IUsersStatusActivity, IHost
     {
         private static readonly object _syncLock = new object();
         private ManualResetEvent _userStatusMonitorLock = new ManualResetEvent(false);
@@ -94,7 +93,7 @@ namespace FenmeNo.Models.ClassModel
         /// </summary>
         public void SendPingToPad(long connectionId)
         { 
-                if (Global.Instance.Current.LessionStatus == (int)LessionStatusType.Started)
+                if (Global.Instance.Current.LessionStatus == (int)LessionStatusType.InProcessing)
                 {
                     Logger.Instance.Debug("UsersStatusActivity::SendPingToPad(connectionId={0})", connectionId);
                     JApplication.Current.JServer.SendTo(connectionId, (int)MessageType.SC_PING_TOCLIENT, null);
@@ -159,14 +158,14 @@ namespace FenmeNo.Models.ClassModel
         private void SendCutScreen(User student, int rscreenindex)
         {
             if (string.IsNullOrEmpty(student.Sid))
-                throw new FenmeNo.Models.Exceptions.InvalidInputParameterException(string.Format(Internationality.ResourceCulture.Instance.GetString("controller_lession_message_007"), student.UserName));
+                throw new TraceBoard.Models.Exceptions.InvalidInputParameterException(string.Format(Internationality.ResourceCulture.Instance.GetString("controller_lession_message_007"), student.UserName));
             if (ClassConfig.Instance.ScreenStudentDatas.HasScreenData(rscreenindex))
             {
                 ClassConfig.Instance.ScreenStudentDatas.RemoveScreenData(rscreenindex);
             }
             
             ClassConfig.Instance.ScreenStudentDatas.Add(new ClassConfig.ScreenStudent { ScreenIndex = rscreenindex, StudentId = student.UserId });
-            ClassroomFacade.Instance.Preview.GetPage(Activities.PreviewType.StudentDesktop, rscreenindex, true).Open(student);
+            ClassroomFacade.Instance.Preview.GetPage(Activities.PreviewType.ScreenView, rscreenindex, true).Open(student);
             JApplication.Current.JServer.SendTo(student.ConnectionId, (int)MessageType.SC_STU_CUTSCREEN, new
             {
                 stuid = student.UserId
@@ -279,6 +278,6 @@ namespace FenmeNo.Models.ClassModel
         }
 
 
-        public FenmeNo.Core.Services.IServiceHost Host { get; set; }
+        public IServiceHost Host { get; set; }
     }
 }

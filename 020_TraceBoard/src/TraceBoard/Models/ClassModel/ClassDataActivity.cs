@@ -73,7 +73,7 @@ namespace TraceBoard.Models.ClassModel
                     g.Current = lession;
                     g.Current.LessionStatus = (int)ClassStatus.Start;
                 }
-                Global.Instance.Initialize(ClassMode.Formal, true);
+                Global.Instance.Initialize(ClassMode.Offline, true);
             }
         }
 
@@ -84,7 +84,7 @@ namespace TraceBoard.Models.ClassModel
             using (DataContext db = new DataContext())
             {
                 string ip = ClassConfig.Instance.ServerAddress;
-                var mode = ClassMode.Formal;
+                var mode = ClassMode.Offline;
                 var lession = db.Lessions.FirstOrDefault(l=>l.ServerAddress==ip);
                 if (lession != null)
                 {
@@ -105,7 +105,7 @@ namespace TraceBoard.Models.ClassModel
 
                     if (lession.LessionStatus == (int)ClassStatus.Start)
                     {
-                       ClassroomFacade.Instance.Preview.GetPage(PreviewType.Meeting).Open();
+                       ClassroomFacade.Instance.Preview.GetPage(PreviewType.AssistantPage).Open();
                         ClassConfig.Instance.ClassInProcessing = true;
                         JApplication.Current.ClassInProcessing = ClassConfig.Instance.ClassInProcessing;
                     }
@@ -140,7 +140,7 @@ namespace TraceBoard.Models.ClassModel
             bool result = HasLessonData;
             if (result)
             {
-                return !ClassroomFacade.Instance.Preview.PageExists(PreviewType.Course);
+                return !ClassroomFacade.Instance.Preview.PageExists(PreviewType.WelneZo);
             }
 
             return result;

@@ -68,7 +68,7 @@ namespace TraceBoard.Models.ClassModel
             var fileType = (ClassFileType)Enum.Parse(typeof(ClassFileType), element.Attribute("type").Value);
             switch (fileType)
             {
-                case ClassFileType.Student:
+                case ClassFileType.Students:
                     return new StudentsClassFileData(classroomInstance, element, workDir);
                 case ClassFileType.Group:
                     return new GroupClassFileData(classroomInstance, element, workDir);

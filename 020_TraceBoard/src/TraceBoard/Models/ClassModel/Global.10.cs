@@ -65,7 +65,7 @@ namespace TraceBoard.Models.ClassModel
                 }
 
                 Models.Data.Package pkg = null;
-                if (homeworkType == Enums.HomeworkType.GuidanceOut)
+                if (homeworkType == Enums.HomeworkType.Guidance)
                 {
                     pkg = db.Packages.Where(p => p.PackageType == "preguidance").First();
                     if (pkg.Status == "NotExists")
@@ -74,7 +74,7 @@ namespace TraceBoard.Models.ClassModel
                     }
                 }
 
-                if (homeworkType == Enums.HomeworkType.HomeworkOut)
+                if (homeworkType == Enums.HomeworkType.Lession)
                 {
                     pkg = db.Packages.Where(p => p.PackageType == "prehomework").First();
                     if (pkg.Status == "NotExists")

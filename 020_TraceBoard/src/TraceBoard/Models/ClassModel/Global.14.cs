@@ -102,9 +102,9 @@ namespace TraceBoard.Models.ClassModel
             DataContext.SwitchToNewClassModel();
             // 上课前检查
             // 新建的班课状态非 NewBuilded 或 Finished
-            if (welneZoInfo.Mode == BeginClassMode.Start &&
-                _global.Current.LessionStatus != (int)LessionStatusType.NewBuilded &&
-                _global.Current.LessionStatus != (int)LessionStatusType.Finished)
+            if (welneZoInfo.Mode == BeginClassMode.CreateNew &&
+                _global.Current.LessionStatus != (int)LessionStatusType.NotStarted &&
+                _global.Current.LessionStatus != (int)LessionStatusType.Completed)
             {
                 throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_038"));
             }
@@ -118,23 +118,23 @@ namespace TraceBoard.Models.ClassModel
 
                 if (welneZoInfo.LessionId != _global.Current.LessionId ||
                     welneZoInfo.LessionId == _global.Current.LessionId &&
-                    (_global.Current.LessionStatus == (int)LessionStatusType.NewBuilded || _global.Current.LessionStatus == (int)LessionStatusType.Finished))
+                    (_global.Current.LessionStatus == (int)LessionStatusType.NotStarted || _global.Current.LessionStatus == (int)LessionStatusType.Completed))
                 {
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_057"));
                 }
             }
 
-            if (welneZoInfo.Mode == BeginClassMode.ReviewClass)
+            if (welneZoInfo.Mode == BeginClassMode.Restart)
             {
-                if (welneZoInfo.LessionId == _global.Current.LessionId && _global.Current.LessionStatus == (int)LessionStatusType.Finished)
+                if (welneZoInfo.LessionId == _global.Current.LessionId && _global.Current.LessionStatus == (int)LessionStatusType.Completed)
                 {
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_058"));
                 }
             }
 
             // 进入班课时，关闭客户机的触控功能
-            if (welneZoInfo.Mode == BeginClassMode.ReviewClass || welneZoInfo.LessionId != _global.Current.LessionId &&
-                (_global.Current.LessionStatus != (int)LessionStatusType.NewBuilded || _global.Current.LessionStatus != (int)LessionStatusType.Finished))
+            if (welneZoInfo.Mode == BeginClassMode.Restart || welneZoInfo.LessionId != _global.Current.LessionId &&
+                (_global.Current.LessionStatus != (int)LessionStatusType.NotStarted || _global.Current.LessionStatus != (int)LessionStatusType.Completed))
             {
                 //让客户机退出桌面应用
                 JApplication.Current.JServer.SendTo((source, clientIp) =>
@@ -147,8 +147,8 @@ namespace TraceBoard.Models.ClassModel
 
             switch (welneZoInfo.Mode)
             {
-                case BeginClassMode.Start:      //创建新课堂
-                case BeginClassMode.ReviewClass:
+                case BeginClassMode.CreateNew:      //创建新课堂
+                case BeginClassMode.Restart:
 
                     Common.ClearHistoryData(Config.ClassDir);   //删除课堂记录文件目录中的课堂记录文件包，这些文件包是学生客户端的课堂记录文件包                                        
                     ClassroomFacade.Instance.ClassData.ClearData();       // 重置推送备课内容的标记
@@ -161,7 +161,7 @@ namespace TraceBoard.Models.ClassModel
                     ClassConfig.Instance.ClassInProcessing = true;
                     JApplication.Current.ClassInProcessing = ClassConfig.Instance.ClassInProcessing;
 
-                    if (welneZoInfo.Online == ClassMode.NetClass || welneZoInfo.Online == ClassMode.SchoolClass)
+                    if (welneZoInfo.Online == ClassMode.Online || welneZoInfo.Online == ClassMode.OffOnline)
                     {
                         JApplication.Current.ServerName = Current.GradeName + "年级" + Current.ClassName + Current.CourseName;
                         JApplication.Current.IiNum = Current.IiNum;
@@ -183,7 +183,7 @@ namespace TraceBoard.Models.ClassModel
                     }
                     JApplication.Current.PCode = Current.Code;
                     //云端授课时，更新课程状态
-                    if (welneZoInfo.Online == ClassMode.NetClass)
+                    if (welneZoInfo.Online == ClassMode.Online)
                     {
                         Task.Factory.StartNew(() =>
                         {
@@ -193,7 +193,7 @@ namespace TraceBoard.Models.ClassModel
                                 ClassroomFacade.Instance.Cloud.SetLessionStatus(
                                 _cloudSid,//sid
                                 welneZoInfo.LessionId,//LessionId
-                                LessionStatusType.Running,//状态
+                                LessionStatusType.InProcessing,//状态
                                 "", "",//classId,className
                                 -1,//classroomId
                                 -1,-1,//上课时间
@@ -206,7 +206,7 @@ namespace TraceBoard.Models.ClassModel
                             }
                         });
                     }
-                    else if (welneZoInfo.Online == ClassMode.SchoolClass)
+                    else if (welneZoInfo.Online == ClassMode.OffOnline)
                     {
                         _cloudSid = JApplication.Current.CloudSid;
                         ClassroomFacade.Instance.Cloud.MessagePoolInit();
@@ -216,7 +216,7 @@ namespace TraceBoard.Models.ClassModel
                     JApplication.Current.JServer.SendTo((source, clientIp) =>
                     {
                         return !IPAddress.IsLoopback(clientIp);
-                    }, (int)SocketCommand.IsOnlineClass, new { isOnline = (_online == ClassMode.None ? false : true) });
+                    }, (int)SocketCommand.IsOnlineClass, new { isOnline = (_online == ClassMode.Offline ? false : true) });
 
                     //设置当前班课状态值
                     SetCurrentLessionStatusValue(LessonStatusValues.LessonStatus, _online);
@@ -241,16 +241,16 @@ namespace TraceBoard.Models.ClassModel
             Logger.Instance.Debug("Global::WelneZoBeginClass(connectionId={0})", connectionId);
             // 上课前检查
             // 新建的班课状态非 NewBuilded 或 Finished
-            if (welneZoInfo.Mode == BeginClassMode.Start &&
-                _global.Current.LessionStatus != (int)LessionStatusType.NewBuilded &&
-                _global.Current.LessionStatus != (int)LessionStatusType.Finished)
+            if (welneZoInfo.Mode == BeginClassMode.CreateNew &&
+                _global.Current.LessionStatus != (int)LessionStatusType.NotStarted &&
+                _global.Current.LessionStatus != (int)LessionStatusType.Completed)
             {
                 throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_038"));
             }
 
             // 进入班课时，关闭客户机的触控功能
-            if (welneZoInfo.Mode == BeginClassMode.ReviewClass || welneZoInfo.LessionId != _global.Current.LessionId &&
-                (_global.Current.LessionStatus != (int)LessionStatusType.NewBuilded || _global.Current.LessionStatus != (int)LessionStatusType.Finished))
+            if (welneZoInfo.Mode == BeginClassMode.Restart || welneZoInfo.LessionId != _global.Current.LessionId &&
+                (_global.Current.LessionStatus != (int)LessionStatusType.NotStarted || _global.Current.LessionStatus != (int)LessionStatusType.Completed))
             {
                 //让客户机退出桌面应用
                 JApplication.Current.JServer.SendTo((source, clientIp) =>
@@ -261,8 +261,8 @@ namespace TraceBoard.Models.ClassModel
             ClassroomFacade.Instance.Preview.ReloadScreens(); //获取多屏幕支持 进行初始化
             switch (welneZoInfo.Mode)
             {
-                case BeginClassMode.Start:      //创建新课堂
-                case BeginClassMode.ReviewClass:
+                case BeginClassMode.CreateNew:      //创建新课堂
+                case BeginClassMode.Restart:
 
                     Common.ClearHistoryData(Config.ClassDir);   //删除课堂记录文件目录中的课堂记录文件包，这些文件包是学生客户端的课堂记录文件包                                        
                     ClassroomFacade.Instance.ClassData.ClearData();       // 重置推送备课内容的标记
@@ -272,7 +272,7 @@ namespace TraceBoard.Models.ClassModel
 
                     StartNewPPTClass(rsid, connectionId, ip, welneZoInfo);    //创建新的班课数据
 
-                    if (welneZoInfo.Online == ClassMode.NetClass || welneZoInfo.Online == ClassMode.SchoolClass)
+                    if (welneZoInfo.Online == ClassMode.Online || welneZoInfo.Online == ClassMode.OffOnline)
                     {
                         JApplication.Current.ServerName = Current.GradeName + "年级" + Current.ClassName + Current.CourseName;
                         JApplication.Current.IiNum = Current.IiNum;
@@ -299,7 +299,7 @@ namespace TraceBoard.Models.ClassModel
                     JApplication.Current.JServer.SendTo((source, clientIp) =>
                     {
                         return !IPAddress.IsLoopback(clientIp);
-                    }, (int)SocketCommand.IsOnlineClass, new { isOnline = (_online == ClassMode.None ? false : true) });
+                    }, (int)SocketCommand.IsOnlineClass, new { isOnline = (_online == ClassMode.Offline ? false : true) });
 
                     //设置当前班课状态值
                     SetCurrentLessionStatusValue(LessonStatusValues.LessonStatus, _online);
@@ -377,10 +377,10 @@ namespace TraceBoard.Models.ClassModel
                 _global.Current.MainHandle = (int)welneZoInfo.BookHandle; //记录课堂记录句柄
                 IPreviewPage previewPage = null;
                 ClassConfig.Instance.IsPptClass = true;
-                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPT, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
+                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
                 previewPage.Open(welneZoInfo.WorkingDir, welneZoInfo.BookHandle);     //执行班课
                 System.Threading.Thread.Sleep(3000);
-                _global.Current.LessionStatus = (int)LessionStatusType.Running;
+                _global.Current.LessionStatus = (int)LessionStatusType.InProcessing;
                 _global.Current.StartTime = DateTime.Now.Ticks;
                 _global.Current.PrimaryScreenIndex = Common.GetDefaultPrimaryScreenIndex();
                 context.SaveChanges();
@@ -445,11 +445,11 @@ namespace TraceBoard.Models.ClassModel
                 ClassConfig.Instance.IsPptClass = true;
                 if (ClassConfig.Instance.PPTEnvironmentStatus < 50)
                 {
-                    previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPT, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
+                    previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
                 }
                 else
                 {
-                    previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.FlashPPT, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
+                    previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTErrorPage, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
                 }
             }
             // 调用回顾课程
@@ -474,11 +474,11 @@ namespace TraceBoard.Models.ClassModel
         {
             switch (_global.ClassModeType)
             {
-                case BeginClassMode.Start:
+                case BeginClassMode.CreateNew:
                 case BeginClassMode.Resume:
-                case BeginClassMode.ReviewClass:
+                case BeginClassMode.Restart:
                     return OfflineTeacherLogOnToNewClass(connectionId, ip, sid);
-                case BeginClassMode.ReviewRecord:
+                case BeginClassMode.Review:
                     return OfflineTeacherLogOnToReviewClass(connectionId, ip, sid);
             }
             throw new ClassModelException("上课模式错误！");

@@ -30,7 +30,7 @@ namespace TraceBoard.Models.ClassModel
             {
                 if (Current == null)
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_039"));
-                if (IsOnline == ClassMode.Online || IsOnline == ClassMode.OnlineWithOffline)
+                if (IsOnline == ClassMode.Online || IsOnline == ClassMode.OffOnline)
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_056"));
                 UserInfo userInfo = OfflineUtil.Instance.TeacherLogOn(connectionId, ip, sid);
                 TeacherAddress = ip;
@@ -56,7 +56,7 @@ namespace TraceBoard.Models.ClassModel
 
                 repinfo.pserviceurl = new List<LessionServiceInfo>();
                 repinfo.pserviceurl.Add(new LessionServiceInfo() { serviceid = 1, url = Config.StatisticsLocalUrl });
-                repinfo.pservice = (long)LicenseData.Instance.GetData(LicenseDataType.RosterServiceMode);
+                repinfo.pservice = (long)LicenseData.Instance.GetData(LicenseDataType.Service);
                 repinfo.pscreens = Common.GetScreens();
                 repinfo.pprimaryscreenindex = _global.Current.PrimaryScreenIndex;
 
@@ -133,7 +133,7 @@ namespace TraceBoard.Models.ClassModel
 
                 repinfo.pserviceurl = new List<LessionServiceInfo>();
                 repinfo.pserviceurl.Add(new LessionServiceInfo() { serviceid = 1, url = Config.StatisticsLocalUrl });
-                repinfo.pservice = (long)LicenseData.Instance.GetData(LicenseDataType.RosterServiceMode);
+                repinfo.pservice = (long)LicenseData.Instance.GetData(LicenseDataType.Service);
                 repinfo.pscreens = Common.GetScreens();
                 repinfo.pclasswebsites = _global.ClassWebsites;
                 repinfo.pprimaryscreenindex = _global.Current.PrimaryScreenIndex;
@@ -249,7 +249,7 @@ namespace TraceBoard.Models.ClassModel
 
                 repinfo.pserviceurl = new List<LessionServiceInfo>();
                 repinfo.pserviceurl.Add(new LessionServiceInfo() { serviceid = 1, url = Config.StatisticsLocalUrl });
-                repinfo.pservice = (long)LicenseData.Instance.GetData(LicenseDataType.RosterServiceMode);
+                repinfo.pservice = (long)LicenseData.Instance.GetData(LicenseDataType.Service);
                 repinfo.pscreens = Common.GetScreens();
                 repinfo.pclasswebsites = Global.Instance.ClassWebsites;
                 repinfo.pprimaryscreenindex = _global.Current.PrimaryScreenIndex;

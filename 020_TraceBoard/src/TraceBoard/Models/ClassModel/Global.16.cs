@@ -248,7 +248,7 @@ namespace TraceBoard.Models.ClassModel
                         || this.Current.LessionStatus == (int)LessionStatus.Prepare
                         || this.Current.LessionStatus == (int)LessionStatus.Pause)
                     {
-                        status.pstatus = ResumeErrorCode.Respuse_Practicing;
+                        status.pstatus = ResumeErrorCode.NotStart;
                         status.pmessage = Internationality.ResourceCulture.Instance.GetString("classmodel_message_039");
                         return status;
                     }
@@ -256,7 +256,7 @@ namespace TraceBoard.Models.ClassModel
                     User user = dc.Users.Find(ruserid);
                     if (user == null)
                     {
-                        status.pstatus = ResumeErrorCode.Resume_Student_Not_Exist;
+                        status.pstatus = ResumeErrorCode.UserError;
                         status.pmessage = Internationality.ResourceCulture.Instance.GetString("common_message_008");
                     }
                     else
@@ -272,7 +272,7 @@ namespace TraceBoard.Models.ClassModel
                         {
                             TeacherAddress = ip;
                         }
-                        status.pstatus = ResumeErrorCode.Resume_Success;
+                        status.pstatus = ResumeErrorCode.Success;
                     }
                     if (user != null && ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.UserId == user.UserId).Count() > 0)
                     {

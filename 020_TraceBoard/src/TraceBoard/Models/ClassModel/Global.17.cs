@@ -290,7 +290,7 @@ namespace TraceBoard.Models.ClassModel
                 {
                     ClassConfig.Instance.IsPptClass = false;
 
-                    page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.TBK, -1, true);
+                    page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.WelneZo, -1, true);
                 }
                 else
                 {
@@ -299,11 +299,11 @@ namespace TraceBoard.Models.ClassModel
                     //优化启动速度
                     if (ClassConfig.Instance.PPTEnvironmentStatus < 50)
                     {
-                        page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPT, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
+                        page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
                     }
                     else
                     {
-                        page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPT, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
+                        page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex, true);
                     }
                 }
 
@@ -423,11 +423,11 @@ namespace TraceBoard.Models.ClassModel
             Enums.CloudResourceType2 cloudResourceType = (Enums.CloudResourceType2)(-1);
             if (packgeType == "examination")
             {
-                cloudResourceType = CloudResourceType2.TestingCompose;
+                cloudResourceType = CloudResourceType2.Examination;
             }
             else if (packgeType == "activity")
             {
-                cloudResourceType = CloudResourceType2.PushIcon;
+                cloudResourceType = CloudResourceType2.Activity;
             }
             else if (packgeType == "selfprobe" || packgeType == "groupprobe")
             {

@@ -138,7 +138,7 @@ namespace TraceBoard.Models.ClassModel
         {
             Thread.Sleep(500);
             //向云平台发送下课消息
-            ClassroomFacade.Instance.Cloud.SetLessionStatus(_cloudSid, Current.LessionId, LessionStatusType.End, Current.CourseName, Current.PointName, Current.StartTime, Current.EndTime, _currentLessionOnlineUserCount, Current.Code);
+            ClassroomFacade.Instance.Cloud.SetLessionStatus(_cloudSid, Current.LessionId, LessionStatusType.Completed, Current.CourseName, Current.PointName, Current.StartTime, Current.EndTime, _currentLessionOnlineUserCount, Current.Code);
             Logger.Instance.Error("下课中::发送下课状态结束");
         }
 

@@ -304,7 +304,7 @@ namespace TraceBoard.Models.ClassModel
             {
                 if (this.Current.LessionStatus == (int)LessionStatusType.Pause)
                 {
-                    return LessionStatusType.Close;
+                    return LessionStatusType.Aborted;
                 }
                 else
                 {
@@ -315,18 +315,18 @@ namespace TraceBoard.Models.ClassModel
             {
                 if (this.Current.LessionId != null && this.Current.LessionId != lessonId)  // 改变已经进入过的课，规避工作目录数据库被修改
                 {
-                    if (this.Current.LessionStatus == (int)LessionStatusType.Pause || this.Current.LessionStatus == (int)LessionStatusType.Close)
+                    if (this.Current.LessionStatus == (int)LessionStatusType.Pause || this.Current.LessionStatus == (int)LessionStatusType.Aborted)
                     {
-                        return LessionStatusType.Close;
+                        return LessionStatusType.Aborted;
                     }
                     else
                     {
-                        return LessionStatusType.ChangeBefore;
+                        return LessionStatusType.ErrorLessionid;
                     }
                 }
                 else
                 {
-                    return LessionStatusType.Close;
+                    return LessionStatusType.Aborted;
                 }
             }
         }
@@ -451,47 +451,47 @@ namespace TraceBoard.Models.ClassModel
                 T result = default(T);
                 switch (statusValueType)
                 {
-                    case LessonStatusValues.Id:
+                    case LessonStatusValues.LessonId:
                         result = (T)Convert.ChangeType(_global.Current.LessionId, typeof(T));
                         break;
-                    case LessonStatusValues.LessionStatus:
+                    case LessonStatusValues.LessonStatus:
                         result = (T)Convert.ChangeType(_global.Current.LessionStatus, typeof(T));
                         break;
-                    case LessonStatusValues.IsCoursewareActive:
+                    case LessonStatusValues.CoursewareActiveStatus:
                         result = (T)Convert.ChangeType(_global.Current.IsCoursewareActive, typeof(T));
                         break;
-                    case LessonStatusValues.IsBroardcast:
+                    case LessonStatusValues.BroardcastStatus:
                         result = (T)Convert.ChangeType(_global.Current.IsBroardcast, typeof(T));
                         break;
-                    case LessonStatusValues.CurrentProbeId:
+                    case LessonStatusValues.SelfProbeId:
                     case LessonStatusValues.CurrentHomeworkId:
                         result = (T)Convert.ChangeType(_global.Current.CurrentProbeId, typeof(T));
                         break;
-                    case LessonStatusValues.CurrentActivityId:
+                    case LessonStatusValues.ActivityId:
                         result = (T)Convert.ChangeType(_global.Current.CurrentActivityId, typeof(T));
                         break;
-                    case LessonStatusValues.CurrentTimelyTestingId:
+                    case LessonStatusValues.TimelyTestingId:
                         result = (T)Convert.ChangeType(_global.Current.CurrentTimelyTestingId, typeof(T));
                         break;
-                    case LessonStatusValues.CurrentExaminationId:
+                    case LessonStatusValues.ExaminationId:
                         result = (T)Convert.ChangeType(_global.Current.CurrentExaminationId, typeof(T));
                         break;
-                    case LessonStatusValues.CurrentTimelyQuestionStudentId:
+                    case LessonStatusValues.TimelyQuestionStudentId:
                         result = (T)Convert.ChangeType(_global.Current.CurrentTimelyQuestionStudentId, typeof(T));
                         break;
-                    case LessonStatusValues.CurrentExcerciseId:
+                    case LessonStatusValues.ExerciseId:
                         result = (T)Convert.ChangeType(_global.Current.CurrentExcerciseId, typeof(T));
                         break;
                     case LessonStatusValues.MainHandle:
                         result = (T)Convert.ChangeType(_global.Current.MainHandle, typeof(T));
                         break;
-                    case LessonStatusValues.CurrentPageNumber:
+                    case LessonStatusValues.PageNumber:
                         result = (T)Convert.ChangeType(_global.Current.CurrentPageNumber, typeof(T));
                         break;
                     case LessonStatusValues.WatcherCount:
                         result = (T)Convert.ChangeType(_global.Current.WatcherCount, typeof(T));
                         break;
-                    case LessonStatusValues.PrimaryScreenNumber:
+                    case LessonStatusValues.PrimaryScreenIndex:
                         result = (T)Convert.ChangeType(_global.Current.PrimaryScreenIndex, typeof(T));
                         break;
                     default:
@@ -527,7 +527,7 @@ namespace TraceBoard.Models.ClassModel
 
                 LessionStatusType oldstate = (LessionStatusType)_global.Current.LessionStatus;
                 //如果原来是已下课，则不再更新状态
-                if (oldstate == LessionStatusType.Close || oldstate == LessionStatusType.Pause)
+                if (oldstate == LessionStatusType.Aborted || oldstate == LessionStatusType.Pause)
                 {
                     //因为现在进入课程处于上课缺省的状态，而不是初始化状态
                     return true;
@@ -539,44 +539,44 @@ namespace TraceBoard.Models.ClassModel
                     {
                         switch (statusValueType)
                         {
-                            case LessonStatusValues.LessionStatus:
+                            case LessonStatusValues.LessonStatus:
                                 LessionStatusType newstate = (LessionStatusType)(int)Convert.ChangeType(val, typeof(int));
-                                if (newstate == LessionStatusType.Lession)
+                                if (newstate == LessionStatusType.InProcessing)
                                 {
-                                    if (Global._global.Current.LessionStatus == (int)LessionStatusType.Pause || Global._global.Current.LessionStatus == (int)LessionStatusType.Close)
+                                    if (Global._global.Current.LessionStatus == (int)LessionStatusType.Pause || Global._global.Current.LessionStatus == (int)LessionStatusType.Aborted)
                                         return true;
                                 }
                                 Global._global.Current.LessionStatus = (int)Convert.ChangeType(val, typeof(int));
                                 break;
-                            case LessonStatusValues.IsCoursewareActive:
+                            case LessonStatusValues.CoursewareActiveStatus:
                                 Global._global.Current.IsCoursewareActive = (bool)Convert.ChangeType(val, typeof(bool));
                                 break;
-                            case LessonStatusValues.IsBroardcast:
+                            case LessonStatusValues.BroardcastStatus:
                                 Global._global.Current.IsBroardcast = (bool)Convert.ChangeType(val, typeof(bool));
                                 break;
                             case LessonStatusValues.CurrentHomeworkId:
-                            case LessonStatusValues.CurrentProbeId:
+                            case LessonStatusValues.SelfProbeId:
                                 Global._global.Current.CurrentProbeId = (string)Convert.ChangeType(val, typeof(string));
                                 break;
-                            case LessonStatusValues.CurrentActivityId:
+                            case LessonStatusValues.ActivityId:
                                 Global._global.Current.CurrentActivityId = (string)Convert.ChangeType(val, typeof(string));
                                 break;
-                            case LessonStatusValues.CurrentTimelyTestingId:
+                            case LessonStatusValues.TimelyTestingId:
                                 Global._global.Current.CurrentTimelyTestingId = (string)Convert.ChangeType(val, typeof(string));
                                 break;
-                            case LessonStatusValues.CurrentExaminationId:
+                            case LessonStatusValues.ExaminationId:
                                 Global._global.Current.CurrentExaminationId = (string)Convert.ChangeType(val, typeof(string));
                                 break;
-                            case LessonStatusValues.CurrentTimelyQuestionStudentId:
+                            case LessonStatusValues.TimelyQuestionStudentId:
                                 Global._global.Current.CurrentTimelyQuestionStudentId = (string)Convert.ChangeType(val, typeof(string));
                                 break;
-                            case LessonStatusValues.CurrentExcerciseId:
+                            case LessonStatusValues.ExerciseId:
                                 Global._global.Current.CurrentExcerciseId = (string)Convert.ChangeType(val, typeof(string));
                                 break;
                             case LessonStatusValues.MainHandle:
                                 Global._global.Current.MainHandle = (int)Convert.ChangeType(val, typeof(int));
                                 break;
-                            case LessonStatusValues.CurrentPageNumber:
+                            case LessonStatusValues.PageNumber:
                                 Global._global.Current.CurrentPageNumber = (int)Convert.ChangeType(val, typeof(int));
                                 break;
                             case LessonStatusValues.WatcherCount:
@@ -586,7 +586,7 @@ namespace TraceBoard.Models.ClassModel
                             case LessonStatusValues.ClassMode:
                                 Global._global.Current.ClassMode = (int)Convert.ChangeType(val, typeof(int));
                                 break;
-                            case LessonStatusValues.PrimaryScreenNumber:
+                            case LessonStatusValues.PrimaryScreenIndex:
                                 Global._global.Current.PrimaryScreenIndex = (int)Convert.ChangeType(val, typeof(int));
                                 break;
                             default:

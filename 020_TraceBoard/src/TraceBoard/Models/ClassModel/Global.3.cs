@@ -35,9 +35,9 @@ namespace TraceBoard.Models.ClassModel
                 case BeginClassMode.Online:
                 case BeginClassMode.OnlineResource:
                 case BeginClassMode.RECORDPLAYBACK:
-                    FunctionType beginClassMode = (FunctionType)LicenseData.Instance.GetData(LicenseDataType.BeginClassMode);
+                    FunctionType beginClassMode = (FunctionType)LicenseData.Instance.GetData(LicenseDataType.Func);
                     DataContext.SwitchToNewClassModel();
-                    if (IsOnline == ClassMode.Online|| IsOnline == ClassMode.OnlineResource)
+                    if (IsOnline == ClassMode.Online|| IsOnline == ClassMode.OffOnline)
                     {
                         #region 上传课件中学生分数数据记录
 
@@ -150,7 +150,7 @@ namespace TraceBoard.Models.ClassModel
                                 Task.Factory.StartNew(() =>
                                 {
                                     System.Threading.Thread.Sleep(500);
-                                    ClassroomFacade.Instance.Cloud.SetLessionStatus(this._cloudSid, this.Current.LessionId, LessionStatusType.Complete,
+                                    ClassroomFacade.Instance.Cloud.SetLessionStatus(this._cloudSid, this.Current.LessionId, LessionStatusType.Completed,
                                                 Current.CourseName, Current.PointName, Current.StartTime,
                                                 Current.EndTime, this._currentLessionOnlineUserCount, this.Current.Code);
                                     Logger.Instance.Error("下课中::发送下课状态结束");
@@ -160,7 +160,7 @@ namespace TraceBoard.Models.ClassModel
                         #endregion
                     }
                     this.WriteEndClassData();
-                    if (IsOnline == ClassMode.OnlineResource || IsOnline == ClassMode.Online)
+                    if (IsOnline == ClassMode.OffOnline || IsOnline == ClassMode.Online)
                     {
                         ClassConfig.Instance.IsOffOnlineExport = true;
                     }
@@ -202,7 +202,7 @@ namespace TraceBoard.Models.ClassModel
                 this._global.ClassWebsites.Clear();
             }
             SetCurrentLessionStatusValue(LessonStatusValues.Browse, 3);
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Primary, -1, true).Close(false);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.AssistantPage, -1, true).Close(false);
         }
     }
 }

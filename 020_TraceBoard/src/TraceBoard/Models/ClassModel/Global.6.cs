@@ -325,13 +325,13 @@ namespace TraceBoard.Models.ClassModel
                     {
                         switch (timelyTestQuestionType)
                         {
-                            case Enums.QuestionAnswerType.Racing:
+                            case Enums.QuestionAnswerType.HandUp:
                                 student.HandUpNumber += 1;
                                 break;
-                            case Enums.QuestionAnswerType.Appoint:
+                            case Enums.QuestionAnswerType.PointOut:
                                 student.TeacherPointOutNumber += 1;
                                 break;
-                            case Enums.QuestionAnswerType.Puzzler:
+                            case Enums.QuestionAnswerType.PreemptiveAnswer:
                                 student.QuickAnswerNumber += 1;
                                 break;
                             case Enums.QuestionAnswerType.Random:

@@ -79,10 +79,10 @@ namespace TraceBoard.Models.ClassModel
             string packageType = string.Empty;
             switch (probeType)
             {
-                case TraceBoard.Models.Enums.ProbeType.GroupProbe:
+                case TraceBoard.Models.Enums.ProbeType.Common:
                     packageType = "groupprobe";
                     break;
-                case TraceBoard.Models.Enums.ProbeType.SelfProbe:
+                case TraceBoard.Models.Enums.ProbeType.Self:
                     packageType = "selfprobe";
                     break;
                 default:

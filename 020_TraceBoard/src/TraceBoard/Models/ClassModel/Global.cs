@@ -382,7 +382,7 @@ namespace TraceBoard.Models.ClassModel
 
             _online = online;
 
-            if (online == ClassMode.Online1 || online == ClassMode.Online2)
+            if (online == ClassMode.Online || online == ClassMode.OffOnline)
             {
                 classroomInstance = OnlineUtil.Instance;
             }

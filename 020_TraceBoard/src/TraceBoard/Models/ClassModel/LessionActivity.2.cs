@@ -39,7 +39,7 @@ namespace TraceBoard.Models.ClassModel
             TRACEBoard.Logger.Logger.Instance.Error("表扬排行开始开始");
             List<PriseRankListData> list = new List<PriseRankListData>();
             TRACEBoard.Logger.Logger.Instance.Error("表扬学生个数:" + list.Count);
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.PraiseRankDlg, -1, true).Open();
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.PriseRankList, -1, true).Open();
             TRACEBoard.Logger.Logger.Instance.Error("表扬排行结束结束");
         }
 
@@ -52,7 +52,7 @@ namespace TraceBoard.Models.ClassModel
         {
             Dictionary<string, int> priseList = new Dictionary<string, int>();
             priseList = Global.Instance.GetGroupPriseRankListData();
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.GroupPriseRankDlg, -1, true).Open(priseList);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.GroupPriseRankList, -1, true).Open(priseList);
         }
 
         public List<GroupPriseRankListData> GetGroupPriseRankListData()
@@ -111,7 +111,7 @@ namespace TraceBoard.Models.ClassModel
                         filePics.Add(contentPath);
                     }
 
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PreviewPaper, -1, true).Open(filePics.ToArray(), package.PackageName);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.TaskToBoard, -1, true).Open(filePics.ToArray(), package.PackageName);
                 }
                 else if (packageType == "selfprobe")
                 {
@@ -127,7 +127,7 @@ namespace TraceBoard.Models.ClassModel
                         allFiles.Add(res.Path);
                     }
                     
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PreviewPaper, -1, true).Open(allFiles.ToArray(), package.PackageName);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.TaskToBoard, -1, true).Open(allFiles.ToArray(), package.PackageName);
                 }
                 else if (packageType == "examination")
                 {
@@ -146,7 +146,7 @@ namespace TraceBoard.Models.ClassModel
                     string toFile = Path.Combine(_tempPath, Guid.NewGuid().ToString("N") + ".html");
                     File.WriteAllText(toFile, filehtml);
                     examFilePath.Add(toFile);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PreviewPaper, -1, true).Open(examFilePath.ToArray(), package.PackageName);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.TaskToBoard, -1, true).Open(examFilePath.ToArray(), package.PackageName);
                 }
             }
         }

@@ -44,7 +44,7 @@ namespace TraceBoard.Models.ClassModel
 
             if (rids.Length <= 0)
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.PhotoUploadRecord).Close(true);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView).Close(true);
                 ClassroomFacade.Instance.Preview.ReturnCourseware();
             }
 
@@ -67,12 +67,12 @@ namespace TraceBoard.Models.ClassModel
                 prrStudents = prrStudents.Where(r => r.Type == 1).ToList();
                 if (prrStudents.Count <= 0) return;
 
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.PhotoPolymerize).AppendPreviewBox(type, prrStudents, isclear);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView).AppendPreviewBox(type, prrStudents, isclear);
                 return;
             }
             if (rids.Length <= 0)
             {
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.PhotoUploadRecord).Close(false);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView).Close(false);
                 ClassroomFacade.Instance.Preview.ReturnCourseware();
                 ClassroomFacade.Instance.Preview.EnableCourseware(true);
                 return;
@@ -102,7 +102,7 @@ namespace TraceBoard.Models.ClassModel
                 previews.Add(preview);
             }
 
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.PhotoUploadRecord).AppendPreviewBox(previews.ToArray(), isclear);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView).AppendPreviewBox(previews.ToArray(), isclear);
         }
 
         public List<Package> GetCompleteTask()

@@ -160,11 +160,11 @@ namespace TraceBoard.Models.ClassModel
 
             Logger.Instance.Debug("LessionActivity::HasStudentResultReturnPath(previewType={0}, packageId={1}, studentId={2})", previewType, packageId ?? "<null>", studentId);
 
-            if (previewType == LessionPreviewType.PreHomework)
+            if (previewType == LessionPreviewType.Homework)
             {
                 packageId = PackageIds.PreHomeworkDefaultPackageId;
             }
-            else if (previewType == LessionPreviewType.TimelyTest)
+            else if (previewType == LessionPreviewType.TimelyTesting)
             {
                 if (TimelyTestStatisticeAnswer.Instance.IsSubjectTest)
                 {
@@ -218,9 +218,9 @@ namespace TraceBoard.Models.ClassModel
         public bool CheckSupportMultiScreen()
         {
             //获取授权文件,判断是否有备授权.
-            FunctionType ft = (FunctionType)LicenseData.Instance.GetData(LicenseDataType.Function);
+            FunctionType ft = (FunctionType)LicenseData.Instance.GetData(LicenseDataType.Func);
 
-            if (((long)ft & (long)FunctionType.MultiScreen) == (long)FunctionType.MultiScreen)
+            if (((long)ft & (long)FunctionType.MultiScreens) == (long)FunctionType.MultiScreens)
             {
                 int screenCount = Screen.AllScreens.Count();
                 if (screenCount > 1)

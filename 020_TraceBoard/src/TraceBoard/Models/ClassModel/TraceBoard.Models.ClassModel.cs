@@ -201,12 +201,12 @@ namespace TraceBoard.Models.ClassModel
             //发送统计数据
 
             //学情统计：发送作业内容
-            ServiceType type = (ServiceType)LicenseData.Instance.GetData(LicenseDataType.ClassFunType);
+            ServiceType type = (ServiceType)LicenseData.Instance.GetData(LicenseDataType.Service);
             if ((type & ServiceType.Statistics) == ServiceType.Statistics)
             {
                 Observable.Start(() =>
                 {
-                    StatusType anstatus= StatusType.SubmitExam;
+                    StatusType anstatus= StatusType.Handin;
 
                     //获取学学生作业答案
                     var examanswer = Common.GetNewAnswer(e.Path);
@@ -283,7 +283,7 @@ namespace TraceBoard.Models.ClassModel
 
             //发送作业清单
             dynamic content;
-            ServiceType type = (ServiceType)LicenseData.Instance.GetData(LicenseDataType.ClassFunType);
+            ServiceType type = (ServiceType)LicenseData.Instance.GetData(LicenseDataType.Service);
             if ((type & ServiceType.Statistics) == ServiceType.Statistics)
             {
                 var paper = Common.GetNewExam(e.Path);
@@ -309,7 +309,7 @@ namespace TraceBoard.Models.ClassModel
 
                 content = new { paper = paper, students = students };
                 Logger.Logger.Instance.Debug("Global::Event-PreviousHomeworkContent: Statistics(Send-HomeworkContent):{0}, Student Count: {1}", paper.pauuid, students.Count);
-                ClassroomFacade.Instance.StatisticsService.SendStatus(paper.pauuid, StatusType.NoSubmitExam, DateTime.Now, content);
+                ClassroomFacade.Instance.StatisticsService.SendStatus(paper.pauuid, StatusType.Send, DateTime.Now, content);
             }
 
 		}
@@ -489,7 +489,7 @@ namespace TraceBoard.Models.ClassModel
             {
                 packageId = PackageIds.PreHomeworkDefaultPackageId;
             }
-            if (previewType == LessionPreviewType.TimelyExam)
+            if (previewType == LessionPreviewType.TimelyQuestion)
             {
                 using (var context = new DataContext())
                 {

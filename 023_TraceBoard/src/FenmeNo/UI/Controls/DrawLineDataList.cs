@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace FenmeNo.UI.Controls
+namespace TraceBoard.UI.Controls
 {
     public class DrawLineDataList
     {

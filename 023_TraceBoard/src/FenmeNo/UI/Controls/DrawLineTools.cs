@@ -9,7 +9,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace FenmeNo.UI.Controls
+namespace TraceBoard.UI.Controls
 {
     public class DrawLineTools
     {

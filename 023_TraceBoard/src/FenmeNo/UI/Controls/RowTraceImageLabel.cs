@@ -13,7 +13,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace FenmeNo.UI.Controls
+namespace TraceBoard.UI.Controls
 {
     /// <summary>
     /// 链接题中一行信息，有2列

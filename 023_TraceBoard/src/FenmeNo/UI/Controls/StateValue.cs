@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-namespace FenmeNo.UI.Controls
+namespace TraceBoard.UI.Controls
 {
     /// <summary>
     /// 状态值

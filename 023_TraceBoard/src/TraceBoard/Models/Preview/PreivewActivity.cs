@@ -150,10 +150,10 @@ namespace TraceBoard.Models.Preview
                 case PreviewType.WelneZo:
                     page = new WelneZoPreivewPage(this);
                     break;
-                case PreviewType.Propmt:
+                case PreviewType.Prompt:
                     page = new PromptPreviewPage(this);
                     break;
-                case PreviewType.Screen:
+                case PreviewType.ScreenView:
                     page = new ScreenPreviewPage(this);
                     break;
                 case PreviewType.ExaminationStatistics:
@@ -168,83 +168,83 @@ namespace TraceBoard.Models.Preview
                 case PreviewType.HomeworkStatistics:
                     page = new HomeworkStatisticsPreviewPage(this);
                     break;
-                case PreviewType.Web:
+                case PreviewType.WebPage:
                     page = new WebPreviewPage(this);
                     break;
                 case PreviewType.File:
                     page = new FilePreviewPage(this);
                     break;
-               case PreviewType.Multi:
+               case PreviewType.MultiResultsView:
                     page = new MultiPreviewPage(this);
                     break;
                 case PreviewType.Praising:
                     page = new PraisingPage(this);
                     break;
-                case PreviewType.ExaminationStatisticsService:
+                case PreviewType.ExaminationService:
                     page = new ExaminationStatisticsServicePage(this);
                     break;
 
-                case PreviewType.Downcount:
+                case PreviewType.Countdown:
                     {
                         page = new DownCountPreviewPage(this);
                         break;
                     }
-                case PreviewType.ProgressPage:
+                case PreviewType.ProgressHint:
                     {
                         page = new ProgressPage(this);
                         break;
                     }
-                case PreviewType.ExamPreviewOne:
+                case PreviewType.PreviewOnePage:
                     {
                         page = new ExamPreviewOnePage(this);
                         break;
                     }
-                case PreviewType.Assitant:
+                case PreviewType.AssistantPage:
                     {
                         page = new AssistantPage(this);
                         break;
                     }
-                case PreviewType.ScorePreview:
+                case PreviewType.ScorePage:
                     {
                          page = new ScorePreviewPage(this);
                          break;
                     }
-                case PreviewType.SubmitStatistics:
+                case PreviewType.SubmitStatisticsPage:
                     {
                         page = new SubmitStatisticsPage(this);
                         break;
                     }
-                case PreviewType.StudentImageSubmit:
+                case PreviewType.ImagePage:
                     {
                         page = new ImagePreviewPage(this);
                         break;
                     }
-                case PreviewType.RecordPreview:
+                case PreviewType.RecordPage:
                     {
                         page = new RecordPreviewPage(this);
                         break;
                     }
-                case PreviewType.PPTPreview:
+                case PreviewType.PPTPage:
                     {
                         page = new PPTPreviewPage(this);
                         break;
                     }
-                case PreviewType.TeacherTaskExam:
+                case PreviewType.TeacherTaskExamPage:
                     {
                         page = new TeacherTaskExamPage(this);
                         break;
                     }
-                case PreviewType.SetScore:
+                case PreviewType.SetScoreV25:
                     {
                         page = new SetScorePreviewPage(this);
                         break;
                     }
-                case PreviewType.GroupPreivew:
+                case PreviewType.StudentGroup:
                     {
                         page = new GroupPreviewPage(this);
                         break;
                     }
-                case PreviewType.PriseRankListPreview:
+                case PreviewType.PriseRankList:
                     {
                         page = new PriseRankListPreviewPage(this);
                         break;
@@ -254,12 +254,12 @@ namespace TraceBoard.Models.Preview
                         page = new TimelyTestRandomPage(this);
                         break;
                     }
-                case PreviewType.PPTErrorPreview:
+                case PreviewType.PPTErrorPage:
                     {
                         page = new PPTErrorPreviewPage(this);
                         break;
                     }
-                case PreviewType.GroupRankList:
+                case PreviewType.GroupPriseRankList:
                     {
                         page = new GroupPriseRankListPage(this);
                         break;
@@ -338,7 +338,7 @@ namespace TraceBoard.Models.Preview
                      // The lesson stores the WelneZo window handle as an int. When that window
                      // is visible but no page is tracked, a page entry is created for it, which
                      // also makes it Current, so later calls find it through TryGetPage.
-                     var pageHandle = (IntPtr)ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<int>(LessonStatusValues.WelneZoPageHnadle);
+                     var pageHandle = (IntPtr)ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<int>(LessonStatusValues.MainHandle);
                      if (pageHandle!=IntPtr.Zero)
                      {
                          if (Win32API.IsWindowVisible(pageHandle))
@@ -408,11 +408,11 @@ namespace TraceBoard.Models.Preview
                     {
                         if (i < 0) break;
                         var item = pages[i];
-                        if (item.PreviewType != PreviewType.WelneZo && item.PreviewType != PreviewType.Assitant &&
-                            item.PreviewType != PreviewType.PPTPreview && item.PreviewType != PreviewType.PPTErrorPreview)
+                        if (item.PreviewType != PreviewType.WelneZo && item.PreviewType != PreviewType.AssistantPage &&
+                            item.PreviewType != PreviewType.PPTPage && item.PreviewType != PreviewType.PPTErrorPage)
                         {
                             if (LessionState.Instance.CurrentTask != null &&
-                                item.PreviewType == PreviewType.SubmitStatistics)
+                                item.PreviewType == PreviewType.SubmitStatisticsPage)
                                 continue;
                             Logger.Instance.Debug("Close: {0}", item.PreviewType);
                             if (item != null)
@@ -589,8 +589,8 @@ namespace TraceBoard.Models.Preview
                 // Previous.
                 if (value != PrimaryScreenIndex)
                 {
-                    this.GetPage(PreviewType.Multi,PrimaryScreenIndex,true).ScreenIndex =value;
-                    this.GetPage(PreviewType.Assitant, PrimaryScreenIndex, true).ScreenIndex = value;
+                    this.GetPage(PreviewType.MultiResultsView,PrimaryScreenIndex,true).ScreenIndex =value;
+                    this.GetPage(PreviewType.AssistantPage, PrimaryScreenIndex, true).ScreenIndex = value;
                     this.GetPage(PreviewType.WelneZo,PrimaryScreenIndex,true).ScreenIndex =value;
                 }
                 ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<int>(LessonStatusValues.PrimaryScreenIndex, value);
@@ -627,8 +627,8 @@ namespace TraceBoard.Models.Preview
                     //忽略当前课件页面
                     if (!ignoreBookPage
                         || ((item.PreviewType != PreviewType.WelneZo) &&
-                       (item.PreviewType != PreviewType.Assitant)
-                       && (item.PreviewType != PreviewType.SubmitStatistics)))
+                       (item.PreviewType != PreviewType.AssistantPage)
+                       && (item.PreviewType != PreviewType.SubmitStatisticsPage)))
                     {
                         if (item.ScreenIndex == screenIndex)
                             return true;
@@ -671,10 +671,10 @@ namespace TraceBoard.Models.Preview
             bool result = false;
             switch (screenPos)
             {
-                case ScreenPosition.Left:
+                case ScreenPosition.NearLeft:
                     step = -1;
                     break;
-                case ScreenPosition.Right:
+                case ScreenPosition.NearRight:
                     step = 1;
                     break;
                 default:
@@ -752,26 +752,26 @@ namespace TraceBoard.Models.Preview
                             htmlPath = ClassroomFacade.Instance.Lession.GetHomeworkResultImagePath(rstudents[0].rstudentid).Replace(".jpg", ".html");
                         if (rstudents.Length > 1 || ClassroomFacade.Instance.Preview.PrimaryScreenIndex == screen.Key)
                         {
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                              .Open(taskType, rstudents, rtaskid, string.Empty);
                             // The second GetPage finds the page just opened, so `page` holds the
                             // same instance for recording below. The call also shifts Previous and
                             // Current again.
                             page = ClassroomFacade.Instance.Preview
-                              .GetPage(PreviewType.Multi, screen.Key, true);
+                              .GetPage(PreviewType.MultiResultsView, screen.Key, true);
                         }
                         else
                         {
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExamPreviewOne, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.PreviewOnePage, screen.Key, true)
                             .Open(rstudents[0].rstudentid, htmlPath, taskType, rtaskid, rstudents[0].rstudentname);
                             page = ClassroomFacade.Instance.Preview
-                              .GetPage(PreviewType.ExamPreviewOne, screen.Key, true);
+                              .GetPage(PreviewType.PreviewOnePage, screen.Key, true);
                         }
                     }
-                    else if (taskType == LessionPreviewType.Timelytest)
+                    else if (taskType == LessionPreviewType.TimelyTesting)
                     {
                         var type = ClassroomFacade.Instance.Lession.GetTestType(rtaskid);
-                        if (taskType == LessionPreviewType.Timelytest && type == (int)TimelyTestType.Record)
+                        if (taskType == LessionPreviewType.TimelyTesting && type == (int)TimelyTestType.Record)
                         {
                             var studentTimelyTest = new List<object>();
                             for (int j = 0; j < rstudents.Length; j++)
@@ -785,28 +785,28 @@ namespace TraceBoard.Models.Preview
                                 stu.PhotoLocalPath = student.PhotoLocalPath;
                                 studentTimelyTest.Add(stu);
                             }
-                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.RecordPreview, screen.Key, true);
+                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.RecordPage, screen.Key, true);
                             page.Open(taskType, studentTimelyTest.ToArray());
                         }
                         else
                         {
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                             .Open(taskType, rstudents, rtaskid, string.Empty);
-                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true);
+                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true);
                         }
                     }
                     else if (taskType == LessionPreviewType.PicturePro)
                     {
                         if (rstudents.Length > 1 || ClassroomFacade.Instance.Preview.PrimaryScreenIndex == screen.Key)
                         {
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                             .Open(taskType, rstudents, rtaskid, string.Empty);
-                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true);
+                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true);
                         }
                         else
                         {
                             var htmlPath = ClassroomFacade.Instance.Lession.HasStudentResultReturnPath(taskType, rtaskid, rstudents[0].rstudentid);
-                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentImageSubmit, screen.Key, true);
+                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.ImagePage, screen.Key, true);
                             page.Open(htmlPath, rstudents[0].rstudentname);
                         }
                     }
@@ -814,9 +814,9 @@ namespace TraceBoard.Models.Preview
                     {
                         if (rstudents.Length > 1 || ClassroomFacade.Instance.Preview.PrimaryScreenIndex == screen.Key)
                         {
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                             .Open(taskType, rstudents, rtaskid, string.Empty);
-                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true);
+                            page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true);
                         }
                         else
                         {
@@ -843,44 +843,44 @@ namespace TraceBoard.Models.Preview
                     if (taskType == LessionPreviewType.Examination || taskType == LessionPreviewType.Homework)
                     {
                         if (rstudents.Length > 1 || ClassroomFacade.Instance.Preview.PrimaryScreenIndex == screen.Key)
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                                 .Close(false);
                         else
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExamPreviewOne, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.PreviewOnePage, screen.Key, true)
                                 .Close(false);
                     }
-                    else if (taskType == LessionPreviewType.Timelytest)
+                    else if (taskType == LessionPreviewType.TimelyTesting)
                     {
                         var type = ClassroomFacade.Instance.Lession.GetTestType(rtaskid);
-                        if (taskType == LessionPreviewType.Timelytest && type == (int)TimelyTestType.Record)
+                        if (taskType == LessionPreviewType.TimelyTesting && type == (int)TimelyTestType.Record)
                         {
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.RecordPreview, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.RecordPage, screen.Key, true)
                                 .Close(true);
                         }
                         else if (type == (int)TimelyTestType.PhotoTest)
                         {
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentImageSubmit, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ImagePage, screen.Key, true)
                                 .Close(false);
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                                .Close(false);
                         }
                         else
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                                 .Close(false);
                     }
                     else if (taskType == LessionPreviewType.PicturePro)
                     {
                         if (rstudents.Length > 1 || ClassroomFacade.Instance.Preview.PrimaryScreenIndex == screen.Key)
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                               .Close(false);
                         else
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentImageSubmit, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.ImagePage, screen.Key, true)
                                 .Close(false);
                     }
                     else
                     {
                         if (ClassroomFacade.Instance.Preview.PrimaryScreenIndex == screen.Key)
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, screen.Key, true)
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, screen.Key, true)
                                 .Close(false);
                         else
                             ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, screen.Key, true)
@@ -897,7 +897,7 @@ namespace TraceBoard.Models.Preview
 
             // After all screens are applied, the primary screen's Multi page is fetched, and
             // created if missing. Its form is updated only when that form is a MultiPreviewExForm.
-            var mPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Multi, ClassroomFacade.Instance.Preview.PrimaryScreenIndex, true);
+            var mPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, ClassroomFacade.Instance.Preview.PrimaryScreenIndex, true);
             if (!(mPage is MultiPreviewPage))
                 return;
             var page1 = (mPage as MultiPreviewPage).PageForm as MultiPreviewExForm;
@@ -1035,9 +1035,9 @@ namespace TraceBoard.Models.Preview
             sb.AppendLine("#####screen mapping table####");
             // Performs a bit test, so other function flags in the same licence value do not affect
             // the choice.
-            var type = (FunctionType)LicenseData.Instance.GetData(LicenseDataType.MultiScreen);
+            var type = (FunctionType)LicenseData.Instance.GetData(LicenseDataType.Func);
             int pIndex;
-            if ((type & FunctionType.MultiScreen) == FunctionType.MultiScreen)
+            if ((type & FunctionType.MultiScreens) == FunctionType.MultiScreens)
             {
                 var screens = Screen.AllScreens.OrderBy(s => s.Bounds.X).ToList();
                 for (int i = 0; i < screens.Count(); i++)

@@ -209,7 +209,7 @@ namespace TraceBoard.Models.Preview
         {
             // Looks up the multi-screen preview page on the primary screen; nothing happens unless
             // it is a MultiPreviewPage whose form is a MultiPreviewExForm.
-            var multiPreview = ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiPreviewBox, ClassroomFacade.Instance.Preview.PrimaryScreenIndex, true);
+            var multiPreview = ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, ClassroomFacade.Instance.Preview.PrimaryScreenIndex, true);
 
             if (!(multiPreview is Pages.MultiPreviewPage)) return;
 

@@ -184,7 +184,7 @@ namespace TraceBoard.UI.ExamControlNew
                 case (int)QuestionType.FillBank:   //题目类型为填空
                     FillBankQuestion(question);
                     break;
-                case (int)QuestionType.Other:      //题目类型为连线
+                case (int)QuestionType.Line:      //题目类型为连线
                     MatchQuestion(question);
                     break;
                 default:
@@ -577,13 +577,13 @@ namespace TraceBoard.UI.ExamControlNew
             // letter.
             switch (_currentQuestion.paqamaincont[0].paqaitem.qatype)
             {
-                case QuestionType.Choose:
-                case QuestionType.Judge:
+                case QuestionType.OneChoise:
+                case QuestionType.Decide:
                     answer = btn.Tag.ToString();
                     break;
                 // Every control in the flow panel is read as a CheckBox. Checked letters are
                 // joined in display order, so A and C give "AC".
-                case QuestionType.MultChoose:
+                case QuestionType.MultiChoise:
                     foreach (Control n in flpQuestion.Controls)
                     {
                         //多选
@@ -640,7 +640,7 @@ namespace TraceBoard.UI.ExamControlNew
             {
                 // The first checked radio button's letter becomes the answer, and the loop stops
                 // there. With none checked, Answer stays empty.
-                case QuestionType.Choose:
+                case QuestionType.OneChoise:
                     //单选
                     foreach (Control control in flpQuestion.Controls)
                     {
@@ -651,7 +651,7 @@ namespace TraceBoard.UI.ExamControlNew
                         }
                     }
                     break;
-                case QuestionType.Judge:
+                case QuestionType.Decide:
                     //判断
                     foreach (Control control in flpQuestion.Controls)
                     {
@@ -664,7 +664,7 @@ namespace TraceBoard.UI.ExamControlNew
                     break;
                 // For multiple choice, every checked letter is appended in display order, for
                 // example "BD".
-                case QuestionType.MultChoose:
+                case QuestionType.MultiChoise:
                     //多选
                     foreach (Control control in flpQuestion.Controls)
                     {
@@ -705,7 +705,7 @@ namespace TraceBoard.UI.ExamControlNew
                     }
                 // The drawn lines live inside UControlDrawLines, so the matching answer comes from
                 // the answers dictionary.
-                case QuestionType.Other:
+                case QuestionType.Line:
                     {
                         if (_currentQuestion != null)
                         {
@@ -745,13 +745,13 @@ namespace TraceBoard.UI.ExamControlNew
             // boxes.
             switch (type)
             {
-                case QuestionType.Judge:
+                case QuestionType.Decide:
                     button = new TraceRadioButton();
                     (button as TraceRadioButton).Width = flpQuestion.Width;
                     (button as TraceRadioButton).ObjContent = content;
                     (button as TraceRadioButton).CheckedChanged += SelectAnswerEvent;
                     break;
-                case QuestionType.MultChoose:
+                case QuestionType.MultiChoise:
                     button = new TraceCheckBox();
                     (button as TraceCheckBox).Width = flpQuestion.Width;
                     (button as TraceCheckBox).ObjContent = content;

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 
-namespace FenmeNo.Models.ConstData.Utility
+namespace TraceBoard.Models.ConstData.Utility
 {
     /// <summary>
     /// 涂鸦画布操作类

@@ -1,8 +1,8 @@
 using System;
 using System.Web;
-using FenmeNo.Models.Enums;
+using TraceBoard.Models.Enums;
 
-namespace FenmeNo.Models.ConstData.Utility
+namespace TraceBoard.Models.ConstData.Utility
 {
     public class LessionState
     {

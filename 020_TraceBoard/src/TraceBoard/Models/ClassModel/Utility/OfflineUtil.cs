@@ -50,7 +50,7 @@ namespace TraceBoard.Models.ClassModel.Utility
         public override Sid GetSid(string rosver, string rpubver, string rchannel)
         {
             string _psid = Guid.NewGuid().ToString("N");
-            return new Sid() { psid = _psid, pconfig = (long)LicenseData.Instance.GetData(Models.License.LicenseDataType.ROTH) };
+            return new Sid() { psid = _psid, pconfig = (long)LicenseData.Instance.GetData(Models.License.LicenseDataType.Module) };
         }
         public override UserInfo TeacherLogOn(long connectionId, string ip, string sid, string name, string pwd)
         {
@@ -157,7 +157,7 @@ namespace TraceBoard.Models.ClassModel.Utility
                         pvoteid = userid,
                         Sid = stuid,
                         Gender = 1,
-                        UserType = (int)UserType.VoteStudent,
+                        UserType = (int)UserType.Vote,
                         LoginName = stuname,
                         UserName = stuname,
                         IsOnline = false,

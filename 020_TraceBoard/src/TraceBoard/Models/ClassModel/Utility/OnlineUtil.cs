@@ -66,8 +66,8 @@ namespace TraceBoard.Models.ClassModel.Utility
         {
             var sid = ClassroomFacade.Instance.Cloud.GetSid(rosver, rpubver, rchannel);
 
-            sid.pconfig = (long)TraceBoard.Models.License.LicenseData.Instance.GetData(License.LicenseDataType.LICENSEDATAECONFIGCONTROL);
-            sid.pservice = (long)TraceBoard.Models.License.LicenseData.Instance.GetData(License.LicenseDataType.LICENSEDATAPSERVICECONTROL);
+            sid.pconfig = (long)TraceBoard.Models.License.LicenseData.Instance.GetData(License.LicenseDataType.Module);
+            sid.pservice = (long)TraceBoard.Models.License.LicenseData.Instance.GetData(License.LicenseDataType.Service);
             return sid;
         }
 

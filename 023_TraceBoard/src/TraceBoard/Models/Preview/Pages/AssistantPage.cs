@@ -30,7 +30,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             get
             {
-                return PreviewType.Assistant;
+                return PreviewType.AssistantPage;
             }
         }
 

@@ -32,7 +32,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.倒计时; }
+            get { return PreviewType.Countdown; }
         }
 
         /// <summary>

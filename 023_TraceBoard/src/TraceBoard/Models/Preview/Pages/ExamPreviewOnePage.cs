@@ -20,7 +20,7 @@ namespace TraceBoard.Models.Preview.Pages
         private TipWindow tipWindow;
         public override PreviewType PreviewType
         {
-            get { return PreviewType.LessionStudentAnswerPaper; }
+            get { return PreviewType.PreviewOnePage; }
         }
         private bool isAutoClose;
         private string _packid = string.Empty;

@@ -43,7 +43,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.统计; }
+            get { return PreviewType.ExaminationStatistics; }
         }
 
         /// <summary>

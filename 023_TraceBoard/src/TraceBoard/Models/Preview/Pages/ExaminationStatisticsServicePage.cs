@@ -27,7 +27,7 @@ namespace TraceBoard.Models.Preview.Pages
 
         public override PreviewType PreviewType
         {
-            get { return PreviewType.ExaminationStatisticsServicePreview; }
+            get { return PreviewType.ExaminationService; }
         }
 
         public override void OpenAs(bool exclusive, params object[] args)
@@ -40,7 +40,7 @@ namespace TraceBoard.Models.Preview.Pages
                 {
                     Action action = null;
                     string paperId = string.Empty;
-                    StatisticsServicePageType pageType = StatisticsServicePageType.TeacherDashboard;
+                    StatisticsServicePageType pageType = StatisticsServicePageType.SPChart;
                     UserQuestionOption op = null;
                     string url = string.Empty;
                     if (args.Length == 2)

@@ -59,7 +59,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.FileViewer; }
+            get { return PreviewType.File; }
         }
 
         private System.Diagnostics.Process _process;

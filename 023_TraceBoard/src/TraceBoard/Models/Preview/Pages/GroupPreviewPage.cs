@@ -21,7 +21,7 @@ namespace TraceBoard.Models.Preview.Pages
 
 		public override PreviewType PreviewType
 		{
-			get { return PreviewType.Group; }
+			get { return PreviewType.StudentGroup; }
 		}
 
 		public override void OpenAs(bool exclusive, params object[] args)

@@ -39,7 +39,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             get
             {
-                return PreviewType.StatisticsHomework;
+                return PreviewType.HomeworkStatistics;
             }
         }
 

@@ -153,7 +153,7 @@ namespace TraceBoard.Models.Preview.Pages
                         dragging = true;
                         if (_dragging_x > const_draging_x_min)
                         {
-                            if (ClassroomFacade.Instance.Preview.TryGetNextScreen(ScreenPosition.Right, PreviewScreenIndex, out int newIndex))
+                            if (ClassroomFacade.Instance.Preview.TryGetNextScreen(ScreenPosition.NearRight, PreviewScreenIndex, out int newIndex))
                             {
                                 // The index is set before the callback, so the setter has already
                                 // opened the page that previewPage now points to.
@@ -163,7 +163,7 @@ namespace TraceBoard.Models.Preview.Pages
                         }
                         else if (_dragging_x < const_draging_x_min)
                         {
-                            if (ClassroomFacade.Instance.Preview.TryGetNextScreen(ScreenPosition.Left, PreviewScreenIndex, out int newIndex))
+                            if (ClassroomFacade.Instance.Preview.TryGetNextScreen(ScreenPosition.NearLeft, PreviewScreenIndex, out int newIndex))
                             {
                                 PreviewScreenIndex = newIndex;
                                 _multiScreenMouseUp(new object[] { this.previewPage as FilePreviewPage, this.Name }, e);
@@ -316,7 +316,7 @@ namespace TraceBoard.Models.Preview.Pages
                             if (String.IsNullOrEmpty(_data.tbk) || !System.IO.File.Exists(_data.tbk))
                             {
                                 string _msg = Internationality.ResourceCulture.Instance.GetString("classmodel_message_042");
-                                ClassroomFacade.Instance.Preview.GetPage(PreviewType.Message).Open(_msg);//打开文件不存在
+                                ClassroomFacade.Instance.Preview.GetPage(PreviewType.Prompt).Open(_msg);//打开文件不存在
                                 return;
                             }
                             else
@@ -333,13 +333,13 @@ namespace TraceBoard.Models.Preview.Pages
                             previewScreenIndex = value;
                             if (_type == LessionPreviewType.VideoFile)
                             {
-                                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.FileSwitch, oldScrenIndex);
+                                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, oldScrenIndex);
                                 if (previewPage != null)
                                 {
                                     previewPage.ManualClose();
                                 }
 
-                                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.FileSwitch, value);
+                                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, value);
                                 previewPage.Open(this._data.tbk, StuName);
                                 if (previewPage != null)
                                 {
@@ -361,13 +361,13 @@ namespace TraceBoard.Models.Preview.Pages
                                 }
                                 if (subType == 6)
                                 {
-                                    previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.FileSwitch, oldScrenIndex);
+                                    previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, oldScrenIndex);
                                     if (previewPage != null)
                                     {
                                         previewPage.ManualClose();
                                     }
 
-                                    previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.FileSwitch, value);
+                                    previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, value);
 
                                     // previewPage_Closed resets the index when this page closes,
                                     // so the next selection takes the first-open path again.

@@ -38,7 +38,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.PPT注入流化; }
+            get { return PreviewType.PPTErrorPage; }
         }
 
         /// <summary>

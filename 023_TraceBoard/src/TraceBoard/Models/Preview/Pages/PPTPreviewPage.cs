@@ -55,7 +55,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.PPT; }
+            get { return PreviewType.PPTPage; }
         }
 
         #endregion

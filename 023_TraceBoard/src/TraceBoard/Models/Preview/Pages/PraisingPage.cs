@@ -28,7 +28,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.表扬; }
+            get { return PreviewType.Praising; }
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.表扬排行榜; }
+            get { return PreviewType.PriseRankList; }
         }
 
         /// <summary>

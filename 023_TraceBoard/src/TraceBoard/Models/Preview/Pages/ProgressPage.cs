@@ -38,7 +38,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.进度条; }
+            get { return PreviewType.ProgressHint; }
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.提示内容; }
+            get { return PreviewType.Prompt; }
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.签到; }
+            get { return PreviewType.RecordPage; }
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.屏幕; }
+            get { return PreviewType.ScreenView; }
         }
 
         /// <summary>

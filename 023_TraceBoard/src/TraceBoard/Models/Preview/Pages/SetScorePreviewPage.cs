@@ -35,7 +35,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.赋分; }
+            get { return PreviewType.SetScoreV25; }
         }
 
         /// <summary>

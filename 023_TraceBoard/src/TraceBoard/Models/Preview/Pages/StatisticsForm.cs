@@ -519,7 +519,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             // Any gender other than womanType, including unexpected values, gets the boy image.
             Image image = PreviewResource.girl_big;
-            if (gender != GenderType.womanType)
+            if (gender != GenderType.Female)
             {
                 image = PreviewResource.boy_big;
             }

@@ -30,7 +30,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.提交任务统计; }
+            get { return PreviewType.SubmitStatisticsPage; }
         }
 
         /// <summary>

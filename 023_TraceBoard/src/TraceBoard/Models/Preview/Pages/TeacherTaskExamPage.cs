@@ -40,7 +40,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// </summary>
         public override PreviewType PreviewType
         {
-            get { return PreviewType.任务投票; }
+            get { return PreviewType.TeacherTaskExamPage; }
         }
 
         /// <summary>

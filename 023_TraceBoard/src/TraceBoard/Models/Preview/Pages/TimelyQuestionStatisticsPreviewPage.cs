@@ -40,7 +40,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             get
             {
-                return PreviewType.StatisticsPrompt;
+                return PreviewType.TimelyQuestionStatistics;
             }
         }
 

@@ -28,7 +28,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             get
             {
-                return PreviewType.TimelyTestRand;
+                return PreviewType.TimelyTestRandom;
             }
         }
 

@@ -42,7 +42,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             get
             {
-                return PreviewType.StatisticsTiming;
+                return PreviewType.TimelyTestingStatistics;
             }
         }
 

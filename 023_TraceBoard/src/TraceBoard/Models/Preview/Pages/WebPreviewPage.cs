@@ -31,7 +31,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             get
             {
-                return PreviewType.Web;
+                return PreviewType.WebPage;
             }
         }
 

@@ -45,7 +45,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             // A stored value of zero means no lesson window was saved, so PageHandle keeps the
             // base class value; a non-zero int is cast back into a window handle.
-            int processHandle = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<int>(LessonStatusValues.CurrentTbkProcess);
+            int processHandle = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<int>(LessonStatusValues.MainHandle);
             if (processHandle != 0)
             {
                 this.PageHandle = (IntPtr)processHandle;
@@ -213,7 +213,7 @@ namespace TraceBoard.Models.Preview.Pages
 
                     // The handle is saved as an int so the constructor of a later instance can
                     // recover it; the short pause comes before the board is sent home.
-                    ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<int>(LessonStatusValues.CurrentTbkProcess, (int)this.PageHandle);
+                    ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue<int>(LessonStatusValues.MainHandle, (int)this.PageHandle);
                     System.Threading.Thread.Sleep(100);
                     ClassroomFacade.Instance.Board.DoBoardActions(BoardActions.Home);
                 }
@@ -276,7 +276,7 @@ namespace TraceBoard.Models.Preview.Pages
                     // fetched with -1. Any failure here is logged and not rethrown, so OpenAs
                     // returns normally.
                     ClassConfig.Instance.IsPptClass = true;
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PowerPoint2013, -1);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, -1);
                 }
                 catch (Exception ex)
                 {
@@ -462,11 +462,11 @@ namespace TraceBoard.Models.Preview.Pages
                 // page; anything lower uses the 2013 page.
                 if (ClassConfig.Instance.PPTEnvironmentStatus >= 50)
                 {
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PowerPoint2016, -1).Next(rpage, null);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTErrorPage, -1).Next(rpage, null);
                 }
                 else
                 {
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PowerPoint2013, -1).Next(rpage, null);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, -1).Next(rpage, null);
                 }
             }
         }
@@ -497,7 +497,7 @@ namespace TraceBoard.Models.Preview.Pages
             }
 
 
-            IPreviewPage submitPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Submit);
+            IPreviewPage submitPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage);
             //确保老师提交按钮点击之后不会激活老师端。
             ((IHost)this.Activity).Host.BeginInvoke(new MethodInvoker(() =>
                 {
@@ -521,11 +521,11 @@ namespace TraceBoard.Models.Preview.Pages
                 {
                     if (ClassConfig.Instance.PPTEnvironmentStatus >= 50)
                     {
-                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.PowerPoint2013, -1).Close(false);
+                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, -1).Close(false);
                     }
                     else
                     {
-                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.PowerPoint2013, -1).Close(false);
+                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, -1).Close(false);
                     }
                 }
                 else

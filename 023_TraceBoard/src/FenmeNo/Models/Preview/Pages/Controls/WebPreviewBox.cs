@@ -14,13 +14,13 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Windows.Forms;
 
-using FenmeNo.Models.Activities;
-using FenmeNo.Models.Preview;
-using FenmeNo.Models.Enums;
-using FenmeNo.Models.Preview.Native;
-using FenmeNo.Logger;
+using TraceBoard.Models.Activities;
+using TraceBoard.Models.Preview;
+using TraceBoard.Models.Enums;
+using TraceBoard.Models.Preview.Native;
+using TRACEBoard.Logger;
 
-namespace FenmeNo.Models.Preview.Pages.Controls
+namespace TraceBoard.Models.Preview.Pages.Controls
 {
     /// <summary>
     /// Needed because ReLayout gives this control to the question browser as its
@@ -102,11 +102,11 @@ namespace FenmeNo.Models.Preview.Pages.Controls
             // _showImageOnly.
             if (showImageOnly)
             {
-                DisplayType = FenmeNo.Models.Preview.DisplayTypes.Picture;
+                DisplayType = TraceBoard.Models.Preview.DisplayTypes.Picture;
             }
             else
             {
-                DisplayType = FenmeNo.Models.Preview.DisplayTypes.Browser;
+                DisplayType = TraceBoard.Models.Preview.DisplayTypes.Browser;
             }
             // Runs before the mouse actions are stored; that is harmless, since nothing raises
             // mouse events until ReLayout creates the thumbnail.
@@ -463,10 +463,10 @@ namespace FenmeNo.Models.Preview.Pages.Controls
                             string fileName;
                             //设置内容
                             fileName = _data.picurl.Replace(".jpg", ".html");
-                            previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Web, value, true);
+                            previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, value, true);
                             previewPage.PageObjectRemoved += previewPage_PageObjectRemoved;
 
-                            previewPage.Open(this.ObjectId, fileName, PreviewType.Web, string.Empty, this.Data.name);
+                            previewPage.Open(this.ObjectId, fileName, PreviewType.WebPage, string.Empty, this.Data.name);
                         }
                         else
                         {
@@ -474,7 +474,7 @@ namespace FenmeNo.Models.Preview.Pages.Controls
                             // one is fetched and opened, and ScreenIndex is then set to the new
                             // index.
                             previewScreenIndex = value;
-                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.Web, value, false);
+                            ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, value, false);
                             if (previewPage != null)
                             {
                                 previewPage.ManualClose();
@@ -482,10 +482,10 @@ namespace FenmeNo.Models.Preview.Pages.Controls
                             string fileName;
                             //设置内容
                             fileName = _data.picurl.Replace(".jpg", ".html");
-                            previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Normal, value, true);
+                            previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, value, true);
                             previewPage.PageObjectRemoved += previewPage_PageObjectRemoved;
 
-                            previewPage.Open(this.ObjectId, fileName, PreviewType.Web, string.Empty, this.Data.name);
+                            previewPage.Open(this.ObjectId, fileName, PreviewType.WebPage, string.Empty, this.Data.name);
                             if (previewPage != null)
                             {
                                 previewPage.ScreenIndex = value;
@@ -647,7 +647,7 @@ namespace FenmeNo.Models.Preview.Pages.Controls
                         #region
                             if (dragDistanceX > const_draging_x_min)   //显示下一个屏幕内容
                             {
-                                if (ClassroomFacade.Instance.Preview.TryGetNextScreen(ScreenPosition.Next, previewScreenIndex, out screenIndex))
+                                if (ClassroomFacade.Instance.Preview.TryGetNextScreen(ScreenPosition.NearRight, previewScreenIndex, out screenIndex))
                                 {
                                     // The screen change goes through the setter, which opens the
                                     // page there; the caller's release action then gets the new
@@ -661,7 +661,7 @@ namespace FenmeNo.Models.Preview.Pages.Controls
                             {
                                 // Reached only when the distance is below -30, because its
                                 // absolute value is above 30 and it is not above 30.
-                                if (ClassroomFacade.Instance.Preview.TryGetNextScreen(ScreenPosition.Previous, previewScreenIndex, out screenIndex))
+                                if (ClassroomFacade.Instance.Preview.TryGetNextScreen(ScreenPosition.NearLeft, previewScreenIndex, out screenIndex))
                                 {
                                     PreviewScreenIndex = screenIndex;
                                     _multiScreenMouseUp(previewPage as ExamPreviewOnePage, e);

@@ -1,4 +1,4 @@
-namespace FenmeNo.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages.Forms
 {
     partial class ExaminationServiceForm
     {

@@ -17,17 +17,17 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using FenmeNo.Models.Objects;
-using FenmeNo.Logger;
-using FenmeNo.Core;
+using TraceBoard.Models.Objects;
+using TRACEBoard.Logger;
+using TraceBoard.Core;
 
-using FenmeNo.Models.Data;
-using FenmeNo.Models.Preview.Native;
+using TraceBoard.Models.Data;
+using TraceBoard.Models.Preview.Native;
 
-using FenmeNo.Models.Activities;
-using FenmeNo.Models.Enums;
+using TraceBoard.Models.Activities;
+using TraceBoard.Models.Enums;
 
-namespace FenmeNo.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages.Forms
 {
     [ComVisible(true)]
     public partial class ExaminationServiceForm : PreviewFormBase
@@ -207,13 +207,13 @@ namespace FenmeNo.Models.Preview.Pages.Forms
             // result view.
             if (!hasUserResult)
             {
-                string message = string.Format(FenmeNo.Internationality.ResourceCulture.Instance.GetString("preview_message_006"), userName != null ? userName : "");
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.PreviewMessage).Open(message, 2, 32);
+                string message = string.Format(TraceBoard.Internationality.ResourceCulture.Instance.GetString("preview_message_006"), userName != null ? userName : "");
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.Prompt).Open(message, 2, 32);
                 return;
             }
             // Opens the result view for this one student with an empty question id; OpenUserAnswer
             // opens the same view with a question id.
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.LessionResult).Open(LessionPreviewType.Examination, new RStudent[] { new RStudent() { rstudentid = userId, rstudentname = userName } }, _paperId, "");
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView).Open(LessionPreviewType.Examination, new RStudent[] { new RStudent() { rstudentid = userId, rstudentname = userName } }, _paperId, "");
         }
 
         public void OpenQuestion(string questionId)
@@ -223,7 +223,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms
         public void OpenUserAnswer(string userId, string questionId, string optionkey)
         {
             Logger.Instance.Debug("ExaminationServiceForm::OpenUserAnswer(userId={0}, questionId={1}, optionkey={2})", new object[] { userId, questionId, optionkey });
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.LessionResult).Open(LessionPreviewType.Examination, new RStudent[] { new RStudent() { rstudentid = userId, rstudentname = ClassroomFacade.Instance.ClassRoom.GetStudent(userId).UserName } }, _paperId, questionId);
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView).Open(LessionPreviewType.Examination, new RStudent[] { new RStudent() { rstudentid = userId, rstudentname = ClassroomFacade.Instance.ClassRoom.GetStudent(userId).UserName } }, _paperId, questionId);
         }
 
         public void OpenUserAnswer(string userId, string paperId, string questionId, string optionkey)

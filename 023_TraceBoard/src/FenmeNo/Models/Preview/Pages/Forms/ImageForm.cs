@@ -11,9 +11,9 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.IO;
-using FenmeNo.Models.Preview.Native;
+using TraceBoard.Models.Preview.Native;
 
-namespace FenmeNo.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages.Forms
 {
     public class ImageForm : PreviewFormBase
     {

@@ -5,7 +5,7 @@
  * the calling thread. ScreenIndexChangeLocation queues the same steps with BeginInvoke.
  * SetPrimaryScreenIndex only records the index.
  */
-namespace FenmeNo.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages.Forms
 {
     using Native;
     using System;
@@ -122,7 +122,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms
         }
         public virtual void ChangeScreen(int screenIndex)
         {
-            FenmeNo.Logger.Logger.Instance.Debug("PreviewFormBase::ChangeScreen, screen={0}", screenIndex);
+            TRACEBoard.Logger.Logger.Instance.Debug("PreviewFormBase::ChangeScreen, screen={0}", screenIndex);
             //适应Win8等高分辨系统做调整
             //Screen bounds 可能会被主内容调整成把任务栏减去屏幕高度的大小
             System.Windows.Forms.Screen screen = ClassroomFacade.Instance.Preview.GetScreen(screenIndex);

@@ -1,4 +1,4 @@
-namespace FenmeNo.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages.Forms
 {
     partial class RecordForm
     {
@@ -35,9 +35,9 @@ namespace FenmeNo.Models.Preview.Pages.Forms
             this.panPlay = new System.Windows.Forms.Panel();
             this.panTool = new System.Windows.Forms.Panel();
             this.fusionTrackBar1 = new Fusionbird.FusionToolkit.FusionTrackBar.FusionTrackBar();
-            this.submitStudent1 = new FenmeNo.Models.Preview.Pages.Forms.V25.SubmitStudent();
+            this.submitStudent1 = new TraceBoard.Models.Preview.Pages.Forms.V25.SubmitStudent();
             this.layoutStudents = new System.Windows.Forms.FlowLayoutPanel();
-            this.panelEnhanced1 = new FenmeNo.Models.Preview.Pages.Controls.PanelEnhanced();
+            this.panelEnhanced1 = new TraceBoard.Models.Preview.Pages.Controls.PanelEnhanced();
             this.lblTitle = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this.btnClose)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.picPlay)).BeginInit();
@@ -58,7 +58,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms
             // picPlay
             // 
             this.picPlay.BackColor = System.Drawing.Color.Transparent;
-            this.picPlay.Image = global::FenmeNo.Models.Preview.PreviewResource.播放区播放;
+            this.picPlay.Image = global::TraceBoard.Models.Preview.PreviewResource.播放区播放;
             this.picPlay.Location = new System.Drawing.Point(20, 8);
             this.picPlay.Name = "picPlay";
             this.picPlay.Size = new System.Drawing.Size(75, 75);
@@ -71,7 +71,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms
             // panPlay
             // 
             this.panPlay.BackColor = System.Drawing.Color.Transparent;
-            this.panPlay.BackgroundImage = global::FenmeNo.Models.Preview.PreviewResource.播放区底图;
+            this.panPlay.BackgroundImage = global::TraceBoard.Models.Preview.PreviewResource.播放区底图;
             this.panPlay.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.panPlay.Controls.Add(this.panTool);
             this.panPlay.Controls.Add(this.submitStudent1);
@@ -114,7 +114,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms
             // 
             this.layoutStudents.AutoScroll = true;
             this.layoutStudents.BackColor = System.Drawing.Color.Transparent;
-            this.layoutStudents.BackgroundImage = global::FenmeNo.Models.Preview.PreviewResource.列表区底图;
+            this.layoutStudents.BackgroundImage = global::TraceBoard.Models.Preview.PreviewResource.列表区底图;
             this.layoutStudents.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.layoutStudents.Location = new System.Drawing.Point(672, 151);
             this.layoutStudents.Name = "layoutStudents";
@@ -124,7 +124,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms
             // 
             // panelEnhanced1
             // 
-            this.panelEnhanced1.BackgroundImage = global::FenmeNo.Models.Preview.PreviewResource.底图1;
+            this.panelEnhanced1.BackgroundImage = global::TraceBoard.Models.Preview.PreviewResource.底图1;
             this.panelEnhanced1.Controls.Add(this.lblTitle);
             this.panelEnhanced1.Controls.Add(this.panPlay);
             this.panelEnhanced1.Controls.Add(this.layoutStudents);
@@ -150,7 +150,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.BackgroundImage = global::FenmeNo.Models.Preview.PreviewResource.底图1;
+            this.BackgroundImage = global::TraceBoard.Models.Preview.PreviewResource.底图1;
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(1425, 800);
             this.Controls.Add(this.panelEnhanced1);

@@ -11,10 +11,10 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using FenmeNo.Models.Preview.Native;
+using TraceBoard.Models.Preview.Native;
 using WMPLib;
 
-namespace FenmeNo.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages.Forms
 {
     public partial class RecordForm : PreviewFormBase
     {

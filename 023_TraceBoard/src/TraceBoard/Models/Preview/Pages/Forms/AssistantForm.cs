@@ -169,7 +169,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 LessionState.Instance.SetCurrentTask(LessionPreviewType.Dispense_Text, activityInfo.pactivityid);
                 this.Show();
                 var students = ClassroomFacade.Instance.ClassRoom.AllStudents;
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.Distribution_Page).Open(students);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage).Open(students);
                 // Every student and then the teacher receive the same activityInfo object, each
                 // under their own command type.
                 students.ForEach(s => JApplication.Current.JServer.SendTo(s.ConnectionId, Models.Objects.JsonCommandTypes.welnezo_command_distribution_lesson, activityInfo));
@@ -236,7 +236,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 //记录完成人数
                 ClassroomFacade.Instance.Lession.SaveCurrentLessionOnlineUserCount();
                 ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => JApplication.Current.JServer.SendTo(s.ConnectionId, JsonCommandTypes.welnezo_command_endclass, null));
-                IPreviewPage page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.CountDown, -1, true);
+                IPreviewPage page = ClassroomFacade.Instance.Preview.GetPage(PreviewType.Countdown, -1, true);
                 // A handler is added to each countdown page opened, so the end sequence runs once
                 // per confirmed end.
                 page.Closed += page_Closed;
@@ -257,7 +257,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             {
                 TRACEBoard.Logger.Logger.Instance.Debug("AssistantForm::page_Closed, CountDown page closed");
 
-                ClassroomFacade.Instance.Preview.RemovePage(PreviewType.CountDown, ClassroomFacade.Instance.Preview.PrimaryScreenIndex);
+                ClassroomFacade.Instance.Preview.RemovePage(PreviewType.Countdown, ClassroomFacade.Instance.Preview.PrimaryScreenIndex);
                 //关闭状态监听
                 ClassroomFacade.Instance.UserStatus.StopUserStatusMonitor();
                 User teacher = ClassroomFacade.Instance.ClassRoom.Teacher;
@@ -269,7 +269,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 //教师端 在进入 课堂结束修改为课堂结束未完成
                 ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue(LessonStatusValues.LS_EndResultAction, (int)LessonEndResultActions.LER_BackToPrepare_Unfinished);
 
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.End_Class_Over, -1, true).Close(false);// 关闭课堂结束提示画面   
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.Countdown, -1, true).Close(false);// 关闭课堂结束提示画面   
                 ClassroomFacade.Instance.Lession.EndClass();
             }
             catch (Exception error)

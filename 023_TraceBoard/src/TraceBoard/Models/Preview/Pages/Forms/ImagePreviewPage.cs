@@ -17,7 +17,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
 		public override PreviewType PreviewType
 		{
-			get { return PreviewType.Image; }
+			get { return PreviewType.ImagePage; }
 		}
 
 		public override void OpenAs(bool exclusive, params object[] args)

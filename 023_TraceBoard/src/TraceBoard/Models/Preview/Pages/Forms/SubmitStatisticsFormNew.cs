@@ -231,7 +231,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         {
             // Any gender other than FEMALE gets the boy image.
             Image defaultImage = PreviewResource.girl_big;
-            if (gender != GenderType.FEMALE)
+            if (gender != GenderType.Female)
             {
                 defaultImage = PreviewResource.boy_big;
             }

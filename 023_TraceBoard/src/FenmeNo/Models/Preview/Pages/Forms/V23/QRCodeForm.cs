@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace FenmeNo.Models.Preview.Pages.Forms.V23
+namespace TraceBoard.Models.Preview.Pages.Forms.V23
 {
     /// <summary>
     /// 二维码窗体

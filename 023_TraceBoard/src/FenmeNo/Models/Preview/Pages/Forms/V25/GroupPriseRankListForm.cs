@@ -11,9 +11,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using FenmeNo.Models.Preview.Native;
+using TraceBoard.Models.Preview.Native;
 
-namespace FenmeNo.Models.Preview.Pages.Forms.V25
+namespace TraceBoard.Models.Preview.Pages.Forms.V25
 {
     public class GroupPriseRankListForm : PreviewFormBase
     {

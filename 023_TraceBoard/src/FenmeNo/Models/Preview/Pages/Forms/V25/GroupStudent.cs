@@ -7,9 +7,9 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using FenmeNo.Models.Preview.TeacherExam;
+using TraceBoard.Models.Preview.TeacherExam;
 
-namespace FenmeNo.Models.Preview.Pages.Forms.V25
+namespace TraceBoard.Models.Preview.Pages.Forms.V25
 {
     public class GroupStudent : UserControl
     {

@@ -1,4 +1,4 @@
-namespace FenmeNo.Models.Preview.Pages.Forms.V25
+namespace TraceBoard.Models.Preview.Pages.Forms.V25
 {
     partial class PraiseStudent
     {

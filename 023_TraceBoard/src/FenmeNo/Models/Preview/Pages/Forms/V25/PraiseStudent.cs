@@ -3,11 +3,11 @@
  * SetPhoto may replace the designer's default picture with a round crop of a file.
  */
 using System.Windows.Forms;
-using FenmeNo.Models.ClassModel.Utility;
-using FenmeNo.Models.Enums;
-using FenmeNo.Models.Objects;
+using TraceBoard.Models.ClassModel.Utility;
+using TraceBoard.Models.Enums;
+using TraceBoard.Models.Objects;
 
-namespace FenmeNo.Models.Preview.Pages.Forms.V25
+namespace TraceBoard.Models.Preview.Pages.Forms.V25
 {
     public partial class PraiseStudent : UserControl
     {

@@ -1,4 +1,4 @@
-namespace FenmeNo.Models.Preview.Pages.Forms.V25
+namespace TraceBoard.Models.Preview.Pages.Forms.V25
 {
     partial class SetScoreV25
     {
@@ -25,7 +25,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms.V25
             this.lblAnswer = new System.Windows.Forms.Label();
             this.panShow = new System.Windows.Forms.Panel();
             this.browser = new System.Windows.Forms.WebBrowser();
-            this.panelEnhanced1 = new FenmeNo.Models.Preview.Pages.Controls.PanelEnhanced();
+            this.panelEnhanced1 = new TraceBoard.Models.Preview.Pages.Controls.PanelEnhanced();
             ((System.ComponentModel.ISupportInitialize)(this.btnClose)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.picXianhua)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.picZhuantou)).BeginInit();
@@ -181,6 +181,6 @@ namespace FenmeNo.Models.Preview.Pages.Forms.V25
         private System.Windows.Forms.Label lblAnswer;
         private System.Windows.Forms.Panel panShow;
         private System.Windows.Forms.WebBrowser browser;
-        private FenmeNo.Models.Preview.Pages.Controls.PanelEnhanced panelEnhanced1;
+        private TraceBoard.Models.Preview.Pages.Controls.PanelEnhanced panelEnhanced1;
     }
 }

@@ -10,14 +10,14 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using FenmeNo.Models.ClassModel;
-using FenmeNo.Models.ClassModel.Data;
-using FenmeNo.Models.Data;
-using FenmeNo.Models.Enums;
-using FenmeNo.Models.Objects;
-using FenmeNo.Models.Preview.Native;
+using TraceBoard.Models.ClassModel;
+using TraceBoard.Models.ClassModel.Data;
+using TraceBoard.Models.Data;
+using TraceBoard.Models.Enums;
+using TraceBoard.Models.Objects;
+using TraceBoard.Models.Preview.Native;
 
-namespace FenmeNo.Models.Preview.Pages.Forms.V25
+namespace TraceBoard.Models.Preview.Pages.Forms.V25
 {
     public partial class SetScoreV25 : PreviewFormBase
     {
@@ -80,7 +80,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms.V25
 
             string resultPath = GetResult(this.previewType, this.student, this.taskid);
 
-            if (this.previewType == LessionPreviewType.RightOrWrong)
+            if (this.previewType == LessionPreviewType.TimelyQuestion)
             {
                 // This is the same check GetResult makes. When it is false, resultPath holds the
                 // answer text itself rather than a path.
@@ -269,7 +269,7 @@ namespace FenmeNo.Models.Preview.Pages.Forms.V25
                     result = ClassroomFacade.Instance.Lession.GetExaminationAnswerImagePath(student.UserId, packId);
 
                     break;
-                case LessionPreviewType.RightOrWrong://及时问答
+                case LessionPreviewType.TimelyQuestion://及时问答
                     if (ClassroomFacade.Instance.Lession.TimelyTestIsSubject(packId) == false)
                     {
                         string content = string.Empty;

@@ -88,11 +88,11 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
             this.lblMessage.Top = this.picPhoto.Top + this.picPhoto.Height + this.control_margin;
             switch (ClassConfig.Instance.UIStyle)
             {
-                case UIStyle.Default:
+                case UIStyle.Score:
                     this.ShowPureScore(score);
                     break;
 
-                case UIStyle.IPhone:
+                case UIStyle.Star:
                     this.score_full = PreviewResource.star_full;
                     this.score_grey = PreviewResource.star_grey;
                     this.score_half = PreviewResource.star_half;
@@ -137,7 +137,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
 
         private void ShowRequestWithImage(string str, int mark)
         {
-            if (ClassConfig.Instance.UIStyle != UIStyle.Default)
+            if (ClassConfig.Instance.UIStyle != UIStyle.Score)
             {
                 this.ShowIconScore(mark);
             }
@@ -260,7 +260,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
         private Image GetDefaultImage(GenderType gender)
         {
             Image girl_big = PreviewResource.girl_big;
-            if (gender != GenderType.Girl)
+            if (gender != GenderType.Female)
             {
                 girl_big = PreviewResource.boy_big;
             }

@@ -107,7 +107,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
 
             //发送随机抽选人学生端数据
             TimelyQuestion question = new TimelyQuestion();
-            question.ptype = (int)QuestionAnswerType.RandomQuestion;
+            question.ptype = (int)QuestionAnswerType.Random;
             question.pstudentid = selectUser.UserId;
             question.psuccess = 1;
             question.pstudentname = selectUser.UserName;
@@ -122,7 +122,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
             #region 更新随机抽选数据
             ClassroomFacade.Instance.Lession.SaveTimelyQuestionUser(selectUser.UserId,
                     TimelyQuestionState.Instance.TimelyQuestionID, "", "");
-            ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(selectUser.UserId, QuestionAnswerType.RandomQuestion);
+            ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(selectUser.UserId, QuestionAnswerType.Random);
             #endregion
 
             JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, NetOperation.SendTimelyQuestionResult, question);
