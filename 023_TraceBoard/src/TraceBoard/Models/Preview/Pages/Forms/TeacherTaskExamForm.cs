@@ -330,19 +330,19 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         }
 
         /// <summary>
-        /// CLOSE stops and closes the device, DATA with a positive param1 carries an answer, and
-        /// FAILURE is logged. Any exception is logged, so a malformed message is dropped.
+        /// PULLEDOUT stops and closes the device, ANSWER_DATA with a positive param1 carries an answer,
+        /// and ERROR is logged. Any exception is logged, so a malformed message is dropped.
         /// </summary>
         private void CallbackFunHSJC(int iDevice, AnswersCollection.CALLBACK_MSG msg, int param1, string param2)
         {
             try
             {
-                if (msg == AnswersCollection.CALLBACK_MSG.CALLBACK_MSG_CLOSE)
+                if (msg == AnswersCollection.CALLBACK_MSG.MSG_PULLEDOUT)
                 {
                     Vote.VoteHelper.Instance.TB_Stop(iDevice);
                     Vote.VoteHelper.Instance.TB_CloseDevice(iDevice);
                 }
-                else if (msg == AnswersCollection.CALLBACK_MSG.CALLBACK_MSG_DATA)
+                else if (msg == AnswersCollection.CALLBACK_MSG.MSG_ANSWER_DATA)
                 {
                     if (param1 > 0)
                     {
@@ -401,7 +401,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         this.DoStatisticAsync(_itemContent, 2, _lessionid, _userid, _username, (int)(DateTime.Now - _startTime).TotalMilliseconds);
                     }
                 }
-                else if (msg == AnswersCollection.CALLBACK_MSG.CALLBACK_MSG_FAILURE)
+                else if (msg == AnswersCollection.CALLBACK_MSG.MSG_ERROR)
                 {
                     TRACEBoard.Logger.Logger.Instance.Error("投票器返回错误,Description:" + param2 + ",ErrCode:" + param1);
                 }
@@ -502,7 +502,8 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         }
 
         /// <summary>
-        /// Resets the timer and student tiles, blanks the browser and closes both device helpers.
+        /// Resets the timer and student tiles, blanks the browser, stops taking answers and closes both
+        /// device helpers.
         /// </summary>
         private void TeacherTaskExamForm_FormClosing(object sender, FormClosingEventArgs e)
         {
@@ -511,6 +512,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             _second = 0;
             timer.Stop();
             webExam.DocumentText = "";
+            VoteHelperHSJC.Instance.VoteCallbackEvent -= CallbackFunHSJC;
             Vote.VoteHelper.Instance.TB_CloseDevice();
             VoteHelperHSJC.Instance.TB_CloseDevice();
         }
