@@ -270,7 +270,7 @@ namespace TraceBoard.Models.Preview
                     throw new PreviewException(string.Format(ResourceCulture.Instance.GetString("common_message_003"), "PreviewType"));
             }
             // Here -1 is replaced with the lesson's PrimaryScreenIndex, not with
-            // DefaultPrimaryScreenIndex as in GetPage. For example, CreatePage(Web, -1) with
+            // DefaultPrimaryScreenIndex as in GetPage. For example, CreatePage(WebPage, -1) with
             // lesson primary 2 stores ScreenIndex 2. Other negative values are kept as given.
             page.ScreenIndex = screenIndex;
             ///////////////////////////////////////////////////////////////
@@ -287,7 +287,7 @@ namespace TraceBoard.Models.Preview
         /// Resolves -1 to DefaultPrimaryScreenIndex, then looks up the exact type and screen pair.
         /// A found page becomes Current. When nothing is found and createNewIfNotExists is false,
         /// the method returns null and Current stays as it was, while Previous has already been
-        /// overwritten. For example, GetPage(Web, 1, false) with no Web page on screen 1 returns
+        /// overwritten. For example, GetPage(WebPage, 1, false) with no WebPage page on screen 1 returns
         /// null.
         /// </summary>
         public IPreviewPage GetPage(PreviewType previewType, int screenIndex, bool createNewIfNotExists)

@@ -1,5 +1,5 @@
 /*
- * Shows a slide file in a PPTErrorForm on the teacher's display for the PPT注入流化 preview type.
+ * Shows a slide file in a PPTErrorForm on the teacher's display for the PPTErrorPage preview type.
  * OpenAs checks the path and closes any visible window whose handle arrives in args[1]. It then
  * moves form creation, loading and activation onto the host's UI thread. Next, PlayVideo and
  * PauseVideo pass their calls to that form once it exists. Close and ManualClose release the
