@@ -75,7 +75,7 @@ namespace TraceBoard.Models.CloudProxy
                 throw new CloudProxyException("此命令还没有定义");
             }
 
-            var result = request.GetResult(Path.Combine(this.cacheServerUrl, this.commandList[request.rpid]));
+            var result = request.GetResult(this.cacheServerUrl + this.commandList[request.rpid]);
 
             TestLog.WriteLogAndRow(string.Format("Component:Cloud服务器返回的Json字符串如下：{0}", result), "ResourceCacheServer", "Call", false, false);
 
@@ -103,7 +103,7 @@ namespace TraceBoard.Models.CloudProxy
                 throw new CloudProxyException("此命令还没有定义");
             }
 
-            var result = request.GetResult(Path.Combine(this.cacheServerUrl, this.commandList[request.rpid]));
+            var result = request.GetResult(this.cacheServerUrl + this.commandList[request.rpid]);
 
             TestLog.WriteLogAndRow(string.Format("Component:Cloud服务器返回的Json字符串如下：{0}", result), "ResourceCacheServer", "Call", false, false);
 
@@ -126,7 +126,7 @@ namespace TraceBoard.Models.CloudProxy
         /// <returns>返回的数据</returns>
         public string UpdateData(IJsonRequestData request)
         {
-            var result = request.GetResult(Path.Combine(this.cacheServerUrl, this.commandList[request.rpid]));
+            var result = request.GetResult(this.cacheServerUrl + this.commandList[request.rpid]);
 
             TestLog.WriteLogAndRow(string.Format("Component:Cloud服务器返回的Json字符串如下：{0}", result), "ResourceCacheServer", "Call", false, false);
 

@@ -23,6 +23,7 @@ namespace TraceBoard.Models.CloudProxy
 		// Token: 0x0400019D RID: 413
 		SocketError = 7,
 		// Token: 0x0400019F RID: 415
-		IOError = 8
+		IOError = 8,
+		ParameterError = -1
 	}
 }

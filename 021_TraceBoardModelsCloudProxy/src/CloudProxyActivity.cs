@@ -56,7 +56,7 @@ namespace TraceBoard.Models.CloudProxy
         public void UploadNote(string rsid, string lessionId, string studentId, string fileName, string filePath, CloudUploadMethod method = CloudUploadMethod.CreateNew)
         {
             var fileUploadRequest = new LessonNoteUploadRequest(filePath);
-            fileUploadRequest.Command = CloudRequestCommandType.UploadLessonNote;
+            fileUploadRequest.Command = (int)CloudRequestCommandType.StudentUploadNote;
             fileUploadRequest.SessionId = rsid;
             fileUploadRequest.UploadMethod = method;
             fileUploadRequest.SID = studentId;
@@ -68,7 +68,7 @@ namespace TraceBoard.Models.CloudProxy
         public void UploadActivityResult(string rsid, string lessionId, string studentId, string packageId, string filePath, CloudUploadMethod method = CloudUploadMethod.CreateNew)
         {
             var fileUploadRequest = new StudentActivityResultUploadRequest(filePath);
-            fileUploadRequest.Command = CloudRequestCommandType.UplaodStudentStatusResult;
+            fileUploadRequest.Command = (int)CloudRequestCommandType.StudentUploadActivityResult;
             fileUploadRequest.SessionId = rsid;
             fileUploadRequest.UploadMethod = method;
             fileUploadRequest.SID = studentId;
@@ -80,7 +80,7 @@ namespace TraceBoard.Models.CloudProxy
         public void UploadProbeResult(ProbeType probeType, string rsid, string lessionId, string studentId, string packageId, string filePath, CloudUploadMethod method)
         {
             var fileUploadRequest = new StudentProbeResultUploadRequest(filePath);
-            fileUploadRequest.Command = CloudRequestCommandType.UploadStudentLessionAnswer;
+            fileUploadRequest.Command = (int)CloudRequestCommandType.StudentUploadProbeResult;
             fileUploadRequest.SessionId = rsid;
             fileUploadRequest.UploadMethod = method;
             fileUploadRequest.ProbeType = probeType;
@@ -210,7 +210,7 @@ namespace TraceBoard.Models.CloudProxy
         public void UploadExaminationAnswer(string rsid, string lessionId, string studentId, string packageId, string filePath, CloudUploadMethod method = CloudUploadMethod.CreateNew)
         {
             var fileUploadRequest = new ExaminationUploadRequest(filePath);
-            fileUploadRequest.Command = CloudRequestCommandType.UploadStudentExaminationAnswer;
+            fileUploadRequest.Command = (int)CloudRequestCommandType.StudentUploadExaminationAnswer;
             fileUploadRequest.SessionId = rsid;
             fileUploadRequest.UploadMethod = method;
             fileUploadRequest.LessionId = lessionId;
@@ -273,11 +273,11 @@ namespace TraceBoard.Models.CloudProxy
             }
             catch (CloudProxyException cpex)
             {
-                TRACEBoard.Logger.TestLog.WriteLogAndRow(cpex.Message + cpex.Source + cpex.StackTrace, CloudErrorCode.ShortMessage, "");
+                TRACEBoard.Logger.TestLog.WriteLogAndRow(cpex.Message + cpex.Source + cpex.StackTrace, "GradeStudent", "");
             }
             catch (Exception ex)
             {
-                TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, CloudErrorCode.ShortMessage, "刷新");
+                TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, "GradeStudent", "刷新");
             }
         }
 

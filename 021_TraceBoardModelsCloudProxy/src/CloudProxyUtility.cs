@@ -264,7 +264,7 @@ namespace TraceBoard.Models.CloudProxy
                 throw new CloudProxyException("此命令还没有定义");
             }
 
-            var result = request.GetResult(Path.Combine(this.cloudUrl, this.commandList[request.rpid]));
+            var result = request.GetResult(this.cloudUrl + this.commandList[request.rpid]);
 
             TestLog.WriteLogAndRow(string.Format("Component:Cloud服务器返回的Json字符串如下：{0}", result), "CloudProxy", "Call", false, false);
 
@@ -292,9 +292,9 @@ namespace TraceBoard.Models.CloudProxy
                 throw new CloudProxyException("此命令还没有定义");
             }
 
-            var result = request.GetResult(Path.Combine(this.cloudUrl, this.commandList[request.rpid]));
+            var result = request.GetResult(this.cloudUrl + this.commandList[request.rpid]);
 
-            TestLog.WriteLogAndRow(string.Format("Component:Cloud服务器" + Path.Combine(this.cloudUrl, this.commandList[request.rpid]) + "返回的Json字符串如下：{0}", result), "CloudProxy", "Call", false, false);
+            TestLog.WriteLogAndRow(string.Format("Component:Cloud服务器" + this.cloudUrl + this.commandList[request.rpid] + "返回的Json字符串如下：{0}", result), "CloudProxy", "Call", false, false);
 
             var response = JsonConvert.DeserializeObject<ResponseMessage>(result);
 
@@ -324,7 +324,7 @@ namespace TraceBoard.Models.CloudProxy
         /// <returns>返回的数据</returns>
         public string UpdateData(IJsonRequestData request)
         {
-            var result = request.GetResult(Path.Combine(this.cloudUrl, this.commandList[request.rpid]));
+            var result = request.GetResult(this.cloudUrl + this.commandList[request.rpid]);
 
             TestLog.WriteLogAndRow(string.Format("Component:Cloud服务器返回的Json字符串如下：{0}", result), "CloudProxy", "Call", false, false);
 

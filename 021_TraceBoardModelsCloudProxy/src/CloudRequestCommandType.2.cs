@@ -81,6 +81,34 @@ namespace TraceBoard.Models.CloudProxy
 		// Token: 0x040001FE RID: 510
 		TeacherGetLessonStatus = 100032,
 		// Token: 0x04000200 RID: 512
-		TeacherPrivateResourceNew
+		TeacherPrivateResourceNew,
+		GetMaterial = 1,
+		GetMaterialHall = 2,
+		GetLessonPlans = 3,
+		GetClasses = 4,
+		AddHomework = 5,
+		GetHomeworks = 6,
+		GetHomeworkDetail = 7,
+		GetMyHomeworkStatus = 8,
+		UploadHomeworkResult = 9,
+		GetQuestions = 10,
+		GetPrising = 11,
+		GetAllColleagues = 12,
+		AddShareToTeahers = 13,
+		GetSharedToTeachersMaterials = 14,
+		GetTeacherShareResources = 15,
+		AddResourceToMyMaterial = 16,
+		RemoveSharedMaterials = 17,
+		NotifyPrisingMessage = 18,
+		GetPublicationTypes = 19,
+		SetVersionInfo = 20,
+		GetVersionInfo = 21,
+		GetStudents = 22,
+		GetStudentPrising = 23,
+		ReceiveQrCode = 24,
+		GetMyPersonalLessons = 25,
+		AddResourceToPersonalInMaterial = 26,
+		LoginBySys = 27,
+		GetTeachers = 28
 	}
 }

@@ -112,8 +112,6 @@ namespace TraceBoard.Models.CloudProxy.Cache
                 ICachedMessage message = null;
                 bool isDequeue = _queueMessages.TryDequeue(out message);
 
-                Interlocked.Decrement(ref _currentCacheCount);
-
                 if (_currentCacheCount < LIMIT_SIZE / 2)
                 {
                     _loaderWaitHandle.Set();
@@ -121,6 +119,8 @@ namespace TraceBoard.Models.CloudProxy.Cache
 
                 if (isDequeue == true)
                 {
+                    Interlocked.Decrement(ref _currentCacheCount);
+
                     Task.Factory.StartNew(() =>
                     {
                         if (message != null)
@@ -132,6 +132,10 @@ namespace TraceBoard.Models.CloudProxy.Cache
                     }, CancellationToken.None, TaskCreationOptions.None, errorScheduler);
 
 
+                }
+                else
+                {
+                    Thread.Sleep(500);
                 }
             }
 
@@ -305,6 +309,11 @@ namespace TraceBoard.Models.CloudProxy.Cache
                 default:
                     throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "Messages cannot be cached for processing. Not yet implemented {0}. ", messageType));
             }
+        }
+
+        public void RemoveMessageFile(string id)
+        {
+            File.Delete(Path.Combine(this._cachedFolder, string.Format(CultureInfo.InvariantCulture, "i{0}.idle", id)));
         }
 
         private void WriteMessageToFile(ICachedMessage message, string fileName)

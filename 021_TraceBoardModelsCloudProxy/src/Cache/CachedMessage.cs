@@ -20,6 +20,18 @@ namespace TraceBoard.Models.CloudProxy.Cache
         /// </summary>
         public abstract void Execute();
 
+        //执行完成：删除缓存文件，报告完成
+        protected void Execute_CompletedToPacket()
+        {
+            CacheManager.Instance.RemoveMessageFile(Id);
+            OnFree();
+        }
+        //执行失败：报告错误
+        protected void Execute_ErrorToPacket(CloudMessageErrorEventArgs e)
+        {
+            OnMessageError(e);
+        }
+
         //触发错误事件
         public void OnMessageError(CloudMessageErrorEventArgs e)
         {

@@ -18,7 +18,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
         {
             try
             {
-                using (IFileRequest fileUploaderProxy = CloudProxyUtility.Instance.CreateFileRequest(ConfigurationManager.CloudFileRequestHandler, 0))
+                using (IFileRequest fileUploaderProxy = CloudProxyUtility.Instance.CreateFileRequest(ConfigurationManager.CloudFileRequestHandler, WelneZo.AppConfigAgent.CloudSocketPort))
                 {
                     FileUploadRequestReturn validateSettingInfo = fileUploaderProxy.SendRequest(this._fileUploadRequestData);
 
@@ -26,6 +26,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
                     {
                         string descErrorMessage = string.Format(CultureInfo.InvariantCulture, "{0}({1}) {2}", (int)validateSettingInfo.ReturnType, validateSettingInfo.FileDescription, "Starting to upload file failed.");
                         Execute_ErrorToPacket(new CloudMessageErrorEventArgs(descErrorMessage, CloudErrorCode.HeaderCloudValidationError));
+                        return;
                     }
 
                     FileStreamUploadReturn fileUploadInfo = fileUploaderProxy.Upload(this._fileUploadRequestData.GetStream());
@@ -34,6 +35,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
                     {
                         string descErrorMessage = string.Format(CultureInfo.InvariantCulture, "{0}({1}) {2}", (int)fileUploadInfo.ReturnType, fileUploadInfo.Message, "Uploading file failed.");
                         Execute_ErrorToPacket(new CloudMessageErrorEventArgs(descErrorMessage, CloudErrorCode.UploadCloudExecutingError));
+                        return;
                     }
 
                     Execute_CompletedToPacket();

@@ -177,7 +177,7 @@ namespace TraceBoard.Models.CloudProxy.Objects
                         {
                             if (!IsInsideDirectory(targetDir, e.FileName))
                             {
-                                TestLog.WriteLogAndRow("Skipped zip entry outside target folder: " + e.FileName, "DownLoadMedia");
+                                TestLog.WriteLogAndRow("Skipped zip entry outside target folder: " + e.FileName, "DownLoadMedia", "GetZipFile");
                                 continue;
                             }
 
@@ -190,14 +190,14 @@ namespace TraceBoard.Models.CloudProxy.Objects
                         }
                         catch (Exception ex)
                         {
-                            TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, "DownLoadMedia");
+                            TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, "DownLoadMedia", "GetZipFile");
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, "DownLoadMedia");
+                TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, "DownLoadMedia", "GetZipFile");
             }
             return workfile;
         }

@@ -1,5 +1,5 @@
 using System;
-using FenmeNo.Logger;
+using TRACEBoard.Logger;
 using Microsoft.Win32;
 using System.Configuration;
 
@@ -8,8 +8,8 @@ namespace WelneZo
     public static class AppConfigAgent
     {
         private static string configCloudServerIP;
-        private static string configCloudHttpPort;
-        private static string configCloudSocketPort;
+        private static int configCloudHttpPort;
+        private static int configCloudSocketPort;
         private static string configCacheServerIP;
         private static string configCacheHttpPort;
         private static string configCacheSocketPort;
@@ -32,13 +32,13 @@ namespace WelneZo
             set { configCloudServerIP = value; }
         }
 
-        public static string ConfigCloudHttpPort
+        public static int ConfigCloudHttpPort
         {
             get { return configCloudHttpPort; }
             set { configCloudHttpPort = value; }
         }
 
-        public static string ConfigCloudSocketPort
+        public static int ConfigCloudSocketPort
         {
             get { return configCloudSocketPort; }
             set { configCloudSocketPort = value; }

@@ -182,7 +182,7 @@ namespace WelneZo.BeginClassLib
 
                             while (true)
                             {
-                                while (this.FileDownloader.DownStatus == DownloadStatus.None
+                                while (this.FileDownloader.DownStatus == DownloadStatus.Default
                                     || this.FileDownloader.DownStatus == DownloadStatus.Analyzing
                                     || this.FileDownloader.DownStatus == DownloadStatus.Downloading)
                                 {

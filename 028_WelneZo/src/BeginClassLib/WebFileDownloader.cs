@@ -274,7 +274,7 @@ namespace WelneZo.BeginClassLib
                         }
                         catch (Exception ex)
                         {
-                            TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString());
+                            TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString(), "WebFileDownloader.TaskDownloadMethod", "277");
                         }
                     }
                     else
@@ -308,7 +308,7 @@ namespace WelneZo.BeginClassLib
                             }
                             catch (Exception ex)
                             {
-                                TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString());
+                                TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString(), "WebFileDownloader.TaskDownloadMethod", "311");
                             }
                         }
                     }
@@ -352,11 +352,11 @@ namespace WelneZo.BeginClassLib
                                 catch (IOException ex)
                                 {
                                     isDownOk = false;
-                                    TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString());
+                                    TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString(), "WebFileDownloader.TaskDownloadMethod", "355");
                                 }
                                 catch (Exception ex)
                                 {
-                                    TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString());
+                                    TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString(), "WebFileDownloader.TaskDownloadMethod", "359");
                                 }
 
                                 if (length > 0)
@@ -396,7 +396,7 @@ namespace WelneZo.BeginClassLib
                         {
                             isDownOk = false;
                             this.lastException = ex;
-                            TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString());
+                            TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString(), "WebFileDownloader.TaskDownloadMethod", "399");
                         }
                     }
 
@@ -422,7 +422,7 @@ namespace WelneZo.BeginClassLib
 
                 this.DisposeThreadResourse();
 
-                TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString());
+                TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.ToString(), "WebFileDownloader.TaskDownloadMethod", "425");
             }
 
             #region [ -- 回收线程资源 -- ]

@@ -1,6 +1,6 @@
 using System;
 
-namespace FenmeNo.Models.CloudProxy.Objects
+namespace TraceBoard.Models.CloudProxy.Objects
 {
     [Serializable]
     public class AnswerItem

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace FenmeNo.Models.CloudProxy.Objects
+namespace TraceBoard.Models.CloudProxy.Objects
 {
     [Serializable]
     public class StudentExamintionAnswer

@@ -2,13 +2,14 @@ using System;
 using System.Linq;
 using System.Text;
 using System.IO;
-using FenmeNo.Models.CloudProxy.Enums;
+using TraceBoard.Models.CloudProxy.Enums;
 
-namespace FenmeNo.Models.CloudProxy.Objects
+namespace TraceBoard.Models.CloudProxy.Objects
 {
     [Serializable]
     public class StudentProbeResultUploadRequest:  IFileRequestData
     {
+        [NonSerialized]
         private Stream fs;
         public int Command { get; set; }
         public string SessionId { get; set; }
