@@ -24,6 +24,14 @@ namespace TraceBoard.Models.CloudProxy
 		SocketError = 7,
 		// Token: 0x0400019F RID: 415
 		IOError = 8,
-		ParameterError = -1
+		ParameterError = -1,
+		/// <summary>
+		/// 网络不通（连不上云端）：消息等网络恢复后重发
+		/// </summary>
+		NetworkUnavaliable = 9,
+		/// <summary>
+		/// HTTP 请求没有送达云端：消息等网络恢复后重发
+		/// </summary>
+		HttpRetryFailed = 10
 	}
 }

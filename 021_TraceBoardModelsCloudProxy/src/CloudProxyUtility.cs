@@ -359,6 +359,40 @@ namespace TraceBoard.Models.CloudProxy
         }
 
         /// <summary>
+        /// 向云端申请会话ID
+        /// </summary>
+        /// <param name="sid">会话ID，失败时为空</param>
+        /// <returns>云端是否给出了会话ID</returns>
+        public bool GetCloudSid(out string sid)
+        {
+            sid = null;
+            try
+            {
+                var requestData = new CloudRequestData<SidParam>()
+                {
+                    rkey = RequestData.KEY,
+                    rpid = CloudRequestCommandType.GetSid,
+                    rparams = new SidParam() { rosver = "windows", rpubver = "2.1", rchannel = "0" }
+                };
+                sid = QueryData<Sid>(requestData).psid;
+            }
+            catch (Exception ex)
+            {
+                TestLog.WriteLogAndRow(ex.Message, "CloudProxy", "GetCloudSid", false, false);
+            }
+            return !string.IsNullOrEmpty(sid);
+        }
+
+        /// <summary>
+        /// 云端是否可用（能否取得会话ID）
+        /// </summary>
+        public bool IsCloudAvaliable()
+        {
+            string sid;
+            return GetCloudSid(out sid);
+        }
+
+        /// <summary>
         /// 创建文件请求
         /// </summary>
         /// <param name="serverIp">服务器地址</param>

@@ -72,11 +72,11 @@ namespace TRACEboard_CloudProxy
         private void FrmMain_Load(object sender, EventArgs e)
         {
             //初始化文件夹
-            if (!Directory.Exists(ConfigurationManager.AppSettings["rootDir"]))
+            if (!Directory.Exists(Config.Instance.CachRootDir))
             {
                 // FileSystemWatcher.Path throws for a directory that does not exist, so the folder
                 // must exist before CreateWatcher.
-                Directory.CreateDirectory(ConfigurationManager.AppSettings["rootDir"]);
+                Directory.CreateDirectory(Config.Instance.CachRootDir);
             }
             this.CreateWatcher();    //创建文件监视
             LoadData();     //加载之前的数据
@@ -349,18 +349,20 @@ namespace TRACEboard_CloudProxy
         }
 
         /// <summary>
-        /// Watches only *.txt files directly in rootDir (not subfolders) and reacts only to Changed
-        /// events.
+        /// Watches only *.txt files directly in the data root (not subfolders) and reacts only to
+        /// Changed events. The watcher is kept in a field so that it lives as long as the form.
         /// </summary>
+        private FileSystemWatcher watcher;
+
         public void CreateWatcher()
         {
-            FileSystemWatcher watcher = new FileSystemWatcher();
+            watcher = new FileSystemWatcher();
 
             //只监视txt文件
             watcher.Filter = "*.txt";
 
             //监视路径
-            watcher.Path = ConfigurationManager.AppSettings["rootDir"];
+            watcher.Path = Config.Instance.CachRootDir;
 
             //绑定changed事件
             watcher.Changed += new FileSystemEventHandler(watcher_FileCreated);

@@ -12,9 +12,27 @@ namespace TraceBoard.Models.CloudProxy.Cache
         {
             Id = Guid.NewGuid().ToString();
             MessageType = o;
+            CreateTime = DateTime.Now;
         }
         public string Id { get; set; }
         public CachedMessageType MessageType { get; private set; }
+        /// <summary>
+        /// 消息名称
+        /// </summary>
+        public string Name { get; set; }
+        /// <summary>
+        /// 最近一次执行的错误信息
+        /// </summary>
+        public string Text { get; set; }
+        public DateTime CreateTime { get; set; }
+        /// <summary>
+        /// 网络不通时已重试的次数
+        /// </summary>
+        public int UploadRetryTimes { get; set; }
+        /// <summary>
+        /// 所属课堂的云端ID
+        /// </summary>
+        public string LessionID { get; set; }
         /// <summary>
         /// 执行
         /// </summary>

@@ -9,11 +9,11 @@ namespace TraceBoard.Models.CloudProxy.Cache
     internal static class ConfigurationManager
     {
         /// <summary>
-        /// 本机用户数据目录，上传缓存放在其下
+        /// 本程序的用户数据目录，上传缓存放在其下
         /// </summary>
         public static string UserAppDataPath
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TraceBoard", "CloudProxy"); }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TraceBoard", AppDomain.CurrentDomain.FriendlyName); }
         }
 
         /// <summary>
