@@ -11,6 +11,7 @@ namespace TraceBoard.Models.CloudProxy
     using TRACEBoard.Logger;
     using TraceBoard.Models.CloudProxy.Data;
     using TraceBoard.Models.CloudProxy.Objects;
+    using TraceBoard.Models.Objects.Cloud;
 
     /// <summary>
     /// 文件上传状态

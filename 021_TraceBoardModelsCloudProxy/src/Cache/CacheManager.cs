@@ -5,6 +5,7 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Threading.Tasks;
+using TraceBoard.Models.Activities;
 
 namespace TraceBoard.Models.CloudProxy.Cache
 {

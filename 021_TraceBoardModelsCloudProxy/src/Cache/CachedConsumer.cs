@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using TraceBoard.Models.Activities;
 using TraceBoard.Models.CloudProxy.Helper;
 
 namespace TraceBoard.Models.CloudProxy.Cache

@@ -90,7 +90,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
 
         public void EndClassWriteLessionInfo(string lessionid, string coursename, string pointname)
         {
-            var filepath = _cacheLessionDir + "\\" + "lession.txt";
+            var filepath = Path.Combine(_cacheLessionDir, Config.Instance.LessionFileW);
 
             using (var fs = File.Create(filepath))
             {
@@ -125,7 +125,15 @@ namespace TraceBoard.Models.CloudProxy.Cache
                     {
                         if (message != null)
                         {
-                            message.Execute();
+                            try
+                            {
+                                message.Execute();
+                                FireSucceedEvent(new CloudMessageEventArgs { Message = message });
+                            }
+                            catch (CloudProxyException ex)
+                            {
+                                FireErrorEvent(new CloudMessageEventArgs { Message = message, Error = ex.Message, ErrorCode = ex.CloudErrorCode });
+                            }
                         }
                     },
                     CancellationToken.None, TaskCreationOptions.None, _scheduler);
@@ -441,6 +449,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
         /// <param name="messageType">MessageType</param>
         public void PutMessage(ICachedMessage message, CachedMessageType messageType)
         {
+            Serialize(message, Path.Combine(CachFileDir, string.Format("{0}{1}", "P-", message.Id)));
         }
 
 
@@ -456,6 +465,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
                    
                     File.Delete(Path.Combine(CachFileDir,
                         string.Format("{0}{1}", "P-", e.Message.Id)));
+                    e.Message.UploadRetryTimes++;
                     if (e.Message.UploadRetryTimes < 3)
                     {
                         Serialize(e.Message, Path.Combine(CachFileDir, string.Format("{0}{1}", "B-", e.Message.Id)));
@@ -532,7 +542,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
                 if (Config.Instance.EnableUploadCompleted)
                 {
                     ClassroomFacade.Instance.Cloud.SetLessionStatus(ClientSid, LessionID,
-                        LessionStatusType.IsComplete);
+                        LessionStatusType.Completed);
                 }
                 WriteCompleteFlag();
                 _messageTotalCount = 0;

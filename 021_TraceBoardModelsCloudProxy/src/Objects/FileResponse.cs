@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Ionic.Zip;
 using TRACEBoard.Logger;
+using TraceBoard.Models.Objects.Cloud;
 
 namespace TraceBoard.Models.CloudProxy.Objects
 {

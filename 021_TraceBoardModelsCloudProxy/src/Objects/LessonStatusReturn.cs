@@ -1,4 +1,4 @@
-using TraceBoard.Models.CloudProxy.Enums;
+using TraceBoard.Models.Enums;
 
 namespace TraceBoard.Models.CloudProxy.Objects
 {

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using TraceBoard.Models.CloudProxy.Enums;
+using LessionStatusType = TraceBoard.Models.Enums.LessionStatusType;
 
 namespace TraceBoard.Models.CloudProxy.Objects
 {

@@ -7,7 +7,8 @@
  *
  * - HTTP on 127.0.0.1:<http>: POST of {rpver,rsid,rpid,rkey,rparams} to the /webapi/... routes,
  *   answered {pret,perrormessage,presp:{pbserrcode,pbserrmsg,pdata}}; every route but GetSidRest
- *   wants a sid that GetSidRest gave out. GET of files (/files/<path>, the DoFileAction address
+ *   wants a sid that GetSidRest gave out. Students log on with their class entry's plgn and the
+ *   password whose MD5 its ppwdmd5 holds. GET of files (/files/<path>, the DoFileAction address
  *   with resPTU/resFUUID, /getfile.shtml?ftype=11&lessonid=) with "Range: bytes=N-" resumption.
  * - TCP upload on 127.0.0.1:<tcp>, big-endian, strings as Int16 length + UTF-8: Int32 command and
  *   the command's header fields ending in the Int64 file size; reply Int32 90005 and the file
@@ -20,6 +21,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -64,6 +66,7 @@ namespace Stubs.Cloud
             _routes = new Dictionary<string, Func<JObject, JToken>>(StringComparer.OrdinalIgnoreCase)
             {
                 { "/webapi/api/Common/GetSidRest", GetSid },
+                { "/webapi/api/Common/UserLogOnRest", LogOn },
                 { "/webapi/api/Student/GetStudentInfo", GetStudents },
                 { "/webapi/api/Student/GetClassGroupByClassId", GetGroups },
                 { "/webapi/Api/Resource/IsReconnect", GetUploadStatus },
@@ -268,6 +271,38 @@ namespace Stubs.Cloud
             string sid = Guid.NewGuid().ToString("N");
             List("sessions").Add(sid);
             return new JObject { ["psid"] = sid, ["pconfig"] = 0, ["pservice"] = 0 };
+        }
+
+        /// <summary>
+        /// A student of one of the classes logs on with the login name (plgn) and the password
+        /// whose MD5 the student's ppwdmd5 holds.
+        /// </summary>
+        private JToken LogOn(JObject p)
+        {
+            string name = Required(p, "rname"), password = (string)p["rpwd"] ?? "";
+            string hash;
+            using (var md5 = MD5.Create())
+                hash = string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(password)).Select(b => b.ToString("x2")));
+            foreach (var entry in Section("classes"))
+            {
+                foreach (JToken student in entry.Value["students"] ?? new JArray())
+                {
+                    if ((string)student["plgn"] != name)
+                        continue;
+                    if (!hash.Equals((string)student["ppwdmd5"], StringComparison.OrdinalIgnoreCase))
+                        throw new CloudError("wrong password");
+                    return new JObject
+                    {
+                        ["puserid"] = student["psid"],
+                        ["prealname"] = student["pname"],
+                        ["plgnname"] = name,
+                        ["pclassid"] = entry.Key,
+                        ["pclassname"] = entry.Value["name"],
+                        ["ptech"] = 0,
+                    };
+                }
+            }
+            throw new CloudError("no user " + name);
         }
 
         private JToken GetStudents(JObject p)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Ionic.Zip;
 using Newtonsoft.Json.Linq;
 using Stubs.Cloud;
@@ -29,15 +30,16 @@ namespace TraceBoard.Tests.Cloud
             }
             File.WriteAllText(Path.Combine(DataDir, "cloud.json"), new JObject
             {
-                ["classes"] = JObject.Parse(@"{ 'class-1': {
-                    'students': [ { 'psid': 'stu-1', 'pname': '张三' }, { 'psid': 'stu-2', 'pname': '李四' } ],
+                ["classes"] = JObject.Parse(@"{ 'class-1': { 'name': '一班',
+                    'students': [ { 'psid': 'stu-1', 'pname': '张三', 'plgn': 'zhangsan', 'ppwdmd5': '01d7f40760960e7bd9443513f22ab9af' },
+                                  { 'psid': 'stu-2', 'pname': '李四' } ],
                     'groups': [ { 'file': 'group-old.xml', 'puploadtime': 1 }, { 'file': 'group-new.xml', 'puploadtime': 2 } ] } }"),
                 ["lessons"] = JObject.Parse("{ 'lesson-done': { 'status': 3 } }"),
                 ["homework"] = JArray.Parse(@"[
                     { 'kind': 'homework', 'lessonid': 'lesson-1', 'classid': 'class-1', 'aid': 'paper-1',
                       'records': [ { 'pstuid': 'stu-1', 'pstuname': '张三', 'puploadtime': 5 } ],
                       'details': { 'stu-1': { 'anuuid': 'paper-1', 'anstuid': 'stu-1', 'angetscore': '8',
-                                              'ans': [ { 'anmaincode': 1, 'anmainitem': [ { 'anpaqanum': 1, 'anisright': 1 } ] } ] } } },
+                                              'ans': [ { 'anmaincode': 1, 'anmainitem': [ { 'anpaqamainitem': [ { 'anpaqanum': 1, 'anisright': 1 } ] } ] } ] } } },
                     { 'kind': 'guidance', 'lessonid': 'lesson-1', 'classid': 'class-1', 'aid': 'guide-1',
                       'records': [ { 'pstuid': 'stu-2', 'pstuname': '李四', 'puploadtime': 6 } ] } ]"),
                 ["resources"] = JObject.Parse("{ 'res-1': 'res.zip' }"),
@@ -47,6 +49,9 @@ namespace TraceBoard.Tests.Cloud
             Server.Start();
             AppSettings.Set("cloundUrl", "http://127.0.0.1:" + Server.HttpPort);
             CloudProxyUtility.Instance = new CloudProxyUtility();
+            // The upload port is a registry setting: the value the client keeps in memory is set
+            // instead, so that the machine's registry is left alone.
+            typeof(WelneZo.AppConfigAgent).GetField("cloudSocketPort", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Server.TcpPort);
             Activity = new CloudProxyActivity();
             Sid = Activity.GetSid("windows", "2.1", "0").psid;
         }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using TraceBoard.Models.CloudProxy;
-using TraceBoard.Models.CloudProxy.Enums;
+using TraceBoard.Models.Enums;
 using Xunit;
 
 namespace TraceBoard.Tests.Cloud
@@ -29,6 +29,15 @@ namespace TraceBoard.Tests.Cloud
         }
 
         [Fact]
+        public void LogOn_WithTheStudentsPassword_GivesTheStudentAndClass()
+        {
+            var user = cloud.Activity.LogOn(cloud.Sid, "zhangsan", "zhangsan");
+            Assert.Equal("stu-1", user.puserid);
+            Assert.Equal("class-1", user.pclassid);
+            Assert.Throws<CloudProxyException>(() => cloud.Activity.LogOn(cloud.Sid, "zhangsan", "wrong"));
+        }
+
+        [Fact]
         public void Calls_WithASidTheCloudNeverGaveOut_AreRefused()
         {
             Assert.Throws<CloudProxyException>(() => cloud.Activity.GetClassStudents("forged", "class-1"));
@@ -43,9 +52,9 @@ namespace TraceBoard.Tests.Cloud
         [Fact]
         public void LessonStatus_SetThroughTheUploadCache_IsReadBack()
         {
-            Assert.Equal(LessionStatusType.Completed, cloud.Activity.GetLessionStatus(cloud.Sid, "lesson-done"));
+            Assert.Equal(LessonCloudStatusType.Completed, cloud.Activity.GetLessionStatus(cloud.Sid, "lesson-done"));
             cloud.Activity.SetLessionStatus(cloud.Sid, "lesson-status", LessionStatusType.InProcessing);
-            Assert.True(SpinWait.SpinUntil(() => cloud.Activity.GetLessionStatus(cloud.Sid, "lesson-status") == LessionStatusType.InProcessing, 10000));
+            Assert.True(SpinWait.SpinUntil(() => cloud.Activity.GetLessionStatus(cloud.Sid, "lesson-status") == LessonCloudStatusType.InProcessing, 10000));
         }
 
         [Fact]
@@ -72,7 +81,7 @@ namespace TraceBoard.Tests.Cloud
 
             var answer = cloud.Activity.GetPreHomeworkResultDetail(cloud.Sid, "lesson-1", states.paid, "stu-1");
             Assert.Equal("8", answer.angetscore);
-            Assert.Equal(1, answer.ans[0].anmainitem[0].anisright);
+            Assert.Equal(1, answer.ans[0].anmainitem[0].anpaqamainitem[0].anisright);
         }
 
         [Fact]

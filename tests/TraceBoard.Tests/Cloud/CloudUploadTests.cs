@@ -4,6 +4,8 @@ using TraceBoard.Models.CloudProxy;
 using TraceBoard.Models.CloudProxy.Enums;
 using TraceBoard.Models.CloudProxy.Objects;
 using Xunit;
+using CloudResourceType = TraceBoard.Models.Enums.CloudResourceType;
+using FileUploadStatusObject = TraceBoard.Models.Objects.FileUploadStatusObject;
 
 namespace TraceBoard.Tests.Cloud
 {
