@@ -13,6 +13,11 @@ namespace PowerPointControlLib
         /// <summary>
         /// WPS自带的演示文稿软件
         /// </summary>
-        PowerPointWPS = 1
+        PowerPointWPS = 1,
+
+        /// <summary>
+        /// 未能识别的演示文稿软件
+        /// </summary>
+        Unknown = 2
     }
 }

@@ -38,7 +38,7 @@ namespace PowerPointControlLib
 			{
 				try
 				{
-                    PowerPointApplication = (Microsoft.Office.Interop.PowerPoint.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));                    
+                    PowerPointApplication = new Microsoft.Office.Interop.PowerPoint.Application();                    
 					IsInitialized = true;
 				}
 				catch (Exception ex)

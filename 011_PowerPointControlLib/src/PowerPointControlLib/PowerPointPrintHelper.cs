@@ -52,7 +52,7 @@ namespace PowerPointControlLib
                 {
                     try
                     {
-                        app = (Microsoft.Office.Interop.PowerPoint.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                        app = new Microsoft.Office.Interop.PowerPoint.Application();
                     }
                     catch (Exception ex)
                     {
@@ -140,6 +140,37 @@ namespace PowerPointControlLib
             }
             return ShareInstance;
         }
+        /// <summary>
+        /// 获取PPT缩略图（第一页），三次都失败时返回null
+        /// </summary>
+        /// <param name="srcPntFile">PPT路径</param>
+        /// <returns>缩略图图像</returns>
+        public static System.Drawing.Image Thumbnail(string srcPntFile)
+        {
+            for (int loopi = 0; loopi < 3; loopi++) //尝试3次
+            {
+                try
+                {
+                    PowerPointPrintHelper ppIndex = new PowerPointPrintHelper();
+                    ppIndex.PrintOut(srcPntFile, 1, 1);
+                    //页面文件由文件监控登记，最多等待2秒
+                    for (int loopj = 0; loopj < 200 && ppIndex.PrintOutFiles.Length == 0; loopj++)
+                    {
+                        Thread.Sleep(10);
+                    }
+                    using (FileStream indexFileStream = new FileStream(ppIndex.PrintOutFiles[0], FileMode.Open, FileAccess.Read))
+                    using (System.Drawing.Image image = System.Drawing.Image.FromStream(indexFileStream))
+                    {
+                        return new System.Drawing.Bitmap(image);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    FenmeNo.Logger.TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, "public static System.Drawing.Image Thumbnail(string srcPntFile)");
+                }
+            }
+            return null;
+        }
         public event SlidePrintOutProgressEventHandler SlidePrintOutProgressChanged;
         /// <summary>
         /// Office寄主对象
@@ -171,7 +202,7 @@ namespace PowerPointControlLib
             {
                 try
                 {
-                    PowerPointApplication = (Microsoft.Office.Interop.PowerPoint.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                    PowerPointApplication = new Microsoft.Office.Interop.PowerPoint.Application();
 
                     int lsProcessID = 0;
                     WinAPI.GetWindowThreadProcessId(new IntPtr(PowerPointApplication.HWND), out lsProcessID);
@@ -427,7 +458,7 @@ namespace PowerPointControlLib
                             lsFileStream.Read(lsBuffers, 0, lsBuffers.Length);
                         }
                         dicFileKey.Add(lsMaxKey);
-                        string lsTempPath = string.Format("{0}VirtualPrinter\\TRACEPrint_Page_{1}.bmp", PowerPointControlLib.Comms.Globals.AppCommProgramDataWork, currentIndex);
+                        string lsTempPath = string.Format("{0}VirtualPrinter\\TRACEPrint_Page_{1}.bmp", PowerPointControlLib.Globals.AppCommProgramDataWork, currentIndex);
                         listPrintOut.Add(lsTempPath);
                         int lsCurrentIndex = currentIndex + 1;
                         Thread threadEv = new Thread(delegate()

@@ -761,8 +761,7 @@ namespace WelneZo
                 {
                     try
                     {
-                        lsPptApp = (Microsoft.Office.Interop.PowerPoint.Application)Activator.CreateInstance(
-                            Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                        lsPptApp = new Microsoft.Office.Interop.PowerPoint.Application();
                         break;
                     }
                     catch
@@ -1125,8 +1124,7 @@ namespace WelneZo
                 {
                     try
                     {
-                        lsPptApp = (Microsoft.Office.Interop.PowerPoint.Application)Activator.CreateInstance(
-                            Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                        lsPptApp = new Microsoft.Office.Interop.PowerPoint.Application();
                         break;
                     }
                     catch
@@ -1211,8 +1209,7 @@ namespace WelneZo
                 {
                     try
                     {
-                        app = (Microsoft.Office.Interop.PowerPoint.Application)Activator.CreateInstance(
-                            Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                        app = new Microsoft.Office.Interop.PowerPoint.Application();
                         break;
                     }
                     catch
@@ -1336,8 +1333,7 @@ namespace WelneZo
                 {
                     try
                     {
-                        app = (Microsoft.Office.Interop.PowerPoint.Application)Activator.CreateInstance(
-                            Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                        app = new Microsoft.Office.Interop.PowerPoint.Application();
                         break;
                     }
                     catch

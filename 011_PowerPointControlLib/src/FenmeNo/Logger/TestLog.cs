@@ -83,7 +83,7 @@ namespace FenmeNo.Logger
         /// <param name="text">描述：</param>
         ///   /// <param name="isEXE">是否是EXE程序</param>
         /// <param name="name">程序名传送</param>
-        public static string WriteLogAndRow(string text, string name, string row, bool isEXE = false, bool isMyDocument = false)
+        public static string WriteLogAndRow(string text, string name, string row = "", bool isEXE = false, bool isMyDocument = false)
         {
             try
             {

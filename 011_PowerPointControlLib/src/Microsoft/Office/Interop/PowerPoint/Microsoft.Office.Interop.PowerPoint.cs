@@ -8,7 +8,6 @@ using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.PowerPoint
 {
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("Item")]
 	[Guid("9149346B-5A91-11CF-8700-00AA0060263B")]
@@ -34,7 +33,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 		}
 	}
 
-	[TypeIdentifier]
 	[ComImport]
 	[Guid("9149345A-5A91-11CF-8700-00AA0060263B")]
 	public interface SlideShowSettings
@@ -53,7 +51,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         MsoTriState ShowScrollbar { get; set; }
 	}
 
-	[TypeIdentifier]
 	[ComImport]
 	[Guid("91493471-5A91-11CF-8700-00AA0060263B")]
 	public interface SlideShowTransition
@@ -65,7 +62,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         MsoTriState AdvanceOnTime { get; set; }
 	}
 
-	[TypeIdentifier]
 	[ComImport]
 	[Guid("91493459-5A91-11CF-8700-00AA0060263B")]
 	public interface SlideShowView
@@ -79,9 +75,18 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 		[DispId(2021)]
 		void GotoSlide([In] int Index, [In] MsoTriState ResetSlide = MsoTriState.msoTrue);
+
+		void Next();
+
+		void Previous();
+
+		void Exit();
+
+		[return: MarshalAs(UnmanagedType.Interface)]
+		[DispId(0x7f0)]
+		Player Player([In, MarshalAs(UnmanagedType.Struct)] object ShapeId);
 	}
 
-	[TypeIdentifier]
 	[ComImport]
 	[Guid("91493453-5A91-11CF-8700-00AA0060263B")]
 	public interface SlideShowWindow
@@ -105,8 +110,9 @@ namespace Microsoft.Office.Interop.PowerPoint
 			[DispId(2010)]
 			get;
 		}
+
+		void Activate();
 	}
-	[TypeIdentifier]
 	[ComImport]
 	[Guid("91493469-5A91-11CF-8700-00AA0060263B")]
 	public interface Slides : Collection, IEnumerable
@@ -130,7 +136,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	}
 	[DefaultMember("Name")]
 	[ComImport]
-	[TypeIdentifier]
 	[Guid("91493442-5A91-11CF-8700-00AA0060263B")]
 	public interface _Application
 	{
@@ -175,7 +180,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 			get;
 		}
 	}
-	[TypeIdentifier]
 	[ComImport]
 	[Guid("9149349D-5A91-11CF-8700-00AA0060263B")]
 	public interface _Presentation
@@ -264,7 +268,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 	[ComImport]
 	[Guid("9149346A-5A91-11CF-8700-00AA0060263B")]
-	[TypeIdentifier]
 	public interface _Slide
 	{
 		[DispId(2005)]

@@ -10,8 +10,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
    [
       CompilerGenerated,
-      Guid("9149348B-5A91-11CF-8700-00AA0060263B"),
-      TypeIdentifier
+      Guid("9149348B-5A91-11CF-8700-00AA0060263B")
    ]
    [ComImport]
    public interface AnimationSettings

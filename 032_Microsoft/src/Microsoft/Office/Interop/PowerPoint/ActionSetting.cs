@@ -7,7 +7,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 	[ComImport]
 	[Guid("9149348d-5a91-11cf-8700-00aa0060263b")]
-	[TypeIdentifier]
 	public interface ActionSetting
 	{
 		[DispId(0x7d3)]

@@ -3,7 +3,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System;
 	using System.Runtime.InteropServices;
 
-	[ComImport, TypeIdentifier, Guid("BA72E552-4FF5-48F4-8215-5505F990966F")]
+	[ComImport, Guid("BA72E552-4FF5-48F4-8215-5505F990966F")]
 	public interface Player
 	{
 		[DispId(0x7d3)]

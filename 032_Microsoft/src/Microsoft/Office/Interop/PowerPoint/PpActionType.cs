@@ -4,7 +4,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System.Runtime.InteropServices;
 
 	[Guid("eb78ae17-fad3-4edf-8a0b-0a379069749b")]
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpActionType")]
 	public enum PpActionType
 	{
 		ppActionMixed = -2,

@@ -4,7 +4,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System.Runtime.InteropServices;
 
 	[Guid("51491ce7-3402-4004-9836-2307103f3731")]
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpMediaType")]
 	public enum PpMediaType
 	{
 		ppMediaTypeMixed = -2,

@@ -4,7 +4,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System.Runtime.InteropServices;
 
 	[Guid("5106e4a7-532c-413f-b2c7-8d532008f511")]
-	[TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpMouseActivation")]
 	public enum PpMouseActivation
 	{
 		ppMouseClick = 1,

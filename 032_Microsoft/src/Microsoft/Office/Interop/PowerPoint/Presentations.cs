@@ -5,7 +5,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System.Reflection;
 	using System.Runtime.InteropServices;
 
-	[Guid("91493462-5a91-11cf-8700-00aa0060263b"), DefaultMember("Item"), ComImport, TypeIdentifier]
+	[Guid("91493462-5a91-11cf-8700-00aa0060263b"), DefaultMember("Item"), ComImport]
 	public interface Presentations : Collection, System.Collections.IEnumerable
 	{
 		[return: MarshalAs(UnmanagedType.Interface)]

@@ -5,7 +5,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System.Runtime;
 	using System.Runtime.InteropServices;
 
-	[DefaultMember("Item"), Guid("9149347a-5a91-11cf-8700-00aa0060263b"), ComImport, TypeIdentifier]
+	[DefaultMember("Item"), Guid("9149347a-5a91-11cf-8700-00aa0060263b"), ComImport]
 	public interface ShapeRange : System.Collections.IEnumerable
 	{
 		[DispId(-4)]

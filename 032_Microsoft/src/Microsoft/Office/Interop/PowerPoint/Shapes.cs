@@ -5,7 +5,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System.Reflection;
 	using System.Runtime.InteropServices;
 
-	[ComImport, DefaultMember("Item"), Guid("91493475-5a91-11cf-8700-00aa0060263b"), TypeIdentifier]
+	[ComImport, DefaultMember("Item"), Guid("91493475-5a91-11cf-8700-00aa0060263b")]
 	public interface Shapes : System.Collections.IEnumerable
 	{
 		[DispId(2)]

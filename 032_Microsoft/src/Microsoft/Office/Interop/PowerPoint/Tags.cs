@@ -4,7 +4,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System.Runtime;
 	using System.Runtime.InteropServices;
 
-	[Guid("914934b9-5a91-11cf-8700-00aa0060263b"), TypeIdentifier, ComImport]
+	[Guid("914934b9-5a91-11cf-8700-00aa0060263b"), ComImport]
 	public interface Tags : Collection, System.Collections.IEnumerable
 	{
 		[DispId(0x7d3)]

@@ -5,7 +5,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System.Runtime;
 	using System.Runtime.InteropServices;
 
-	[DefaultMember("Text"), TypeIdentifier, Guid("9149348f-5a91-11cf-8700-00aa0060263b"), ComImport]
+	[DefaultMember("Text"), Guid("9149348f-5a91-11cf-8700-00aa0060263b"), ComImport]
 	public interface TextRange : Collection, System.Collections.IEnumerable
 	{
 		[DispId(0)]

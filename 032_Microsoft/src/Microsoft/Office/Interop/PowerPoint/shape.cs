@@ -4,7 +4,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 	using System;
 	using System.Runtime.InteropServices;
 
-	[Guid("91493479-5a91-11cf-8700-00aa0060263b"), TypeIdentifier, ComImport]
+	[Guid("91493479-5a91-11cf-8700-00aa0060263b"), ComImport]
 	public interface Shape
 	{
 		[DispId(1)]
@@ -24,6 +24,10 @@ namespace Microsoft.Office.Interop.PowerPoint
 
 		[DispId(0x7c)]
 		MsoShapeType Type { [DispId(0x7c)] get; }
+
+		MsoTriState Visible { get; [param: In] set; }
+
+		AnimationSettings AnimationSettings { [return: MarshalAs(UnmanagedType.Interface)] get; }
 
 		[DispId(0x7d3)]
 		OLEFormat OLEFormat { [DispId(0x7d3)] [return: MarshalAs(UnmanagedType.Interface)] get; }
