@@ -144,7 +144,7 @@ namespace TraceBoard.Core
 
         private void client_OnRequestMessage(object sender, ServerMessageEventArgs e)
         {
-            if (!e.Message.Contains("\"ppid\":310010") && !e.Message.Contains("\"ppid\":300010"))
+            if (!e.Message.Contains("\"rpid\":310010") && !e.Message.Contains("\"rpid\":300010"))
             {
                 Logger.Info("<msg time=\"{0}\" from=\"{1}\" connectionid=\"{2}\" ip=\"{3}\">{4}</msg>", DateTime.Now.Ticks, (int)MessageSource.Client, e.ConnectionId, e.IpAddress, e.Message);
             }
@@ -174,6 +174,7 @@ namespace TraceBoard.Core
                     this.OnSendMessage -= new EventHandler<ServerMessageEventArgs>(client_OnSendMessage);
                     //客户端接受事件
                     this.OnRequestMessage -= new EventHandler<ServerMessageEventArgs>(client_OnRequestMessage);
+                    this._tcpServer.OnClosed -= new EventHandler<ServerEventArgs>(server_Stopping);
                     System.GC.SuppressFinalize(this);
 
                     
@@ -184,10 +185,8 @@ namespace TraceBoard.Core
         private void OnReceiveData(IAsyncResult ar)
         {
             Logger.Debug("JClient::OnReceiveData");
-            if (processingThread == null)
-            {
-                processingThread = Thread.CurrentThread;
-            }
+            // Only the thread handling this client's data right now is the one to stop on server_Stopping.
+            processingThread = Thread.CurrentThread;
             lock (_socket)
             {
                 try
@@ -242,6 +241,10 @@ namespace TraceBoard.Core
                 {
                     Logger.Debug("JClient OnReceiveData: " + ex.ToString());
                     this.Disconnect();
+                }
+                finally
+                {
+                    processingThread = null;
                 }
             }
         }
@@ -367,7 +370,7 @@ namespace TraceBoard.Core
             try
             {
                 Server.Application.Sema.WaitOne();
-                lock (this)
+                lock (sync)
                 {
                     long totalLength = stream.Length;
                     _stream.Write(BitConverter.GetBytes((int)totalLength), 0, 4);

@@ -1,6 +1,6 @@
 using System;
 using System.Net.Sockets;
-using FenmeNo.TraceClassWatcher.Protocal;
+using TraceBoard.Core.JProtocal;
 
 namespace FenmeNo.TraceClassWatcher
 {
@@ -16,7 +16,12 @@ namespace FenmeNo.TraceClassWatcher
             var pw = new ProcessWatcher(Common.service_process_name);
             pw.Terminated += process_Terminated;
 
-            Console.Read();
+            // With standard input closed (started hidden) Read returns -1 at once: then run until
+            // the process is ended (TraceWatchService.Stop kills it).
+            if (Console.Read() == -1)
+            {
+                System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+            }
 
             sw.Close();
             pw.Dispose();

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Threading;
-using FenmeNo.TraceClassWatcher.Protocal;
+using TraceBoard.Core.JProtocal;
 using Newtonsoft.Json.Linq;
 
 namespace FenmeNo.TraceClassWatcher

@@ -33,7 +33,7 @@ namespace FenmeNo.TraceClassWatcher
         /// </summary>
         public event EventHandler<ResponseArgs> OnResponse;
 
-        public void SendRequest(Protocal.JRequestMessage message)
+        public void SendRequest(TraceBoard.Core.JProtocal.JRequestMessage message)
         {
             Socket _clientSocket = new Socket(this.IP.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 

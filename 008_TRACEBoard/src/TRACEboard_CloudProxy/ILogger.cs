@@ -1,4 +1,4 @@
-namespace TRACEboard_CloudProxy
+namespace TraceBoard.Core.Interface
 {
     public interface ILogger
     {

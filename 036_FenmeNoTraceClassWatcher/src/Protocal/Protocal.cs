@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Threading;
-namespace FenmeNo.TraceClassWatcher.Protocal
+namespace TraceBoard.Core.JProtocal
 {
     public class JResponseMessage
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace FenmeNo.TraceClassWatcher.Protocal
+namespace TraceBoard.Core.JProtocal
 {
     /// <summary>
     /// 请求消息

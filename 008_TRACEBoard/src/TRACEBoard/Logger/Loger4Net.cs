@@ -1,6 +1,6 @@
 using log4net.Config;
 using log4net;
-using TRACEboard_CloudProxy;
+using TraceBoard.Core.Interface;
 
 namespace TRACEBoard.Logger
 {

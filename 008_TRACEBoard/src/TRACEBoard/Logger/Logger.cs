@@ -5,7 +5,7 @@ namespace TRACEBoard.Logger
     using System.IO;
     using System.Text;
     using System.Windows.Forms;
-    using TRACEboard_CloudProxy;
+    using TraceBoard.Core.Interface;
 
     public class Logger : ILogger
     {
