@@ -235,7 +235,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
             /// <summary>
             /// Stores the tag upper-case, replacing one of the same name, in the shape's tags part
-            /// (created and linked from the shape when it has none).
+            /// (created in ppt/tags, where PowerPoint keeps them, when the shape has none).
             /// </summary>
             public void Add(string Name, string Value)
             {
@@ -258,7 +258,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             private UserDefinedTagsPart NewPart()
             {
                 SlidePart slidePart = shape.slide.Part;
-                UserDefinedTagsPart part = slidePart.AddNewPart<UserDefinedTagsPart>();
+                UserDefinedTagsPart part = slidePart.AddPart(shape.slide.Presentation.Document.PresentationPart.AddNewPart<UserDefinedTagsPart>());
                 part.TagList = new P.TagList();
                 P.ApplicationNonVisualDrawingProperties properties = shape.ApplicationProperties;
                 P.CustomerDataList dataList = properties.GetFirstChild<P.CustomerDataList>();

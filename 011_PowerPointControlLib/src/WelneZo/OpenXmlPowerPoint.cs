@@ -1489,11 +1489,11 @@ namespace WelneZo
                 {
                     //解压后的目录
                     //config dirs of slides---------------config dirs of slides---------------config dirs of slides-------------//
-                    string mediaPath = string.Format("{0}\\ppt\\media\\", uzDir);
-                    string slidePath = string.Format("{0}\\ppt\\slides\\", uzDir);
-                    string embedPath = string.Format("{0}\\ppt\\embeddings\\", uzDir);
-                    string canopyDir = string.Format("{0}\\ppt\\presentation.xml", uzDir);
-                    string viewXml = string.Format("{0}\\ppt\\_rels\\presentation.xml.rels", uzDir);
+                    string mediaPath = Path.Combine(uzDir, "ppt", "media") + Path.DirectorySeparatorChar;
+                    string slidePath = Path.Combine(uzDir, "ppt", "slides") + Path.DirectorySeparatorChar;
+                    string embedPath = Path.Combine(uzDir, "ppt", "embeddings") + Path.DirectorySeparatorChar;
+                    string canopyDir = Path.Combine(uzDir, "ppt", "presentation.xml");
+                    string viewXml = Path.Combine(uzDir, "ppt", "_rels", "presentation.xml.rels");
 
                     List<string> mediaFiles = new List<string>();
                     List<string> embedFiles = new List<string>();
@@ -1506,7 +1506,7 @@ namespace WelneZo
                     string[] arrAllFiles = Directory.GetFiles(uzDir, "*.*", SearchOption.AllDirectories);
                     foreach (string lsFile in arrAllFiles)
                     {
-                        if (lsFile.EndsWith("docProps\\thumbnail.jpeg"))
+                        if (lsFile.EndsWith(Path.Combine("docProps", "thumbnail.jpeg")))
                         {
                             thumbFile = lsFile;
                         }

@@ -1,7 +1,5 @@
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
-using Microsoft.Office.Interop.Word;
-using MyToolkit.Collections;
 using System;
 using System.Collections.Generic;
 using System.IO;

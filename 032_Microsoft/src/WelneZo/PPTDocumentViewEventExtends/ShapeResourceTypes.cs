@@ -7,5 +7,8 @@ namespace WelneZo.PPTDocumentViewEventExtends
     Exam,
     Sound,
     Movie,
+    Kmind,
+    Video,
+    NULL = Default,
   }
 }
