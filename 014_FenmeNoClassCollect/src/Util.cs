@@ -4,6 +4,7 @@ using System.Management;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Text;
+using MachineIdentity;
 
 namespace FenmeNo.ClassCollect
 {
@@ -61,7 +62,7 @@ namespace FenmeNo.ClassCollect
             foreach (NetworkInterface ni in nis)
             {
                 string connection = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\" + ni.Id + @"\Connection";
-                Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(connection, false);
+                MachineIdentity.RegistryKey rk = MachineIdentity.Registry.LocalMachine.OpenSubKey(connection, false);
                 if (rk != null)
                 {
                     NetworkCard nic = new NetworkCard();
@@ -71,7 +72,7 @@ namespace FenmeNo.ClassCollect
                     UnicastIPAddressInformationCollection uniCast = adapterProperties.UnicastAddresses;
                     foreach (UnicastIPAddressInformation uni in uniCast)
                     {
-                        if (uni.DuplicateAddressDetectionState == DuplicateAddressDetectionState.Preferred &&
+                        if (uni.GetDuplicateAddressDetectionState() == DuplicateAddressDetectionState.Preferred &&
                             uni.Address.AddressFamily == AddressFamily.InterNetwork)
                         {
                             nic.IpAddress = uni.Address.ToString();

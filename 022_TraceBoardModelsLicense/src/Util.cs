@@ -4,7 +4,7 @@ using System.Text;
 using System.Management;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using Microsoft.Win32;
+using MachineIdentity;
 using System.Windows.Forms;
 
 namespace TraceBoard.Models.License
@@ -86,7 +86,7 @@ namespace TraceBoard.Models.License
 
                     foreach (UnicastIPAddressInformation uni in uniCast)
                     {
-                        if (uni.DuplicateAddressDetectionState == DuplicateAddressDetectionState.Preferred && uni.Address.AddressFamily == AddressFamily.InterNetwork)
+                        if (uni.GetDuplicateAddressDetectionState() == DuplicateAddressDetectionState.Preferred && uni.Address.AddressFamily == AddressFamily.InterNetwork)
                         {
                             card.IpAddress = uni.Address.ToString();
                         }

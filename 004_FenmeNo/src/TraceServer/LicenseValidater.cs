@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Net.NetworkInformation;
-using Microsoft.Win32;
+using MachineIdentity;
 
 namespace FenmeNo.TraceServer
 {
@@ -168,7 +168,7 @@ namespace FenmeNo.TraceServer
                                                 ipAdrProps.UnicastAddresses;
                     foreach (UnicastIPAddressInformation ipAdrInfo in ipAdrCollection)
                     {
-                        if (ipAdrInfo.DuplicateAddressDetectionState == DuplicateAddressDetectionState.Preferred &&
+                        if (ipAdrInfo.GetDuplicateAddressDetectionState() == DuplicateAddressDetectionState.Preferred &&
                         ipAdrInfo.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                         {
                             card.IpAddress = ipAdrInfo.Address.ToString();

@@ -4,7 +4,7 @@ using System.Text;
 using System.Management;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using Microsoft.Win32;
+using MachineIdentity;
 
 namespace FenmeNo.ClassCollect.LicenseValidatePack
 {
@@ -148,7 +148,7 @@ namespace FenmeNo.ClassCollect.LicenseValidatePack
                     UnicastIPAddressInformationCollection uniCast = adapterProperties.UnicastAddresses;
                     foreach (UnicastIPAddressInformation uni in uniCast)
                     {
-                        if (uni.DuplicateAddressDetectionState == DuplicateAddressDetectionState.Preferred &&
+                        if (uni.GetDuplicateAddressDetectionState() == DuplicateAddressDetectionState.Preferred &&
                             uni.Address.AddressFamily == AddressFamily.InterNetwork)
                         {
                             nCard.IpAddress = uni.Address.ToString();
