@@ -76,7 +76,7 @@ namespace TraceBoard.Models.License
                     }
                     break;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -232,9 +232,11 @@ namespace TraceBoard.Models.License
                 license.AddData(type, ReadData(type, data, ref pos));
             }
 
-            pos = 100;//动态数据起始
+            var stillData = new Byte[pos];//签名的静态数据
 
-            var start = pos;
+            System.Buffer.BlockCopy(data, 0, stillData, 0, pos);
+
+            pos = 100;//动态数据起始
 
             Int32 dynamicCount = ReadInt(data, ref pos);
 
@@ -245,16 +247,9 @@ namespace TraceBoard.Models.License
                 license.AddData(type, ReadData(type, data, ref pos));
             }
 
-
-            var end = pos;
-
-            var oldsign = new Byte[end - start];
-
-            System.Buffer.BlockCopy(data, start, oldsign, 0, end - start);
-
             var sign = ReadSign(data, ref pos);
 
-            CoreAlgorithm.X509VerifyData(sign, oldsign, publickKey);
+            CoreAlgorithm.X509VerifyData(sign, stillData, publickKey);
 
             license.Key = Util.BytesToString(data);
 
@@ -274,7 +269,7 @@ namespace TraceBoard.Models.License
                 {
                     using (var writer = new BinaryWriter(stream))
                     {
-                        writer.Seek(0, SeekOrigin.Begin);
+                        writer.Seek(100, SeekOrigin.Begin);//动态数据起始
 
                         _dynamicData[LicenseDataType.CurrentDate] = new LicenseDataItem { DataType = LicenseDataType.CurrentDate, Data = DateTime.UtcNow.Ticks };
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.ComponentModel;
 using TraceBoard.Service.Tools.Common;
+using MachineIdentity;
 
 namespace TraceBoard.Models.License
 {
@@ -101,6 +102,8 @@ namespace TraceBoard.Models.License
         {
             ValidationResult result = ValidationResult.Unknown;
 
+            AuthType = AuthorizationType.FreeVersion;
+
             if (!CheckLicenseFile())
             {
                 string locol = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TraceClass");
@@ -117,9 +120,11 @@ namespace TraceBoard.Models.License
 
             if (!ValidateDateTime())
             {
+                AuthType = AuthorizationType.ExpiredVersion;
                 return ValidationResult.Expired;
             }
 
+            AuthType = AuthorizationType.OfficialVersion;
             result = ValidationResult.Succeed;
 
             return result;
@@ -209,7 +214,7 @@ namespace TraceBoard.Models.License
             {
                 string regKeyPath = "SYSTEM\\CurrentControlSet\\Control\\Network\\{4D36E972-E325-11CE-BFC1-08002BE10318}\\" + interfaceInfo.Id + "\\Connection";
 
-                Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(regKeyPath, false);
+                MachineIdentity.RegistryKey regKey = MachineIdentity.Registry.LocalMachine.OpenSubKey(regKeyPath, false);
 
                 //判断注册表是否存在
                 if (regKey != null)
@@ -224,7 +229,7 @@ namespace TraceBoard.Models.License
 
                     foreach (var ipAddress in addressCollection)
                     {
-                        if (ipAddress.DuplicateAddressDetectionState == System.Net.NetworkInformation.DuplicateAddressDetectionState.Preferred
+                        if (ipAddress.GetDuplicateAddressDetectionState() == System.Net.NetworkInformation.DuplicateAddressDetectionState.Preferred
                             && ipAddress.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                         {
                             info.IpAddress = ipAddress.Address.ToString();

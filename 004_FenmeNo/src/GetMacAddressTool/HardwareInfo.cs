@@ -1,6 +1,6 @@
 using System;
 
-namespace FenmeNo.GetMacAddressTool
+namespace TraceBoard.Models.License
 {
     /// <summary>
     /// 计算机硬件信息
@@ -27,6 +27,30 @@ namespace FenmeNo.GetMacAddressTool
         {
             get;
             set;
+        }
+
+        /// <summary>
+        /// 计算机名
+        /// </summary>
+        public string PCName
+        {
+            get { return Environment.MachineName; }
+        }
+
+        /// <summary>
+        /// 操作系统版本
+        /// </summary>
+        public string OSVersion
+        {
+            get { return Environment.OSVersion.VersionString; }
+        }
+
+        /// <summary>
+        /// 注册的软件功能（见 openlicensedata.software：8 上课功能）
+        /// </summary>
+        public string Software
+        {
+            get { return "8"; }
         }
 
 
