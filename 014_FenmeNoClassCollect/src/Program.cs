@@ -5,6 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Configuration;
 using FenmeNo.ClassCollect.LicenseValidatePack;
+using TraceBoard.Models.License;
 
 namespace FenmeNo.ClassCollect
 {
@@ -65,10 +66,10 @@ namespace FenmeNo.ClassCollect
                 {
                     nwCard = Util.GetFirstAvaliableWireCard();
                 }
-                ip = nwCard.IpAddress;
+                ip = nwCard == null ? string.Empty : nwCard.IpAddress;
                 os = System.Environment.OSVersion.VersionString;
                 screen = Screen.PrimaryScreen.Bounds.Width + "*" + Screen.PrimaryScreen.Bounds.Height;
-                UploadData(clientid, appname, appversion, domain, channelname, ip, userid, os, screen, ismobile, islogout, connType);
+                UploadData(clientid, appname, appversion, domain, userid, ip, channelname, os, screen, ismobile, islogout, connType);
             }
             catch (Exception ee)
             {
@@ -131,8 +132,15 @@ namespace FenmeNo.ClassCollect
 
 
         }
+        /// <summary>
+        /// 重新上传之前上传失败的数据
+        /// </summary>
         private static void ReloadCache()
         {
+            foreach (string par in Config.Instance.TakeErrorData())
+            {
+                UploadData("", "", "", "", "", "", "", "", "", "", "", "", par);
+            }
         }
     }
 }
