@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Data;
 using FenmeNo.Internationality;
 using FenmeNo.TraceServer;
+using HardWareInfo = TraceBoard.Models.License.HardWareInfo;
 
 namespace FenmeNo.GetMacAddressTool
 {
@@ -43,6 +44,10 @@ namespace FenmeNo.GetMacAddressTool
                 string result = Encoder.DESEncrypt(cpuId + strKey + mac);
                 tb_MacInfo.Text = result;
                 LogerHelper.WriteLog("获取授权码：" + result);
+            }
+            else
+            {
+                tb_MacInfo.Text = string.Empty;
             }
 
 
