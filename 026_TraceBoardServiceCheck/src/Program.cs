@@ -21,7 +21,7 @@ namespace TraceBoard.ServiceCheck
                 retMsg.ErrorCode.Add(ServiceCheck.ErrorCode.NoNetwork);
             }
             //判断sqlce是否安装
-            string disk = Environment.SystemDirectory.Substring(0, 3);
+            string disk = Environment.SystemDirectory.Length >= 3 ? Environment.SystemDirectory.Substring(0, 3) : Path.DirectorySeparatorChar.ToString();
             string sqliteFilePath = @"Program Files\Microsoft SQL Server Compact Edition\v4.0\Desktop\System.Data.SqlServerCe.dll";
             var path = Path.Combine(disk, sqliteFilePath);
             var isExit = File.Exists(path);
