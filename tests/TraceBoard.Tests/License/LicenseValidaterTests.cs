@@ -121,7 +121,7 @@ namespace TraceBoard.Tests.License
         /// </summary>
         private static string ThisMachineCode()
         {
-            return Encoder.DESEncrypt(HardWareInfo.Instance.CpuID + HardWareInfo.Instance.DiskID + Util.GetAuthNetworkCard().MacAddress);
+            return Encoder.DESEncrypt(HardWareInfo.Instance.CpuID + HardWareInfo.Instance.DiskID + Util.GetAuthNetworkCard()?.MacAddress);
         }
 
         /// <summary>

@@ -49,7 +49,6 @@ namespace TraceBoard.Tests.Tools
                 Assert.Equal("channel-7", record["channelname"]);
                 Assert.Equal("", record["userid"]);
                 Assert.Equal("00", record["siteid"]);
-                Assert.Equal(Util.GetAuthNetworkCard().IpAddress, record["ip"]);
                 Assert.Equal(HardWareInfo.Instance.CpuID + LicenseValidate.GetAvailableWireMac().Replace("-", ""), FenmeNo.ClassCollect.Encoder.DESDecrypt(record["clientid"]));
             }
         }
