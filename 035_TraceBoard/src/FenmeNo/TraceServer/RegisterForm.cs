@@ -67,18 +67,17 @@ namespace TraceBoard.TraceServer
             }
             else
             {
+                if (!ValidateMac())
+                {
+                    return;
+                }
                 Task.Factory.StartNew(() =>
                 {
                     this.BeginInvoke(new MethodInvoker(delegate()
                     {
                         this.lblTishi.Visible = true;
                     }));
-                    string machinecode = string.Empty;
-                    if (ValidateMac())
-                    {
-                        string str = ClassConfig.Instance.MachineCode;
-                        machinecode = str;
-                    }
+                    string machinecode = ClassConfig.Instance.MachineCode;
 
                     PostData(machinecode, cerCode);
                 });
@@ -110,22 +109,22 @@ namespace TraceBoard.TraceServer
                 string returnData = Encoding.UTF8.GetString(retData);
                 openlicenseretdata retObj = JsonConvert.DeserializeObject<openlicenseretdata>(returnData);
                 if (retObj.errorCode != "0")                {
-                    if (retObj.errorCode == "-10000")
-                    {
-                        MessageBox.Show("授权注册失败，调用授权接口失败！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    }
-                    else if (retObj.errorCode == "-10005")
-                    {
-                        MessageBox.Show("授权用户数已满！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    }
-                    else
-                    {
-                        MessageBox.Show("授权注册失败，调用授权接口失败！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    }
                     Logger.Instance.Error("产品注册失败："+retObj.errorMessage);
                     this.BeginInvoke(new MethodInvoker(delegate()
                     {
                         this.lblTishi.Visible = false;
+                        if (retObj.errorCode == "-10000")
+                        {
+                            MessageBox.Show("授权注册失败，调用授权接口失败！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
+                        else if (retObj.errorCode == "-10005")
+                        {
+                            MessageBox.Show("授权用户数已满！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
+                        else
+                        {
+                            MessageBox.Show("授权注册失败，调用授权接口失败！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
                     }));
                     return;
                 }
@@ -147,7 +146,6 @@ namespace TraceBoard.TraceServer
                 {
                     this.lblTishi.Visible = false;
                 }));
-                MessageBox.Show("注册成功，程序会自动重启，请稍后！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 
                 string fileNameUser = System.IO.Path.Combine(fPath, @"user.cer");
                 byte[] cercontent = Encoding.UTF8.GetBytes(cerCode);
@@ -162,6 +160,7 @@ namespace TraceBoard.TraceServer
                 //保存成功后重启程序
                 this.BeginInvoke(new MethodInvoker(delegate() 
                 {
+                    MessageBox.Show("注册成功，程序会自动重启，请稍后！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     this.host.CloseService();
                     Application.Restart();
                 }));
