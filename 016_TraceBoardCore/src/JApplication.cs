@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Threading;
+using log4net.Config;
 using Newtonsoft.Json;
 using TraceBoard.Core.Exceptions;
 using TraceBoard.Core.Interface;
@@ -40,6 +42,11 @@ namespace TraceBoard.Core
             this.ClassDir = classDir;
             this.ServerIp = serverAddress;
             this.AppConfig = JAppConfig.GetConfig();
+            if (!string.IsNullOrEmpty(this.AppConfig.Log.FileName))
+            {
+                // The log4net configuration of Logger.Instance (a <log4net> element, also inside a <configuration>).
+                XmlConfigurator.ConfigureAndWatch(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, this.AppConfig.Log.FileName)));
+            }
             this.AppState = new JApplicationState();
             this.Sema = new JSemaphore(max_sending);
             this.JServer = new TcpServer(this, this.AppConfig.Port, this.AppConfig.MessageBufferRules);
