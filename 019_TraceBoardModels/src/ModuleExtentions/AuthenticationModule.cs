@@ -6,6 +6,7 @@ using TraceBoard.Core.Interfaces;
 using TraceBoard.Core;
 using System.ComponentModel;
 using TraceBoard.Models.License;
+using TraceBoard.Models.Exceptions;
 
 namespace TraceBoard.Models.ModuleExtentions
 {
@@ -53,6 +54,8 @@ namespace TraceBoard.Models.ModuleExtentions
                         sb.Append("rsid不能为空");
                     break;
             }
+            if (sb.Length > 0)
+                throw new InvalidInputParameterException(sb.ToString());
         }
 
         public void Dispose()

@@ -28,7 +28,7 @@ namespace TraceBoard.Models.ModuleExtentions
             {
                 if (JApplication.Current.AppState.ContailsKey(previewState) && (bool)JApplication.Current.AppState[previewState])
                 {
-                    ClassroomFacade.Instance.Preview.Current.Close(isForceShow: true);
+                    ClassroomFacade.Instance.Preview.Current.Close(true);
                     JApplication.Current.AppState[previewState] = false;
                 }
                 return;

@@ -3,6 +3,7 @@ using Xunit;
 
 namespace TraceBoard.Tests.Models
 {
+    [Collection("ResourceCulture")]
     public class ResourceCultureTests
     {
         [Fact]
