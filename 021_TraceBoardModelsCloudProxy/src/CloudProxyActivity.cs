@@ -4,6 +4,7 @@ namespace TraceBoard.Models.CloudProxy
     using TraceBoard.Models.CloudProxy.Cache;
     using TraceBoard.Models.CloudProxy.Enums;
     using TraceBoard.Models.CloudProxy.Objects;
+    using ClassStudents = TraceBoard.Models.Objects.Cloud.ClassStudents;
     using TRACEBoard.Logger;
 
     public class CloudProxyActivity
