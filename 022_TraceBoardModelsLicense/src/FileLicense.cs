@@ -16,6 +16,12 @@ namespace TraceBoard.Models.License
             }
         }
 
+        public FileLicense()
+            : base()
+        {
+            _licenseKey = LicenseData.Instance.Key;
+        }
+
         public override string LicenseKey
         {
             get { return _licenseKey; }

@@ -23,6 +23,16 @@ namespace TraceBoard.Models.License
                 throw new LicenseException(typeof(TraceBoardLicenseProvider));
             }
 
+            if (!(instance is LicenseDataItem))
+            {
+                //授权组件（如 AuthenticationModule）：整个授权文件须验证通过
+                if (LicenseValidater.ValidateLicense() != ValidationResult.Succeed)
+                {
+                    throw new LicenseException(type, instance);
+                }
+                return new FileLicense();
+            }
+
             return new FileLicense(type, (LicenseDataItem)instance);
         }
     }

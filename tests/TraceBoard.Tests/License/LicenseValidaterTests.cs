@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Reflection;
 using TraceBoard.Models.License;
@@ -37,6 +38,7 @@ namespace TraceBoard.Tests.License
         {
             Assert.Equal(ValidationResult.NoLicenseFile, LicenseValidater.ValidateLicense());
             Assert.Equal(AuthorizationType.FreeVersion, LicenseValidater.AuthType);
+            AssertTheClassServerDoesNotStart();
         }
 
         [Fact]
@@ -51,6 +53,7 @@ namespace TraceBoard.Tests.License
 
             Assert.Equal(ValidationResult.Unauthorized, LicenseValidater.ValidateLicense());
             Assert.Equal(AuthorizationType.FreeVersion, LicenseValidater.AuthType);
+            AssertTheClassServerDoesNotStart();
         }
 
         public static IEnumerable<object[]> RefusedLicenseData()
@@ -92,6 +95,7 @@ namespace TraceBoard.Tests.License
 
             Assert.Equal(expected, LicenseValidater.ValidateLicense());
             Assert.NotEqual(AuthorizationType.OfficialVersion, LicenseValidater.AuthType);
+            AssertTheClassServerDoesNotStart();
         }
 
         [Fact]
@@ -114,6 +118,20 @@ namespace TraceBoard.Tests.License
             Assert.Equal(1, BitConverter.ToInt32(after, 100));
             Assert.Equal((byte)LicenseDataType.CurrentDate, after[104]);
             Assert.InRange(BitConverter.ToInt64(after, 105), DateTime.UtcNow.AddMinutes(-1).Ticks, DateTime.UtcNow.Ticks);
+        }
+
+        /// <summary>
+        /// The class server's start (JApplication.Start) validates each module it creates; a module
+        /// that carries 022's provider, as 019's AuthenticationModule does, needs the whole licence.
+        /// </summary>
+        private static void AssertTheClassServerDoesNotStart()
+        {
+            Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(LicensedModule), new LicensedModule()));
+        }
+
+        [LicenseProvider(typeof(TraceBoardLicenseProvider))]
+        private class LicensedModule
+        {
         }
 
         /// <summary>
