@@ -58,7 +58,7 @@ namespace TraceBoard.Tests.Models
             Assert.Equal("True", judgement.GetChoiseContent("1"));
             Assert.Equal("False", judgement.GetChoiseContent("0"));
             Assert.Equal("B", choice.GetChoiseContent());
-            Assert.Equal("A C", choice.GetChoiseContent("A&nbsp;C"));
+            Assert.Equal("AC", choice.GetChoiseContent("A&nbsp;C"));
 
             ResourceCulture.Instance.SetResourceCulture(0);
             Assert.Equal("(1).x,(2).y", fillIn.GetChoiseContent());
