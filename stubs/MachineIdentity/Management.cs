@@ -20,6 +20,11 @@ namespace System.Management
 
         public PropertyDataCollection Properties { get; private set; }
 
+        /// <summary>
+        /// The WMI class of an event (ProcessEvents.cs).
+        /// </summary>
+        public ManagementPath ClassPath { get; internal set; }
+
         public object this[string propertyName]
         {
             get { return Properties[propertyName].Value; }

@@ -48,16 +48,6 @@ namespace System.Management
         public string ClassName { get; private set; }
     }
 
-    public class ManagementBaseObject
-    {
-        internal ManagementBaseObject(string className)
-        {
-            this.ClassPath = new ManagementPath(className);
-        }
-
-        public ManagementPath ClassPath { get; private set; }
-    }
-
     public class EventArrivedEventArgs : EventArgs
     {
         internal EventArrivedEventArgs(ManagementBaseObject newEvent)
@@ -155,7 +145,7 @@ namespace System.Management
             {
                 if (this.EventArrived != null)
                 {
-                    this.EventArrived(this, new EventArrivedEventArgs(new ManagementBaseObject(deletion_event)));
+                    this.EventArrived(this, new EventArrivedEventArgs(new ManagementBaseObject(new Dictionary<string, object>()) { ClassPath = new ManagementPath(deletion_event) }));
                 }
             }
             // The next poll is set once this one (and the handlers it ran) is done, so polls never overlap.
