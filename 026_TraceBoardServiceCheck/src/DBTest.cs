@@ -9,24 +9,12 @@ namespace TraceBoard.ServiceCheck
 {
     public class DBTest : DbContext
     {
-        private static string connectionString = "Data Source={0}\\db;Password ='db_password_placeholder'";
+        /// <summary>
+        /// 数据库连接：程序配置中名为 DBTest 的连接串（MariaDB）
+        /// </summary>
         static DBTest()
         {
-            string path = Path.Combine(@"C:\TEMP\data");
-            if (!Directory.Exists(path))
-            {
-                Directory.CreateDirectory(path);
-            }
-            string filePath = @"C:\TEMP\data\db";
-            if (System.IO.File.Exists(filePath))
-            {
-                System.IO.File.Delete(filePath);
-            }
-           
-            Database.DefaultConnectionFactory = new SqlCeConnectionFactory("System.Data.SqlServerCe.4.0", path, string.Format(connectionString, path));
-          
-            Database.SetInitializer<DbContext>(new DropCreateDatabaseIfModelChanges<DbContext>());
-            
+            Database.SetInitializer<DBTest>(new DropCreateDatabaseIfModelChanges<DBTest>());
         }
         private object sync = new object();
 
