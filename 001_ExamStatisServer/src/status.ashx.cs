@@ -154,7 +154,7 @@ namespace ExamStatisServer
                             {
                                 itemData.paperoption = ai.ancont;
 
-                                dbContext.Entry<ItemData>(itemData).State = System.Data.EntityState.Modified;
+                                dbContext.Entry<ItemData>(itemData).State = System.Data.Entity.EntityState.Modified;
                             }
                             else
                             {
@@ -237,7 +237,7 @@ namespace ExamStatisServer
                     {
                         ans.answerpath = resultFilePath;
 
-                        dbContext.Entry<AnswerData>(ans).State = System.Data.EntityState.Modified;
+                        dbContext.Entry<AnswerData>(ans).State = System.Data.Entity.EntityState.Modified;
                     }
                 }
 
@@ -303,7 +303,7 @@ namespace ExamStatisServer
                     item.time = time;//时间起点重置
                     item.submittime = int.Parse(examData.time);  //提交时间数值
 
-                    dbContext.Entry<ItemData>(item).State = System.Data.EntityState.Modified;
+                    dbContext.Entry<ItemData>(item).State = System.Data.Entity.EntityState.Modified;
                 }
                 else
                 {

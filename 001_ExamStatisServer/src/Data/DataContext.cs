@@ -10,11 +10,6 @@ namespace ExamStatisServer.Data
 {
 	public class DataContext : DbContext
     {
-        /// <summary>
-        /// 数据库连接
-        /// </summary>
-        private static string connectionString = "Data Source={0}/db;Password ='YOUR_DB_PASSWORD'";
-
         public DbSet<ExamData> ExamData { get; set; }
 
         public DbSet<Students> Students { get; set; }
@@ -23,15 +18,11 @@ namespace ExamStatisServer.Data
 
         public DbSet<AnswerData> AnswerData { get; set; }
 
+        /// <summary>
+        /// 数据库连接：Web.config 中名为 DataContext 的连接串（MariaDB）
+        /// </summary>
         static DataContext()
         {
-            var directory = Path.Combine(Config.Instance.DataDir, "dbdata");
-            if (!Directory.Exists(directory))
-            {
-                Directory.CreateDirectory(directory);
-            } 
-            var connect = string.Format(connectionString, directory);
-            Database.DefaultConnectionFactory = new System.Data.Entity.Infrastructure.SqlCeConnectionFactory("System.Data.SqlServerCe.4.0", directory, connect);
             Database.SetInitializer(new System.Data.Entity.DropCreateDatabaseIfModelChanges<DataContext>());
         }
 

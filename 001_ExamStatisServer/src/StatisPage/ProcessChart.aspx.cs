@@ -1,5 +1,4 @@
 using ExamStatisServer.Data;
-using ExamStatisServer.Data.Common;
 using ExamStatisServer.Data.Model;
 using ExamStatisServer.Data.Object;
 using ExamStatisServer.Objects.Model;

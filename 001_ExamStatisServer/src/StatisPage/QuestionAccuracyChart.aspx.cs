@@ -12,6 +12,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Text;
 using WelneZo.Datas;
+using OptionsEntity = ExamStatisServer.Objects.Model.OptionsEntity;
 
 
 namespace ExamStatisServer.StatisPage
@@ -114,7 +115,7 @@ namespace ExamStatisServer.StatisPage
             using (DataContext dc = new DataContext())
             {
                 var examdata = dc.ExamData.FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
-                Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
+                var paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
 
                
 
@@ -125,7 +126,7 @@ namespace ExamStatisServer.StatisPage
 
                 var examstr = JsonCache.ReadFile(examdata.exampath);
 
-                String html = Tb7ExamHelper.GetItemHtml(examstr, itemID);  
+                String html = Tb7ExamHelper.GetItemHtml(examstr, Common.Instance.GetQuestionidByItemnum(paper, itemID));  
                 divsubject.InnerHtml = html;
 
 

@@ -16,6 +16,7 @@ namespace ExamStatisServer.StatisPage
 	using System.Web.UI.HtmlControls;
 	using System.Web.UI.WebControls;
 	using WelneZo.Datas;
+	using OptionsEntity = ExamStatisServer.Objects.Model.OptionsEntity;
 	using Resources;
 
     public partial class QuestionAccuracyChartToPad : System.Web.UI.Page
@@ -97,7 +98,7 @@ namespace ExamStatisServer.StatisPage
                 ExamData exam = dal.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
                 StudentExamintionContentNew paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
                 string json = JsonCache.ReadFile(exam.exampath);
-                string html = Tb7ExamHelper.GetItemHtml(json, itemID);
+                string html = Tb7ExamHelper.GetItemHtml(json, Common.Instance.GetQuestionidByItemnum(paper, itemID));
                 divsubject.InnerHtml = html;
             }
         }

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using ExamStatisServer.BasePage;
 using ExamStatisServer.Objects.Model;
 namespace ExamStatisServer.StatisPage
 {

@@ -2,7 +2,6 @@ using ExamStatisServer.Data;
 using ExamStatisServer.Data.Model;
 using ExamStatisServer.Data.Object;
 using ExamStatisServer.Objects.Model;
-using ExamStatisServer.ReadCoordinate;
 using ExamStatisServer.Request.Model;
 using ExamStatisServer.Utility;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using ExamStatisServer.Objects.Model;
 using ExamStatisServer.Objects.RequestData;
 using ExamStatisServer.Request.Model;
 using ExamStatisServer.Resources;
-using ExamStatisServer.Server;
 using ExamStatisServer.Utility;
 using System;
 using System.Collections.Generic;

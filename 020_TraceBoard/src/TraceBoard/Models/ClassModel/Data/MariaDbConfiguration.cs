@@ -2,13 +2,16 @@
  * Entity Framework settings for MariaDB through MySql.Data (6.9.5). That connector asks for each
  * result column in its own character set and knows no 'utf8mb3', which MariaDB reports for
  * NVARCHAR key columns and its own tables; every connection EF opens therefore asks for its
- * results in utf8mb4. EF finds this class because it stands in the same assembly as the context
- * (the file is linked into each assembly that holds a DbContext).
+ * results in utf8mb4. For a string Contains/StartsWith/EndsWith on a variable the connector's SQL
+ * writes the parameter's name into the LIKE pattern ('%p__linq__0%'); each command is mended to
+ * use the parameter's value. EF finds this class because it stands in the same assembly as the
+ * context (the file is linked into each assembly that holds a DbContext).
  */
 using System.Data;
 using System.Data.Common;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure.Interception;
+using System.Text.RegularExpressions;
 
 namespace TraceBoard.Models.ClassModel.Data
 {
@@ -17,6 +20,19 @@ namespace TraceBoard.Models.ClassModel.Data
         public MariaDbConfiguration()
         {
             AddInterceptor(new Utf8mb4Results());
+            AddInterceptor(new LikeParameters());
+        }
+
+        private class LikeParameters : DbCommandInterceptor
+        {
+            public override void ReaderExecuting(DbCommand command, DbCommandInterceptionContext<DbDataReader> interceptionContext) { Mend(command); }
+            public override void ScalarExecuting(DbCommand command, DbCommandInterceptionContext<object> interceptionContext) { Mend(command); }
+            public override void NonQueryExecuting(DbCommand command, DbCommandInterceptionContext<int> interceptionContext) { Mend(command); }
+
+            private static void Mend(DbCommand command)
+            {
+                command.CommandText = Regex.Replace(command.CommandText, @"LIKE '(%?)(p__linq__\d+)(%?)'", "LIKE CONCAT('$1', @$2, '$3')");
+            }
         }
 
         private class Utf8mb4Results : IDbConnectionInterceptor

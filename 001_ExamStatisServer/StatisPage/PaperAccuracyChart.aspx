@@ -1,0 +1,25 @@
+<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.PaperAccuracyChart" %>
+<!DOCTYPE html>
+<html>
+<head>
+<meta charset="utf-8" />
+<title><%= string7 %></title>
+<link rel="stylesheet" href="../Scripts/StatisPage.css" />
+<script src="../Scripts/chartist.min.js"></script>
+<script src="../Scripts/StatisPage.js"></script>
+</head>
+<body>
+<h3><%= string7 %></h3>
+<div><%= string3 %> / <%= string2 %>(%)</div>
+<div id="chart"></div>
+<script>
+statisGet('oper=loaddata', function (text) {
+    var parts = statisParse(text);
+    var labels = parts[0].map(String);
+    var bars = parts[1].map(function (item) { return statisValueColor(item, '@'); });
+    statisBar('#chart', labels, bars.map(function (bar) { return bar.value; }), bars.map(function (bar) { return bar.color; }),
+        function (index) { location.href = 'QuestionAccuracyChart.aspx?id=' + labels[index]; });
+});
+</script>
+</body>
+</html>

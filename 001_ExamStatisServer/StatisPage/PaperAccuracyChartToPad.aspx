@@ -1,0 +1,24 @@
+<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.PaperAccuracyChartToPad" %>
+<!DOCTYPE html>
+<html>
+<head id="Head1" runat="server">
+<meta charset="utf-8" />
+<title><%= string7 %></title>
+<link rel="stylesheet" href="../Scripts/StatisPage.css" />
+<script src="../Scripts/chartist.min.js"></script>
+<script src="../Scripts/StatisPage.js"></script>
+</head>
+<body>
+<h3><%= string7 %></h3>
+<div><%= string3 %> / <%= string2 %>(%)</div>
+<div id="chart"></div>
+<script>
+statisGet('oper=loaddata', function (text) {
+    var parts = statisParse(text);
+    var labels = parts[0].map(String);
+    statisBar('#chart', labels, parts[1], parts[1].map(function (value) { return value > 0 ? 'green' : 'red'; }),
+        function (index) { location.href = 'QuestionAccuracyChartToPad.aspx?id=' + labels[index]; });
+});
+</script>
+</body>
+</html>
