@@ -1,4 +1,5 @@
-<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.PaperAccuracyChartToPad" %>
+<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.PaperAccuracyChartToPad" %><%-- The page answers its own oper=... requests with data and Response.End; under Mono that does
+     not always stop the page, so its markup is left out of those replies. --%><% if (Request["oper"] == null) { %>
 <!DOCTYPE html>
 <html>
 <head id="Head1" runat="server">
@@ -22,3 +23,4 @@ statisGet('oper=loaddata', function (text) {
 </script>
 </body>
 </html>
+<% } %>

@@ -1,4 +1,5 @@
-<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.QuestionAccuracyChartToPad" %>
+<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.QuestionAccuracyChartToPad" %><%-- The page answers its own oper=... requests with data and Response.End; under Mono that does
+     not always stop the page, so its markup is left out of those replies. --%><% if (Request["oper"] == null) { %>
 <!DOCTYPE html>
 <html>
 <head id="Head1" runat="server">
@@ -33,3 +34,4 @@ statisGet('oper=loaddata&id=' + encodeURIComponent(id), function (text) {
 </script>
 </body>
 </html>
+<% } %>

@@ -1,4 +1,5 @@
-<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.ScoreChart" %>
+<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.ScoreChart" %><%-- The page answers its own oper=... requests with data and Response.End; under Mono that does
+     not always stop the page, so its markup is left out of those replies. --%><% if (Request["oper"] == null) { %>
 <!DOCTYPE html>
 <html>
 <head>
@@ -28,3 +29,4 @@ statisGet('oper=loaddata', function (text) {
 </script>
 </body>
 </html>
+<% } %>

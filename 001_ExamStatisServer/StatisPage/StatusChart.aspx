@@ -1,4 +1,5 @@
-<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.StatusChart" %>
+<%@ Page Language="C#" Inherits="ExamStatisServer.StatisPage.StatusChart" %><%-- The page answers its own oper=... requests with data and Response.End; under Mono that does
+     not always stop the page, so its markup is left out of those replies. --%><% if (Request["oper"] == null) { %>
 <!DOCTYPE html>
 <html>
 <head>
@@ -45,3 +46,4 @@ statisGet('oper=statuschartdata', function (text) {
 </script>
 </body>
 </html>
+<% } %>
