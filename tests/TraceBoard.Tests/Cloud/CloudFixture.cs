@@ -6,6 +6,7 @@ using System.Reflection;
 using Ionic.Zip;
 using Newtonsoft.Json.Linq;
 using Stubs.Cloud;
+using TraceBoard.Models.Activities;
 using TraceBoard.Models.CloudProxy;
 using Xunit;
 
@@ -52,7 +53,7 @@ namespace TraceBoard.Tests.Cloud
             // The upload port is a registry setting: the value the client keeps in memory is set
             // instead, so that the machine's registry is left alone.
             typeof(WelneZo.AppConfigAgent).GetField("cloudSocketPort", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Server.TcpPort);
-            Activity = new CloudProxyActivity();
+            Activity = TraceBoard.Models.ClassroomFacade.Instance.Cloud;
             Sid = Activity.GetSid("windows", "2.1", "0").psid;
         }
 
@@ -60,7 +61,10 @@ namespace TraceBoard.Tests.Cloud
 
         public CloudServer Server { get; private set; }
 
-        public CloudProxyActivity Activity { get; private set; }
+        /// <summary>
+        /// The cloud activity as the class server has it: from the activities section.
+        /// </summary>
+        public ICloudProxyActivity Activity { get; private set; }
 
         public string Sid { get; private set; }
 

@@ -53,7 +53,7 @@ namespace TraceBoard.Tests.Cloud
         public void LessonStatus_SetThroughTheUploadCache_IsReadBack()
         {
             Assert.Equal(LessonCloudStatusType.Completed, cloud.Activity.GetLessionStatus(cloud.Sid, "lesson-done"));
-            cloud.Activity.SetLessionStatus(cloud.Sid, "lesson-status", LessionStatusType.InProcessing);
+            cloud.Activity.SetLessionStatus(cloud.Sid, "lesson-status", LessionStatusType.InProcessing, "语文", "第一课", 0, 0, 2, "c1");
             Assert.True(SpinWait.SpinUntil(() => cloud.Activity.GetLessionStatus(cloud.Sid, "lesson-status") == LessonCloudStatusType.InProcessing, 10000));
         }
 
