@@ -12,13 +12,15 @@ namespace TraceBoard.Models.CloudProxy
     {
         private readonly HttpWebRequest _webRequest;
 
+        private readonly string _contentType;
+
         /// <param name="url">地址</param>
-        /// <param name="contentType">请求内容的类型</param>
+        /// <param name="contentType">POST 时请求内容的类型</param>
         public CloudInvoker(string url, string contentType)
         {
             _webRequest = (HttpWebRequest)WebRequest.Create(url);
             _webRequest.Method = "GET";
-            _webRequest.ContentType = contentType;
+            _contentType = contentType;
             _webRequest.Timeout = 30000;
             _webRequest.Proxy = null;
         }
@@ -31,6 +33,7 @@ namespace TraceBoard.Models.CloudProxy
             try
             {
                 _webRequest.Method = "POST";
+                _webRequest.ContentType = _contentType;
                 byte[] body = Encoding.UTF8.GetBytes(request + appendData);
                 using (Stream stream = _webRequest.GetRequestStream())
                 {
