@@ -37,6 +37,15 @@ namespace TraceBoard.Tests.Core
         }
     }
 
+    /// <summary>
+    /// One class server for every test class that talks to it (one JApplication.Current at a time).
+    /// </summary>
+    [CollectionDefinition(Name)]
+    public class ClassServerCollection : ICollectionFixture<CoreServerFixture>
+    {
+        public const string Name = "Class server";
+    }
+
     public class Item
     {
         public string rid { get; set; }
@@ -99,6 +108,14 @@ namespace TraceBoard.Tests.Core
         {
             string json = JsonConvert.SerializeObject(new { rpver = "1.0", rsid = "test", rpid, rkey = "test", rmsgid, rparams });
             byte[] body = Encoding.UTF8.GetBytes(json);
+            this._stream.Write(new byte[] { 0x55, 0xAA, 0x55, 0xAA }, 0, 4);
+            this._stream.Write(BitConverter.GetBytes(body.Length), 0, 4);
+            this._stream.Write(body, 0, body.Length);
+        }
+
+        public void Send(object message)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(message));
             this._stream.Write(new byte[] { 0x55, 0xAA, 0x55, 0xAA }, 0, 4);
             this._stream.Write(BitConverter.GetBytes(body.Length), 0, 4);
             this._stream.Write(body, 0, body.Length);

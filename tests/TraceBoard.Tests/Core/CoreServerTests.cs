@@ -9,7 +9,8 @@ namespace TraceBoard.Tests.Core
     /// <summary>
     /// The class server (016) through real TCP connections on 127.0.0.1; routes in the tests' App.config.
     /// </summary>
-    public class CoreServerTests : IClassFixture<CoreServerFixture>
+    [Collection(ClassServerCollection.Name)]
+    public class CoreServerTests
     {
         private CoreServerFixture _server;
 
