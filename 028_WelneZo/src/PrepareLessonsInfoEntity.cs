@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Script.Serialization;
+using TraceBoard.Models.Objects.Cloud;
 using WelneZo.BeginClassLib;
 
 namespace WelneZo {

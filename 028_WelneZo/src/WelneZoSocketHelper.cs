@@ -104,12 +104,12 @@ namespace WelneZo
     public static class Tb5DataHelper
     {
 
-        public static string TbpWorkFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "tb6tbpfiles\\");
-        public static string TbkMedia = Path.Combine(TbpWorkFolder, "lession/27B7581D4B4E44A3B781D711E0637011/media/").Replace("/", "\\");
-        public static string TbpWorkTempPath = Path.GetDirectoryName(Path.GetDirectoryName(TbpWorkFolder)) + "\\";
+        public static string TbpWorkFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "tb6tbpfiles") + Path.DirectorySeparatorChar;
+        public static string TbkMedia = Path.Combine(TbpWorkFolder, "lession/27B7581D4B4E44A3B781D711E0637011/media/").Replace('/', Path.DirectorySeparatorChar);
+        public static string TbpWorkTempPath = Path.GetDirectoryName(Path.GetDirectoryName(TbpWorkFolder)) + Path.DirectorySeparatorChar;
 
-        public static string TbpWorkFolderClass = Path.Combine(TbpWorkFolder, "classdata/").Replace("/", "\\");
-        public static string TbpWorkFolderClassForTemp = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(TbpWorkFolder)), "classdata/").Replace("/", "\\");
+        public static string TbpWorkFolderClass = Path.Combine(TbpWorkFolder, "classdata/").Replace('/', Path.DirectorySeparatorChar);
+        public static string TbpWorkFolderClassForTemp = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(TbpWorkFolder)), "classdata/").Replace('/', Path.DirectorySeparatorChar);
 
         public static string PointId = null;
         public static string PointName = "课时名称";
@@ -120,7 +120,7 @@ namespace WelneZo
 
         public static string AppCommProgramDataWork{
             get{
-                string acpdWorkPath = string.Format("{0}\\WelneZo\\", System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData));
+                string acpdWorkPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "WelneZo") + Path.DirectorySeparatorChar;
                 return acpdWorkPath;
             }
         }
@@ -249,10 +249,10 @@ namespace WelneZo
         /// <param name="destDirName"></param>
         public static void CopyDir(string sourceDirName, string destDirName)
         {
-            if (sourceDirName.Substring(sourceDirName.Length - 1) != "\\")
-                sourceDirName += "\\";
-            if (destDirName.Substring(destDirName.Length - 1) != "\\")
-                destDirName += "\\";
+            if (sourceDirName[sourceDirName.Length - 1] != Path.DirectorySeparatorChar)
+                sourceDirName += Path.DirectorySeparatorChar;
+            if (destDirName[destDirName.Length - 1] != Path.DirectorySeparatorChar)
+                destDirName += Path.DirectorySeparatorChar;
 
             if (!Directory.Exists(sourceDirName)) return;
 
@@ -269,7 +269,7 @@ namespace WelneZo
             string[] directories = Directory.GetDirectories(sourceDirName);
             foreach (string directory in directories)
             {
-                CopyDir(directory, destDirName + directory.Substring(directory.LastIndexOf("\\") + 1));
+                CopyDir(directory, destDirName + Path.GetFileName(directory));
             }
         }
 

@@ -19,6 +19,7 @@ using WelneZo;
 using TRACEBoard.Logger;
 using System.Net;
 using WelneZo.OSControlLibs;
+using TraceBoard.Models.Objects.Cloud;
 
 namespace WelneZo.TbpOpenSelector
 {
@@ -62,8 +63,9 @@ namespace WelneZo.TbpOpenSelector
             this.Visible = false;
 
             // The background thread only marshals OpenOptFlowMethod back to the UI thread with
-            // Invoke. The flow therefore runs on the UI thread but outside the Load handler, and
-            // every exception is swallowed both inside the delegate and around Invoke.
+            // Invoke. The flow therefore runs on the UI thread but outside the Load handler. A step
+            // that throws is shown and ends the selector, which would otherwise stay running
+            // without a window.
             Thread thrd = new Thread(new ThreadStart(() =>
             {
                 MethodInvoker lsMth = null;
@@ -77,7 +79,12 @@ namespace WelneZo.TbpOpenSelector
                             {
                                 OpenOptFlowMethod();
                             }
-                            catch { }
+                            catch (Exception ex)
+                            {
+                                TestLog.WriteLogAndRow(ex.ToString(), "void OpenOptFlowMethod()", "73", false, false);
+                                MessageBox.Show(ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                this.Close();
+                            }
                         });
 
                     this.Invoke(lsMth);
@@ -100,7 +107,7 @@ namespace WelneZo.TbpOpenSelector
 
             // Fills Tb5DataHelper's shared static ids from the platform payload; pointname,
             // lessonid and puserid overwrite existing values only when non-empty.
-            if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.ByPlay &&
+            if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.FPLessons &&
                 Program.TbpOpenParameters.PLInfo != null)
             {
                 //课程ID，课堂ID读取
@@ -219,7 +226,7 @@ namespace WelneZo.TbpOpenSelector
 
             #region  设置教师主界面不可快速上课的处理
 
-            if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.ByPlay &&
+            if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.FPLessons &&
                 Program.TbpOpenParameters.PLInfo.coursejson.lessonstatus == 3)
             {
                 _StartWithWindow.DisableBeginClassClick();
@@ -235,9 +242,9 @@ namespace WelneZo.TbpOpenSelector
                 try
                 {
                     if (this._WebFileDownloader == null ||
-                        this._WebFileDownloader.DownStatus == DownloadStatus.DownLoadCompleted ||
-                        this._WebFileDownloader.DownStatus == DownloadStatus.DownLoadError ||
-                        this._WebFileDownloader.DownStatus == DownloadStatus.DownLoadCancelled
+                        this._WebFileDownloader.DownStatus == DownloadStatus.Completed ||
+                        this._WebFileDownloader.DownStatus == DownloadStatus.Error ||
+                        this._WebFileDownloader.DownStatus == DownloadStatus.Abort
                         )
                     {
                         _StartWithWindow.SetLoadProgressValue(100);
@@ -252,11 +259,11 @@ namespace WelneZo.TbpOpenSelector
             // direct class is allowed, and StartWithType is used only when ShowDialog returns
             // true.
             StartWithTypes _startType = StartWithTypes.None;
-            if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.ByPlay)
+            if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.FPLessons)
             {
                 _startType = StartWithTypes.OpenNow;
 
-                if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.ByPlay)
+                if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.FPLessons)
                 {
                     #region 如果为删课开课的话， 授课平台已经上课则直接开课
 
@@ -370,7 +377,7 @@ namespace WelneZo.TbpOpenSelector
                         TryCloseHToolsWaitWindow();
 
                         #region 如果是本地课件
-                        if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.ByLocal)
+                        if (Program.TbpOpenParameters.TBPStemFrom == TBPStemFromTypes.Local)
                         {
                             this._BeginClassWindow.SetViewText("正在载入课件");
                         }

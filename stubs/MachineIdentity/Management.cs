@@ -1,5 +1,6 @@
 // Stand-in for WMI (System.Management), which throws under Mono: the classes and properties the
-// licence check, the request code and the machine code read, answered from /proc and /sys.
+// licence check, the request code, the machine code and the lesson-package opener (a process's
+// parent) read, answered from /proc and /sys.
 // Projects reference this assembly in place of the framework's System.Management.
 using System;
 using System.Collections;
@@ -124,15 +125,27 @@ namespace System.Management
     public class ManagementObjectSearcher : IDisposable
     {
         private readonly string className;
+        private readonly Match condition;
 
         public ManagementObjectSearcher(string queryString)
         {
             className = Regex.Match(queryString, @"\bFROM\s+(\w+)", RegexOptions.IgnoreCase).Groups[1].Value;
+            condition = Regex.Match(queryString, @"\bWHERE\s+(\w+)\s*=\s*'?([^'\s]*)'?", RegexOptions.IgnoreCase);
         }
 
+        /// <summary>
+        /// The class's instances, or with "WHERE Property=value" those whose property has that value.
+        /// </summary>
         public ManagementObjectCollection Get()
         {
-            return Win32Classes.GetInstances(className);
+            ManagementObjectCollection instances = Win32Classes.GetInstances(className);
+            if (!condition.Success)
+            {
+                return instances;
+            }
+            return new ManagementObjectCollection(instances.Cast<ManagementObject>()
+                .Where(instance => string.Equals(Convert.ToString(instance[condition.Groups[1].Value], CultureInfo.InvariantCulture), condition.Groups[2].Value, StringComparison.OrdinalIgnoreCase))
+                .ToList());
         }
 
         public void Dispose()
@@ -153,6 +166,8 @@ namespace System.Management
                     return Collect(Processors());
                 case "win32_physicalmedia":
                     return Collect(PhysicalMedia());
+                case "win32_process":
+                    return Collect(Processes());
                 case "win32_computersystemproduct":
                     return Collect(new[] { new Dictionary<string, object>
                     {
@@ -230,6 +245,27 @@ namespace System.Management
                     serial = page.Length > 4 ? System.Text.Encoding.ASCII.GetString(page, 4, Math.Min(page[3], page.Length - 4)).Trim() : null;
                 }
                 yield return new Dictionary<string, object> { { "SerialNumber", string.IsNullOrEmpty(serial) ? null : serial } };
+            }
+        }
+
+        // Win32_Process, one per /proc/<pid>: ProcessId, ParentProcessID and Name from its stat line
+        // ("pid (comm) state ppid ...").
+        private static IEnumerable<Dictionary<string, object>> Processes()
+        {
+            foreach (string folder in Directory.GetDirectories("/proc").Where(folder => Path.GetFileName(folder).All(char.IsDigit)))
+            {
+                string stat = ReadText(Path.Combine(folder, "stat"));
+                if (stat == null || stat.LastIndexOf(')') < 0)
+                {
+                    continue;
+                }
+                string[] fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
+                yield return new Dictionary<string, object>
+                {
+                    { "ProcessId", uint.Parse(Path.GetFileName(folder)) },
+                    { "ParentProcessID", uint.Parse(fields[1]) },
+                    { "Name", stat.Substring(stat.IndexOf('(') + 1, stat.LastIndexOf(')') - stat.IndexOf('(') - 1) }
+                };
             }
         }
 

@@ -8,7 +8,7 @@ using System.IO;
 using Newtonsoft.Json;
 
 using FenmeNo.Logger;
-using FenmeNo.Common;
+using TraceBoard.Models.Objects.Cloud;
 using System.ComponentModel;
 using WelneZo.TBPUploadLib;
 using System.Net;
@@ -125,7 +125,7 @@ namespace WelneZo.BeginClassLib {
                     try {
                         string xmlDatas = GetLastClassGroup();
                         if (!string.IsNullOrEmpty(xmlDatas)) {
-                            if (xmlDatas.Trim().ToLower().Substring(0, "<groups>".Length) != "<groups>") {
+                            if (!xmlDatas.Trim().ToLower().StartsWith("<groups>")) {
                                 xmlDatas = string.Format("<groups>{0}</groups>", xmlDatas);
                             }
                             //将文件保存到本地
@@ -171,10 +171,9 @@ namespace WelneZo.BeginClassLib {
                             ClassStudentInfo info = this.StudentInfos.parray[i];
                             if (!string.IsNullOrEmpty(info.pimg)) {
                                 //先查看本地缓存里面是否存在图像
-                                string localPath = string.Format("{0}\\classdata\\students\\{1}{2}",
+                                string localPath = Path.Combine(
                                     Path.GetDirectoryName(Path.GetDirectoryName(Tb5DataHelper.TbpWorkFolder)),
-                                    info.psid, Path.GetExtension(info.pimg));
-                                localPath = localPath.Replace(@"/", @"\");
+                                    "classdata", "students", info.psid + Path.GetExtension(info.pimg));
 
                                 //创建目录
                                 Directory.CreateDirectory(Path.GetDirectoryName(localPath));
@@ -191,7 +190,7 @@ namespace WelneZo.BeginClassLib {
                                 // 显示文件的Mark值必须一致
                                 if (File.Exists(curStuImgCachePath) && Path.GetFileNameWithoutExtension(info.pimg) == curStuImgMark) {
                                     //存在本地缓存图片文件         
-                                    File.Copy(curStuImgCachePath, localPath);
+                                    File.Copy(curStuImgCachePath, localPath, true);
 
                                     //Refresh
                                     XmlNode itemNode = xFileDoc.SelectSingleNode(string.Format("//item[@id='{0}']", info.psid));
@@ -215,7 +214,6 @@ namespace WelneZo.BeginClassLib {
                                         //下载失败
                                         state = CreateClassDataState.DownStuError;
                                         TestLog.WriteLogAndRow("void ClassDatasCreateMethod()", "下载学生头像失败,请联系学习中管理员", "299");
-                                        break;
                                     }
                                 }
                             }
@@ -304,8 +302,8 @@ namespace WelneZo.BeginClassLib {
         //根据班级学生的ID得到最新的 班级-学生 的图像
         private static string GetStuImgCachePath(string classID, string stuID) {
             string result = string.Empty;
-            string stuDir = string.Format("{0}StuImages\\{1}", Tb5DataHelper.AppCommProgramDataWork,
-                classID, stuID);
+            string stuDir = string.Format("{0}StuImages{1}{2}", Tb5DataHelper.AppCommProgramDataWork,
+                Path.DirectorySeparatorChar, classID);
             Directory.CreateDirectory(stuDir);
             string[] stuPaths = Directory.GetFiles(stuDir, string.Format("{0}_*.*", stuID));
             if (stuPaths != null && stuPaths.Length > 0)
@@ -316,11 +314,11 @@ namespace WelneZo.BeginClassLib {
         //保存图像到本地
         private static void SaveStuImgToCacheDir(string classID, string stuID, string localPath, string mark) {
             try {
-                string newStuImgPath = string.Format("{0}StuImages\\{1}\\{2}_{3}{4}",
+                string newStuImgPath = string.Format("{0}StuImages{5}{1}{5}{2}_{3}{4}",
                         Tb5DataHelper.AppCommProgramDataWork, classID, stuID, mark,
-                        Path.GetExtension(localPath));
+                        Path.GetExtension(localPath), Path.DirectorySeparatorChar);
                 Directory.CreateDirectory(Path.GetDirectoryName(newStuImgPath));
-                File.Copy(localPath, newStuImgPath);
+                File.Copy(localPath, newStuImgPath, true);
             }
             catch (Exception ex) {
                 TestLog.WriteLogAndRow(ex.ToString(), "static void SaveStuImgToCacheDir(string classID, string stuID, string localPath, string mark)", "313");

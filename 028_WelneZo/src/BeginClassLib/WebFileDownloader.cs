@@ -170,7 +170,7 @@ namespace WelneZo.BeginClassLib
                 throw new Exception(String.Format("文件 [{0}] 不存在。", singDownFile));
             }
 
-            this.SavePath = String.Format(@"{0}\{1}", Path.GetDirectoryName(singDownFile), Path.GetFileNameWithoutExtension(singDownFile));
+            this.SavePath = Path.Combine(Path.GetDirectoryName(singDownFile), Path.GetFileNameWithoutExtension(singDownFile));
         }
 
         #endregion

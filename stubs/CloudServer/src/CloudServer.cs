@@ -1,9 +1,9 @@
 /*
  * Stand-in for the school platform's cloud server ("learning centre"), written from the calls of
- * 021's cloud client: it is not the platform's code. It keeps its data in <data>/cloud.json
- * (classes with students and group files, lessons, homework records, downloadable resources;
- * files it names lie under <data>/files) and writes back what the calls change (sessions, lesson
- * states, scores, praise, uploads).
+ * 021's cloud client and 034's package upload: it is not the platform's code. It keeps its data in
+ * <data>/cloud.json (classes with students and group files, lessons, homework records,
+ * downloadable resources; files it names lie under <data>/files) and writes back what the calls
+ * change (sessions, lesson states, scores, praise, uploads).
  *
  * - HTTP on 127.0.0.1:<http>: POST of {rpver,rsid,rpid,rkey,rparams} to the /webapi/... routes,
  *   answered {pret,perrormessage,presp:{pbserrcode,pbserrmsg,pdata}}; every route but GetSidRest
@@ -12,7 +12,9 @@
  * - TCP upload on 127.0.0.1:<tcp>, big-endian, strings as Int16 length + UTF-8: Int32 command and
  *   the command's header fields ending in the Int64 file size; reply Int32 90005 and the file
  *   name, extension and a note; then the file's bytes; reply Int32 90006 and a message. Files go
- *   to <data>/uploads/<lesson id>/<name>; an upload method of 1 (resume) appends.
+ *   to <data>/uploads/<lesson id>/<name>; an upload method of 1 (resume) appends. A teacher's
+ *   lesson package (80015, from 034's TBPUploadHelper) with no lesson id gets a new lesson; it
+ *   becomes the lesson's package that getfile.shtml serves, and the final message is the lesson id.
  */
 using System;
 using System.Collections.Generic;
@@ -29,6 +31,7 @@ namespace Stubs.Cloud
     public class CloudServer : IDisposable
     {
         private const int ValidationSucceed = 90005, UploadSucceed = 90006, ErrorSid = 90001, ParamError = 90002;
+        private const int TeacherPackageUpload = 80015;
 
         /// <summary>
         /// Header fields of each upload command after the command number: u = string, s = Int16,
@@ -42,6 +45,8 @@ namespace Stubs.Cloud
             { 80011, new[] { "u:SessionId", "s:UploadMethod", "u:LessionId", "u:SID", "u:Item", "u:Back", "l:FileSize" } },
             // probe result
             { 80014, new[] { "u:SessionId", "s:UploadMethod", "s:ProbeType", "u:LessionId", "u:SID", "u:Item", "u:Back", "l:FileSize" } },
+            // a teacher's lesson package (034); an empty lesson id gets a new lesson
+            { 80015, new[] { "u:SessionId", "s:UploadMethod", "u:LessionId", "u:SID", "u:ClassId", "u:PointId", "u:PointName", "l:StartTime", "l:EndTime", "u:PlanName", "u:Item", "l:FileSize" } },
         };
 
         private readonly string _dataDir;
@@ -424,6 +429,8 @@ namespace Stubs.Cloud
                             return;
                         }
                     }
+                    if (command == TeacherPackageUpload && string.IsNullOrEmpty((string)header["LessionId"]))
+                        header["LessionId"] = "lesson-" + Guid.NewGuid().ToString("N");
                     string item = Path.GetFileName((string)header["Item"]);
                     string file = UploadPath((string)header["LessionId"], item);
                     Reply(stream, ValidationSucceed, Path.GetFileNameWithoutExtension(item), Path.GetExtension(item).TrimStart('.'), "ready");
@@ -451,9 +458,11 @@ namespace Stubs.Cloud
                             ["name"] = item,
                             ["size"] = new FileInfo(file).Length,
                         });
+                        if (command == TeacherPackageUpload)
+                            KeepLessonPackage((string)header["LessionId"], file);
                         File.WriteAllText(_dataFile, _data.ToString());
                     }
-                    Reply(stream, UploadSucceed, "ok");
+                    Reply(stream, UploadSucceed, command == TeacherPackageUpload ? (string)header["LessionId"] : "ok");
                 }
                 catch (IOException e)
                 {
@@ -518,6 +527,18 @@ namespace Stubs.Cloud
             string folder = Path.Combine(_dataDir, "uploads", Path.GetFileName(lessonId));
             Directory.CreateDirectory(folder);
             return Path.Combine(folder, Path.GetFileName(name));
+        }
+
+        /// <summary>
+        /// An uploaded lesson package becomes the lesson's package that getfile.shtml serves.
+        /// </summary>
+        private void KeepLessonPackage(string lessonId, string file)
+        {
+            string relative = "lessons/" + Path.GetFileName(lessonId) + ".tbp";
+            string kept = Path.Combine(_dataDir, "files", "lessons", Path.GetFileName(lessonId) + ".tbp");
+            Directory.CreateDirectory(Path.GetDirectoryName(kept));
+            File.Copy(file, kept, true);
+            Lesson(lessonId)["tbp"] = relative;
         }
 
         private JObject Section(string name)

@@ -148,6 +148,10 @@ namespace WelneZo.TBPUploadLib
         /// </summary>
         StudentUploadProbeResult = 80014,
         /// <summary>
+        /// 教师课件包(TBP)上传；这个号由本项目与云端替身约定.
+        /// </summary>
+        TeacherUploadTBP = 80015,
+        /// <summary>
         /// 获取教师栏目信息(3.0需求).
         /// </summary>
         TeacherNewSubjectInfo = 100028,
