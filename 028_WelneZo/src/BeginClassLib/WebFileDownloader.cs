@@ -380,6 +380,9 @@ namespace WelneZo.BeginClassLib
                                     {
                                         if ((timeOutCheckTimes++) > 25)
                                         {
+                                            // A stream that ends short of the known size is a
+                                            // broken download, to be resumed, not a finished one.
+                                            isDownOk = this.downSaveConfig.ToteSize <= 0;
                                             break;
                                         }
 

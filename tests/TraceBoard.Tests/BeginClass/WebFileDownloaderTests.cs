@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using TraceBoard.Tests.Cloud;
+using WelneZo.BeginClassLib;
+using Xunit;
+
+namespace TraceBoard.Tests.BeginClass
+{
+    public class WebFileDownloaderTests
+    {
+        /// <summary>
+        /// A lesson package download that breaks off half way is taken up again where it stopped:
+        /// the second request asks for the rest with a Range header and the file comes out whole.
+        /// </summary>
+        [Fact]
+        public void BrokenDownload_ResumesFromWhereItStopped()
+        {
+            byte[] package = Enumerable.Range(0, 300000).Select(i => (byte)(i * 7)).ToArray();
+            var ranges = new List<string>();
+            int port = CloudFixture.FreePort();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        string range = context.Request.Headers["Range"];
+                        lock (ranges)
+                            ranges.Add(range);
+                        if (range == null)
+                        {
+                            context.Response.ContentLength64 = package.Length;
+                            context.Response.OutputStream.Write(package, 0, package.Length / 2);
+                            context.Response.OutputStream.Flush();
+                            context.Response.Abort();
+                        }
+                        else
+                        {
+                            int from = int.Parse(range.Substring("bytes=".Length).TrimEnd('-'));
+                            context.Response.StatusCode = 206;
+                            context.Response.ContentLength64 = package.Length - from;
+                            context.Response.OutputStream.Write(package, from, package.Length - from);
+                            context.Response.Close();
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+
+            string savePath = Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"), "lesson.tbp");
+            try
+            {
+                var downloader = new WebFileDownloader("http://127.0.0.1:" + port + "/getfile.shtml?ftype=11&lessonid=lesson-1", savePath);
+                downloader.Start();
+                WaitWhileBusy(downloader);
+                Assert.Equal(DownloadStatus.Abort, downloader.DownStatus);
+                Assert.False(File.Exists(savePath));
+
+                downloader.ReStart();
+                WaitWhileBusy(downloader);
+                Assert.Equal(DownloadStatus.Completed, downloader.DownStatus);
+                Assert.Equal(package, File.ReadAllBytes(savePath));
+                Assert.False(File.Exists(savePath + ".singdown.config"));
+                lock (ranges)
+                    Assert.True(ranges.Count == 2 && ranges[0] == null && ranges[1].StartsWith("bytes=") && ranges[1] != "bytes=0-", string.Join(",", ranges));
+            }
+            finally
+            {
+                listener.Close();
+                Directory.Delete(Path.GetDirectoryName(savePath), true);
+            }
+        }
+
+        private static void WaitWhileBusy(WebFileDownloader downloader)
+        {
+            Thread.Sleep(100);
+            Assert.True(SpinWait.SpinUntil(() => downloader.DownStatus != DownloadStatus.Default
+                && downloader.DownStatus != DownloadStatus.Analyzing
+                && downloader.DownStatus != DownloadStatus.Downloading, 60000));
+        }
+    }
+}
