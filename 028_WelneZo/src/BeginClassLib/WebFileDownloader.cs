@@ -170,7 +170,7 @@ namespace WelneZo.BeginClassLib
                 throw new Exception(String.Format("文件 [{0}] 不存在。", singDownFile));
             }
 
-            this.SavePath = String.Format(@"{0}\{1}", Path.GetDirectoryName(singDownFile), Path.GetFileNameWithoutExtension(singDownFile));
+            this.SavePath = Path.Combine(Path.GetDirectoryName(singDownFile), Path.GetFileNameWithoutExtension(singDownFile));
         }
 
         #endregion
@@ -380,6 +380,9 @@ namespace WelneZo.BeginClassLib
                                     {
                                         if ((timeOutCheckTimes++) > 25)
                                         {
+                                            // A stream that ends short of the known size is a
+                                            // broken download, to be resumed, not a finished one.
+                                            isDownOk = this.downSaveConfig.ToteSize <= 0;
                                             break;
                                         }
 
