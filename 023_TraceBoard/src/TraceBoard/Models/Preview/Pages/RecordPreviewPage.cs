@@ -1,5 +1,5 @@
 /*
- * Shows the check-in form RecordFormEx on the host's UI thread and keeps its placement in step
+ * Shows the check-in form RecordForm on the host's UI thread and keeps its placement in step
  * with the page's screen. OpenAs passes the object[] from args[1] to the form. The
  * ScreenIndexChanged handler relocates a form that already exists.
  */
@@ -17,7 +17,7 @@ namespace TraceBoard.Models.Preview.Pages
     /// <summary>
     /// 签到预览页
     /// </summary>
-    public class RecordPreviewPage : PreviewPageBase<RecordFormEx>
+    public class RecordPreviewPage : PreviewPageBase<RecordForm>
     {
         /// <summary>
         /// 签到预览页构造方法
@@ -51,7 +51,7 @@ namespace TraceBoard.Models.Preview.Pages
                {
                    if (Page == null)
                    {
-                       Page = new RecordFormEx();
+                       Page = new RecordForm();
                    }
 
                    // args[1] is used only if it is an object[]. With a single argument or a

@@ -156,7 +156,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 return;
             }
 
-            PreviewConfirmBox confirm = new PreviewConfirmBox();
+            PreviewMessageBox confirm = new PreviewMessageBox();
             var result = confirm.ShowMessage(ResourceCulture.Instance.GetString("preview_message_010"), MessageBoxButtons.OKCancel);
             if (result == DialogResult.OK)
             {
@@ -228,7 +228,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         private void picEndClass_Click(object sender, EventArgs e)
         {
             //课堂倒计时
-            PreviewConfirmBox confirm = new PreviewConfirmBox();
+            PreviewMessageBox confirm = new PreviewMessageBox();
             var result = confirm.ShowMessage(ResourceCulture.Instance.GetString("preview_message_011"), MessageBoxButtons.OKCancel);
             if (result == DialogResult.OK)
             {
