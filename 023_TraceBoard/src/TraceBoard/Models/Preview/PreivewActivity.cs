@@ -26,7 +26,6 @@ using TRACEBoard.Logger;
 using TraceBoard.Models.Preview.Pages.Controls;
 using TraceBoard.Models.ClassModel.Utility;
 using TraceBoard.Models.Preview.Pages.Forms;
-using TraceBoard.Models.Preview.Pages.Designtime;
 using TraceBoard.Models.Preview.Native;
 using System.Threading;
 using TraceBoard.Models.Enums;
@@ -431,7 +430,8 @@ namespace TraceBoard.Models.Preview
         public void EnableCourseware(bool enabled)
         {
             lock (_syncRoot)
-            {;
+            {
+                EnableCoursewareInternal(enabled);
             }
         }
 

@@ -13,11 +13,9 @@ using TraceBoard.Models.Activities;
 using TraceBoard.Models.Objects;
 using System.Windows.Forms;
 using System.Diagnostics;
-using AxPowerPointViewer;
 using TraceBoard.Models.Preview.Native;
 using System.Threading;
 using TRACEBoard.Logger;
-using TraceBoard.Models.Media;
 
 namespace TraceBoard.Models.Preview
 {
@@ -93,8 +91,17 @@ namespace TraceBoard.Models.Preview
         public PreviewPageBase(IPreviewActivity activity)
         {
             this.Activity = activity;
+            ScreenIndexChanged += PreviewPageBase_ScreenIndexChanged;
         }
         #endregion
+
+        /// <summary>
+        /// The UI host of the activity, on whose thread the pages build their forms.
+        /// </summary>
+        protected IServiceHost Host
+        {
+            get { return Activity.Host; }
+        }
 
         #region 库方法
 
@@ -291,6 +298,13 @@ namespace TraceBoard.Models.Preview
         {
         }
 
+        /// <summary>
+        /// Adds result tiles to a page that shows a grid of them; other pages have none.
+        /// </summary>
+        public virtual void AppendPreviewBox(params object[] args)
+        {
+        }
+
         public virtual void Call(string action)
         {
             // Looks up a public instance method by name through reflection and calls it with no
@@ -424,16 +438,17 @@ namespace TraceBoard.Models.Preview
             : base(activity)
         {
             context = new ApplicationContext();
+            ScreenIndexChanged += PreviewPageBase_ScreenIndexChanged;
         }
         #endregion
 
         /// <summary>
-        /// Ignores indexes past the last monitor and hands the move to InvokeScreenChanged.
+        /// Ignores -1 and indexes past the last monitor and hands the move to InvokeScreenChanged.
         /// </summary>
         private void PreviewPageBase_ScreenIndexChanged(object sender, ScreenEventArgs e)
         {
             var screens = Screen.AllScreens;
-            if (e.NewScreenIndex > screens.Length - 1)
+            if (e.NewScreenIndex == -1 || e.NewScreenIndex > screens.Length - 1)
                 return;
             this.InvokeScreenChanged();
         }

@@ -10,7 +10,6 @@ using Obderix.Controls;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Preview.Pages.Forms;
 using System.Reactive.Linq;
-using TraceBoard.Models.Preview.Player;
 using System.Reactive;
 
 namespace TraceBoard.Models.Preview.Pages

@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using System.Reactive.Linq;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Preview.Native;
-using TraceBoard.Models.Previews;
-using TraceBoard.Models.Utility;
 using TraceBoard.Models.Preview.Pages.Forms;
 
 namespace TraceBoard.Models.Preview.Pages

@@ -11,8 +11,6 @@ using System.Windows.Forms;
 using System.Reactive.Linq;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Preview.Native;
-using TraceBoard.Models.Previews;
-using TraceBoard.Models.Utility;
 using TraceBoard.Models.Preview.Pages.Forms;
 using System.Diagnostics;
 using TraceBoard.Internationality;

@@ -52,14 +52,14 @@ namespace TraceBoard.Models.Preview.Pages
 
 		public void AddStudent(string[] par)
 		{
-			string studentId = par[0];
-			string groupId = par[1];
+			string groupId = par[0];
+			string studentId = par[1];
 			string studentName = par[2];
 			// Additions are dropped while the window is hidden; AddUngroupStudent only needs the
 			// window to exist.
 			if (this.Page != null && this.Page.Visible)
 			{
-				this.Page.AddStudent(studentId, groupId, studentName);
+				this.Page.AddStudent(groupId, studentId, studentName);
 			}
 		}
 

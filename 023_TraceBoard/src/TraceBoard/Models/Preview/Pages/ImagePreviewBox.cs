@@ -269,8 +269,7 @@ namespace TraceBoard.Models.Preview.Pages
                         // First open. VideoFile items open tbk on a File page, and Image items
                         // with subType 6 open picurl; both return early, without the
                         // PageObjectRemoved subscription or the file check below. Image items with
-                        // any other subType go on to the shared tbk path without fetching a page
-                        // here.
+                        // any other subType go on to the shared tbk path on a File page.
                         if (previewScreenIndex == -1)
                         {
                             previewScreenIndex = value;
@@ -303,10 +302,7 @@ namespace TraceBoard.Models.Preview.Pages
                                     return;
                                 }
                             }
-                            else
-                            {
-                                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, value);
-                            }
+                            previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, value);
 
                             previewPage.PageObjectRemoved += previewPage_PageObjectRemoved;
 

@@ -9,8 +9,6 @@ using System.Reactive.Linq;
 using System.Threading;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Preview.Native;
-using TraceBoard.Models.Previews;
-using TraceBoard.Models.Utility;
 
 namespace TraceBoard.Models.Preview.Pages
 {

@@ -9,7 +9,6 @@ using TraceBoard.Models.Activities;
 using TraceBoard.Models.Exceptions;
 using TraceBoard.Models.Preview.Native;
 using TraceBoard.Models.Preview.Pages.Forms;
-using TraceBoard.Models.Utility;
 using TRACEBoard.Logger;
 
 namespace TraceBoard.Models.Preview.Pages

@@ -13,8 +13,6 @@ using System.Windows.Forms;
 using System.Reactive.Linq;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Connectors;
-using TraceBoard.Models.Connector.Base;
-using TraceBoard.Models.Utility;
 using TRACEBoard.Logger;
 using TraceBoard.Core.Interfaces;
 using TraceBoard.Core;

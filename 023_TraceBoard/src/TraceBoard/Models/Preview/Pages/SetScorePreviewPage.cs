@@ -11,7 +11,6 @@ using TraceBoard.Models.Activities;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Preview.Pages.Forms.V25;
-using TraceBoard.Models.Utility;
 using TRACEBoard.Logger;
 
 namespace TraceBoard.Models.Preview.Pages

@@ -14,7 +14,6 @@ using TraceBoard.Models.Objects;
 using TraceBoard.Models.Objects.NewExamFormat;
 using TraceBoard.Models.Preview.Native;
 using TraceBoard.Models.Preview.Pages.Forms;
-using TraceBoard.Models.Utility;
 using TRACEBoard.Logger;
 using TraceBoard.Controllers;
 

@@ -5,8 +5,6 @@
  */
 using System.Windows.Forms;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.Session;
-using TraceBoard.Core.Extensions;
 using TRACEBoard.Logger;
 using TraceBoard.Models.Preview.Pages;
 using TraceBoard.Models.Objects;

@@ -8,8 +8,6 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Text;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.Session;
-using TraceBoard.Core.Extensions;
 using TRACEBoard.Logger;
 using TraceBoard.Models.Preview.Pages;
 

@@ -28,9 +28,7 @@ using System.Drawing.Imaging;
 using WelneZo;
 using System.Drawing;
 using TraceBoard.Core;
-using WelneZo.PowerPointControlLib;
 using System.Threading;
-using TraceBoard.Models.Anno;
 using Ionic.Zip;
 using System.IO;
 

@@ -109,7 +109,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         {
             // BeginInvoke returns at once and runs the move later on the thread that owns the
             // form, which needs the window handle to exist.
-            this.BeginInvoke(new System.MethodInvoker(()=>
+            this.BeginInvoke(new MethodInvoker(()=>
                 {
                     this.Location = ClassroomFacade.Instance.Preview.GetScreen(screenIndex).Bounds.Location;
                     this.DesktopLocation = ClassroomFacade.Instance.Preview.GetScreen(screenIndex).Bounds.Location;

@@ -20,10 +20,7 @@ using System.Windows.Forms;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 
-using TraceBoard.Models.Preview.Objects;
 using TraceBoard.Models.Preview.Native;
-using TraceBoard.Models.Preview.Factories;
-using TraceBoard.Models.Preview.Utility;
 
 using TraceBoard.Core;
 using TraceBoard.Models.Data;
@@ -36,7 +33,6 @@ using TraceBoard.Models.Objects.NewExamFormat;
 using PowerPointControlLib;
 using System.IO;
 using TraceBoard.Models.Objects;
-using TraceBoard.Models.Pages;
 
 
 namespace TraceBoard.Models.Preview.Pages.Forms

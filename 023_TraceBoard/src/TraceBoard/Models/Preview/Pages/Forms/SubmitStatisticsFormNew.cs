@@ -14,8 +14,6 @@ using System.Drawing;
 using System.Threading;
 using TraceBoard.Models.Preview.Pages.Forms.V25;
 using TraceBoard.Models.Preview.Pages.Controls;
-using TraceBoard.Models.Preview.Pages.Forms.Components;
-using TraceBoard.Models.Preview.Pages.Components;
 using TraceBoard.Models.Preview.Native;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Preview.Pages.Forms;

@@ -23,7 +23,6 @@ using TraceBoard.Models.Objects.NewExamFormat;
 using Newtonsoft.Json;
 using TraceBoard.Models.Data;
 using Task = System.Threading.Tasks.Task;
-using TraceBoard.Models.Objects.UploadAnswer;
 using System.Net;
 using System.IO;
 using Newtonsoft.Json.Linq;

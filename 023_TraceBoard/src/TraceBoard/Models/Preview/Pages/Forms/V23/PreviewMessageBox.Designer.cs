@@ -1,4 +1,3 @@
-using TraceBoard.Models.Preview.Properties;
 
 namespace TraceBoard.Models.Preview.Pages.Forms.V23
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using TraceBoard.Models.Preview;
-using TraceBoard.Models.Preview.Forms;
 using TraceBoard.Models.Preview.Pages.Common;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Enums;

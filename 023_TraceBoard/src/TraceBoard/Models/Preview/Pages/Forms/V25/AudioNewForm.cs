@@ -5,7 +5,6 @@
  */
 using System.Windows.Forms;
 using TraceBoard.Models.Preview.Pages.Forms.V25;
-using TraceBoard.Models.Preview.Pages.Components;
 using TraceBoard.Models.Preview.Native;
 
 namespace TraceBoard.Models.Preview.Pages.Forms.V25

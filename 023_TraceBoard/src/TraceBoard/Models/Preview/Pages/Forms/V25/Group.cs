@@ -11,7 +11,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using TraceBoard.Models.Preview.Pages.Forms.V25;
-using TraceBoard.Models.Preview.Pages.Components;
 using TraceBoard.Models.Preview.Native;
 using TraceBoard.Models.Preview.Pages.Forms;
 using TraceBoard.Models.Preview.TeacherExam;

@@ -1,0 +1,12 @@
+namespace TraceBoard.Models.Preview
+{
+    /// <summary>
+    /// How a result tile shows its result.
+    /// </summary>
+    public enum DisplayTypes
+    {
+        Picture,
+        Browser,
+        Minis
+    }
+}
