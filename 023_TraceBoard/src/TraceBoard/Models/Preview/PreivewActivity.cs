@@ -34,6 +34,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using TraceBoard.Models.License;
 using Formatting = Newtonsoft.Json.Formatting;
+using WebControlImage;
 
 namespace TraceBoard.Models.Preview
 {

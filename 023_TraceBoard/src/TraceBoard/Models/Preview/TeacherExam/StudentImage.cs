@@ -46,5 +46,14 @@ namespace TraceBoard.Models.Preview.TeacherExam
             lblName.Text = name;
             StudentId = studentId;
         }
+
+        /// <summary>
+        /// 设置学生头像和姓名
+        /// </summary>
+        public void SetImage(Image image, string name)
+        {
+            picHead.Image = image;
+            lblName.Text = name;
+        }
     }
 }

@@ -141,6 +141,34 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             this.FormBorderStyle = FormBorderStyle.None;
         }
 
+        /// <summary>
+        /// Builds the slide show control in the work area; it starts PowerPoint when it loads.
+        /// </summary>
+        private void PPTForm_Load(object sender, EventArgs e)
+        {
+            frmSlideShow = new WelneZo.OfficeInterface.UCSlideShow(OnTBNextBtnClick, ResFormFocus);
+            frmSlideShow.Dock = DockStyle.Fill;
+            panWorkArea.Controls.Add(frmSlideShow);
+        }
+
+        /// <summary>
+        /// 加载PPT：isEShowing 是否放映，viewPageNum 起始页码（从1开始）
+        /// </summary>
+        public void LoadPpt(string path, bool isEShowing, int viewPageNum)
+        {
+            PptPath = path;
+            frmSlideShow.Show(path, isEShowing, viewPageNum);
+            // The animation steps of the show are captured and sent by the handlers below.
+            var app = PntApp;
+            if (app != null)
+            {
+                app.SlideShowNextBuild -= _appPpt_SlideShowNextBuild;
+                app.SlideShowNextBuild += _appPpt_SlideShowNextBuild;
+                app.SlideShowOnPrevious -= PntApp_SlideShowOnPrevious;
+                app.SlideShowOnPrevious += PntApp_SlideShowOnPrevious;
+            }
+        }
+
         
         /// <summary>
         /// Runs on each animation build step and returns at once; the capture, disk write and

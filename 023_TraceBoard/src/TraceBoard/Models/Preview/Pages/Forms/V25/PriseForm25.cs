@@ -9,7 +9,7 @@ using System.IO;
 using System.Windows.Forms;
 using TraceBoard.Models.Preview.Pages.Common;
 
-namespace TraceBoard.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages.Forms.V25
 {
     public class PriseForm25 : PreviewFormBase
     {

@@ -4,8 +4,9 @@
  */
 using System.Drawing;
 using System.Windows.Forms;
+using TraceBoard.Models.Preview.Pages.Forms;
 
-namespace TraceBoard.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages
 {
     public class ScreenViewForm : PreviewFormBase
     {

@@ -5,9 +5,10 @@
  */
 using System.Drawing;
 using System.Windows.Forms;
+using TraceBoard.Models.Preview.Pages.Forms;
 using TraceBoard.Models.Preview.Pages.Common;
 
-namespace TraceBoard.Models.Preview.Pages.Forms
+namespace TraceBoard.Models.Preview.Pages
 {
     public class PromptForm23 : Form23Base
     {
