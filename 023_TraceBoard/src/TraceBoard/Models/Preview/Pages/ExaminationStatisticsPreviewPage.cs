@@ -80,7 +80,7 @@ namespace TraceBoard.Models.Preview.Pages
                         Page.Activate();
                         base.OpenAs(exclusive, args);
                     }
-                }), args);
+                }), null);
 
         }
 

@@ -47,7 +47,7 @@ namespace TraceBoard.Models.Preview.Pages
 				this.Page.Activate();
 
 				base.OpenAs(exclusive, args);
-			});
+			}, null);
 		}
 
 		public void AddStudent(string[] par)

@@ -36,7 +36,7 @@ namespace TraceBoard.Models.Preview.Pages
 				this.Page.Show();
                 Page.InitChart(ranks);
 				
-			});
+			}, null);
 		}
 	}
 }

@@ -66,7 +66,7 @@ namespace TraceBoard.Models.Preview.Pages
 
                     base.OpenAs(exclusive, args);
                 };
-            }), args);
+            }), null);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace TraceBoard.Models.Preview.Pages
                 else
                     if (rpage == 2)
                         Page.HomeworkShowStudentImage((string)data);
-            }));
+            }), null);
         }
 
 

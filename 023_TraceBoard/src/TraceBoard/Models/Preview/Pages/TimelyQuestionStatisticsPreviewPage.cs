@@ -67,7 +67,7 @@ namespace TraceBoard.Models.Preview.Pages
                         this.Page.Activate();
                         base.OpenAs(exclusive, args);
                     };
-                }));
+                }), null);
 
                 // The five seconds count from queuing, not from showing; each OpenAs starts its
                 // own timer, so a second prompt within that window is closed by the first timer.

@@ -43,7 +43,7 @@ namespace TraceBoard.Models.Preview.Pages
 
                 this.Page.Show();
                 this.Page.OnShow();
-            }));
+            }), null);
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace TraceBoard.Models.Preview.Pages
                         {
                             this.Page.CloseRand();
                             this.Page.Hide();
-                        }));
+                        }), null);
                     }
                 }
             }

@@ -72,7 +72,7 @@ namespace TraceBoard.Models.Preview.Pages
                     // same lock.
                     this.Activity.EnableCourseware(false);
                 };
-            }), args);
+            }), null);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace TraceBoard.Models.Preview.Pages
                         Page.ShowTimeSingleStatistics((string)data);
                     }
                 };
-            }));
+            }), null);
         }
 
 

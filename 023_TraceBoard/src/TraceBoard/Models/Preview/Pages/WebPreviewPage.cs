@@ -62,7 +62,7 @@ namespace TraceBoard.Models.Preview.Pages
 
                 Page.Activate();
                 base.OpenAs(exclusive, args);
-            }));
+            }), null);
         }
 
 

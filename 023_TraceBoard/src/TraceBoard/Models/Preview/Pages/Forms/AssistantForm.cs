@@ -374,6 +374,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
             //显示到界面
             picCoder.Image = Image.FromFile(savePath);
+            picCoder.Visible = true;
 
             // Stored so picCoder_Click can open the latest image; until the first call it is
             // empty.

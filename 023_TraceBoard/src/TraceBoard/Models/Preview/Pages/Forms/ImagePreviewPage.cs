@@ -40,7 +40,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 				this.Page.Activate();
 
 				base.OpenAs(exclusive, args);
-			});
+			}, null);
 			
 		}
 		private void ImagePreviewPage_ScreenIndexChanged(object sender, ScreenEventArgs e)
