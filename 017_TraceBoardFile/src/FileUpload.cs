@@ -108,19 +108,21 @@ namespace TraceBoard.File
             }
 
 
-            if (filetype.Contains("ejpg"))
-            {
-                string angle = filetype.Substring(filetype.IndexOf('_') + 1);
-                Bitmap btm = new Bitmap(filepath);
-                btm.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipNone);
-                filepath = System.IO.Path.Combine(folder, System.DateTime.Now.Ticks.ToString() + ".jpg");
-
-                btm.Save(filepath);  
-            }
-
             //保存预览图
             try
             {
+                if (filetype.Contains("ejpg"))
+                {
+                    string angle = filetype.Substring(filetype.IndexOf('_') + 1);
+                    int degrees;
+                    Bitmap btm = new Bitmap(filepath);
+                    // "ejpg_90" turns the image 90 degrees clockwise; without an angle it turns 180.
+                    btm.RotateFlip(int.TryParse(angle, out degrees) ? (RotateFlipType)(degrees / 90 % 4) : RotateFlipType.Rotate180FlipNone);
+                    filepath = System.IO.Path.Combine(folder, System.DateTime.Now.Ticks.ToString() + ".jpg");
+
+                    btm.Save(filepath);  
+                }
+
                 lock (lockToJpg)
                 {
                     string postfix = filepath.Substring(filepath.LastIndexOf('.') + 1);
@@ -304,7 +306,8 @@ namespace TraceBoard.File
             //保存预览图
             try
             {
-                
+                if (filetype.ToLower() == "tbk")
+                {
                     SvgDocument doc = SvgDocument.FromFile(filepath);
                     if (doc == null)
                     {
@@ -324,7 +327,7 @@ namespace TraceBoard.File
                     {
                         image.Save(filepath.Replace(".tbk", ".jpg"));
                     }
-
+                }
 
                 r.filepath = filepath;
             }
@@ -364,6 +367,7 @@ namespace TraceBoard.File
         public string pclassname { get; set; }
         public string pclassid { get; set; }
         public string pmode { get; set; }
+        public string pcode { get; set; }
     }
 
     public enum UploadState

@@ -314,20 +314,21 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             string result = string.Empty;
             var model = new
             {
-                ServerIp = JApplication.Current.ServerIp,
-                AppName = JApplication.Current.AppConfig.AppName,
-                AppId = JApplication.Current.AppConfig.AppId,
-                IpNum = JApplication.Current.IiNum,
-                TeacherId = JApplication.Current.TeacherID,
-                TeacherName = JApplication.Current.TeacherName,
-                ClassName = JApplication.Current.ClassName,
-                ClassId = JApplication.Current.ClassID,
-                Mode = JApplication.Current.PMode,
-                Code = JApplication.Current.PCode
+                pip = JApplication.Current.ServerIp,
+                pservername = JApplication.Current.AppConfig.AppName,
+                pserverid = JApplication.Current.AppConfig.AppId,
+                piinum = JApplication.Current.IiNum,
+                pteacherid = JApplication.Current.TeacherID,
+                pteachername = JApplication.Current.TeacherName,
+                pclassname = JApplication.Current.ClassName,
+                pclassid = JApplication.Current.ClassID,
+                pmode = JApplication.Current.PMode,
+                pcode = JApplication.Current.PCode
             };
             result = Newtonsoft.Json.JsonConvert.SerializeObject(model);
 
-            string qrFilePath = Path.Combine(ClassConfig.Instance.ClassDir, "qrcode", "code.txt");
+            // The file 017's GetQRCode reads (TraceBoard.Transport.exe serves it to the pads).
+            string qrFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TraceClass", "qrcode", "code.txt");
             try
             {
                 if (File.Exists(qrFilePath))
@@ -349,6 +350,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
             }
 
+            Directory.CreateDirectory(Path.GetDirectoryName(qrFilePath));
             File.WriteAllText(qrFilePath, result);
 
             string url = string.Format("http://{0}:{1}/file/upload/getqrcode", JApplication.Current.ServerIp, 10004);
