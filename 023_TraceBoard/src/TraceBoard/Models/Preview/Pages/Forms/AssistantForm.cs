@@ -327,8 +327,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             };
             result = Newtonsoft.Json.JsonConvert.SerializeObject(model);
 
-            // The file 017's GetQRCode reads (TraceBoard.Transport.exe serves it to the pads).
-            string qrFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TraceClass", "qrcode", "code.txt");
+            string qrFilePath = Path.Combine(ClassConfig.Instance.ClassDir, "qrcode", "code.txt");
             try
             {
                 if (File.Exists(qrFilePath))
@@ -350,7 +349,6 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
             }
 
-            Directory.CreateDirectory(Path.GetDirectoryName(qrFilePath));
             File.WriteAllText(qrFilePath, result);
 
             string url = string.Format("http://{0}:{1}/file/upload/getqrcode", JApplication.Current.ServerIp, 10004);
