@@ -122,6 +122,22 @@ namespace TraceBoard.Tests.Transport
         }
 
         [Fact]
+        public void ATbkUploadGetsAThumbnailOfItsFirstPage()
+        {
+            // A plain .tbk of two pages, red and blue (033's WelneZo.SvgDocument reads it).
+            string tbk = "<?xml version=\"1.0\"?>\r\n<WelneZo AppVersion=\"1.0\" DocVersion=\"2\" DocTrace=\"\">"
+                + "<svg width=\"1280\" height=\"1024\"><rect x=\"0\" y=\"0\" width=\"100%\" height=\"100%\" fill=\"Red\"/></svg>"
+                + "<svg width=\"1280\" height=\"1024\"><rect x=\"0\" y=\"0\" width=\"100%\" height=\"100%\" fill=\"Blue\"/></svg>\r\n</WelneZo>";
+
+            var result = PostZip("tbk", Zip("lesson.tbk", Encoding.UTF8.GetBytes(tbk)));
+
+            Assert.Equal(1, (int)result["state"]);
+            Assert.Equal("lesson.tbk", Path.GetFileName((string)result["filepath"]));
+            using (var thumbnail = new Bitmap(Path.ChangeExtension((string)result["filepath"], ".jpg")))
+                Assert.True(thumbnail.GetPixel(10, 10).R > 200 && thumbnail.GetPixel(10, 10).B < 60);
+        }
+
+        [Fact]
         public void AChunkedUploadIsJoinedAtItsOffsetsAndUnpackedAtTheEnd()
         {
             byte[] page = Encoding.UTF8.GetBytes("page one of the student's work");
