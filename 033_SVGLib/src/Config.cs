@@ -1,5 +1,3 @@
-using WelneZo.Logger;
-
 namespace SVGLib
 {
     public class Config

@@ -23,7 +23,6 @@ using System.Resources;
 using FenmeNo.Logger;
 using System.Security.Cryptography;
 using System.Linq;
-using OfficeInterface;
 
 namespace SVGLib
 {
@@ -102,7 +101,7 @@ namespace SVGLib
 
         /// <summary>
         /// For a non-Svg slide, prepares a copy of the PowerPoint file under a Temp folder beside
-        /// it and returns whether PntWrapper.CopyPPTFile succeeded; an Svg slide always returns
+        /// it and returns whether OpenXmlPowerPoint.CopyPPTFile succeeded; an Svg slide always returns
         /// true. Write aborts when this returns false, so a failing copy stops the whole save. Any
         /// exception shows a warning and yields false.
         /// </summary>
@@ -150,7 +149,7 @@ namespace SVGLib
                     {
                     }
 
-                    bool success = PntWrapper.CopyPPTFile(MainFilePath, SingleFilePath, MainFilePath, true, null, true, true);
+                    bool success = WelneZo.OpenXmlPowerPoint.CopyPPTFile(MainFilePath, SingleFilePath, MainFilePath, true, null, true, true);
                     return success;
                 }
                 catch (Exception ex)
@@ -264,7 +263,7 @@ namespace SVGLib
             }
             set
             {
-                if (pntContentbuffer != null && pntContentbuffer.Length > 104857600)
+                if (value != null && value.Length > 104857600)
                 {
                     pntContentbuffer = null;
                     MessageBox.Show("PowerPoint页面文件过大，将会导致保存失败！", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -746,7 +745,7 @@ namespace SVGLib
                                         {
                                             // With Common.PadFile set, an image's pixels come from
                                             // the file named by its ImageHref attribute relative
-                                            // to Common.SlideSavePath, and its xlink:href
+                                            // to Common.FilePath, and its xlink:href
                                             // attribute is dropped; other attributes of the image
                                             // are set as usual.
                                             if (Common.PadFile && ele is SvgImage)
@@ -757,13 +756,13 @@ namespace SVGLib
                                                     case "IMAGEHREF":
                                                         try
                                                         {
-                                                            string fileName = Path.Combine(Common.SlideSavePath, reader.Value.ToString());
+                                                            string fileName = Path.Combine(Common.FilePath, reader.Value.ToString());
                                                             // The file is read only when its full path resolves
-                                                            // inside SlideSavePath: with base "C:\Slides" the
+                                                            // inside FilePath: with base "C:\Slides" the
                                                             // value "..\x.png" resolves to "C:\x.png" and is
                                                             // skipped. Errors reading the image are swallowed,
                                                             // so the rest of the element still loads.
-                                                            if (IsInsideFolder(Common.SlideSavePath, fileName) && File.Exists(fileName))
+                                                            if (IsInsideFolder(Common.FilePath, fileName) && File.Exists(fileName))
                                                                 (ele as SvgImage).EncodeWithImage(Image.FromFile(fileName));
                                                         }
                                                         catch { }
@@ -835,9 +834,9 @@ namespace SVGLib
                                             || reader.Value.StartsWith("\r")
                                             || reader.Value.StartsWith("\n")
                                             || reader.Value.StartsWith("\t"))
-                                            this.PowerPointbuffer = Convert.FromBase64String(reader.Value.Trim(fixstr));
+                                            this.PowerPointbuffer = System.Convert.FromBase64String(reader.Value.Trim(fixstr));
                                         else
-                                            this.PowerPointbuffer = Convert.FromBase64String(reader.Value);
+                                            this.PowerPointbuffer = System.Convert.FromBase64String(reader.Value);
                                         this.PowerPointFilePath = SingleFilePath;
                                         // The old temporary file and its "<name>.files" media
                                         // folder are removed before the new bytes are written;
@@ -1090,6 +1089,7 @@ namespace SVGLib
 
             XmlTextReader reader = new XmlTextReader(strFileName);
             reader.XmlResolver = null;
+            reader.Namespaces = false;
             bool bSucceeded = doc.Load(reader);
 
             if (bSucceeded == false)
@@ -1173,13 +1173,13 @@ namespace SVGLib
                     writer.Write(xmlStr.EncryptChar());
                 if (m_bkColorRect != null && m_bkColorRect.Fill != Color.White)
                 {
-                    xmlStr = m_bkColorRect.GetXML();
+                    xmlStr = m_bkColorRect.GetTagXml();
                     writer.Write(xmlStr.EncryptChar());
                 }
 
                 if (m_bottomGroup != null && m_bottomGroup.getChild() != null)
                 {
-                    xmlStr = m_bottomGroup.GetXML();
+                    xmlStr = m_bottomGroup.GetTagXml();
                     writer.Write(xmlStr.EncryptChar());
                 }
 
@@ -1216,10 +1216,10 @@ namespace SVGLib
             {
                 xmlStr = xmlStr.TrimEnd('\n');
                 if (m_bkColorRect != null && m_bkColorRect.Fill != Color.White)
-                    xmlStr += "\r\n\t\t" + m_bkColorRect.GetXML();
+                    xmlStr += "\r\n\t\t" + m_bkColorRect.GetTagXml();
 
                 if (m_bottomGroup != null && m_bottomGroup.getChild() != null)
-                    xmlStr += "\r\n\t\t" + m_bottomGroup.GetXML();
+                    xmlStr += "\r\n\t\t" + m_bottomGroup.GetTagXml();
 
                 if (m_topGroup != null && m_topGroup.getChild() != null)
                     xmlStr += "\r\n\t\t" + m_topGroup.GetXML();
@@ -2986,9 +2986,9 @@ namespace SVGLib
         }
 
         /// <summary>
-        /// Turns the decimal mark into '$' before parsing with SvgElement.localFormatProvider: '.'
-        /// is checked first, then ',', and every occurrence of the chosen one is replaced, so "1.5"
-        /// and "1,5" both become "1$5" while "1,234.5" becomes "1,234$5".
+        /// Parses with SvgElement.localFormatProvider, whose decimal mark is '.': a value with '.'
+        /// is read as it stands, so "1,234.5" keeps ',' as the thousands mark; otherwise ',' and
+        /// the '$' that older files wrote ("12$50") are read as the decimal mark.
         /// </summary>
         public static float ParseFloat(string Value, System.Globalization.NumberFormatInfo info)
         {
@@ -2997,15 +2997,15 @@ namespace SVGLib
 
             if (Value.IndexOf(".") >= 0)
             {
-                result = float.Parse(Value.Replace('.', '$'), SvgElement.localFormatProvider);
+                result = float.Parse(Value, SvgElement.localFormatProvider);
             }
             else if (Value.IndexOf(",") >= 0)
             {
-                result = float.Parse(Value.Replace(',', '$'), SvgElement.localFormatProvider);
+                result = float.Parse(Value.Replace(',', '.'), SvgElement.localFormatProvider);
             }
             else
             {
-                result = float.Parse(Value, SvgElement.localFormatProvider);
+                result = float.Parse(Value.Replace('$', '.'), SvgElement.localFormatProvider);
             }
 
 

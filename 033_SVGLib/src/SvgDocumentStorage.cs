@@ -17,7 +17,7 @@ namespace SVGLib
 	/// Summary description for SvgOperation.
 	/// To save every operation, so can undo in any Handling Object
 	/// </summary>
-	public abstract class SvgOperation
+	public abstract partial class SvgOperation
 	{      
 		public enum OperationType
 		{
@@ -25,7 +25,16 @@ namespace SVGLib
 			opHotpointMove,
 			opHorizFlip,
 			opVertiFlip,
-            opExtension
+            opExtension,
+			OperationType_Create,
+			OperationType_Delete,
+			OperationType_Erase,
+			OperationType_Flip,
+			OperationType_HotpointMove,
+			OperationType_Move,
+			OperationType_Rotate,
+			OperationType_SnapShot,
+			OperationType_Stretch
 		}
 
 		public OperationType operationtype;

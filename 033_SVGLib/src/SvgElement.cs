@@ -1053,7 +1053,6 @@ namespace SVGLib
 
 			OrderOfShow = "0";
 			ShowMode = "0";
-			localFormatProvider.NumberDecimalSeparator = "$";
 
 			CreatePropertyChanged += new EventHandler(SvgElement_CreatePropertyChanged);
 			MovePropertyChanged += new EventHandler(SvgElement_MovePropertyChanged);
@@ -1875,8 +1874,8 @@ namespace SVGLib
 				else m_bHorizFlipped = false;
 				if(GetAttributeIntValue(SvgAttribute.SvgAttributeType.attrSpecific_VertFlip) == 1) m_bVertFlipped = true;
 				else m_bVertFlipped = false;
-				m_nOrderOfShow = System.Int32.Parse(this.OrderOfShow);
-				m_nSpecialShowMode = (SpecialShowMode)(System.Int32.Parse(this.ShowMode));
+				m_nOrderOfShow = GetAttributeIntValue(SvgAttribute.SvgAttributeType.attrProperty_OrderOfShow);
+				m_nSpecialShowMode = (SpecialShowMode)GetAttributeIntValue(SvgAttribute.SvgAttributeType.attrProperty_SpecialShowMode);
 			}
 		}
 		//约：鼠标放关闭结束，计算相关参数
@@ -2458,7 +2457,7 @@ namespace SVGLib
 		#endregion
 
 		public static float m_nXDiff = 0.0F;
-		public static NumberFormatInfo localFormatProvider = (NumberFormatInfo)NumberFormatInfo.CurrentInfo.Clone();
+		public static NumberFormatInfo localFormatProvider = (NumberFormatInfo)NumberFormatInfo.InvariantInfo.Clone();
 	}
 	#endregion
 }

@@ -9,7 +9,6 @@ using System.Resources;
 using System.Drawing.Drawing2D; 
 
 
-using SVGLib._2DBaseDate;
 using SVGLib._3DBaseDate;
 
 namespace SVGLib.Svg3Ds

@@ -513,7 +513,7 @@ namespace SVGLib.Svg3Ds
 
 			SvgElement.PointPosition retv = base.SearchPoint(point);
 			PointF p = TranslatePointToCenter(point);
-			if(retv == SvgElement.PointPosition.ppInside && this.Fill == Color.Transparent)
+			if(retv == SvgElement.PointPosition.ppSelect && this.Fill == Color.Transparent)
 			{
 				if(Math.Abs(p.X)>nWidth/2-6 || Math.Abs(p.Y)>nHeight/2-6)
 					return SvgElement.PointPosition.ppSelect;

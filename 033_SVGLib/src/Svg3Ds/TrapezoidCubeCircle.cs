@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections;
 using SVGLib._3DBaseDate;
+using SvgAttributeType = SVGLib.SvgAttribute.SvgAttributeType;
 
 using SVGLib;
 

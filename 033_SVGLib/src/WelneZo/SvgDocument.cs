@@ -94,6 +94,7 @@ namespace WelneZo
 
             Common.TbkFileFormat    = TBKFileFormat.Encrypt;
             Common.FilePath         = destResPath;
+            Common.PadFile          = true;
 
             StreamWriter outFile    = null;
             try
@@ -238,7 +239,7 @@ namespace WelneZo
                         {
                             if (doc.SlideType == SlideType.PowerPoint)
                             {
-                                doc.UnZipResourceData(OfficeInterface.Utility.UnzipCallBack);
+                                doc.UnZipResourceData(OpenXmlPowerPoint.UnPackagePptx);
                                 string strDestPptx = Path.Combine(strPptxdir, doc.m_GuidOfDocument.ToString("N") + ".pptx");
 
                                 if (File.Exists(strDestPptx))
