@@ -6,6 +6,7 @@ using TraceBoard.Core.Interfaces;
 using TraceBoard.Core;
 using System.ComponentModel;
 using TraceBoard.Models.License;
+using TraceBoard.Models.Exceptions;
 
 namespace TraceBoard.Models.ModuleExtentions
 {
@@ -16,11 +17,11 @@ namespace TraceBoard.Models.ModuleExtentions
     public class AuthenticationModule : IJModule
     {
         private Dictionary<string, ModuleType> _modules = new Dictionary<string, ModuleType>(){
-                {"TimelyTestController" , ModuleType.TimelyTesting},
-                {"TimelyQuestionController" , ModuleType.TimelyQuestion},
+                {"TimelyTestController" , ModuleType.Testing},
+                {"TimelyQuestionController" , ModuleType.Question},
                 {"HomeworkController" , ModuleType.Homework},
                 {"GuidanceController" , ModuleType.Guidance},
-                {"ProbeController" , ModuleType.Probe},
+                {"ProbeController" , ModuleType.SelfProbe},
                 {"GroupProbeController" , ModuleType.GroupProbe},
                 {"ExerciseController" , ModuleType.Exercise},
                 {"ActivityController" , ModuleType.Activity},
@@ -53,6 +54,8 @@ namespace TraceBoard.Models.ModuleExtentions
                         sb.Append("rsid不能为空");
                     break;
             }
+            if (sb.Length > 0)
+                throw new InvalidInputParameterException(sb.ToString());
         }
 
         public void Dispose()
