@@ -1,16 +1,76 @@
 using System;
 using System.Drawing;
 using System.IO;
+using Microsoft.Win32;
+using SVGLib;
 using SVGLib.Utils;
+using TraceBoard.Tests.PowerPoint;
 using WelneZo;
 using Xunit;
 
 namespace TraceBoard.Tests.SvgLib
 {
+    [CollectionDefinition("SvgLib", DisableParallelization = true)]
+    public class SvgLibCollection
+    {
+    }
+
     [Collection("SvgLib")]
     public class SvgDocumentTests
     {
-        private static readonly string[] PageColours = { "Red", "Lime", "Blue" };
+        /// <summary>
+        /// PowerPoint pages are printed to the TRACEPrint printer's folder, which the registry
+        /// names: a folder of the test's own while it runs, the setting put back afterwards.
+        /// </summary>
+        private sealed class PrinterFolder : IDisposable
+        {
+            private const string PrinterKey = "SOFTWARE\\\\FenmeNo";
+            private readonly MachineWideLock machineWideLock = new MachineWideLock("TRACEPrint");
+            private readonly string folder = Path.Combine(Path.GetTempPath(), "TRACEPrint-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            private readonly object savedPath;
+            private readonly object savedPageCount;
+
+            public PrinterFolder()
+            {
+                Directory.CreateDirectory(folder);
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PrinterKey))
+                {
+                    savedPath = key.GetValue("TRACEPrintPath");
+                    savedPageCount = key.GetValue("TRACEPrintPageCount");
+                    key.SetValue("TRACEPrintPath", folder);
+                    key.SetValue("TRACEPrintPageCount", 1);
+                }
+            }
+
+            public void Dispose()
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PrinterKey))
+                {
+                    Restore(key, "TRACEPrintPath", savedPath);
+                    Restore(key, "TRACEPrintPageCount", savedPageCount);
+                }
+                Directory.Delete(folder, true);
+                machineWideLock.Dispose();
+            }
+
+            private static void Restore(RegistryKey key, string name, object value)
+            {
+                if (value == null)
+                    key.DeleteValue(name, false);
+                else
+                    key.SetValue(name, value);
+            }
+        }
+
+        /// <summary>
+        /// A page that carries a PowerPoint file: its bytes as base64 text under the root.
+        /// </summary>
+        private static string PowerPointPage(TestDeck deck)
+        {
+            deck.AddSlide("slide 1");
+            string pptx = Convert.ToBase64String(File.ReadAllBytes(deck.Save()));
+            return "<svg width=\"1280\" height=\"1024\" SlideType=\"1\" GUID=\"" + Guid.NewGuid().ToString("N") + "\">" + pptx + "</svg>";
+        }
 
         /// <summary>
         /// A .tbk as the teacher's program writes it: a WelneZo root holding one svg per page, every
@@ -39,17 +99,21 @@ namespace TraceBoard.Tests.SvgLib
             string file = Path.Combine(dir, "lesson.tbk");
             try
             {
-                WriteTbk(file, encrypted, Array.ConvertAll(PageColours, colour => SvgDocTests.Page(colour)));
+                using (TestDeck deck = new TestDeck())
+                    WriteTbk(file, encrypted, SvgDocTests.Page("Red"), PowerPointPage(deck), SvgDocTests.Page("Blue"));
 
+                using (new PrinterFolder())
                 using (SvgDocument doc = SvgDocument.FromFile(file))
                 {
-                    Assert.Equal(PageColours.Length, doc.Count);
+                    Assert.Equal(3, doc.Count);
                     Assert.Equal("2", doc.DocVersion);
-                    for (int i = 0; i < doc.Count; i++)
-                    {
-                        using (Bitmap thumbnail = (Bitmap)doc[i].ThumbnailImage)
-                            Assert.Equal(Color.FromName(PageColours[i]).ToArgb(), thumbnail.GetPixel(10, 10).ToArgb());
-                    }
+                    using (Bitmap thumbnail = (Bitmap)doc[0].ThumbnailImage)
+                        Assert.Equal(Color.Red.ToArgb(), thumbnail.GetPixel(10, 10).ToArgb());
+                    Assert.Equal(SlideType.PowerPoint, doc[1].SlideType);
+                    using (Image thumbnail = doc[1].ThumbnailImage)
+                        Assert.Equal(new Size(1024, 768), thumbnail.Size);
+                    using (Bitmap thumbnail = (Bitmap)doc[2].ThumbnailImage)
+                        Assert.Equal(Color.Blue.ToArgb(), thumbnail.GetPixel(10, 10).ToArgb());
                 }
             }
             finally
@@ -67,18 +131,23 @@ namespace TraceBoard.Tests.SvgLib
             string file = Path.Combine(dir, "lesson.tbk");
             try
             {
-                WriteTbk(file, false, SvgDocTests.Page("White"),
-                    SvgDocTests.Page("White", "<image x=\"100\" y=\"100\" width=\"40\" height=\"40\" ImageHRef=\"" + SvgDocTests.GreenImage() + "\"/>"));
+                using (TestDeck deck = new TestDeck())
+                    WriteTbk(file, false, PowerPointPage(deck),
+                        SvgDocTests.Page("White", "<image x=\"100\" y=\"100\" width=\"40\" height=\"40\" ImageHRef=\"" + SvgDocTests.GreenImage() + "\"/>"));
 
                 Assert.True(SvgDocument.TBKToTBKM(file, dest));
 
                 string tbkm = Path.Combine(dest, "lesson.tbkm");
                 Assert.Equal(TBKFileFormat.Encrypt, Common.FetchTbkFileFormat(tbkm));
                 Assert.Single(Directory.GetFiles(Path.Combine(dest, "lesson"), "2_*.png"));
+                Assert.Single(Directory.GetFiles(Path.Combine(dest, "lesson"), "*.pptx"));
+                using (new PrinterFolder())
                 using (SvgDocument pad = SvgDocument.FromFile(tbkm))
                 {
                     Assert.Equal("Pad", pad.DocTrace);
                     Assert.Equal(2, pad.Count);
+                    using (Image thumbnail = pad[0].ThumbnailImage)
+                        Assert.Equal(new Size(1024, 768), thumbnail.Size);
                     Assert.DoesNotContain(SvgDocTests.GreenImage(), pad[1].GetXML());
                     using (Bitmap thumbnail = (Bitmap)pad[1].ThumbnailImage)
                         Assert.Equal(Color.Lime.ToArgb(), thumbnail.GetPixel(120, 120).ToArgb());
