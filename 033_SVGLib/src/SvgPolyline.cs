@@ -1062,6 +1062,8 @@ namespace SVGLib
 			RX = strs1[2];
 			RY = strs1[3];
 			Fill = Color.FromArgb(int.Parse(strs1[4], localFormatProvider));
+			if (Fill.A == 0)
+				Fill = System.Drawing.Color.Transparent;
 			Stroke = Color.FromArgb(int.Parse(strs1[5], localFormatProvider));
 			StrokeWidth = SvgDoc.ParseFloat(strs1[6], localFormatProvider);
 

@@ -150,12 +150,15 @@ namespace TraceBoard.Tests.SvgLib
             return false;
         }
 
-        [Fact]
-        public void UndoOfAMovedPolylineRestoresItsPlaceAndKeepsItsFill()
+        [Theory]
+        [InlineData("Red")]
+        [InlineData("none")]
+        public void UndoOfAMovedPolylineRestoresItsPlaceAndKeepsItsFill(string fill)
         {
-            SvgDoc doc = SvgDoc.LoadFromXML(Page("White", "<polyline points=\"100,100 200,200 100,200\" fill=\"Red\"/>"));
+            SvgDoc doc = SvgDoc.LoadFromXML(Page("White", "<polyline points=\"100,100 200,200 100,200\" fill=\"" + fill + "\"/>"));
             SvgPolyline polyline = (SvgPolyline)doc.GetSvgTopGroup().getChild();
             string points = polyline.Points;
+            Color colour = polyline.Fill;
 
             polyline.raiseSnapshotEvent();
             polyline.SvgPan(50, 0);
@@ -166,7 +169,8 @@ namespace TraceBoard.Tests.SvgLib
             undo.svgElement.Replay(null, undo);
 
             Assert.Equal(points, polyline.Points);
-            Assert.Equal(Color.Red.ToArgb(), polyline.Fill.ToArgb());
+            Assert.Equal(colour.ToArgb(), polyline.Fill.ToArgb());
+            Assert.Equal(colour == Color.Transparent, polyline.Fill == Color.Transparent);
         }
 
         [Fact]
