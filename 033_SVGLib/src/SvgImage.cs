@@ -5,7 +5,6 @@
  * (Common.FilePath), which loading reads back from there, otherwise the base64 text, which loading
  * hands back through the ImageHRef attribute.
  */
-using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;

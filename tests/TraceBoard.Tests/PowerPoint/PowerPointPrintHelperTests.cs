@@ -21,6 +21,8 @@ namespace TraceBoard.Tests.PowerPoint
 
         private readonly object savedPath;
         private readonly object savedPageCount;
+        // The printer setting is one for the machine: SVGLib's .tbk tests set it too.
+        private readonly MachineWideLock machineWideLock = new MachineWideLock("TRACEPrint");
 
         public PowerPointPrintHelperTests()
         {
@@ -42,6 +44,7 @@ namespace TraceBoard.Tests.PowerPoint
                 Restore(key, "TRACEPrintPageCount", savedPageCount);
             }
             Directory.Delete(output, true);
+            machineWideLock.Dispose();
         }
 
         private static void Restore(RegistryKey key, string name, object value)
