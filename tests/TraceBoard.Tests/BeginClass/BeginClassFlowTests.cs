@@ -187,6 +187,9 @@ namespace TraceBoard.Tests.BeginClass
             {
                 cloud.Dispose();
                 Directory.Delete(dataDir, true);
+                string photoCache = Path.Combine(Tb5DataHelper.AppCommProgramDataWork, "StuImages", Tb5DataHelper.ClassId);
+                if (Directory.Exists(photoCache))
+                    Directory.Delete(photoCache, true);
             }
         }
     }
