@@ -2,7 +2,6 @@ using System;
 using TRACEBoard.Logger;
 using TraceBoard.Core.Interface;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.Constants;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Objects;
 using Newtonsoft.Json;
@@ -80,7 +79,7 @@ namespace TraceBoard.Models.StatisticsServiceProxy
             var sd = new StatisticsStatus()
             {
                 status = statusType,
-                time = time.ToString("yyyy-MM-dd hh:mm:ss"),
+                time = time.ToString("yyyy-MM-dd HH:mm:ss"),
                 data = data
             };
 

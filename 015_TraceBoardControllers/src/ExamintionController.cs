@@ -62,18 +62,18 @@ namespace TraceBoard.Controllers
                 {
                     studentinfo.Add(new
                     {
-                        uuid = v.UserId,
-                        stuname = v.UserName,
+                        studentid = v.UserId,
+                        studentname = v.UserName,
                         gender = v.Gender,
-                        heads = v.PhotoCloudPath == null ? "" : v.PhotoCloudPath
+                        photourl = v.PhotoCloudPath == null ? "" : v.PhotoCloudPath
                     });
                 }
 
 
                 dynamic data = new
                 {
-                    examContent = examContent,
-                    studentInfo = studentinfo
+                    paper = examContent,
+                    students = studentinfo
                 };
                 ClassroomFacade.Instance.StatisticsService.SendStatus(examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
 
@@ -271,18 +271,18 @@ namespace TraceBoard.Controllers
                 {
                     studentinfo.Add(new
                     {
-                        uuid = v.UserId,
-                        stuname = v.UserName,
+                        studentid = v.UserId,
+                        studentname = v.UserName,
                         gender = v.Gender,
-                        heads = v.PhotoCloudPath == null ? "" : v.PhotoCloudPath
+                        photourl = v.PhotoCloudPath == null ? "" : v.PhotoCloudPath
                     });
                 }
 
 
                 dynamic data = new
                 {
-                    examContent = examContent,
-                    studentInfo = studentinfo
+                    paper = examContent,
+                    students = studentinfo
                 };
                 ClassroomFacade.Instance.StatisticsService.SendStatus(examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
             });

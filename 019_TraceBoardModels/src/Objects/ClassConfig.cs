@@ -54,11 +54,11 @@ namespace TraceBoard.Models.Objects
         public string ServerAddress { get; set; }
 
         /// <summary>
-        /// 学情统计站点地址（课堂服务以 /port:10020 启动该站点）
+        /// 学情统计站点地址（课堂服务以 /port:10020 启动该站点；设置 StatisticsLocalUrl 可另指）
         /// </summary>
         public string StatisticsLocalUrl
         {
-            get { return string.Format("http://{0}:10020", ServerAddress); }
+            get { return GetSetting("StatisticsLocalUrl", string.Format("http://{0}:10020", ServerAddress)); }
         }
 
         /// <summary>

@@ -304,7 +304,7 @@ namespace TraceBoard.Models.ClassModel
 
                 foreach (var stu in users)
                 {
-                    students.Add(new { psid = stu.UserId, pname = stu.UserName, psex = stu.Gender, fileurl = stu.PhotoCloudPath == null ? "" : stu.PhotoCloudPath });
+                    students.Add(new { studentid = stu.UserId, studentname = stu.UserName, gender = stu.Gender, photourl = stu.PhotoCloudPath == null ? "" : stu.PhotoCloudPath });
                 }
 
                 content = new { paper = paper, students = students };
