@@ -1,32 +1,29 @@
 using System;
-using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Serialization;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.StatisticsServiceProxy;
 using Xunit;
 
 namespace TraceBoard.Tests.ExamStatis
 {
     /// <summary>
-    /// 006's client of the site: the class server's messages, sent through StatisticsServiceActivity
-    /// to the site served by WebDev.WebServer40 (the StatisticsLocalUrl setting points at it).
+    /// 006's client of the site, as ClassroomFacade creates it from the configuration: the class
+    /// server's messages to the site served by WebDev.WebServer40 (the StatisticsLocalUrl setting
+    /// points at it).
     /// </summary>
     public class StatisticsServiceActivityTests : IClassFixture<ExamSiteFixture>
     {
         private readonly ExamSiteFixture site;
-        private readonly StatisticsServiceActivity activity = new StatisticsServiceActivity();
+        private readonly IStatisticsServiceActivity activity = ClassroomFacade.Instance.StatisticsService;
 
         public StatisticsServiceActivityTests(ExamSiteFixture site)
         {
             this.site = site;
             AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + site.Port);
-            // The current lesson, which the client reads from the class server's lesson activity.
-            var facade = (ClassroomFacade)FormatterServices.GetUninitializedObject(typeof(ClassroomFacade));
-            typeof(ClassroomFacade).GetProperty("Lession").SetValue(facade, new CurrentLesson().GetTransparentProxy());
-            typeof(ClassroomFacade).GetField("classroom", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, facade);
+            // The current lesson, which the client reads from the class server's lesson activity
+            // (020's, not in the tests' configuration).
+            typeof(ClassroomFacade).GetProperty("Lession").SetValue(ClassroomFacade.Instance, new CurrentLesson().GetTransparentProxy());
         }
 
         private class CurrentLesson : RealProxy
