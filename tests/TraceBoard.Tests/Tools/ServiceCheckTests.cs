@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -23,6 +24,8 @@ namespace TraceBoard.Tests.Tools
                 File.WriteAllText(environmentFile, "error");
                 TextWriter error = Console.Error;
                 var written = new StringWriter();
+                // A class server someone runs on this machine answers 40005 for the time it runs.
+                bool serverRunsBefore = Process.GetProcessesByName("TraceClassService").Length > 0;
                 try
                 {
                     Console.SetError(written);
@@ -35,16 +38,20 @@ namespace TraceBoard.Tests.Tools
                     Console.SetError(error);
                     File.Delete(environmentFile);
                 }
+                bool serverRunsAfter = Process.GetProcessesByName("TraceClassService").Length > 0;
 
                 JObject report = JObject.Parse(written.ToString().Split('\n').Single(line => line.StartsWith("{")));
-                // No SQL CE runtime under Mono, no class server running, the database answers.
-                var expected = new[] { ErrorCode.NotFoundSQLite, ErrorCode.ServiceNotRun, ErrorCode.ServiceStartError }.ToList();
-                if (LicenseValidater.ValidateNetwork() == NetworkResult.NoNetwork)
-                {
-                    expected.Insert(0, ErrorCode.NoNetwork);
-                }
+                var codes = report["ErrorCode"].Select(code => (ErrorCode)(int)code).ToList();
                 Assert.Equal(1, (int)report["Status"]);
-                Assert.Equal(expected.Cast<int>(), report["ErrorCode"].Select(code => (int)code));
+                // No SQL CE runtime under Mono; the database answers.
+                Assert.Contains(ErrorCode.NotFoundSQLite, codes);
+                Assert.Contains(ErrorCode.ServiceStartError, codes);
+                Assert.DoesNotContain(ErrorCode.SSCERuntimeError, codes);
+                Assert.Equal(LicenseValidater.ValidateNetwork() == NetworkResult.NoNetwork, codes.Contains(ErrorCode.NoNetwork));
+                if (serverRunsBefore == serverRunsAfter)
+                {
+                    Assert.Equal(!serverRunsBefore, codes.Contains(ErrorCode.ServiceNotRun));
+                }
             }
         }
     }
