@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Ionic.Zip;
 using Newtonsoft.Json.Linq;
 using Stubs.Cloud;
+using TraceBoard.Models.Activities;
 using TraceBoard.Models.CloudProxy;
 using Xunit;
 
@@ -29,15 +31,16 @@ namespace TraceBoard.Tests.Cloud
             }
             File.WriteAllText(Path.Combine(DataDir, "cloud.json"), new JObject
             {
-                ["classes"] = JObject.Parse(@"{ 'class-1': {
-                    'students': [ { 'psid': 'stu-1', 'pname': '张三' }, { 'psid': 'stu-2', 'pname': '李四' } ],
+                ["classes"] = JObject.Parse(@"{ 'class-1': { 'name': '一班',
+                    'students': [ { 'psid': 'stu-1', 'pname': '张三', 'plgn': 'zhangsan', 'ppwdmd5': '01d7f40760960e7bd9443513f22ab9af' },
+                                  { 'psid': 'stu-2', 'pname': '李四' } ],
                     'groups': [ { 'file': 'group-old.xml', 'puploadtime': 1 }, { 'file': 'group-new.xml', 'puploadtime': 2 } ] } }"),
                 ["lessons"] = JObject.Parse("{ 'lesson-done': { 'status': 3 } }"),
                 ["homework"] = JArray.Parse(@"[
                     { 'kind': 'homework', 'lessonid': 'lesson-1', 'classid': 'class-1', 'aid': 'paper-1',
                       'records': [ { 'pstuid': 'stu-1', 'pstuname': '张三', 'puploadtime': 5 } ],
                       'details': { 'stu-1': { 'anuuid': 'paper-1', 'anstuid': 'stu-1', 'angetscore': '8',
-                                              'ans': [ { 'anmaincode': 1, 'anmainitem': [ { 'anpaqanum': 1, 'anisright': 1 } ] } ] } } },
+                                              'ans': [ { 'anmaincode': 1, 'anmainitem': [ { 'anpaqamainitem': [ { 'anpaqanum': 1, 'anisright': 1 } ] } ] } ] } } },
                     { 'kind': 'guidance', 'lessonid': 'lesson-1', 'classid': 'class-1', 'aid': 'guide-1',
                       'records': [ { 'pstuid': 'stu-2', 'pstuname': '李四', 'puploadtime': 6 } ] } ]"),
                 ["resources"] = JObject.Parse("{ 'res-1': 'res.zip' }"),
@@ -47,7 +50,10 @@ namespace TraceBoard.Tests.Cloud
             Server.Start();
             AppSettings.Set("cloundUrl", "http://127.0.0.1:" + Server.HttpPort);
             CloudProxyUtility.Instance = new CloudProxyUtility();
-            Activity = new CloudProxyActivity();
+            // The upload port is a registry setting: the value the client keeps in memory is set
+            // instead, so that the machine's registry is left alone.
+            typeof(WelneZo.AppConfigAgent).GetField("cloudSocketPort", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Server.TcpPort);
+            Activity = TraceBoard.Models.ClassroomFacade.Instance.Cloud;
             Sid = Activity.GetSid("windows", "2.1", "0").psid;
         }
 
@@ -55,7 +61,10 @@ namespace TraceBoard.Tests.Cloud
 
         public CloudServer Server { get; private set; }
 
-        public CloudProxyActivity Activity { get; private set; }
+        /// <summary>
+        /// The cloud activity as the class server has it: from the activities section.
+        /// </summary>
+        public ICloudProxyActivity Activity { get; private set; }
 
         public string Sid { get; private set; }
 
