@@ -22,11 +22,21 @@ namespace TraceBoard.Core
     {
     }
 
+    /// <summary>
+    /// One screen image a pad sent, with the pad's address.
+    /// </summary>
     public class BoardViewDataEventArgs : EventArgs
     {
+        public string IpAddress { get; set; }
+
+        public System.Drawing.Image Image { get; set; }
     }
 
+    /// <summary>
+    /// The address of a pad whose screen connection ended.
+    /// </summary>
     public class BoardViewIpAddressEventArgs : EventArgs
     {
+        public string IpAddress { get; set; }
     }
 }
