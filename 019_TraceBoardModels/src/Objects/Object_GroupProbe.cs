@@ -76,6 +76,27 @@ namespace TraceBoard.Models.Objects
         /// 小组唯一标识
         /// </summary>
         public string pgroup { get; set; }
+
+        /// <summary>
+        /// 用户Id、姓名、类型
+        /// </summary>
+        public string puserid { get; set; }
+        public string pusername { get; set; }
+        public int pusertype { get; set; }
+
+        /// <summary>
+        /// 小组Id、名称
+        /// </summary>
+        public string pgroupid { get; set; }
+        public string pgroupname { get; set; }
+
+        /// <summary>
+        /// 密码（MD5）、学号、学生姓名、班级名称
+        /// </summary>
+        public string pencryptpassword { get; set; }
+        public string pstudentnumber { get; set; }
+        public string pstudentname { get; set; }
+        public string pclassname { get; set; }
     }
 
     /// <summary>

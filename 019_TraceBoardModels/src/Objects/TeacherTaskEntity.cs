@@ -15,6 +15,11 @@ namespace TraceBoard.Models.Objects
 
         public Int32 ptasktype { get; set; }
 
+        /// <summary>
+        /// 任务来源：0 课前/课后自主学习，1 课外预习
+        /// </summary>
+        public Int32 taskfrom { get; set; }
+
         public TBShapeResourceEntity PPTShape { get; set; }
 
         public Object data { get; set; }

@@ -6,26 +6,16 @@ using TraceBoard.Core;
 using System.IO;
 using Newtonsoft.Json;
 using TraceBoard.Models.Objects;
-using TraceBoard.Models.Class.Data;
 using System.Diagnostics;
 using TraceBoard.Internationality;
 using TRACEBoard.Logger;
 using TraceBoard.Models.Data;
 using System.Windows.Forms;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.ClassModel.Utility.UDP.DataConvert;
-using TraceBoard.Models.ClassModel.Utility.UDP.TraceGate;
-using TraceBoard.Models.Answer;
-using TraceBoard.SvgCore;
-using ToolsLibrary;
 using TraceBoard.Models.ClassModel;
 using TraceBoard.Models.ClassModel.Utility;
 using System.Data.Entity;
-using TraceBoard.PPTDocumentViewEventExtends.core;
 using TraceBoard.Models.ClassModel.Data;
-using TraceBoard.Models.ClassModel.Utility.UDP.Packge;
-using TraceBoard.Models.ClassModel.Utility.BookLaunching;
-using TraceBoard.Models.Class;
 
 namespace TraceBoard.Models.ClassModel
 {

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Threading;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Data;
-using TraceBoard.Utility;
 using TraceBoard.Models.ClassModel.Data;
 using System.Data;
 using System.Data.Entity;
@@ -51,13 +50,13 @@ namespace TraceBoard.Models.ClassModel
                     {
                         IDictionary<string, StudentGroup> stutogroup = db.GetLessonStudentGroup(Global.Instance.Current.LessionId);
                         //如果分组模式和存在学生的分组信息，则返回学生的所在组信息
-                        if (stutogroup.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState == (int)GroupMode.StudentOnline  && stutogroup != null && stutogroup.ContainsKey(usr.UserId))//int rgroupid需要获得学生所在分组的信息
+                        if (stutogroup.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState == (int)GroupState.Grouped  && stutogroup != null && stutogroup.ContainsKey(usr.UserId))//int rgroupid需要获得学生所在分组的信息
                         {
                             int.TryParse(stutogroup[usr.UserId].rgroupid, out rgroupid);
                         }
                     }
 
-                    JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)MessageType.SC_UPDATE_USER_STATUS, new { userid = userid, name = usr.UserName, action = 1, ip =usr.IpAddress ,rgroupid = rgroupid });
+                    JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentState, new { userid = userid, name = usr.UserName, action = 1, ip =usr.IpAddress ,rgroupid = rgroupid });
 
                 }
                 usr.IsOnline = true;//置状态为true
@@ -78,7 +77,7 @@ namespace TraceBoard.Models.ClassModel
                     {
                         if (users[i].IsOnline)
                         {
-                            JApplication.Current.JServer.SendTo(users[i].ConnectionId,(int)MessageType.SC_PING_TOCLIENT,null);
+                            JApplication.Current.JServer.SendTo(users[i].ConnectionId,(int)ResponseCommandType.SendPingToPad,null);
                             Logger.Instance.Debug("UsersStatusActivity::SendPingToPad username={0},ip={1},connectionid={2}", users[i].UserName, users[i].IpAddress,users[i].ConnectionId);
                         }
                     }
@@ -96,7 +95,7 @@ namespace TraceBoard.Models.ClassModel
                 if (Global.Instance.Current.LessionStatus == (int)LessionStatusType.InProcessing)
                 {
                     Logger.Instance.Debug("UsersStatusActivity::SendPingToPad(connectionId={0})", connectionId);
-                    JApplication.Current.JServer.SendTo(connectionId, (int)MessageType.SC_PING_TOCLIENT, null);
+                    JApplication.Current.JServer.SendTo(connectionId, (int)ResponseCommandType.SendPingToPad, null);
                 }
            
         }
@@ -148,7 +147,7 @@ namespace TraceBoard.Models.ClassModel
         }
         private void SendLockScreen(User student)
         {
-            JApplication.Current.JServer.SendTo(student.ConnectionId, (int)MessageType.SC_STU_LOCK, new
+            JApplication.Current.JServer.SendTo(student.ConnectionId, (int)ResponseCommandType.LockScreen, new
             {
                 stuid = student.UserId
             });
@@ -166,7 +165,7 @@ namespace TraceBoard.Models.ClassModel
             
             ClassConfig.Instance.ScreenStudentDatas.Add(new ClassConfig.ScreenStudent { ScreenIndex = rscreenindex, StudentId = student.UserId });
             ClassroomFacade.Instance.Preview.GetPage(Activities.PreviewType.ScreenView, rscreenindex, true).Open(student);
-            JApplication.Current.JServer.SendTo(student.ConnectionId, (int)MessageType.SC_STU_CUTSCREEN, new
+            JApplication.Current.JServer.SendTo(student.ConnectionId, (int)ResponseCommandType.ChangeScreen, new
             {
                 stuid = student.UserId
             });

@@ -4,14 +4,10 @@ using System.Linq;
 using TRACEBoard.Logger;
 using TraceBoard.Core;
 using Newtonsoft.Json;
-using TraceBoard.Core.JSON;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Data;
-using TraceBoard.Models.Client;
-using TraceBoard.Models.Measure;
 using TraceBoard.Models.Exceptions;
-using TraceBoard.Core.Animations;
 using TraceBoard.Internationality;
 using TraceBoard.Models.ClassModel.Data;
 using System.Data.Entity;
@@ -47,8 +43,8 @@ namespace TraceBoard.Models.ClassModel
                     {
                         if (Global.Instance.Current != null && Global.Instance.Current.LessionId != null)
                         {
-                            db.Entry<Lession>(Global.Instance.Current).State = System.Data.EntityState.Detached;
-                            db.Entry<Lession>(Global.Instance.Current).State = System.Data.EntityState.Modified;
+                            db.Entry<Lession>(Global.Instance.Current).State = System.Data.Entity.EntityState.Detached;
+                            db.Entry<Lession>(Global.Instance.Current).State = System.Data.Entity.EntityState.Modified;
                             db.SaveChanges();
                         }
                     }
@@ -71,7 +67,7 @@ namespace TraceBoard.Models.ClassModel
                 if (lession != null)
                 {
                     g.Current = lession;
-                    g.Current.LessionStatus = (int)ClassStatus.Start;
+                    g.Current.LessionStatus = (int)LessionStatus.Starting;
                 }
                 Global.Instance.Initialize(ClassMode.Offline, true);
             }
@@ -103,7 +99,7 @@ namespace TraceBoard.Models.ClassModel
                         }
                     }
 
-                    if (lession.LessionStatus == (int)ClassStatus.Start)
+                    if (lession.LessionStatus == (int)LessionStatus.Starting)
                     {
                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.AssistantPage).Open();
                         ClassConfig.Instance.ClassInProcessing = true;
@@ -116,7 +112,7 @@ namespace TraceBoard.Models.ClassModel
                 }
 
                 Global.Instance.Initialize(mode, false);
-                if (g.Current != null && g.Current.LessionStatus != (int)ClassStatus.Start) return;
+                if (g.Current != null && g.Current.LessionStatus != (int)LessionStatus.Starting) return;
 
                 var allUser = ClassroomFacade.Instance.ClassRoom.FirstUsers;
                 for (int i = 0; i < allUser.Count; i++)
@@ -150,6 +146,9 @@ namespace TraceBoard.Models.ClassModel
         {
             switch (Global.Instance.ClassModeType)
             {
+                case BeginClassMode.CreateNew:
+                case BeginClassMode.Resume:
+                case BeginClassMode.Restart:
                 case BeginClassMode.Formal:
                 case BeginClassMode.PreTest:
                 case BeginClassMode.PreGuidance:

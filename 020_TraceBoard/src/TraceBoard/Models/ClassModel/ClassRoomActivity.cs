@@ -5,18 +5,13 @@ using System.Linq;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Enums;
-using TraceBoard.Models.Server;
-using TraceBoard.Models.Client;
 using TraceBoard.Models.Exceptions;
-using TraceBoard.Core.Messages;
 using TraceBoard.Core;
 
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using TraceBoard.Core.JSON;
 using TraceBoard.Models.ClassModel.Data;
-using TraceBoard.Models.Utility;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Xml.XPath;
@@ -107,7 +102,7 @@ namespace TraceBoard.Models.ClassModel
         {
             get
             {
-                return Global.Instance.AllStudents;
+                return Global.Instance.OnlineStudents;
             }
         }
 
@@ -190,7 +185,7 @@ namespace TraceBoard.Models.ClassModel
                         {
                             user.bricknum = user.bricknum + 1;
                         }
-                        db.Entry<User>(user).State = System.Data.EntityState.Modified;
+                        db.Entry<User>(user).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                     }
                 }

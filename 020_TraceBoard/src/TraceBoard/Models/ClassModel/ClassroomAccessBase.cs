@@ -15,7 +15,7 @@ namespace TraceBoard.Models.ClassModel
         public abstract Sid GetSid(string rosver, string rpubver, string rchannel);
         public abstract void InitClassData();
         public abstract UserInfo TeacherLogOn(long connectionId, string ip, string sid, string name, string pwd);
-        public abstract Data.User StudentLogOn(long connectionId, string ip, string sid, string name, string password, string pver);
+        public abstract Models.Data.User StudentLogOn(long connectionId, string ip, string sid, string name, string password, string pver);
 
         public string LessonId
         {

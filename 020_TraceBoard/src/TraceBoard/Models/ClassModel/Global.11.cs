@@ -11,7 +11,6 @@ using TraceBoard.Models.Objects.NewExamAnswerFormat;
 using TraceBoard.Models.Objects.NewExamFormat;
 using TraceBoard.Models.Objects;
 using System.Data.Entity;
-using TraceBoard.Commons;
 using TraceBoard.Internationality;
 using TRACEBoard.Logger;
 using NewExamFormat = TraceBoard.Models.Objects.NewExamFormat;
@@ -35,7 +34,7 @@ namespace TraceBoard.Models.ClassModel
                 {
 
                     Package package = context.Packages.Find(PackageIds.PreHomeworkDefaultPackageId);
-                    if (package == null || package.Status == ResourceStatus.NotExists)
+                    if (package == null || package.Status == PackageStatusType.NotExists)
                     {
                         throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_061"));
                     }
@@ -73,7 +72,7 @@ namespace TraceBoard.Models.ClassModel
                     }
 
                     List<dynamic> answerContent = new List<dynamic>();
-                    var students = context.Users.Where(u => (u.UserType== UserType.Student));
+                    var students = context.Users.Where(u => (u.UserType== (int)UserType.Student));
 
                     // get answer
 

@@ -6,8 +6,6 @@ using System.Text;
 using TraceBoard.Models.ClassModel.Data;
 using TraceBoard.Models.ClassModel.Utility;
 
-using TraceBoard.Core.Enum;
-using TraceBoard.Core.Common;
 
 using TRACEBoard.Logger;
 

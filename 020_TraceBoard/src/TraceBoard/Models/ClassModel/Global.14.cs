@@ -18,15 +18,10 @@ using TraceBoard.Models.ClassModel.Utility;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Exceptions;
 using TraceBoard.Models.Enums;
-using TraceBoard.Models.Mud;
 using TraceBoard.Models.Objects;
-using TraceBoard.Models.QuestionConvertXml;
 using TRACEBoard.Logger;
 using System.Threading.Tasks;
 using WelneZo.QuestionConvertLib;
-using WelneZo.QuestionConvertLib.Entity;
-using WelneZo.QuestionConvertLib.Entity.Export2003;
-using WelneZo.QuestionConvertLib.Entity.Export2007;
 
 namespace TraceBoard.Models.ClassModel
 {
@@ -145,6 +140,7 @@ namespace TraceBoard.Models.ClassModel
 
             ClassroomFacade.Instance.Preview.ReloadScreens(); //获取多屏幕支持 进行初始化
 
+            ClassModeType = welneZoInfo.Mode;
             switch (welneZoInfo.Mode)
             {
                 case BeginClassMode.CreateNew:      //创建新课堂
@@ -219,7 +215,7 @@ namespace TraceBoard.Models.ClassModel
                     }, (int)SocketCommand.IsOnlineClass, new { isOnline = (_online == ClassMode.Offline ? false : true) });
 
                     //设置当前班课状态值
-                    SetCurrentLessionStatusValue(LessonStatusValues.LessonStatus, _online);
+                    SetCurrentLessionStatusValue(LessonStatusValues.ClassMode, _online);
 
                     break;
                 case BeginClassMode.Resume:     //继续上课
@@ -259,6 +255,7 @@ namespace TraceBoard.Models.ClassModel
                 }, (int)SocketCommand.TouchClosing, null);
             }
             ClassroomFacade.Instance.Preview.ReloadScreens(); //获取多屏幕支持 进行初始化
+            ClassModeType = welneZoInfo.Mode;
             switch (welneZoInfo.Mode)
             {
                 case BeginClassMode.CreateNew:      //创建新课堂
@@ -302,7 +299,7 @@ namespace TraceBoard.Models.ClassModel
                     }, (int)SocketCommand.IsOnlineClass, new { isOnline = (_online == ClassMode.Offline ? false : true) });
 
                     //设置当前班课状态值
-                    SetCurrentLessionStatusValue(LessonStatusValues.LessonStatus, _online);
+                    SetCurrentLessionStatusValue(LessonStatusValues.ClassMode, _online);
 
                     break;
                 default:
@@ -459,7 +456,7 @@ namespace TraceBoard.Models.ClassModel
             int pageNumber = _global.Current.CurrentPageNumber;
             if (pageNumber != 0)
             {
-                previewPage.Next(pageNumber);
+                previewPage.Next(pageNumber, null);
             }
         }
 

@@ -4,8 +4,6 @@ using System.Linq;
 using System.IO;
 using TraceBoard.Models.ClassModel.Data;
 using TraceBoard.Models.ClassModel.Utility;
-using TraceBoard.Models.ClassModel.Data.ClassRoom;
-using ClassModel.Data.ClassRoom;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Exceptions;
 using TraceBoard.Models.Objects;
@@ -32,7 +30,7 @@ namespace TraceBoard.Models.ClassModel
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_039"));
                 if (IsOnline == ClassMode.Online || IsOnline == ClassMode.OffOnline)
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_056"));
-                UserInfo userInfo = OfflineUtil.Instance.TeacherLogOn(connectionId, ip, sid);
+                UserInfo userInfo = OfflineUtil.Instance.TeacherLogOn(connectionId, ip, sid, "", "");
                 TeacherAddress = ip;
                 _teacherid = userInfo.puserid;
                 OfflineTeacherResponseInfo repinfo = new OfflineTeacherResponseInfo();

@@ -17,7 +17,6 @@ using TraceBoard.Models.Exceptions;
 using Newtonsoft.Json;
 using TraceBoard.Internationality;
 using TRACEBoard.Logger;
-using TraceBoard.Models.CloudFile;
 using System.Xml.Linq;
 using Ionic.Zip;
 using System.Configuration;
@@ -319,9 +318,9 @@ namespace TraceBoard.Models.ClassModel
 
                 ctx.SaveChanges();
 
-                ctx.Entry(_global.Current).State = System.Data.EntityState.Modified;
+                ctx.Entry(_global.Current).State = System.Data.Entity.EntityState.Modified;
                 ctx.SaveChanges();
-                ctx.Entry(_global.Current).State = System.Data.EntityState.Detached;
+                ctx.Entry(_global.Current).State = System.Data.Entity.EntityState.Detached;
             }
         }
         #endregion
@@ -378,7 +377,7 @@ namespace TraceBoard.Models.ClassModel
             {
                 Current = ctx.Lessions.FirstOrDefault(l => l.ServerAddress == Config.ServerAddress);
 
-                ctx.Entry(Current).State = System.Data.EntityState.Detached;
+                ctx.Entry(Current).State = System.Data.Entity.EntityState.Detached;
             }
         }
 

@@ -9,10 +9,8 @@ using TraceBoard.Models.Objects;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Exceptions;
-using TraceBoard.Core.Utils.Security;
 using TraceBoard.Models.ClassModel.Data;
 using TraceBoard.Models.ClassModel.Utility;
-using TraceBoard.Models.ClassModel.Messages;
 using TRACEBoard.Logger;
 
 namespace TraceBoard.Models.ClassModel
@@ -229,7 +227,7 @@ namespace TraceBoard.Models.ClassModel
 
                 ctx.SaveChanges();
 
-                ctx.Entry<Lession>(_global.Current).State = System.Data.EntityState.Detached;
+                ctx.Entry<Lession>(_global.Current).State = System.Data.Entity.EntityState.Detached;
             }
         }
 
@@ -350,7 +348,7 @@ namespace TraceBoard.Models.ClassModel
                     {
                         package.Status = status;
                         package.SentUtcTime = DateTime.UtcNow.Ticks;
-                        ctx.Entry<Package>(package).State = System.Data.EntityState.Modified;
+                        ctx.Entry<Package>(package).State = System.Data.Entity.EntityState.Modified;
                         ctx.SaveChanges();
                     }
                 }
@@ -396,7 +394,7 @@ namespace TraceBoard.Models.ClassModel
                         foreach (var each in packages)
                         {
                             each.Status = "Completed";
-                            ctx.Entry<Package>(each).State = System.Data.EntityState.Modified;
+                            ctx.Entry<Package>(each).State = System.Data.Entity.EntityState.Modified;
                             Logger.Instance.Debug("Global::SetSentPackageAsCompleted(), packageId={0}, name={1}", each.PackageId, each.PackageName);
                         }
                         ctx.SaveChanges();
@@ -593,7 +591,7 @@ namespace TraceBoard.Models.ClassModel
                                 throw new ClassModelException(string.Format(ResourceCulture.Instance.GetString("common_message_002"), "(statusValueType in SetCurrentLessionStatusValue)"));
                         }
 
-                        ctx.Entry<Lession>(Global._global.Current).State = System.Data.EntityState.Modified;
+                        ctx.Entry<Lession>(Global._global.Current).State = System.Data.Entity.EntityState.Modified;
                         ctx.SaveChanges();
                     }
                 }

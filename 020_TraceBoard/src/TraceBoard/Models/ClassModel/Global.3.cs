@@ -5,14 +5,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TraceBoard.Core;
-using TraceBoard.Internationality.Language;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.ClassModel;
 using TraceBoard.Models.ClassModel.Data;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Enums;
-using TraceBoard.Models.Events;
 using TraceBoard.Models.License;
 using TraceBoard.Models.Objects;
 using TraceBoard.Models.Objects.Cloud;
@@ -32,6 +30,9 @@ namespace TraceBoard.Models.ClassModel
             Current.EndTime = DateTime.Now.Ticks;
             switch (Instance.ClassModeType)
             {
+                case BeginClassMode.CreateNew:
+                case BeginClassMode.Resume:
+                case BeginClassMode.Restart:
                 case BeginClassMode.Online:
                 case BeginClassMode.OnlineResource:
                 case BeginClassMode.RECORDPLAYBACK:
@@ -197,9 +198,9 @@ namespace TraceBoard.Models.ClassModel
             {
                 ClassroomFacade.Instance.ClassRoom.TeacherTasks.Clear();
             }
-            if (this._global.ClassWebsites != null)
+            if (_global.ClassWebsites != null)
             {
-                this._global.ClassWebsites.Clear();
+                _global.ClassWebsites.Clear();
             }
             SetCurrentLessionStatusValue(LessonStatusValues.Browse, 3);
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.AssistantPage, -1, true).Close(false);

@@ -62,7 +62,7 @@ namespace TraceBoard.Models.ClassModel
             using (DataContext d = new DataContext())
             {
                 #region 课前/课后自主学习
-                var task1 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 0 && p.tasktype == 4 select p;
+                var task1 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 0 && p.ptasktype == 4 select p;
                 if (task1.Count() > 0)
                 {
                     foreach (var user in AllStudents)
@@ -79,11 +79,11 @@ namespace TraceBoard.Models.ClassModel
                             {
                                 guid = newExamData.pauuid;
                             }
-                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.guid == guid).ToList();
+                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.examid == guid).ToList();
                             if (list.Count > 0)
                             {
                                 var li = list.First().students;
-                                if (li.Where(x => x.Answer.Count > 0).Count() > 0)
+                                if (li.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
                                 {
                                     final += 1;
                                 }
@@ -94,7 +94,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 课外预习
-                var task2 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 1 && p.tasktype == 4 select p;
+                var task2 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 1 && p.ptasktype == 4 select p;
                 if (task2.Count() > 0)
                 {
                     foreach (var user in AllStudents)
@@ -111,11 +111,11 @@ namespace TraceBoard.Models.ClassModel
                             {
                                 guid = newExamData.pauuid;
                             }
-                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.guid == guid).ToList();
+                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.examid == guid).ToList();
                             if (list.Count > 0)
                             {
                                 var li = list.First().students;
-                                if (li.Where(x => x.Answer.Count > 0).Count() > 0)
+                                if (li.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
                                 {
                                     final += 1;
                                 }

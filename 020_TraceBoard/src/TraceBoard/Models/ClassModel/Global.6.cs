@@ -12,10 +12,7 @@ namespace TraceBoard.Models.ClassModel
     using Newtonsoft.Json.Linq;
     using Enums = TraceBoard.Models.Enums;
     using Exceptions = TraceBoard.Models.Exceptions;
-    using Caching = TraceBoard.Models.Caching;
     using ClassDataContext = TraceBoard.Models.ClassModel.Data.DataContext;
-    using Data = TraceBoard.Models.Data;
-    using Extensions = TraceBoard.Models.Extensions;
     using Logger = TRACEBoard.Logger;
     using Serialization = System.Runtime.Serialization;
     using Json = Newtonsoft.Json;
@@ -141,7 +138,7 @@ namespace TraceBoard.Models.ClassModel
 
             using (var context = new ClassDataContext())
             {
-                context.ScoreCard.Add(new Data.ScoreCard
+                context.ScoreCard.Add(new Models.Data.ScoreCard
                 {
                     ScoreId = Guid.NewGuid().ToString("N"),
                     FromUserId = this.Teacher.UserId,
@@ -171,8 +168,9 @@ namespace TraceBoard.Models.ClassModel
                     throw new Exceptions.ClassModelException(Resources.ResourceCulture.Instance.GetString("common_message_008"));
                 }
 
-                context.ScoreCard.Add(new Data.ScoreCard
+                context.ScoreCard.Add(new Models.Data.ScoreCard
                 {
+                    ScoreId = Guid.NewGuid().ToString("N"),
                     FromUserId = studentId,
                     ToUserId = this.Teacher.UserId,
                     Score = (float)realizeType,
@@ -212,7 +210,7 @@ namespace TraceBoard.Models.ClassModel
 
                 lock (syncEvaluate)
                 {
-                    context.ScoreCard.Add(new Data.ScoreCard
+                    context.ScoreCard.Add(new Models.Data.ScoreCard
                     {
                         ScoreId = Guid.NewGuid().ToString("N"),
                         FromUserId = fromId,
@@ -294,7 +292,7 @@ namespace TraceBoard.Models.ClassModel
             CheckLessionIsNull();
             using (var context = new ClassDataContext())
             {
-                context.Resources.Add(new Data.Resource
+                context.Resources.Add(new Models.Data.Resource
                 {
                     ResourceId = Guid.NewGuid().ToString("N"),
                     PackageId = "150F790F6848457C9B84B06B010E56B9",
@@ -339,7 +337,7 @@ namespace TraceBoard.Models.ClassModel
                                 break;
                         }
 
-                        context.Entry(student).State = System.Data.EntityState.Modified;
+                        context.Entry(student).State = System.Data.Entity.EntityState.Modified;
                         context.SaveChanges();
                     }
                 }

@@ -71,10 +71,10 @@ namespace TraceBoard.Models.ClassModel
                         pusertype = s.UserType,
                         pgroupid = g.GroupId,
                         pgroupname = g.GroupName,
-                        pencryptpassword = s.EncryptPassword,
-                        pstudentnumber = s.StudentNumber,
-                        pstudentname = s.StudentName,
-                        pclassname = s.ClassName
+                        pencryptpassword = s.ppwdmd5,
+                        pstudentnumber = s.piinum,
+                        pstudentname = s.UserName,
+                        pclassname = Current.ClassName
                     }).ToList());
                 }
                 GroupProbe probe = new GroupProbe

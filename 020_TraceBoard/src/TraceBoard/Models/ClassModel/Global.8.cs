@@ -39,7 +39,7 @@ namespace TraceBoard.Models.ClassModel
                     resoure.Path = filePath;
                     resoure.CreateUtcTime = DateTime.UtcNow.Ticks;
                     resoure.ElapsedTime = DateTime.UtcNow.Ticks - sendtime;
-                    db.Entry(resoure).State = System.Data.EntityState.Modified;
+                    db.Entry(resoure).State = System.Data.Entity.EntityState.Modified;
                 }
                 else
                 {

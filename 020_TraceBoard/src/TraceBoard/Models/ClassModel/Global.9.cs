@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows.Forms;
 using TraceBoard.Internationality;
 using TraceBoard.Models.Exceptions;
-using TraceBoard.Models.ClassModel.Data.ImportExport;
 using TraceBoard.Models.ClassModel.Data;
 using Newtonsoft.Json;
 using System.Security;
@@ -192,7 +191,7 @@ namespace TraceBoard.Models.ClassModel
                     resource.FileType = rfiletype;
                     resource.Path = filepath;
                     resource.ElapsedTime = DateTime.UtcNow.Ticks - sendTimeTicks;
-                    dc.Entry(resource).State = System.Data.EntityState.Modified;
+                    dc.Entry(resource).State = System.Data.Entity.EntityState.Modified;
                 }
                 else
                 {

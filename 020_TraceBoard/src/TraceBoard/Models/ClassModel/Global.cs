@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Data.Entity;
 using TraceBoard.Core;
 using TraceBoard.Models.ClassModel.Data;
 using TraceBoard.Models.ClassModel.Utility;
@@ -14,23 +15,16 @@ using System.Threading;
 using TRACEBoard.Logger;
 using TraceBoard.Internationality;
 using System.Windows.Forms;
-using SharpVectors.Dom.Css;
-using TraceBoard.Models.Events;
 using Newtonsoft.Json;
 using System.Diagnostics;
-using TraceBoard.Models.ClassModel.TCP;
 using System.Net.Sockets;
-using TraceBoard.Models.ClassModel.TCP.Client;
-using TraceBoard.Models.ClassModel.TCP.Server;
-using TraceBoard.Models.ClassModel.TCP.EventArgs;
-using TraceBoard.Models.ClassModel.Log;
 
 namespace TraceBoard.Models.ClassModel
 {
     /// <summary>
     /// 全局信息
     /// </summary>
-    internal class Global
+    internal partial class Global
     {
         /// <summary>
         /// 当前幻灯片的序号
@@ -296,11 +290,6 @@ namespace TraceBoard.Models.ClassModel
         /// 当前课程的学生接入数
         /// </summary>
         private int _currentLessionOnlineUserCount = 0;
-
-        /// <summary>
-        /// 全局课程变化信息
-        /// </summary>
-        internal static Global _global;
 
         /// <summary>
         /// 构造函数

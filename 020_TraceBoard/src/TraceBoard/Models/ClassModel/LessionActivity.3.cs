@@ -16,20 +16,13 @@ using TraceBoard.Models.ClassModel.Data;
 using TraceBoard.Models.ClassModel.Utility;
 using TraceBoard.Models.Objects;
 using TraceBoard.Models.Objects.NewExamFormat;
-using TraceBoard.Utils;
-using TraceBoard.ScoreCards.Objects;
 using Ionic.Zip;
 using System.Web.Script.Serialization;
 using WelneZo.Datas;
 using TraceBoard.Internationality;
-using WelneZo.QuestionsDatasConvertNew;
-using TraceBoard.Models.ClassModel.Backup;
 using WelneZo.QuestionConvertLib;
-using TraceBoard.UpgradeProgram;
 using TraceBoard.Models.License;
 using TRACEBoard.Logger;
-using WelneZo.QuestionsDatasConvertNew.Comms;
-using WelneZo.Datas.Dao;
 namespace TraceBoard.Models.ClassModel
 {
     public partial class LessionActivity : ILessionActivity, IHost

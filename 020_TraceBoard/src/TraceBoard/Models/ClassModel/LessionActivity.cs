@@ -13,7 +13,6 @@ using TraceBoard.Models.Enums;
 using TraceBoard.Models.Exceptions;
 using System.Net.Security;
 using TraceBoard.Internationality;
-using TraceBoard.Models.Config;
 using TraceBoard.Models.License;
 
 namespace TraceBoard.Models.ClassModel
@@ -81,7 +80,7 @@ namespace TraceBoard.Models.ClassModel
                     if (timelyuser != null)
                     {
                         timelyuser.rpbk3 = path;  // 发言包存储路径
-                        context.Entry(timelyuser).State = System.Data.EntityState.Modified;
+                        context.Entry(timelyuser).State = System.Data.Entity.EntityState.Modified;
                         context.SaveChanges();
                     }
                 }
@@ -149,7 +148,7 @@ namespace TraceBoard.Models.ClassModel
                     return;
                 }
                 model.HaveSucess = "1";
-                context.Entry(model).State = System.Data.EntityState.Modified; 
+                context.Entry(model).State = System.Data.Entity.EntityState.Modified; 
                 context.SaveChanges(); 
             }
         }
@@ -209,7 +208,7 @@ namespace TraceBoard.Models.ClassModel
                     return;
                 }
                 resource.Count = (short)rprobecount;
-                context.Entry(resource).State = System.Data.EntityState.Modified;
+                context.Entry(resource).State = System.Data.Entity.EntityState.Modified;
                 context.SaveChanges();
             }
         }

@@ -352,7 +352,7 @@ namespace TraceBoard.Models.ClassModel
                     var info = item.UserInfo;
                     if (context.Users.Find(info.psid) != null)
                     {
-                        return;
+                        continue;
                     }
 
                     Logger.Logger.Instance.Debug("ClassStudent: {0}-{1}, HasPhoto={2}, PhotoLocalFrom={3}, PhotoCloudFrom={4}", info.psid, info.pname, item.HasPhoto, item.PhotoLocalPath ?? "<null>", item.PhotoCloudPath ?? "<null>");

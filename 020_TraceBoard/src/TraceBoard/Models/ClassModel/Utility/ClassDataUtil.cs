@@ -1,24 +1,13 @@
 using System;
 using System.Data.Entity;
 using System.IO;
-using TraceBoard.Core.Logger;
 using TraceBoard.Internationality;
 using TraceBoard.Models.ClassModel.Data;
-using TraceBoard.Models.ClassModel.JsonConverters;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Exceptions;
 using TraceBoard.Models.Objects;
-using TraceBoard.Models.ClassModel.Exceptions;
-using TraceBoard.Models.Network.Websocket;
-using TraceBoard.Models.Const;
-using TraceBoard.Models.Class;
-using TraceBoard.Models.Network.Objects;
 using TraceBoard.Core;
-using TraceBoard.Core.Svg;
 using System.Drawing.Imaging;
-using TraceBoard.Models.Class.NewPack;
-using TraceBoard.Models.Objects.SignIn;
-using TraceBoard.Core.CommMagic;
 
 namespace TraceBoard.Models.ClassModel.Utility
 {

@@ -1,4 +1,3 @@
-using NetFwTypeLib;
 using TraceBoard.Models.ClassModel.Utility;
 
 namespace TraceBoard.Models.ClassModel.Utility

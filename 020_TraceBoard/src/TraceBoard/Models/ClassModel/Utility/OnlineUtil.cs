@@ -7,14 +7,10 @@ using System.IO;
 using System.Xml.Linq;
 using TraceBoard.Models.ClassModel.Data;
 using TraceBoard.Models.Data;
-using TraceBoard.Models.Scripts;
 using System.Drawing.Imaging;
-using TraceBoard.Models.ClassModel.T2N.ClassroomData;
 using TRACEBoard.Logger;
-using TraceBoard.Models.Data.ClassFile;
 using TraceBoard.Core;
 using Newtonsoft.Json;
-using TraceBoard.Models.Utility;
 using TraceBoard.Internationality;
 
 namespace TraceBoard.Models.ClassModel.Utility
@@ -137,7 +133,7 @@ namespace TraceBoard.Models.ClassModel.Utility
                         user.IsOnline = true;
                         user.LastActiveTime = DateTime.Now.Ticks;
                         user.ConnectionId = connectionId;
-                        dataContext.Entry(user).State = System.Data.EntityState.Modified;
+                        dataContext.Entry(user).State = System.Data.Entity.EntityState.Modified;
                         dataContext.SaveChanges();
 
                         var cachedUser = (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.Sid == user.Sid).FirstOrDefault());
@@ -192,7 +188,7 @@ namespace TraceBoard.Models.ClassModel.Utility
                         user.IsOnline = true;
                         user.LastActiveTime = DateTime.Now.Ticks;
                         user.ConnectionId = connectionId;
-                        dataContext.Entry(user).State = System.Data.EntityState.Modified;
+                        dataContext.Entry(user).State = System.Data.Entity.EntityState.Modified;
                         dataContext.SaveChanges();
 
 
@@ -242,7 +238,7 @@ namespace TraceBoard.Models.ClassModel.Utility
 
                     user.OrignalConnectionId = user.ConnectionId;
                     user.ConnectionId = connectionId;
-                    dataContext.Entry(user).State = System.Data.EntityState.Modified;
+                    dataContext.Entry(user).State = System.Data.Entity.EntityState.Modified;
                     var cachedUser = (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.Sid == user.Sid).FirstOrDefault());
                     if (cachedUser != null)
                     {
