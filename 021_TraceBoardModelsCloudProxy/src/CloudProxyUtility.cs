@@ -11,6 +11,7 @@ namespace TraceBoard.Models.CloudProxy
     using TRACEBoard.Logger;
     using TraceBoard.Models.CloudProxy.Data;
     using TraceBoard.Models.CloudProxy.Objects;
+    using TraceBoard.Models.Objects.Cloud;
 
     /// <summary>
     /// 文件上传状态
@@ -356,6 +357,40 @@ namespace TraceBoard.Models.CloudProxy
 
             //返回正确数据
             return null;
+        }
+
+        /// <summary>
+        /// 向云端申请会话ID
+        /// </summary>
+        /// <param name="sid">会话ID，失败时为空</param>
+        /// <returns>云端是否给出了会话ID</returns>
+        public bool GetCloudSid(out string sid)
+        {
+            sid = null;
+            try
+            {
+                var requestData = new CloudRequestData<SidParam>()
+                {
+                    rkey = RequestData.KEY,
+                    rpid = CloudRequestCommandType.GetSid,
+                    rparams = new SidParam() { rosver = "windows", rpubver = "2.1", rchannel = "0" }
+                };
+                sid = QueryData<Sid>(requestData).psid;
+            }
+            catch (Exception ex)
+            {
+                TestLog.WriteLogAndRow(ex.Message, "CloudProxy", "GetCloudSid", false, false);
+            }
+            return !string.IsNullOrEmpty(sid);
+        }
+
+        /// <summary>
+        /// 云端是否可用（能否取得会话ID）
+        /// </summary>
+        public bool IsCloudAvaliable()
+        {
+            string sid;
+            return GetCloudSid(out sid);
         }
 
         /// <summary>
