@@ -38,6 +38,7 @@ namespace TraceBoard.Models
         public IPreviewActivity PreviewWPF { get; set; }
         public IStatisticsServiceActivity StatisticsService { get; set; }
         public IUsersStatusActivity UserStatus { get; set; }
+        public IClassLoggingActivity ClassLogging { get; set; }
         public void SetMainUI(IServiceHost main)
         {
             Preview.Host = main;
@@ -50,6 +51,7 @@ namespace TraceBoard.Models
             StatisticsService.Host = main;
             UserStatus.Host = main;
             PreviewWPF.Host = main;
+            ClassLogging.Host = main;
         }
 
         private void Initialize()
@@ -66,6 +68,7 @@ namespace TraceBoard.Models
             PreviewWPF = container.Resove<IPreviewActivity>("previewactivitywpf");
             StatisticsService = container.Resove<IStatisticsServiceActivity>("statisticsactivity");
             UserStatus = container.Resove<IUsersStatusActivity>("usersstatusactivity");
+            ClassLogging = container.Resove<IClassLoggingActivity>("classloggingactivity");
         }
     }
 }

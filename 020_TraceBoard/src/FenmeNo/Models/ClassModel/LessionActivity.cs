@@ -37,7 +37,7 @@ namespace TraceBoard.Models.ClassModel
             using (var dbcontext = new ClassModel.Data.DataContext())
             {
                 //提交内容个数
-                var rl = dbcontext.Resources.Where(r => r.PackageId == rtaskid && r.CreateUtcTime > 0).OrderBy(r => r.ElapsedTime);
+                var rl = dbcontext.Resources.Where(r => r.PackageId == rtaskid && r.CreateUtcTime > 0).OrderBy(r => r.ElapsedTime).ToList();
 
                 if (rl != null && rl.Count() > 0)
                 {
@@ -59,7 +59,7 @@ namespace TraceBoard.Models.ClassModel
                     var tq = dbcontext.TimelyQuestionRecord.FirstOrDefault(tqr => tqr.TimelyQuestionRecordID == rtaskid);
                     if (tq != null)
                     {
-                        var rlsign = dbcontext.TimelyQuestionUser.Where(tqu => tqu.TimelyQuestionRecordID == rtaskid);
+                        var rlsign = dbcontext.TimelyQuestionUser.Where(tqu => tqu.TimelyQuestionRecordID == rtaskid).ToList();
 
                         int count = 1;
                         foreach (var r in rlsign)
@@ -107,7 +107,7 @@ namespace TraceBoard.Models.ClassModel
                    else 
                     {
                         //做教师评分
-                        var rrl1 = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score);
+                        var rrl1 = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score).ToList();
                         if (rrl1 != null)
                         {
                             int count = 1;
@@ -128,7 +128,7 @@ namespace TraceBoard.Models.ClassModel
                 else
                {
                    //做教师评分
-                   var rrl = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score);
+                   var rrl = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score).ToList();
                    if (rrl != null)
                    {
                        int count = 1;

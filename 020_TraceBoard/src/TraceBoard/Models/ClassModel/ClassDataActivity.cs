@@ -117,7 +117,7 @@ namespace TraceBoard.Models.ClassModel
                 var allUser = ClassroomFacade.Instance.ClassRoom.FirstUsers;
                 for (int i = 0; i < allUser.Count; i++)
                 {
-                    if (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.UserId == allUser[i].UserName).Count()
+                    if (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.UserId == allUser[i].UserId).Count()
                         <= 0)
                     {
                         ClassroomFacade.Instance.ClassRoom.UserCached.Add(allUser[i]);

@@ -33,6 +33,7 @@ namespace TraceBoard.Models.ClassModel
         public ClassRoomActivity()
         {
             AlerdySendTeacherExam = new List<TeacherSendExam>();
+            TeacherTasks = new List<TeacherTaskEntity>();
         }
 
         #endregion

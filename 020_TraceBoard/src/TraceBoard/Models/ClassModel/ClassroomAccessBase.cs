@@ -191,7 +191,7 @@ namespace TraceBoard.Models.ClassModel
             String[] Dirs = Directory.GetDirectories(srcDir);
             for (int i = 0; i < Dirs.Length; i++)
             {
-                String temp = Dirs[i].Substring(Dirs[i].LastIndexOf("\\") + 1);
+                String temp = Path.GetFileName(Dirs[i]);
                 CopyDir(Dirs[i], Path.Combine(destDir, temp));
             }
         }

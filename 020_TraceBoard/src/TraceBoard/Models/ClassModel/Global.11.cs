@@ -72,7 +72,7 @@ namespace TraceBoard.Models.ClassModel
                     }
 
                     List<dynamic> answerContent = new List<dynamic>();
-                    var students = context.Users.Where(u => (u.UserType== (int)UserType.Student));
+                    var students = context.Users.Where(u => (u.UserType== (int)UserType.Student)).ToList();
 
                     // get answer
 

@@ -359,12 +359,12 @@ namespace TraceBoard.Models.ClassModel
 
                 classroomInstance.InitClassData(); //初始化班课数据
 
-                //创建学生用户
+                //创建WelneZo用户
                 var user = new User
                 {
                     UserId = "04DC56B4B5CB49B3B6A765ED83D77C73",
                     ConnectionId = connectionId,
-                    UserType = (int)UserType.Student,
+                    UserType = (int)UserType.WelneZo,
                     IsOnline = true,
                     LastActiveTime = DateTime.Now.Ticks,
                     IpAddress = ip,

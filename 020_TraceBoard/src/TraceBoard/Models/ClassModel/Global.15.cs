@@ -60,7 +60,7 @@ namespace TraceBoard.Models.ClassModel
 
                 repinfo.pstudents = new List<OfflineStudentState>();
                 #region 已经登录的学生信息
-                var dbResults = dbContext.Users.Where(s => s.UserType == 0);
+                var dbResults = dbContext.Users.Where(s => s.UserType == 0).ToList();
                 foreach (var student in dbResults)
                 {
                     OfflineStudentState offstudentState = new OfflineStudentState();

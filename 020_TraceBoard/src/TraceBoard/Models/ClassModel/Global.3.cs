@@ -49,10 +49,10 @@ namespace TraceBoard.Models.ClassModel
                         using (var db = new DataContext())
                         {
                             int usergrade = 0;
-                            var studenttable = from u in db.Users
+                            var studenttable = (from u in db.Users
                                                where u.LessionId == this.Current.LessionId
                                                && u.UserType == 0
-                                               select u;
+                                               select u).ToList();
                             foreach (var user in studenttable)
                             {
                                 usergrade = 0;

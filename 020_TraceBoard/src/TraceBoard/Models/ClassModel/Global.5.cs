@@ -62,7 +62,7 @@ namespace TraceBoard.Models.ClassModel
             using (DataContext d = new DataContext())
             {
                 #region 课前/课后自主学习
-                var task1 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 0 && p.ptasktype == 4 select p;
+                var task1 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 0 && p.tasktype == 4 select p;
                 if (task1.Count() > 0)
                 {
                     foreach (var user in AllStudents)
@@ -94,7 +94,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 课外预习
-                var task2 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 1 && p.ptasktype == 4 select p;
+                var task2 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 1 && p.tasktype == 4 select p;
                 if (task2.Count() > 0)
                 {
                     foreach (var user in AllStudents)
@@ -126,7 +126,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 练习
-                var packages = d.Packages.Where(p => p.IsBuiltIn == true && (p.Status == "Sent" || p.Status == "Completed"));
+                var packages = d.Packages.Where(p => p.IsBuiltIn == true && (p.Status == "Sent" || p.Status == "Completed")).ToList();
                 var exercise = packages.Where(p => p.PackageType == "activity");
                 #region 未提交作业
                 foreach (var user in AllStudents)
@@ -209,7 +209,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 拍照
-                var tqr = d.TimelyQuestionRecord.Select(tq => tq);
+                var tqr = d.TimelyQuestionRecord.Select(tq => tq).ToList();
                 var photo = tqr.Where(t => t.SubType == 6);
                 foreach (var user in AllStudents)
                 {

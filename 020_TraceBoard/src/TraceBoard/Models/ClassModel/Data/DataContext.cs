@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Data.Common;
 using System.Data.Entity;
+using System.IO;
 using System.Linq;
-using MySql.Data.MySqlClient;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Objects;
 
@@ -27,7 +28,7 @@ namespace TraceBoard.Models.ClassModel.Data
         }
 
         public DataContext()
-            : base(ConnectionString)
+            : base(CreateConnection(), true)
         {
             this.Configuration.LazyLoadingEnabled = false;
         }
@@ -44,9 +45,12 @@ namespace TraceBoard.Models.ClassModel.Data
         public DbSet<TeacherAskQuestionContent> TeacherAskQuestionContent { get; set; }
         public DbSet<PhotoRecordResult> PhotoRecordResult { get; set; }
 
-        private static string ConnectionString
+        private static DbConnection CreateConnection()
         {
-            get { return _connectionString ?? ConfigurationManager.ConnectionStrings[ConnectionName].ConnectionString; }
+            var settings = ConfigurationManager.ConnectionStrings[ConnectionName];
+            DbConnection connection = DbProviderFactories.GetFactory(settings.ProviderName).CreateConnection();
+            connection.ConnectionString = _connectionString ?? settings.ConnectionString;
+            return connection;
         }
 
         /// <summary>
@@ -62,8 +66,8 @@ namespace TraceBoard.Models.ClassModel.Data
         /// </summary>
         public static void SwitchToReviewClassModel(string dbPath)
         {
-            var builder = new MySqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings[ConnectionName].ConnectionString);
-            builder.Database = builder.Database + "_" + System.IO.Path.GetFileName(dbPath.TrimEnd('\\', '/'));
+            var builder = new DbConnectionStringBuilder() { ConnectionString = ConfigurationManager.ConnectionStrings[ConnectionName].ConnectionString };
+            builder["database"] = builder["database"] + "_" + Path.GetFileName(dbPath.TrimEnd('\\', '/'));
             _connectionString = builder.ConnectionString;
         }
 
@@ -102,7 +106,7 @@ namespace TraceBoard.Models.ClassModel.Data
         {
             lock (sync)
             {
-                this.Database.ExecuteSqlCommand("delete from GroupUsers");
+                this.Database.ExecuteSqlCommand("delete from UserGroups");
                 this.Database.ExecuteSqlCommand("delete from Groups");
             }
         }
@@ -114,7 +118,7 @@ namespace TraceBoard.Models.ClassModel.Data
         {
             lock (sync)
             {
-                foreach (string table in new[] { "GroupUsers", "Groups", "ScoreCards", "Resources", "Packages", "LessionPages", "TimelyQuestionUsers", "TimelyQuestionRecords", "TeacherAskQuestionContents", "PhotoRecordResults", "Users", "Lessions" })
+                foreach (string table in new[] { "UserGroups", "Groups", "ScoreCards", "Resources", "Packages", "LessionPages", "TimelyQuestionUsers", "TimelyQuestionRecords", "TeacherAskQuestionContents", "PhotoRecordResults", "Users", "Lessions" })
                 {
                     this.Database.ExecuteSqlCommand("delete from " + table);
                 }

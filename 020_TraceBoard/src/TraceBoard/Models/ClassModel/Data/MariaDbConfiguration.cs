@@ -4,17 +4,12 @@
  * NVARCHAR key columns and its own tables; every connection EF opens therefore asks for its
  * results in utf8mb4. For a string Contains/StartsWith/EndsWith on a variable the connector's SQL
  * writes the parameter's name into the LIKE pattern ('%p__linq__0%'); each command is mended to
- * use the parameter's value. The connector allows one open reader per connection, and the code
- * reads inside loops over other queries of the same context (as SQL Server Compact allowed): each
- * query's results are read whole before the caller sees them (EF buffers results under a retrying
- * execution strategy; this one retries nothing). EF finds this class because it stands in the
- * same assembly as the context (the file is linked into each assembly that holds a DbContext).
+ * use the parameter's value. EF finds this class because it stands in the same assembly as the
+ * context (the file is linked into each assembly that holds a DbContext).
  */
-using System;
 using System.Data;
 using System.Data.Common;
 using System.Data.Entity;
-using System.Data.Entity.Infrastructure;
 using System.Data.Entity.Infrastructure.Interception;
 using System.Text.RegularExpressions;
 
@@ -26,15 +21,6 @@ namespace TraceBoard.Models.ClassModel.Data
         {
             AddInterceptor(new Utf8mb4Results());
             AddInterceptor(new LikeParameters());
-            SetExecutionStrategy("MySql.Data.MySqlClient", () => new BufferedResults());
-        }
-
-        private class BufferedResults : DbExecutionStrategy
-        {
-            protected override bool ShouldRetryOn(Exception exception)
-            {
-                return false;
-            }
         }
 
         private class LikeParameters : DbCommandInterceptor
