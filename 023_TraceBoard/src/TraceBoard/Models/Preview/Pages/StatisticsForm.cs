@@ -20,6 +20,7 @@ using TraceBoard.Internationality;
 using TRACEBoard.Logger;
 using TraceBoard.Models.Preview.Pages.Forms;
 using TraceBoard.Models.Preview.Pages.Common;
+using TraceBoard.Models.Preview.TeacherExam;
 using TraceBoard.Models.ClassModel.Utility;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Data;

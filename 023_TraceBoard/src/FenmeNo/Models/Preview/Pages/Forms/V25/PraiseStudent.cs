@@ -32,7 +32,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
             if (ClassConfig.Instance.ClassMode == ClassMode.HD && System.IO.File.Exists(imagepath))
             {
                 var image = System.Drawing.Image.FromFile(imagepath);
-                var headPhotoImage = Common.CutEllipseImage(image, new System.Drawing.Rectangle(0, 0, image.Width, image.Height), new System.Drawing.Size(image.Width, image.Height));
+                var headPhotoImage = TraceBoard.Models.ClassModel.Utility.Common.CutEllipseImage(image, new System.Drawing.Rectangle(0, 0, image.Width, image.Height), new System.Drawing.Size(image.Width, image.Height));
                 picPhoto.Image = headPhotoImage;
             }
         }

@@ -80,7 +80,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
                   praiseinfo.AddStuInfo(da.StudentName, da.PriseCount);
                   // The photo path comes from the lesson's user record for this StudentID, not
                   // from the ranking data.
-                  string photopath = Models.Preview.ClassroomFacade.Instance.Lession.GetUser(da.StudentID).PhotoLocalPath;
+                  string photopath = ClassroomFacade.Instance.Lession.GetUser(da.StudentID).PhotoLocalPath;
                   praiseinfo.SetPhoto(photopath);
                   flpComplete.Controls.Add(praiseinfo);
               }

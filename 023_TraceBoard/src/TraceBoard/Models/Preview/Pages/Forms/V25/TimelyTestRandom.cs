@@ -116,7 +116,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
             // gets the same object after the pick is saved.
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
             {
-                JApplication.Current.JServer.SendTo(s.ConnectionId, NetOperation.SendUserRandomQuestionResult, question);
+                JApplication.Current.JServer.SendTo(s.ConnectionId, (int)ResponseCommandType.TimelyQuestion, question);
             });
 
             #region 更新随机抽选数据
@@ -125,7 +125,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
             ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(selectUser.UserId, QuestionAnswerType.Random);
             #endregion
 
-            JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, NetOperation.SendTimelyQuestionResult, question);
+            JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.PreemptiveAnswerAndHandUpState, question);
         }
 
         public void CloseRand()
