@@ -47,19 +47,19 @@ namespace TraceBoard.Models.Preview.Pages
 				this.Page.Activate();
 
 				base.OpenAs(exclusive, args);
-			});
+			}, null);
 		}
 
 		public void AddStudent(string[] par)
 		{
-			string studentId = par[0];
-			string groupId = par[1];
+			string groupId = par[0];
+			string studentId = par[1];
 			string studentName = par[2];
 			// Additions are dropped while the window is hidden; AddUngroupStudent only needs the
 			// window to exist.
 			if (this.Page != null && this.Page.Visible)
 			{
-				this.Page.AddStudent(studentId, groupId, studentName);
+				this.Page.AddStudent(groupId, studentId, studentName);
 			}
 		}
 

@@ -5,8 +5,6 @@
  */
 using System.Windows.Forms;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.Session;
-using TraceBoard.Core.Extensions;
 using TRACEBoard.Logger;
 using TraceBoard.Models.Preview.Pages;
 
@@ -68,7 +66,7 @@ namespace TraceBoard.Models.Preview.Pages
 
                     base.OpenAs(exclusive, args);
                 };
-            }), args);
+            }), null);
         }
 
         /// <summary>
@@ -93,7 +91,7 @@ namespace TraceBoard.Models.Preview.Pages
                 else
                     if (rpage == 2)
                         Page.HomeworkShowStudentImage((string)data);
-            }));
+            }), null);
         }
 
 

@@ -5,8 +5,6 @@
  */
 using System.Windows.Forms;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.Session;
-using TraceBoard.Core.Extensions;
 using TRACEBoard.Logger;
 using TraceBoard.Models.Preview.Pages;
 using TraceBoard.Models.Objects;
@@ -69,7 +67,7 @@ namespace TraceBoard.Models.Preview.Pages
                         this.Page.Activate();
                         base.OpenAs(exclusive, args);
                     };
-                }));
+                }), null);
 
                 // The five seconds count from queuing, not from showing; each OpenAs starts its
                 // own timer, so a second prompt within that window is closed by the first timer.

@@ -156,7 +156,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 return;
             }
 
-            PreviewConfirmBox confirm = new PreviewConfirmBox();
+            PreviewMessageBox confirm = new PreviewMessageBox();
             var result = confirm.ShowMessage(ResourceCulture.Instance.GetString("preview_message_010"), MessageBoxButtons.OKCancel);
             if (result == DialogResult.OK)
             {
@@ -228,7 +228,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         private void picEndClass_Click(object sender, EventArgs e)
         {
             //课堂倒计时
-            PreviewConfirmBox confirm = new PreviewConfirmBox();
+            PreviewMessageBox confirm = new PreviewMessageBox();
             var result = confirm.ShowMessage(ResourceCulture.Instance.GetString("preview_message_011"), MessageBoxButtons.OKCancel);
             if (result == DialogResult.OK)
             {
@@ -314,16 +314,16 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             string result = string.Empty;
             var model = new
             {
-                ServerIp = JApplication.Current.ServerIp,
-                AppName = JApplication.Current.AppConfig.AppName,
-                AppId = JApplication.Current.AppConfig.AppId,
-                IpNum = JApplication.Current.IiNum,
-                TeacherId = JApplication.Current.TeacherID,
-                TeacherName = JApplication.Current.TeacherName,
-                ClassName = JApplication.Current.ClassName,
-                ClassId = JApplication.Current.ClassID,
-                Mode = JApplication.Current.PMode,
-                Code = JApplication.Current.PCode
+                pip = JApplication.Current.ServerIp,
+                pservername = JApplication.Current.AppConfig.AppName,
+                pserverid = JApplication.Current.AppConfig.AppId,
+                piinum = JApplication.Current.IiNum,
+                pteacherid = JApplication.Current.TeacherID,
+                pteachername = JApplication.Current.TeacherName,
+                pclassname = JApplication.Current.ClassName,
+                pclassid = JApplication.Current.ClassID,
+                pmode = JApplication.Current.PMode,
+                pcode = JApplication.Current.PCode
             };
             result = Newtonsoft.Json.JsonConvert.SerializeObject(model);
 
@@ -374,6 +374,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
             //显示到界面
             picCoder.Image = Image.FromFile(savePath);
+            picCoder.Visible = true;
 
             // Stored so picCoder_Click can open the latest image; until the first call it is
             // empty.
