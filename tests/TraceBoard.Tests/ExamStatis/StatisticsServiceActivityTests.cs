@@ -3,6 +3,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
+using TraceBoard.Tests.Core;
 using Xunit;
 
 namespace TraceBoard.Tests.ExamStatis
@@ -12,18 +13,25 @@ namespace TraceBoard.Tests.ExamStatis
     /// server's messages to the site served by WebDev.WebServer40 (the StatisticsLocalUrl setting
     /// points at it).
     /// </summary>
-    public class StatisticsServiceActivityTests : IClassFixture<ExamSiteFixture>
+    [Collection(ClassServerCollection.Name)]
+    public class StatisticsServiceActivityTests : IClassFixture<ExamSiteFixture>, IDisposable
     {
         private readonly ExamSiteFixture site;
         private readonly IStatisticsServiceActivity activity = ClassroomFacade.Instance.StatisticsService;
+        private readonly ILessionActivity lession = ClassroomFacade.Instance.Lession;
 
         public StatisticsServiceActivityTests(ExamSiteFixture site)
         {
             this.site = site;
             AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + site.Port);
             // The current lesson, which the client reads from the class server's lesson activity
-            // (020's, not in the tests' configuration).
+            // (020's, whose lesson the class model tests begin: these tests share their collection).
             typeof(ClassroomFacade).GetProperty("Lession").SetValue(ClassroomFacade.Instance, new CurrentLesson().GetTransparentProxy());
+        }
+
+        public void Dispose()
+        {
+            typeof(ClassroomFacade).GetProperty("Lession").SetValue(ClassroomFacade.Instance, lession);
         }
 
         private class CurrentLesson : RealProxy
