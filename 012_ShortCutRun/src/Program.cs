@@ -53,7 +53,7 @@ namespace ShortCutRun
         /// </summary>
         static bool CheckTraceClassServiceIsRun()
         {
-            Process[] ps = Process.GetProcessesByName("TraceClassService");
+            Process[] ps = ProcessTable.GetProcessesByName("TraceClassService");
             if (ps != null && ps.Length > 0)
             {
                 return true;

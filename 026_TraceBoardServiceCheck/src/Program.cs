@@ -31,7 +31,7 @@ namespace TraceBoard.ServiceCheck
                 retMsg.ErrorCode.Add(ServiceCheck.ErrorCode.NotFoundSQLite);
             }
             //判断服务是否启动
-            var processes = System.Diagnostics.Process.GetProcessesByName("TraceClassService");
+            var processes = System.Diagnostics.ProcessTable.GetProcessesByName("TraceClassService");
             if (processes == null || processes.Length <= 0)
             {
                 retMsg.Status = 1;

@@ -33,7 +33,7 @@ namespace FenmeNo.TraceClassWatcher
 
         static void KillProcess()
         {
-            System.Diagnostics.Process[] proc = System.Diagnostics.Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(service_process_name));
+            System.Diagnostics.Process[] proc = System.Diagnostics.ProcessTable.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(service_process_name));
             if (proc != null && proc.Length > 0)
             {
                 foreach (var item in proc)

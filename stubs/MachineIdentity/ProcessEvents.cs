@@ -2,10 +2,9 @@
  * Stand-in for the part of System.Management (WMI) that the watcher (036) uses: an event query
  * "SELECT * FROM __InstanceDeletionEvent WITHIN n WHERE TargetInstance ISA 'Win32_Process' AND
  * TargetInstance.Name = 'x.exe'". Mono has no WMI, so the process list is polled every n seconds
- * (Process.GetProcessesByName, and on Linux the command lines in /proc, since Mono names a managed
- * program's process after the runtime) and EventArrived is raised, with an event of class
- * __InstanceDeletionEvent, for each process of that name that was there at the last poll and is
- * gone now. Only this query is understood.
+ * (ProcessTable, which also finds a managed program that Mono runs under the runtime's name) and
+ * EventArrived is raised, with an event of class __InstanceDeletionEvent, for each process of that
+ * name that was there at the last poll and is gone now. Only this query is understood.
  */
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -61,7 +60,6 @@ namespace System.Management
     public class ManagementEventWatcher : IDisposable
     {
         private const string deletion_event = "__InstanceDeletionEvent";
-        private string _fileName;
         private string _processName;
         private int _interval;
         private Timer _timer;
@@ -75,8 +73,7 @@ namespace System.Management
             {
                 throw new NotSupportedException("Only process deletion events by name are supported: " + text);
             }
-            this._fileName = Regex.Replace(name.Groups[1].Value, @"\\(.)", "$1");
-            this._processName = Path.GetFileNameWithoutExtension(this._fileName);
+            this._processName = Path.GetFileNameWithoutExtension(Regex.Replace(name.Groups[1].Value, @"\\(.)", "$1"));
             Match within = Regex.Match(text, @"WITHIN\s+(\d+)", RegexOptions.IgnoreCase);
             this._interval = (within.Success ? int.Parse(within.Groups[1].Value) : 1) * 1000;
         }
@@ -105,35 +102,7 @@ namespace System.Management
 
         private HashSet<int> GetProcessIds()
         {
-            HashSet<int> ids = new HashSet<int>(Process.GetProcessesByName(this._processName).Select(p => p.Id));
-            if (!Directory.Exists("/proc"))
-            {
-                return ids;
-            }
-            foreach (string directory in Directory.GetDirectories("/proc"))
-            {
-                int id;
-                if (!int.TryParse(Path.GetFileName(directory), out id))
-                {
-                    continue;
-                }
-                try
-                {
-                    // "mono [options] X.exe ...": the program is the first argument that is no option.
-                    string program = File.ReadAllText(Path.Combine(directory, "cmdline")).Split('\0').Skip(1).FirstOrDefault(a => !a.StartsWith("-"));
-                    if (program != null && string.Equals(Path.GetFileName(program), this._fileName, StringComparison.OrdinalIgnoreCase))
-                    {
-                        ids.Add(id);
-                    }
-                }
-                catch (IOException)
-                {
-                }
-                catch (UnauthorizedAccessException)
-                {
-                }
-            }
-            return ids;
+            return new HashSet<int>(ProcessTable.GetProcessesByName(this._processName).Select(p => p.Id));
         }
 
         private void Poll(object state)

@@ -38,7 +38,7 @@ namespace TraceBoard.Core.Service
 
         private void KillProcess()
         {
-            var process = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(process_name));
+            var process = ProcessTable.GetProcessesByName(Path.GetFileNameWithoutExtension(process_name));
             if (process != null && process.Length > 0)
             {
                 foreach (var p in process)

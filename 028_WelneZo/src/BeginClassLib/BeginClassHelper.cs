@@ -50,7 +50,7 @@ namespace WelneZo.BeginClassLib
 
                 try
                 {
-                    Process[] processlist = Process.GetProcessesByName("TraceClassService");
+                    Process[] processlist = ProcessTable.GetProcessesByName("TraceClassService");
                     if (null != processlist && processlist.Length > 0)
                     {
                         isInstall = true;
@@ -140,7 +140,7 @@ namespace WelneZo.BeginClassLib
             bool isRunning = false;
             try
             {
-                Process[] processlist = Process.GetProcessesByName("TraceClassService");
+                Process[] processlist = ProcessTable.GetProcessesByName("TraceClassService");
                 if (null != processlist && processlist.Length > 0)
                 {
                     isRunning = true;

@@ -729,7 +729,7 @@ namespace TraceBoard.TraceServer
         private void KillWebServer()
         {
             //启动播放器前杀死进程
-            Process[] web_ps = Process.GetProcessesByName("WebDev.WebServer40");
+            Process[] web_ps = ProcessTable.GetProcessesByName("WebDev.WebServer40");
             if (web_ps != null && web_ps.Length > 0)
             {
                 foreach (var p in web_ps)
@@ -747,7 +747,7 @@ namespace TraceBoard.TraceServer
         /// </summary>
         private void KillCloudProxy()
         {
-            Process[] cloudProxyProcess = Process.GetProcessesByName("TraceCloudProxy");
+            Process[] cloudProxyProcess = ProcessTable.GetProcessesByName("TraceCloudProxy");
             if (cloudProxyProcess != null && cloudProxyProcess.Length > 0)
             {
                 foreach (var p in cloudProxyProcess)
