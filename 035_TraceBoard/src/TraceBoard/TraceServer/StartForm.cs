@@ -211,8 +211,11 @@ namespace TraceBoard.TraceServer
 
                 // Shutdown order is exam monitor preview, then the separate main window process,
                 // then the service and helper processes, and finally the message loop.
-                IPreviewPlayer preview = ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService);
-                preview.Close(false);
+                IPreviewPage preview = ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, false);
+                if (preview != null)
+                {
+                    preview.Close(false);
+                }
                 CloseUniteWindow();
                 CloseService();
                 System.Windows.Forms.Application.Exit();
@@ -340,10 +343,11 @@ namespace TraceBoard.TraceServer
             }
             catch (System.ComponentModel.LicenseException)
             {
-                // A license failure closes the form and returns, so none of the helper processes
-                // below are launched and no update check runs.
+                // A license failure offers registration, then closes the form and returns, so none
+                // of the helper processes below are launched and no update check runs.
                 Logger.Instance.Error("license验证错误");
                 MessageBox.Show(ResourceCulture.Instance.GetString("tracetool_message_002"), "license", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                new RegisterForm(this).ShowDialog();
                 this.Close();
                 return;
             }
@@ -482,7 +486,7 @@ namespace TraceBoard.TraceServer
                     //判断是否需要更新,服务端是否需要更新
                     if (!serverVersion.Trim().Equals(LastVersion) && RemindRedMark.Trim() == "1")
                     {
-                        ts_checkupdate.Image = Properties.Resources.update8;
+                        this.BeginInvoke(new MethodInvoker(delegate() { ts_checkupdate.Image = Properties.Resources.update8; }));
                     }
                 }
                 if (key2 != null)
@@ -496,7 +500,7 @@ namespace TraceBoard.TraceServer
             }
         }
 
-        private void LoadConfigServerIP()
+        internal void LoadConfigServerIP()
         {
             //加载config配置文件
             string serviceip = ConfigurationManager.AppSettings["ServerAddress"];
@@ -533,7 +537,7 @@ namespace TraceBoard.TraceServer
             {
                 string path = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\"
                     + adapter.Id + @"\Connection";
-                RegistryKey rKey = Registry.LocalMachine.OpenSubKey(path, false);
+                MachineIdentity.RegistryKey rKey = MachineIdentity.Registry.LocalMachine.OpenSubKey(path, false);
                 if (rKey != null)
                 {
                     NetworkCard card = new NetworkCard();
@@ -544,7 +548,7 @@ namespace TraceBoard.TraceServer
 
                     foreach (UnicastIPAddressInformation ip in ips)
                     {
-                        if ((ip.DuplicateAddressDetectionState == DuplicateAddressDetectionState.Preferred)
+                        if ((MachineIdentity.UnicastAddressState.GetDuplicateAddressDetectionState(ip) == DuplicateAddressDetectionState.Preferred)
                           && (ip.Address.AddressFamily == AddressFamily.InterNetwork))
                         {
                             card.IpAddress = ip.Address.ToString();
