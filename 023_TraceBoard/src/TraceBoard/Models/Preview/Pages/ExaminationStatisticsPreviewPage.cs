@@ -11,8 +11,6 @@ using System.Windows.Forms;
 using System.Reactive.Linq;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Preview.Native;
-using TraceBoard.Models.Previews;
-using TraceBoard.Models.Utility;
 using TraceBoard.Models.Preview.Pages.Forms;
 using System.Diagnostics;
 using TraceBoard.Internationality;
@@ -82,7 +80,7 @@ namespace TraceBoard.Models.Preview.Pages
                         Page.Activate();
                         base.OpenAs(exclusive, args);
                     }
-                }), args);
+                }), null);
 
         }
 

@@ -8,8 +8,6 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Text;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.Session;
-using TraceBoard.Core.Extensions;
 using TRACEBoard.Logger;
 using TraceBoard.Models.Preview.Pages;
 
@@ -74,7 +72,7 @@ namespace TraceBoard.Models.Preview.Pages
                     // same lock.
                     this.Activity.EnableCourseware(false);
                 };
-            }), args);
+            }), null);
         }
 
         /// <summary>
@@ -103,7 +101,7 @@ namespace TraceBoard.Models.Preview.Pages
                         Page.ShowTimeSingleStatistics((string)data);
                     }
                 };
-            }));
+            }), null);
         }
 
 
