@@ -6,26 +6,16 @@ using TraceBoard.Core;
 using System.IO;
 using Newtonsoft.Json;
 using TraceBoard.Models.Objects;
-using TraceBoard.Models.Class.Data;
 using System.Diagnostics;
 using TraceBoard.Internationality;
 using TRACEBoard.Logger;
 using TraceBoard.Models.Data;
 using System.Windows.Forms;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.ClassModel.Utility.UDP.DataConvert;
-using TraceBoard.Models.ClassModel.Utility.UDP.TraceGate;
-using TraceBoard.Models.Answer;
-using TraceBoard.SvgCore;
-using ToolsLibrary;
 using TraceBoard.Models.ClassModel;
 using TraceBoard.Models.ClassModel.Utility;
 using System.Data.Entity;
-using TraceBoard.PPTDocumentViewEventExtends.core;
 using TraceBoard.Models.ClassModel.Data;
-using TraceBoard.Models.ClassModel.Utility.UDP.Packge;
-using TraceBoard.Models.ClassModel.Utility.BookLaunching;
-using TraceBoard.Models.Class;
 
 namespace TraceBoard.Models.ClassModel
 {
@@ -47,7 +37,7 @@ namespace TraceBoard.Models.ClassModel
             using (var dbcontext = new ClassModel.Data.DataContext())
             {
                 //提交内容个数
-                var rl = dbcontext.Resources.Where(r => r.PackageId == rtaskid && r.CreateUtcTime > 0).OrderBy(r => r.ElapsedTime);
+                var rl = dbcontext.Resources.Where(r => r.PackageId == rtaskid && r.CreateUtcTime > 0).OrderBy(r => r.ElapsedTime).ToList();
 
                 if (rl != null && rl.Count() > 0)
                 {
@@ -69,7 +59,7 @@ namespace TraceBoard.Models.ClassModel
                     var tq = dbcontext.TimelyQuestionRecord.FirstOrDefault(tqr => tqr.TimelyQuestionRecordID == rtaskid);
                     if (tq != null)
                     {
-                        var rlsign = dbcontext.TimelyQuestionUser.Where(tqu => tqu.TimelyQuestionRecordID == rtaskid);
+                        var rlsign = dbcontext.TimelyQuestionUser.Where(tqu => tqu.TimelyQuestionRecordID == rtaskid).ToList();
 
                         int count = 1;
                         foreach (var r in rlsign)
@@ -117,7 +107,7 @@ namespace TraceBoard.Models.ClassModel
                    else 
                     {
                         //做教师评分
-                        var rrl1 = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score);
+                        var rrl1 = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score).ToList();
                         if (rrl1 != null)
                         {
                             int count = 1;
@@ -138,7 +128,7 @@ namespace TraceBoard.Models.ClassModel
                 else
                {
                    //做教师评分
-                   var rrl = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score);
+                   var rrl = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score).ToList();
                    if (rrl != null)
                    {
                        int count = 1;

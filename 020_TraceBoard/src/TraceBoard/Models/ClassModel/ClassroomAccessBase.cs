@@ -15,7 +15,7 @@ namespace TraceBoard.Models.ClassModel
         public abstract Sid GetSid(string rosver, string rpubver, string rchannel);
         public abstract void InitClassData();
         public abstract UserInfo TeacherLogOn(long connectionId, string ip, string sid, string name, string pwd);
-        public abstract Data.User StudentLogOn(long connectionId, string ip, string sid, string name, string password, string pver);
+        public abstract Models.Data.User StudentLogOn(long connectionId, string ip, string sid, string name, string password, string pver);
 
         public string LessonId
         {
@@ -191,7 +191,7 @@ namespace TraceBoard.Models.ClassModel
             String[] Dirs = Directory.GetDirectories(srcDir);
             for (int i = 0; i < Dirs.Length; i++)
             {
-                String temp = Dirs[i].Substring(Dirs[i].LastIndexOf("\\") + 1);
+                String temp = Path.GetFileName(Dirs[i]);
                 CopyDir(Dirs[i], Path.Combine(destDir, temp));
             }
         }
