@@ -15,6 +15,8 @@ namespace TraceBoard.Tests.ExamStatis
     public sealed class ExamSiteFixture : IDisposable
     {
         private readonly Process host;
+        // The class server's exit (tests/Server) kills every WebDev.WebServer40 of the machine.
+        private readonly MachineWideLock machineWideLock = new MachineWideLock("WebDev.WebServer40");
         private readonly string database = "examstatis_test_" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         public ExamSiteFixture()
@@ -97,6 +99,7 @@ namespace TraceBoard.Tests.ExamStatis
                 command.ExecuteNonQuery();
             }
             Directory.Delete(SiteDir, true);
+            machineWideLock.Dispose();
         }
     }
 }

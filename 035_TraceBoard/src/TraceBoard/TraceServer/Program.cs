@@ -89,11 +89,11 @@ namespace TraceBoard.TraceServer
         }
 
         /// <summary>
-        /// Answers ShortCutRun: each connection to the pipe carries one message.
+        /// Answers ShortCutRun while the main form lives: each connection to the pipe carries one message.
         /// </summary>
         private static void ListenScancode()
         {
-            while (true)
+            while (!mainForm.IsDisposed)
             {
                 try
                 {
