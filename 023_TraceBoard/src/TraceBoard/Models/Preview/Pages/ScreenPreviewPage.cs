@@ -12,7 +12,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reactive.Linq;
 using TraceBoard.Models.Activities;
-using TraceBoard.Models.Connectors;
+using TraceBoard.Models.Enums;
 using TRACEBoard.Logger;
 using TraceBoard.Core.Interfaces;
 using TraceBoard.Core;
@@ -108,7 +108,7 @@ namespace TraceBoard.Models.Preview.Pages
                 // The previous student is told to end screen sharing, with no payload, before
                 // being replaced.
                 TraceBoard.Core.JApplication.Current.JServer.SendTo(_user.ConnectionId , 
-                    (int)Connectors.Server.ServiceCommands.EndChangeScreen,null);
+                    (int)ResponseCommandType.EndChangeScreen,null);
             }            
             _user = (Data.User)args[0];
             _currentIp = _user.IpAddress;
@@ -176,17 +176,17 @@ namespace TraceBoard.Models.Preview.Pages
             if(_user != null)
             {
                 TraceBoard.Core.JApplication.Current.JServer.SendTo(_user.ConnectionId,
-                    (int)Connectors.Server.ServiceCommands.EndChangeScreen,null);
+                    (int)ResponseCommandType.EndChangeScreen,null);
             }           
 
-            // The teacher is told with a dd payload of 2, the page's ScreenIndex and the student's
-            // UserId. Nothing is sent if either the teacher or the student is missing.
+            // The teacher is told with type 2, the page's ScreenIndex and the student's UserId.
+            // Nothing is sent if either the teacher or the student is missing.
             Data.User teacher = ClassroomFacade.Instance.ClassRoom.Teacher;
             if (teacher != null && _user != null)
             {
                 Logger.Instance.Debug("ScreenPreviewPage::SendClosingState:ResponseCommandType.CloseWindowFromService(Teacher)");
                 TraceBoard.Core.JApplication.Current.JServer.SendTo(teacher.ConnectionId,
-                    (int)Connectors.Server.ServiceCommands.CloseWindowFromService,new dd<int,int,string>(2,ScreenIndex,_user.UserId));
+                    (int)ResponseCommandType.CloseWindowFromService,new { ptype = 2, pscreenindex = ScreenIndex, pstudentid = _user.UserId });
             }
         }
         #endregion

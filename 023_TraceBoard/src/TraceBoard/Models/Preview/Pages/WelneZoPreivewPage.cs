@@ -398,14 +398,14 @@ namespace TraceBoard.Models.Preview.Pages
                 {
                     JApplication.Current.JServer.SendTo(
                 ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId,
-                ClassRoomEvents.PPTPageChangedEvent,
+                (int)ResponseCommandType.WelneZoTurnPage,
                 new TraceBoard.Models.Data.JData<int>(currentPage)
                 );
                     ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
                     {
                         JApplication.Current.JServer.SendTo(
                    s.ConnectionId,
-                   ClassRoomEvents.PPTPageChangedEvent,
+                   (int)ResponseCommandType.WelneZoTurnPage,
                    new TraceBoard.Models.Data.JData<int>(currentPage)
                    );
                     });

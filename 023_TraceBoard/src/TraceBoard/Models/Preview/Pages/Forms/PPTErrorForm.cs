@@ -339,13 +339,13 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 {
                     // The teacher, when present, is sent message 310108 with the zero-based page.
                     // For example, showing page 2 sends 1.
-                    TraceBoard.Core.JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 310108, new global::ad<int>(this.currentPage - 1));
+                    TraceBoard.Core.JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 310108, new { ppage = this.currentPage - 1 });
                 }
                 // Every student gets the same message. An exception from any send skips the
                 // remaining sends and is logged.
                 ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(delegate(TraceBoard.Models.Data.User s)
                 {
-                    TraceBoard.Core.JApplication.Current.JServer.SendTo(s.ConnectionId, 310108, new global::ad<int>(this.currentPage - 1));
+                    TraceBoard.Core.JApplication.Current.JServer.SendTo(s.ConnectionId, 310108, new { ppage = this.currentPage - 1 });
                 });
             }
             catch (System.Exception ex)

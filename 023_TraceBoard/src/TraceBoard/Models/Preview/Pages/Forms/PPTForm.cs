@@ -29,6 +29,7 @@ using TraceBoard.Models;
 using TRACEBoard.Logger;
 using TraceBoard.Models.ConstData.Utility;
 using WelneZo.PPTDocumentViewEventExtends;
+using ShapeResourceTypes = WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes;
 using TraceBoard.Models.Objects.NewExamFormat;
 using PowerPointControlLib;
 using System.IO;
@@ -220,7 +221,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             // passed in. The image is then trimmed to the rectangle that
             // GetImageEffectivePixelsMinRange returns.
             Bitmap bmp = PrtWindow(Win32API.proMainWindow.MainWindowHandle);
-            byaRectangle = ImageHelper.GetImageEffectivePixelsMinRange(bmp);
+            byaRectangle = ImageHelper.GetImageEffectivePixelsMinRange(bmp, Padding.Empty);
             Image img = ImageHelper.ImageCut(bmp, new Point(byaRectangle.X, byaRectangle.Y), byaRectangle.Width, byaRectangle.Height);
             // Stretches the crop to a fixed 720x540 whatever its aspect ratio.
             Bitmap pptImg = new Bitmap(img, 720, 540);
