@@ -12,7 +12,7 @@ namespace TraceBoard.Models.Preview.Pages
     {
         private Boolean isDown;
         private System.ComponentModel.IContainer components;
-        private System.Windows.Forms.WebBrowser webBrowser1;
+        private InternetExplorer.WebBrowser webBrowser1;
 
 
         private Point currentPoint = Point.Empty;
@@ -116,7 +116,7 @@ namespace TraceBoard.Models.Preview.Pages
 
         private void InitializeComponent()
         {
-            this.webBrowser1 = new System.Windows.Forms.WebBrowser();
+            this.webBrowser1 = new InternetExplorer.WebBrowser();
             ((System.ComponentModel.ISupportInitialize)(this.btnClose)).BeginInit();
             this.SuspendLayout();
             // 

@@ -13,6 +13,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Windows.Forms;
+using WebBrowser = InternetExplorer.WebBrowser;
 
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Preview;

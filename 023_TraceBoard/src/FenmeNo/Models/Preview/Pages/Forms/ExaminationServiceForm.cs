@@ -16,6 +16,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using WebBrowser = InternetExplorer.WebBrowser;
 using System.Runtime.InteropServices;
 using TraceBoard.Models.Objects;
 using TRACEBoard.Logger;

@@ -5,6 +5,7 @@
  */
 using System;
 using System.Windows.Forms;
+using WebBrowser = InternetExplorer.WebBrowser;
 
 namespace TraceBoard.Models.Preview.Pages.Forms
 {

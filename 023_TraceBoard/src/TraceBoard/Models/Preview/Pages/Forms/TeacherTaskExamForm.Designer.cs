@@ -37,7 +37,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             this.studentImage2 = new TraceBoard.Models.Preview.TeacherExam.StudentImage();
             this.studentImage3 = new TraceBoard.Models.Preview.TeacherExam.StudentImage();
             this.panExamQuestion = new System.Windows.Forms.Panel();
-            this.webExam = new System.Windows.Forms.WebBrowser();
+            this.webExam = new InternetExplorer.WebBrowser();
             this.lblAnswerTime = new System.Windows.Forms.Label();
             this.panel3 = new System.Windows.Forms.Panel();
             this.lblSecond = new System.Windows.Forms.Label();
@@ -427,7 +427,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         private System.Windows.Forms.Label lblMinute;
         private System.Windows.Forms.Panel panel3;
         private System.Windows.Forms.Label lblSecond;
-        private System.Windows.Forms.WebBrowser webExam;
+        private InternetExplorer.WebBrowser webExam;
         private System.Windows.Forms.Panel panRight;
         private System.Windows.Forms.Panel panLeft;
         private System.Windows.Forms.Panel panChat;

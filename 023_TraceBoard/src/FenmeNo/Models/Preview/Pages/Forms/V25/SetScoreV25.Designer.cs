@@ -24,7 +24,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
             this.lblJidan = new System.Windows.Forms.Label();
             this.lblAnswer = new System.Windows.Forms.Label();
             this.panShow = new System.Windows.Forms.Panel();
-            this.browser = new System.Windows.Forms.WebBrowser();
+            this.browser = new InternetExplorer.WebBrowser();
             this.panelEnhanced1 = new TraceBoard.Models.Preview.Pages.Controls.PanelEnhanced();
             ((System.ComponentModel.ISupportInitialize)(this.btnClose)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.picXianhua)).BeginInit();
@@ -180,7 +180,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
         private System.Windows.Forms.Label lblJidan;
         private System.Windows.Forms.Label lblAnswer;
         private System.Windows.Forms.Panel panShow;
-        private System.Windows.Forms.WebBrowser browser;
+        private InternetExplorer.WebBrowser browser;
         private TraceBoard.Models.Preview.Pages.Controls.PanelEnhanced panelEnhanced1;
     }
 }
