@@ -1,6 +1,5 @@
 using System.Text;
 using TraceBoard.Core.JController;
-using TraceBoard.Core.DomainServices.Session;
 using TraceBoard.Models;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Objects;
@@ -24,7 +23,7 @@ namespace TraceBoard.Controllers
             var fileurl = ClassroomFacade.Instance.Lession.GetCurrentCoursewarePage();//远程访问的url
             var message = ResourceCulture.Instance.GetString("controller_exercise_message_001");
             //推送给学生端提示
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)NotityIdType.ReceiveHomewark, new { pfileurl = fileurl }));
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.SendExcercise, new { pfileurl = fileurl }));
              return new BooleanJsonResult(true);
         }
 
@@ -36,7 +35,7 @@ namespace TraceBoard.Controllers
         {
             var message = ResourceCulture.Instance.GetString("controller_exercise_message_002");
             //推送给学生端提示
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s=>Response.PushDataTo(s.ConnectionId, (int)NotityIdType.ReceiveRetrieve));
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s=>Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.ReceiveExcercise));
             return new BooleanJsonResult(true);
         }
 
@@ -55,7 +54,7 @@ namespace TraceBoard.Controllers
             var stu = new StudentLessionState();
             stu.pstudentid = rstudentid;
             stu.ptype = 10;
-            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)NotityIdType.StudengSetState, stu);
+            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, stu);
             return new BooleanJsonResult(true);
         }
         #endregion

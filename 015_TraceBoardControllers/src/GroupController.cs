@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TraceBoard.Core.JController;
-using TraceBoard.Core.DomainServices.Session.Abstracts;
 using TraceBoard.Models;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Objects;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Exceptions;
-using TraceBoard.Core.DomainServices.Session;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Internationality;
 
@@ -39,7 +37,7 @@ namespace TraceBoard.Controllers
                 groups.pgroupinfo.Add(new PGroup { pgroup = i.ToString(), pgroupname = i.ToString() + "组" });
             }
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentGroup, -1, true).Open(new object[] { groups, ClassroomFacade.Instance.ClassRoom.AllStudents });
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)NotityIdType.StudentSelectDownSelectPage, groups));
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.StudentSelectGroup, groups));
             return new BooleanJsonResult(true);
         }
 
@@ -56,6 +54,11 @@ namespace TraceBoard.Controllers
              if (string.IsNullOrEmpty(rstudentname))
              {
                  throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_002"), "rstudentname "));
+             }
+             //分组数量由StudentSelectGroup设定，之前不能提交
+             if (groupCount == 0)
+             {
+                 throw new InvalidInputParameterException("分组数量不符合要求!");
              }
              //判断某个组是是否已满，如果满不允许进入
              lock (groupInfo)
@@ -108,7 +111,7 @@ namespace TraceBoard.Controllers
                  pterms[1] = rstudentid;
                  pterms[2] = rstudentname;
                  ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentGroup, -1, true).Call("AddStudent", pterms);
-                 Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)NotityIdType.StudentEndDownSelectPage, new { pgroup = rgroupid, pgroupname = rgroupid + "组", pstudentid = rstudentid, pstudentname = rstudentname });
+                 Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentSubmitGroupInfo, new { pgroup = rgroupid, pgroupname = rgroupid + "组", pstudentid = rstudentid, pstudentname = rstudentname });
              }
             return new BooleanJsonResult(true);
         }
@@ -127,7 +130,7 @@ namespace TraceBoard.Controllers
             }
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.StudentGroup, -1, true).Close(false);
             ClassroomFacade.Instance.Lession.AddStudentGroups(studentGroups.ToArray());
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)NotityIdType.AcceptGrouping, psgroup));
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TeacherSubmitFinalGroup, psgroup));
             return new BooleanJsonResult(true);
         }
 
@@ -140,15 +143,15 @@ namespace TraceBoard.Controllers
             PStudentGroupInfo psgroup = new PStudentGroupInfo();
             psgroup.pgroupinfo = new List<PStudentGroup>();
             psgroup.pgroupinfo = ClassroomFacade.Instance.ClassRoom.GetGroupDataByRandom(rgroupcount);
-            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)NotityIdType.GroupState, psgroup);
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)NotityIdType.GroupState, psgroup));
+            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.AutoGroupInfo, psgroup);
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.AutoGroupInfo, psgroup));
             return new BooleanJsonResult(true);
         }
 
         public ActionResult SetGroupState(int rstate)
         {
             ClassroomFacade.Instance.ClassRoom.GroupState = rstate;
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)NotityIdType.SetGroupState, new { pstate = rstate }));
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.SetGroupState, new { pstate = rstate }));
             return new BooleanJsonResult(true);
         }
 
@@ -162,7 +165,7 @@ namespace TraceBoard.Controllers
             }
             ClassroomFacade.Instance.ClassRoom.GroupShareResultList.Add(new GroupShareResult { groupid = rgroupid, taskid = rtaskid, pathurl = downloadPath });
 
-            students.ForEach(s => { if (s.UserId != ruserid) { Response.PushDataTo(s.ConnectionId, (int)NotityIdType.GroupShareResourceListChange, new { pfilepath = downloadPath }); } });
+            students.ForEach(s => { if (s.UserId != ruserid) { Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.GroupShareResult, new { pfilepath = downloadPath }); } });
             return new BooleanJsonResult(true);
         }
         public ActionResult GetShareResultList(string rgroupid, string rtaskid)

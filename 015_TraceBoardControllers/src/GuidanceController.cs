@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Text;
 using TraceBoard.Core.JController;
-using TraceBoard.Core.DomainServices.Session.Abstracts;
 using TraceBoard.Models;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Objects;
-using TraceBoard.Core.DomainServices.Session;
 using TraceBoard.Models.Exceptions;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Internationality;

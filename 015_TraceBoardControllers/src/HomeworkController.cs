@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using TraceBoard.Core.JController;
-using TraceBoard.Core.DomainServices.Session.Abstracts;
 using TraceBoard.Models;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Activities;
-using TraceBoard.Core.DomainServices.Session;
 using TraceBoard.Models.Exceptions;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Models.Objects;

@@ -24,11 +24,6 @@ using System.Windows.Forms;
 using System.Threading.Tasks;
 using System.Reactive.Concurrency;
 using TraceBoard.Models.ConstData.Utility;
-using TraceBoard.Models.Objects.QuesGroupEntityNew;
-using TraceBoard.Models.Objects.QuesGroupEntityNew.Handler;
-using TraceBoard.Core.CommonService;
-using TraceBoard.Models.ClassModel.EventArgs;
-using TraceBoard.Models.Bll;
 using System.Text.RegularExpressions;
 
 namespace TraceBoard.Controllers
@@ -60,7 +55,7 @@ namespace TraceBoard.Controllers
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_002"), "rcount "));
             if (string.IsNullOrWhiteSpace(rfiletype))
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_003"), "rfiletype "));
-            if (string.IsNullOrWhiteSpace(rfiletype))
+            if (string.IsNullOrWhiteSpace(rfilepath))
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_003"), "rfilepath "));
             ClassroomFacade.Instance.ClassRoom.UploadNote(rstudentid, rcount, rusetime,rfiletype,rfilepath);
             return new BooleanJsonResult(true);

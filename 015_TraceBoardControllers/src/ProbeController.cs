@@ -57,7 +57,7 @@ namespace TraceBoard.Controllers
             //向学生端发送自主探究题目
             users.ForEach(s =>
             {
-                Response.PushDataTo(s.ConnectionId, (int)CmdTypeValues.Student教师端发送给学生自主探究题目, sp);
+                Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.Probe, sp);
             });
             sendTimeTicks = DateTime.UtcNow.Ticks;
             return new ObjectJsonResult(new
@@ -78,7 +78,7 @@ namespace TraceBoard.Controllers
             string msg = ResourceCulture.Instance.GetString("controller_probe_message_002");
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
             {
-                Response.PushDataTo(s.ConnectionId, (int)CmdTypeValues.Student教师端关闭自主探究命令);
+                Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.Probe_Close);
             });
 
             //修改上课的状态为自主探究已经结束
@@ -120,7 +120,7 @@ namespace TraceBoard.Controllers
             received.pstudentid = rstudentid;
             received.ptype = (int)StudentStatusType.学生自主探究提交;
             received.ptaskid = rtaskid;
-            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)CmdTypeValues.Teacher学生回答完毕, received);
+            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, received);
             return new BooleanJsonResult(true);
         }
 

@@ -22,21 +22,19 @@ namespace TraceBoard.Controllers
             // 关闭老師评分界面
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
             {
-                Response.PushDataTo(s.ConnectionId, (int)CmdTypeValues.StudentCloseQuestionGrade);
+                Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TimelyQuestion_ReceiveGrade);
             });
 
+            // Without rmarkstudentid the student remarked on so far, read before ClearState empties it.
+            if (rmarkstudentid == null)
+            {
+                rmarkstudentid = TimelyQuestionState.Instance.RemarkedStudentId;
+            }
             TimelyQuestionState.Instance.ClearState();
 
             TimelyQuestionRate timeRate = new TimelyQuestionRate();
-            if(rmarkstudentid==null)
-            {
-                timeRate.pstudentid = TimelyQuestionState.Instance.RemarkedStudentId;
-            }
-            else
-            {
-                TimelyQuestionState.Instance.RemarkedStudentId = rmarkstudentid;
-                timeRate.pstudentid = rmarkstudentid;
-            }
+            TimelyQuestionState.Instance.RemarkedStudentId = rmarkstudentid;
+            timeRate.pstudentid = rmarkstudentid;
             timeRate.pstudentname = ClassroomFacade.Instance.ClassRoom.GetRealname(timeRate.pstudentid);
             // 老師开启评分界面
             string showStr = string.Format(ResourceCulture.Instance.GetString("controller_timelyquestion_message_001"), timeRate.pstudentname);
@@ -46,7 +44,7 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
             {
                 if ( s.UserId != timeRate.pstudentid)
-                    Response.PushDataTo(s.ConnectionId, (int)CmdTypeValues.StudentGetQuestionGrade, timeRate);
+                    Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TimelyQuestion_StudentGrade, timeRate);
             });
             return new BooleanJsonResult(true);
         }
@@ -76,7 +74,7 @@ namespace TraceBoard.Controllers
                 StudentLessionState received = new StudentLessionState();
                 received.pstudentid = rstudentid;
                 received.ptype = (int)StudentStatusType.学生点评提交;
-                Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)CmdTypeValues.Teacher学生回答完毕, received);
+                Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, received);
             }
             return new BooleanJsonResult(true);
         }
@@ -97,7 +95,7 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
             {
                 if (TimelyQuestionState.Instance.RemarkedStudentId != s.UserId)
-                    Response.PushDataTo(s.ConnectionId, (int)CmdTypeValues.StudentCloseQuestionGrade);
+                    Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TimelyQuestion_ReceiveGrade);
             });
 
             return new BooleanJsonResult(true);
@@ -123,7 +121,7 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.ScorePage, -1, true).Open(show, praise.pmark, remarkedStudent);
 
             // 对学生进行发送奖励
-            Response.PushDataTo(remarkedStudent.ConnectionId, (int)CmdTypeValues.StudentGetPraise, praise);
+            Response.PushDataTo(remarkedStudent.ConnectionId, (int)ResponseCommandType.TimelyQuestion_ShowScore, praise);
             return new BooleanJsonResult(true);
         }
 
@@ -149,7 +147,7 @@ namespace TraceBoard.Controllers
                         TimelyQuestionState.Instance.SetPTimelyQuestionID(timelyid);
                         ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
                         {
-                            Response.PushDataTo(s.ConnectionId, (int)CmdTypeValues.Student平时测验, question);
+                            Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TimelyQuestion, question);
 
                         });
                     }
@@ -157,7 +155,7 @@ namespace TraceBoard.Controllers
                     {
                         TimelyQuestionState.Instance.SetRemarkedStudent(rstudentid);
                         question.pstudentid = rstudentid;
-                        Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)CmdTypeValues.Student平时测验, question);
+                        Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)ResponseCommandType.TimelyQuestion, question);
                         ClassroomFacade.Instance.Lession.SaveTimelyQuestionHaveSuccess(rstudentid, TimelyQuestionState.Instance.TimelyQuestionID);
                         string realname = ClassroomFacade.Instance.ClassRoom.GetRealname(rstudentid);
                         string showPreemptiveStr = string.Format(ResourceCulture.Instance.GetString("controller_timelyquestion_message_004"), realname);
@@ -174,7 +172,7 @@ namespace TraceBoard.Controllers
                     // 开始抢答后 对学生进行发送信息
                     ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
                     {
-                        Response.PushDataTo(s.ConnectionId, (int)CmdTypeValues.Student平时测验, question);
+                        Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TimelyQuestion, question);
                     });
 
                     //启动抢答器
@@ -226,7 +224,7 @@ namespace TraceBoard.Controllers
                     string showPreemptiveStrpls = string.Format(ResourceCulture.Instance.GetString("controller_timelyquestion_message_004"),pstudentname);
                     ClassroomFacade.Instance.Preview.GetPage(PreviewType.Prompt, -1, true).Open(showPreemptiveStrpls);
 
-                    Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)CmdTypeValues.Student平时测验, question);
+                    Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)ResponseCommandType.TimelyQuestion, question);
                     break;
             }
             return new ObjectJsonResult(new
@@ -266,11 +264,11 @@ namespace TraceBoard.Controllers
                 TimelyQuestion received = new TimelyQuestion();
                 received.pstudentid = rstudentid;
                 received.ptype = (int)QuestionAnswerType.PreemptiveAnswer;
-                Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)CmdTypeValues.Teacher系统抢答成功, received);
+                Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.PreemptiveAnswerAndHandUpState, received);
 
                 //抢答成功之后，应该把抢答成功的学生ID发送到学生端 让学生端确认 抢答成功
                 received.psuccess = 1;
-                Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)CmdTypeValues.Student平时测验, received);
+                Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)ResponseCommandType.TimelyQuestion, received);
 
                 //抢答成功自动停止抢答器
                 VoteController.Instance.PreemptiveAnswerStop();
@@ -296,7 +294,7 @@ namespace TraceBoard.Controllers
             TimelyQuestion received = new TimelyQuestion();
             received.pstudentid = rstudentid;
             received.ptype = (int)QuestionAnswerType.HandUp;
-            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)CmdTypeValues.Teacher系统抢答成功, received);
+            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.PreemptiveAnswerAndHandUpState, received);
             return new BooleanJsonResult(true);
         }
         #endregion

@@ -8,6 +8,12 @@ namespace TraceBoard.Controllers
         public static TimelyQuestionState Instance { get { return _model; } } 
 
         private TimelyQuestionState.ScoreCard scoreCard;
+
+        public TimelyQuestionState()
+        {
+            // A score card from the start: its getters are read before the first question too.
+            ClearState();
+        }
         public string SceneId { get { return scoreCard.SceneId; } }
 
         private object sync = new object();

@@ -7,8 +7,8 @@ using TraceBoard.Core.JController;
 using TraceBoard.Models;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Objects;
+using TraceBoard.Models.Enums;
 using TraceBoard.Models.Exceptions;
-using TraceBoard.Core.JNet;
 using TraceBoard.Internationality;
 using TraceBoard.Models.License;
 using TraceBoard.Models.Activities;
@@ -48,7 +48,7 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Close(true);
             if (ClassConfig.Instance.ClassInProcessing)
             {
-                JApplication.Current.JServer.SendToAll((int)ClassStatus.ScancodeBeginClass, new { rresult =0});
+                JApplication.Current.JServer.SendToAll((int)ResponseCommandType.ScanCodeBeginclassSuccess, new { rresult =0});
             }
             else
             {
@@ -93,11 +93,11 @@ namespace TraceBoard.Controllers
                 {
                     var user = ClassroomFacade.Instance.UserManagement.GetUser(ruserid);
 
-                    if (ClassroomFacade.Instance.ClassRoom.Teacher != null && user.UserType == UserType.Student)
+                    if (ClassroomFacade.Instance.ClassRoom.Teacher != null && user.UserType == (int)UserType.Student)
                     {
                         int rgroupid = ClassroomFacade.Instance.UserManagement.GetGroupID(ruserid);
                         //向老师端推送消息
-                        Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ClassStatus.RequestStudent_Login, new { rstudentid = user.UserId, rstudentname = user.UserName, rstatus = 1, rip = user.IpAddress, rgroupid = rgroupid });
+                        Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentState, new { rstudentid = user.UserId, rstudentname = user.UserName, rstatus = 1, rip = user.IpAddress, rgroupid = rgroupid });
                     }
        
                     //更新连接ID
@@ -203,7 +203,7 @@ namespace TraceBoard.Controllers
             {
                 if (ClassroomFacade.Instance.ClassRoom.Teacher != null)
                 {
-                    Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ClassStatus.RequestStudent_Login, new { rstudentid =info.pstudentid, rstudentname = info.pstudentname, rstatus =1, rip = Request.IpAddress.ToString(), rgroupid = info.pgroupid });
+                    Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentState, new { rstudentid =info.pstudentid, rstudentname = info.pstudentname, rstatus =1, rip = Request.IpAddress.ToString(), rgroupid = info.pgroupid });
                 }
                 var user = ClassroomFacade.Instance.UserManagement.GetUser(info.pstudentid);
                 Response.UpdateConnection(user.OrignalConnectionId, user.ConnectionId);
@@ -276,7 +276,7 @@ namespace TraceBoard.Controllers
             {
                 if (ClassroomFacade.Instance.ClassRoom.Teacher != null)
                 {
-                    Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ClassStatus.RequestStudent_Login, new { rstudentid = info.pstudentid, rstudentname = info.pstudentname, rstatus =1, rip = Request.IpAddress.ToString(),rgroupid=info.pgroupid});
+                    Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentState, new { rstudentid = info.pstudentid, rstudentname = info.pstudentname, rstatus =1, rip = Request.IpAddress.ToString(),rgroupid=info.pgroupid});
                 }
                 var user = ClassroomFacade.Instance.UserManagement.GetUser(info.pstudentid);
                 Response.UpdateConnection(user.OrignalConnectionId, user.ConnectionId);
@@ -301,7 +301,7 @@ namespace TraceBoard.Controllers
             {
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_001"), "rstudentid "));
             }
-            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)ClassStatus.KickStudent);
+            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.GetStudent(rstudentid).ConnectionId, (int)ResponseCommandType.KickStudent);
             ClassroomFacade.Instance.UserManagement.KickStudent(rstudentid);
             return new BooleanJsonResult(true);
         }
@@ -349,13 +349,13 @@ namespace TraceBoard.Controllers
                     var u = ClassroomFacade.Instance.UserManagement.GetUser(s.rstudentid);
                     if (u != null)
                     {
-                        Response.PushDataTo(u.ConnectionId, (int)ClassStatus.OpenWebUrl, new { rweburl = rweburl });
+                        Response.PushDataTo(u.ConnectionId, (int)ResponseCommandType.StudentOpenWebUrl, new { rweburl = rweburl });
                     }
                 }
             }
             else
             {
-                ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => { Response.PushDataTo(s.ConnectionId, (int)ClassStatus.OpenWebUrl, new { rweburl = rweburl }); });
+                ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => { Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.StudentOpenWebUrl, new { rweburl = rweburl }); });
             }
         
             return new BooleanJsonResult(true);
@@ -378,7 +378,7 @@ namespace TraceBoard.Controllers
                 var u = ClassroomFacade.Instance.UserManagement.GetUser(s.rstudentid);
                 if (u != null)
                 {
-                    Response.PushDataTo(u.ConnectionId, (int)ClassStatus.InternetAccess, new {renable=s.renable });
+                    Response.PushDataTo(u.ConnectionId, (int)ResponseCommandType.StudentNetworkPermission, new {renable=s.renable });
                 }
             }
             return new BooleanJsonResult(true);
@@ -401,7 +401,7 @@ namespace TraceBoard.Controllers
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_003"), "rweburl "));
             }
 
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => { Response.PushDataTo(s.ConnectionId, (int)ClassStatus.RetrieveWebUrl, new { rweburl = rweburl }); });
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => { Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.RetrieveWebUrl, new { rweburl = rweburl }); });
 
                 //清空保存的活动内容
             TraceBoard.Models.ConstData.Utility.LessionState.Instance.ClearCurrentTask();

@@ -22,10 +22,10 @@ namespace TraceBoard.Models.ModuleExtentions
                 {"HomeworkController" , ModuleType.Homework},
                 {"GuidanceController" , ModuleType.Guidance},
                 {"ProbeController" , ModuleType.SelfProbe},
-                {"GroupProbeController" , ModuleType.GroupProbe},
-                {"ExerciseController" , ModuleType.Exercise},
-                {"ActivityController" , ModuleType.Activity},
-                {"ExaminationController" , ModuleType.Examination}
+                {"GroupController" , ModuleType.GroupProbe},
+                {"ExcerciseController" , ModuleType.Exercise},
+                {"ClassAcitivityController" , ModuleType.Activity},
+                {"ExamintionController" , ModuleType.Examination}
             };
         
         public void Init(JApplication application)
