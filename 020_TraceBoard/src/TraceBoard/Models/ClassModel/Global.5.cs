@@ -79,11 +79,11 @@ namespace TraceBoard.Models.ClassModel
                             {
                                 guid = newExamData.pauuid;
                             }
-                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.guid == guid).ToList();
+                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.examid == guid).ToList();
                             if (list.Count > 0)
                             {
                                 var li = list.First().students;
-                                if (li.Where(x => x.Answer.Count > 0).Count() > 0)
+                                if (li.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
                                 {
                                     final += 1;
                                 }
@@ -111,11 +111,11 @@ namespace TraceBoard.Models.ClassModel
                             {
                                 guid = newExamData.pauuid;
                             }
-                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.guid == guid).ToList();
+                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.examid == guid).ToList();
                             if (list.Count > 0)
                             {
                                 var li = list.First().students;
-                                if (li.Where(x => x.Answer.Count > 0).Count() > 0)
+                                if (li.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
                                 {
                                     final += 1;
                                 }
@@ -126,7 +126,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 练习
-                var packages = d.Packages.Where(p => p.IsBuiltIn == true && (p.Status == "Sent" || p.Status == "Completed"));
+                var packages = d.Packages.Where(p => p.IsBuiltIn == true && (p.Status == "Sent" || p.Status == "Completed")).ToList();
                 var exercise = packages.Where(p => p.PackageType == "activity");
                 #region 未提交作业
                 foreach (var user in AllStudents)
@@ -209,7 +209,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 拍照
-                var tqr = d.TimelyQuestionRecord.Select(tq => tq);
+                var tqr = d.TimelyQuestionRecord.Select(tq => tq).ToList();
                 var photo = tqr.Where(t => t.SubType == 6);
                 foreach (var user in AllStudents)
                 {

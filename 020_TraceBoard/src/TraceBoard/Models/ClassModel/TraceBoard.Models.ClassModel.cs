@@ -304,7 +304,7 @@ namespace TraceBoard.Models.ClassModel
 
                 foreach (var stu in users)
                 {
-                    students.Add(new { psid = stu.UserId, pname = stu.UserName, psex = stu.Gender, fileurl = stu.PhotoCloudPath == null ? "" : stu.PhotoCloudPath });
+                    students.Add(new { studentid = stu.UserId, studentname = stu.UserName, gender = stu.Gender, photourl = stu.PhotoCloudPath == null ? "" : stu.PhotoCloudPath });
                 }
 
                 content = new { paper = paper, students = students };
@@ -352,7 +352,7 @@ namespace TraceBoard.Models.ClassModel
                     var info = item.UserInfo;
                     if (context.Users.Find(info.psid) != null)
                     {
-                        return;
+                        continue;
                     }
 
                     Logger.Logger.Instance.Debug("ClassStudent: {0}-{1}, HasPhoto={2}, PhotoLocalFrom={3}, PhotoCloudFrom={4}", info.psid, info.pname, item.HasPhoto, item.PhotoLocalPath ?? "<null>", item.PhotoCloudPath ?? "<null>");
