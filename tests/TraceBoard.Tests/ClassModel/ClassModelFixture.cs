@@ -24,6 +24,8 @@ namespace TraceBoard.Tests.ClassModel
             string root = Path.Combine(Path.GetTempPath(), "classmodel-" + Guid.NewGuid().ToString("N"));
             ClassConfig.Instance.ClassDir = Path.Combine(root, "TraceClass");
             WorkingDir = Path.Combine(root, "work");
+            // The tray form's part: beginning a lesson opens its courseware page on the UI host.
+            ClassroomFacade.Instance.SetMainUI(TraceBoard.Tests.Preview.PreviewHost.Shared);
 
             new XElement("config",
                 new XElement("base",
