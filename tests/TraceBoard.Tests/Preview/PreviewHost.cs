@@ -71,6 +71,8 @@ namespace TraceBoard.Tests.Preview
         /// </summary>
         public T OnUi<T>(Func<T> function)
         {
+            if (!InvokeRequired)
+                return function();
             var result = BeginInvoke(function);
             if (!result.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)))
                 throw new TimeoutException("the UI thread stays busy");
