@@ -2,8 +2,9 @@
  * Stands in for the PowerPoint and Office type-library types that none of the embedded interop
  * copies (011, 023, 032) carried but the code names: the coclass interfaces Application,
  * Presentation and Slide, the collections and print options they hand out, the enumerations and
- * the slide-show-end event. Application's CoClass attribute makes `new Application()` create the
- * plain stand-in PowerPointApplication (Mono cannot create the COM server).
+ * the slide-show-end, slide-selection and close-final events. Application's CoClass attribute makes
+ * `new Application()` create the plain stand-in PowerPointApplication (Mono cannot create the COM
+ * server).
  */
 using System.Collections;
 using System.Runtime.InteropServices;
@@ -27,6 +28,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         event EApplication_SlideShowOnPreviousEventHandler SlideShowOnPrevious;
 
         event EApplication_SlideShowEndEventHandler SlideShowEnd;
+
+        event EApplication_SlideSelectionChangedEventHandler SlideSelectionChanged;
+
+        event EApplication_PresentationCloseFinalEventHandler PresentationCloseFinal;
     }
 
     public interface Presentation : _Presentation
@@ -79,6 +84,10 @@ namespace Microsoft.Office.Interop.PowerPoint
     }
 
     public delegate void EApplication_SlideShowEndEventHandler([In] [MarshalAs(UnmanagedType.Interface)] Presentation Pres);
+
+    public delegate void EApplication_SlideSelectionChangedEventHandler([In] [MarshalAs(UnmanagedType.Interface)] SlideRange SldRange);
+
+    public delegate void EApplication_PresentationCloseFinalEventHandler([In] [MarshalAs(UnmanagedType.Interface)] Presentation Pres);
 }
 
 namespace Microsoft.Office.Core

@@ -1,9 +1,12 @@
 /*
  * Stand-in for the PowerPoint application (COM server 91493441-5A91-11CF-8700-00AA0060263B), which
- * neither exists here nor can be created under Mono. `new Application()` gives this object. It has
- * no window (HWND 0) and lives in the calling process; it keeps the presentations opened through
- * Presentations.Open and the slide shows they run, and raises PresentationBeforeClose,
- * SlideShowNextBuild, SlideShowOnPrevious and SlideShowEnd on the caller's thread.
+ * neither exists here nor can be created under Mono. `new Application()` gives this object. Like the
+ * single-instance COM server, every such object is a reference to the one PowerPoint of the process:
+ * they share its presentations, slide shows and event handlers. It has no window (HWND 0); it keeps
+ * the presentations opened through Presentations.Open and the slide shows they run, and raises
+ * PresentationBeforeClose, PresentationCloseFinal, SlideShowNextBuild, SlideShowOnPrevious,
+ * SlideShowEnd and SlideSelectionChanged (it has no editing window: the slide selected is the slide
+ * a show moves to) on the caller's thread.
  */
 using System;
 using System.Collections;
@@ -15,20 +18,64 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     public class PowerPointApplication : Application
     {
-        private readonly PresentationCollection presentations;
-        private readonly SlideShowWindowCollection slideShowWindows = new SlideShowWindowCollection();
+        private static readonly object sync = new object();
+        private static PresentationCollection presentations;
+        private static readonly SlideShowWindowCollection slideShowWindows = new SlideShowWindowCollection();
+        private static EApplication_PresentationBeforeCloseEventHandler presentationBeforeClose;
+        private static EApplication_PresentationCloseFinalEventHandler presentationCloseFinal;
+        private static EApplication_SlideShowNextBuildEventHandler slideShowNextBuild;
+        private static EApplication_SlideShowOnPreviousEventHandler slideShowOnPrevious;
+        private static EApplication_SlideShowEndEventHandler slideShowEnd;
+        private static EApplication_SlideSelectionChangedEventHandler slideSelectionChanged;
 
         public PowerPointApplication()
         {
-            presentations = new PresentationCollection(this);
+            lock (sync)
+            {
+                if (presentations == null)
+                {
+                    presentations = new PresentationCollection(this);
+                }
+            }
             Caption = "PowerPoint";
             Visible = MsoTriState.msoFalse;
         }
 
-        public event EApplication_PresentationBeforeCloseEventHandler PresentationBeforeClose;
-        public event EApplication_SlideShowNextBuildEventHandler SlideShowNextBuild;
-        public event EApplication_SlideShowOnPreviousEventHandler SlideShowOnPrevious;
-        public event EApplication_SlideShowEndEventHandler SlideShowEnd;
+        public event EApplication_PresentationBeforeCloseEventHandler PresentationBeforeClose
+        {
+            add { lock (sync) presentationBeforeClose += value; }
+            remove { lock (sync) presentationBeforeClose -= value; }
+        }
+
+        public event EApplication_PresentationCloseFinalEventHandler PresentationCloseFinal
+        {
+            add { lock (sync) presentationCloseFinal += value; }
+            remove { lock (sync) presentationCloseFinal -= value; }
+        }
+
+        public event EApplication_SlideShowNextBuildEventHandler SlideShowNextBuild
+        {
+            add { lock (sync) slideShowNextBuild += value; }
+            remove { lock (sync) slideShowNextBuild -= value; }
+        }
+
+        public event EApplication_SlideShowOnPreviousEventHandler SlideShowOnPrevious
+        {
+            add { lock (sync) slideShowOnPrevious += value; }
+            remove { lock (sync) slideShowOnPrevious -= value; }
+        }
+
+        public event EApplication_SlideShowEndEventHandler SlideShowEnd
+        {
+            add { lock (sync) slideShowEnd += value; }
+            remove { lock (sync) slideShowEnd -= value; }
+        }
+
+        public event EApplication_SlideSelectionChangedEventHandler SlideSelectionChanged
+        {
+            add { lock (sync) slideSelectionChanged += value; }
+            remove { lock (sync) slideSelectionChanged -= value; }
+        }
 
         public Presentations Presentations
         {
@@ -42,11 +89,14 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             get
             {
-                if (presentations.Items.Count == 0)
+                lock (sync)
                 {
-                    throw new InvalidOperationException("No presentation is open.");
+                    if (presentations.Items.Count == 0)
+                    {
+                        throw new InvalidOperationException("No presentation is open.");
+                    }
+                    return presentations.Items[presentations.Items.Count - 1];
                 }
-                return presentations.Items[presentations.Items.Count - 1];
             }
         }
 
@@ -92,44 +142,72 @@ namespace Microsoft.Office.Interop.PowerPoint
         internal bool Remove(PowerPointPresentation presentation)
         {
             bool cancel = false;
-            if (PresentationBeforeClose != null)
+            EApplication_PresentationBeforeCloseEventHandler beforeClose = presentationBeforeClose;
+            if (beforeClose != null)
             {
-                PresentationBeforeClose(presentation, ref cancel);
+                beforeClose(presentation, ref cancel);
             }
-            if (!cancel)
+            if (cancel)
+            {
+                return false;
+            }
+            lock (sync)
             {
                 presentations.Items.Remove(presentation);
             }
-            return !cancel;
+            EApplication_PresentationCloseFinalEventHandler closeFinal = presentationCloseFinal;
+            if (closeFinal != null)
+            {
+                closeFinal(presentation);
+            }
+            return true;
         }
 
         internal void ShowStarted(SlideShowWindow window)
         {
-            slideShowWindows.Items.Add(window);
+            lock (sync)
+            {
+                slideShowWindows.Items.Add(window);
+            }
         }
 
         internal void ShowEnded(SlideShowWindow window)
         {
-            slideShowWindows.Items.Remove(window);
-            if (SlideShowEnd != null)
+            lock (sync)
             {
-                SlideShowEnd(window.Presentation as Presentation);
+                slideShowWindows.Items.Remove(window);
+            }
+            EApplication_SlideShowEndEventHandler showEnd = slideShowEnd;
+            if (showEnd != null)
+            {
+                showEnd(window.Presentation as Presentation);
             }
         }
 
         internal void OnNextBuild(SlideShowWindow window)
         {
-            if (SlideShowNextBuild != null)
+            EApplication_SlideShowNextBuildEventHandler nextBuild = slideShowNextBuild;
+            if (nextBuild != null)
             {
-                SlideShowNextBuild(window);
+                nextBuild(window);
             }
         }
 
         internal void OnPrevious(SlideShowWindow window)
         {
-            if (SlideShowOnPrevious != null)
+            EApplication_SlideShowOnPreviousEventHandler onPrevious = slideShowOnPrevious;
+            if (onPrevious != null)
             {
-                SlideShowOnPrevious(window);
+                onPrevious(window);
+            }
+        }
+
+        internal void OnSlideSelectionChanged(SlideRange slides)
+        {
+            EApplication_SlideSelectionChangedEventHandler selectionChanged = slideSelectionChanged;
+            if (selectionChanged != null)
+            {
+                selectionChanged(slides);
             }
         }
 
@@ -155,7 +233,10 @@ namespace Microsoft.Office.Interop.PowerPoint
             public Presentation Open(string FileName, MsoTriState ReadOnly = MsoTriState.msoFalse, MsoTriState Untitled = MsoTriState.msoFalse, MsoTriState WithWindow = MsoTriState.msoTrue)
             {
                 PowerPointPresentation presentation = new PowerPointPresentation(application, Path.GetFullPath(FileName), IsTrue(ReadOnly), IsTrue(Untitled));
-                Items.Add(presentation);
+                lock (sync)
+                {
+                    Items.Add(presentation);
+                }
                 return presentation;
             }
 

@@ -3,8 +3,9 @@
  * Open XML document (DocumentFormat.OpenXml), so tag and visibility changes made through its shapes
  * go into that document and Save/SaveAs write it back out. Slides follow the order of the
  * presentation's slide list. SlideShowSettings.Run starts a slide show without a window: its view
- * steps through the slides and the application raises the show events. There is no printer:
- * PrintOut fails as PowerPoint does when the printer is missing.
+ * steps through the slides and the application raises the show events (the slide it moves to is
+ * the selected slide). There is no printer: PrintOut fails as PowerPoint does when the printer is
+ * missing.
  */
 using System;
 using System.Collections;
@@ -302,6 +303,7 @@ namespace Microsoft.Office.Interop.PowerPoint
                         throw new ArgumentOutOfRangeException("Index");
                     }
                     slideIndex = Index;
+                    Presentation.application.OnSlideSelectionChanged(new SlideSelection(Presentation, Slide));
                 }
 
                 /// <summary>
@@ -324,6 +326,7 @@ namespace Microsoft.Office.Interop.PowerPoint
                         return;
                     }
                     Presentation.application.OnNextBuild(window);
+                    Presentation.application.OnSlideSelectionChanged(new SlideSelection(Presentation, Slide));
                 }
 
                 public void Previous()
@@ -332,6 +335,7 @@ namespace Microsoft.Office.Interop.PowerPoint
                     {
                         slideIndex--;
                         Presentation.application.OnPrevious(window);
+                        Presentation.application.OnSlideSelectionChanged(new SlideSelection(Presentation, Slide));
                     }
                 }
 
@@ -347,6 +351,41 @@ namespace Microsoft.Office.Interop.PowerPoint
                 public Player Player(object ShapeId)
                 {
                     throw new NotSupportedException("The PowerPoint stand-in plays no media.");
+                }
+            }
+
+            /// <summary>
+            /// The slide a show moves to, as the selection SlideSelectionChanged hands on.
+            /// </summary>
+            private class SlideSelection : SlideRange
+            {
+                private readonly Presentation presentation;
+                private readonly Slide slide;
+
+                internal SlideSelection(Presentation presentation, Slide slide)
+                {
+                    this.presentation = presentation;
+                    this.slide = slide;
+                }
+
+                public object Parent
+                {
+                    get { return presentation; }
+                }
+
+                public int SlideID
+                {
+                    get { return slide.SlideID; }
+                }
+
+                public int SlideIndex
+                {
+                    get { return slide.SlideIndex; }
+                }
+
+                public IEnumerator GetEnumerator()
+                {
+                    return new[] { slide }.GetEnumerator();
                 }
             }
         }

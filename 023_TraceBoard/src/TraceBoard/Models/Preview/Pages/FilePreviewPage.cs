@@ -135,7 +135,7 @@ namespace TraceBoard.Models.Preview.Pages
                     }
                     else
                     {
-                        this._process = Process.Start(path);
+                        this._process = Process.Start(ExtensionRegManage.GetExtensionInfo(fileType).OpenProgram, "\"" + path + "\"");
                     }
                     this._process.EnableRaisingEvents = true;
                     this._process.Exited += new EventHandler(_process_Exited);

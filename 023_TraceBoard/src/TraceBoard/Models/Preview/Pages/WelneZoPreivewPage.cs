@@ -3,10 +3,11 @@
  * set from the file extension, routes every later call down one of the two paths. A .tbk file is
  * started as its own process. Its main window handle becomes PageHandle and is saved in the lesson
  * status as an int, so the constructor of a later instance can pick up the same window. A deck
- * first closes the lesson window it is handed, then creates a PowerPoint application with retries
- * and leaves paging and closing to the PowerPoint preview pages. When a lesson handle is passed
- * in, thumbnail and preview JPEGs are written beside the file and zipped, and slide changes are
- * sent to the teacher and every student as zero-based page numbers.
+ * first closes the lesson window it is handed, then creates a PowerPoint application with retries,
+ * opens the deck in the PowerPoint preview page and leaves paging and closing to the PowerPoint
+ * preview pages; the deck's slide changes are sent to the teacher and every student as zero-based
+ * page numbers. When a lesson handle is passed in with a .tbk file, thumbnail and preview JPEGs are
+ * written beside the file and zipped.
  */
 using System;
 using System.Collections.Generic;
@@ -31,6 +32,7 @@ using TraceBoard.Core;
 using System.Threading;
 using Ionic.Zip;
 using System.IO;
+using WelneZo.ExtensionAssociations;
 
 namespace TraceBoard.Models.Preview.Pages
 {
@@ -205,7 +207,8 @@ namespace TraceBoard.Models.Preview.Pages
                 // seconds to produce a main window.
                 if (!Win32API.IsWindowVisible(PageHandle))
                 {
-                    _appTbk = Process.Start(filepath);
+                    // The program registered for .tbk files opens it, as the shell would.
+                    _appTbk = Process.Start(ExtensionRegManage.GetExtensionInfo(".tbk").OpenProgram, "\"" + filepath + "\"");
                     WaitForWindow();
                     this.PageHandle = _appTbk.MainWindowHandle;
 
@@ -251,6 +254,10 @@ namespace TraceBoard.Models.Preview.Pages
                     try
                     {
                         _appPpt = new PowerPoint.Application();
+                        _appPpt.SlideSelectionChanged -= powerPointEditorPanel_SlideSelectionChanged;
+                        _appPpt.SlideSelectionChanged += powerPointEditorPanel_SlideSelectionChanged;
+                        _appPpt.PresentationCloseFinal -= _appPpt_PresentationCloseFinal;
+                        _appPpt.PresentationCloseFinal += _appPpt_PresentationCloseFinal;
                         bSuccess = true;
                         Logger.Instance.Debug("Create PPT application = OK");
                     }
@@ -271,10 +278,13 @@ namespace TraceBoard.Models.Preview.Pages
                 try
                 {
                     // The class is marked as a PPT class before the PowerPoint 2013 page is
-                    // fetched with -1. Any failure here is logged and not rethrown, so OpenAs
+                    // opened with the deck on screen -1; the deck it shows becomes this page's
+                    // presentation. Any failure here is logged and not rethrown, so OpenAs
                     // returns normally.
                     ClassConfig.Instance.IsPptClass = true;
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, -1);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, -1).Open(filepath, _bookHandle);
+                    WaitForActivePresentation(Path.GetFullPath(filepath));
+                    _appPptDoc = _appPpt.ActivePresentation;
                 }
                 catch (Exception ex)
                 {
