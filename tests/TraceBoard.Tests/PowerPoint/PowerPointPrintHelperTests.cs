@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Microsoft.Win32;
 using PowerPointControlLib;
 using Xunit;
 
@@ -16,47 +15,11 @@ namespace TraceBoard.Tests.PowerPoint
     /// </summary>
     public class PowerPointPrintHelperTests : IDisposable
     {
-        private const string PrinterKey = "SOFTWARE\\\\FenmeNo";
-        private readonly string output = Path.Combine(Path.GetTempPath(), "TRACEPrint-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-
-        private readonly object savedPath;
-        private readonly object savedPageCount;
-        // The printer setting is one for the machine: SVGLib's .tbk tests set it too.
-        private readonly MachineWideLock machineWideLock = new MachineWideLock("TRACEPrint");
-
-        public PowerPointPrintHelperTests()
-        {
-            Directory.CreateDirectory(output);
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PrinterKey))
-            {
-                savedPath = key.GetValue("TRACEPrintPath");
-                savedPageCount = key.GetValue("TRACEPrintPageCount");
-                key.SetValue("TRACEPrintPath", output);
-                key.SetValue("TRACEPrintPageCount", 1);
-            }
-        }
+        private readonly PrinterFolder printer = new PrinterFolder();
 
         public void Dispose()
         {
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PrinterKey))
-            {
-                Restore(key, "TRACEPrintPath", savedPath);
-                Restore(key, "TRACEPrintPageCount", savedPageCount);
-            }
-            Directory.Delete(output, true);
-            machineWideLock.Dispose();
-        }
-
-        private static void Restore(RegistryKey key, string name, object value)
-        {
-            if (value == null)
-            {
-                key.DeleteValue(name, false);
-            }
-            else
-            {
-                key.SetValue(name, value);
-            }
+            printer.Dispose();
         }
 
         private static string Deck(TestDeck deck, int slides)
@@ -89,7 +52,7 @@ namespace TraceBoard.Tests.PowerPoint
                 Assert.True(helper.PrintOut(file));
 
                 Assert.True(SpinWait.SpinUntil(() => helper.PrintOutFiles.Length == 3 && progress.Count == 3, 5000));
-                Assert.Equal(new[] { 0, 1, 2 }.Select(i => output + "TRACEPrint_Page_" + i + ".bmp"), helper.PrintOutFiles.OrderBy(f => f));
+                Assert.Equal(new[] { 0, 1, 2 }.Select(i => printer.Folder + "TRACEPrint_Page_" + i + ".bmp"), helper.PrintOutFiles.OrderBy(f => f));
                 Assert.All(helper.PrintOutFiles, f => Assert.Equal(new Size(1024, 768), SizeOf(f)));
                 Assert.Equal(3, progress.Select(p => p.Split(' ')[0]).Distinct().Count());
                 Assert.All(progress, p => Assert.Matches("^[123]/3 TRACEPrint_Page_[012].bmp$", p));

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using Microsoft.Win32;
 using SVGLib;
 using SVGLib.Utils;
 using TraceBoard.Tests.PowerPoint;
@@ -18,50 +17,6 @@ namespace TraceBoard.Tests.SvgLib
     [Collection("SvgLib")]
     public class SvgDocumentTests
     {
-        /// <summary>
-        /// PowerPoint pages are printed to the TRACEPrint printer's folder, which the registry
-        /// names: a folder of the test's own while it runs, the setting put back afterwards.
-        /// </summary>
-        private sealed class PrinterFolder : IDisposable
-        {
-            private const string PrinterKey = "SOFTWARE\\\\FenmeNo";
-            private readonly MachineWideLock machineWideLock = new MachineWideLock("TRACEPrint");
-            private readonly string folder = Path.Combine(Path.GetTempPath(), "TRACEPrint-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            private readonly object savedPath;
-            private readonly object savedPageCount;
-
-            public PrinterFolder()
-            {
-                Directory.CreateDirectory(folder);
-                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PrinterKey))
-                {
-                    savedPath = key.GetValue("TRACEPrintPath");
-                    savedPageCount = key.GetValue("TRACEPrintPageCount");
-                    key.SetValue("TRACEPrintPath", folder);
-                    key.SetValue("TRACEPrintPageCount", 1);
-                }
-            }
-
-            public void Dispose()
-            {
-                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PrinterKey))
-                {
-                    Restore(key, "TRACEPrintPath", savedPath);
-                    Restore(key, "TRACEPrintPageCount", savedPageCount);
-                }
-                Directory.Delete(folder, true);
-                machineWideLock.Dispose();
-            }
-
-            private static void Restore(RegistryKey key, string name, object value)
-            {
-                if (value == null)
-                    key.DeleteValue(name, false);
-                else
-                    key.SetValue(name, value);
-            }
-        }
-
         /// <summary>
         /// A page that carries a PowerPoint file: its bytes as base64 text under the root.
         /// </summary>
