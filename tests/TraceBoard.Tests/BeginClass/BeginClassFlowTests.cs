@@ -10,7 +10,6 @@ using Ionic.Zip;
 using Newtonsoft.Json.Linq;
 using Stubs.Cloud;
 using TraceBoard.Models.Objects.Cloud;
-using TraceBoard.Tests.Cloud;
 using WelneZo;
 using WelneZo.BeginClassLib;
 using Xunit;
@@ -130,7 +129,7 @@ namespace TraceBoard.Tests.BeginClass
             string dataDir = Path.Combine(Path.GetTempPath(), "cloud-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dataDir, "files"));
             File.WriteAllText(Path.Combine(dataDir, "files", "group.xml"), "<group name=\"g\" />");
-            var cloud = new CloudServer(dataDir, CloudFixture.FreePort(), CloudFixture.FreePort());
+            var cloud = new CloudServer(dataDir, TcpPort.Free(), TcpPort.Free());
             cloud.Start();
             try
             {

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Stubs.Cloud;
 using TraceBoard.Models.Objects.Cloud;
-using TraceBoard.Tests.Cloud;
 using WelneZo;
 using WelneZo.BeginClassLib;
 using Xunit;
@@ -32,7 +31,7 @@ namespace TraceBoard.Tests.BeginClass
             File.WriteAllText(Path.Combine(dataDir, "files", "new.xml"), "<group name=\"new\" />");
             byte[] photo = Enumerable.Range(0, 1000).Select(i => (byte)i).ToArray();
             File.WriteAllBytes(Path.Combine(dataDir, "files", "photos", "stu-2_m.png"), photo);
-            var cloud = new CloudServer(dataDir, CloudFixture.FreePort(), CloudFixture.FreePort());
+            var cloud = new CloudServer(dataDir, TcpPort.Free(), TcpPort.Free());
             cloud.Start();
             try
             {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
-using TraceBoard.Tests.Cloud;
 using WelneZo.BeginClassLib;
 using Xunit;
 
@@ -21,7 +20,7 @@ namespace TraceBoard.Tests.BeginClass
         {
             byte[] package = Enumerable.Range(0, 300000).Select(i => (byte)(i * 7)).ToArray();
             var ranges = new List<string>();
-            int port = CloudFixture.FreePort();
+            int port = TcpPort.Free();
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Ionic.Zip;
 using Newtonsoft.Json.Linq;
@@ -46,7 +44,7 @@ namespace TraceBoard.Tests.Cloud
                 ["resources"] = JObject.Parse("{ 'res-1': 'res.zip' }"),
             }.ToString());
 
-            Server = new CloudServer(DataDir, FreePort(), FreePort());
+            Server = new CloudServer(DataDir, TcpPort.Free(), TcpPort.Free());
             Server.Start();
             AppSettings.Set("cloundUrl", "http://127.0.0.1:" + Server.HttpPort);
             CloudProxyUtility.Instance = new CloudProxyUtility();
@@ -72,15 +70,6 @@ namespace TraceBoard.Tests.Cloud
         {
             lock (Server.Data)
                 return Server.Data.SelectToken(path);
-        }
-
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         public void Dispose()

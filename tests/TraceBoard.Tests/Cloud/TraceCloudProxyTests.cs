@@ -138,7 +138,7 @@ namespace TraceBoard.Tests.Cloud
         [Fact]
         public void UnreachableCloud_IsShownRed_AndTheLessonWaitsUntilItIsBack()
         {
-            ChangeCloudSetting("http://127.0.0.1:" + CloudFixture.FreePort());
+            ChangeCloudSetting("http://127.0.0.1:" + TcpPort.Free());
             try
             {
                 Assert.True(SpinWait.SpinUntil(() => StatusColor() == Color.Red, 30000));

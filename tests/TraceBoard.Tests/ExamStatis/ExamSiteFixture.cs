@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using MySql.Data.MySqlClient;
 
@@ -24,7 +23,7 @@ namespace TraceBoard.Tests.ExamStatis
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             SiteDir = Path.Combine(Path.GetTempPath(), "examsite-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(root, "001_ExamStatisServer", "bin", "ExamStatisSite"), SiteDir);
-            Port = FreePort();
+            Port = TcpPort.Free();
             string config = Path.Combine(SiteDir, "Web.config");
             File.WriteAllText(config, File.ReadAllText(config)
                 .Replace("database=examstatis;", "database=" + database + ";")
@@ -66,15 +65,6 @@ namespace TraceBoard.Tests.ExamStatis
                 client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
                 return client.UploadString("http://127.0.0.1:" + Port + pathAndQuery, form);
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private static void Copy(string from, string to)

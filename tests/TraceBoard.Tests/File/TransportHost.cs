@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
@@ -28,10 +27,7 @@ namespace TraceBoard.Tests.Transport
             Directory.CreateDirectory(folder);
             System.IO.File.Copy(Path.Combine(bin, "TraceBoard.Transport.exe"), Path.Combine(folder, "TraceBoard.Transport.exe"));
             var config = XDocument.Load(Path.Combine(bin, "TraceBoard.Transport.exe.config"));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = TcpPort.Free();
             foreach (var setting in config.Descendants("add"))
             {
                 if ((string)setting.Attribute("key") == "port")

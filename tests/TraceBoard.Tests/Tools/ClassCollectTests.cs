@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
@@ -56,7 +55,7 @@ namespace TraceBoard.Tests.Tools
         [Fact]
         public void KeepsARecordTheEndpointMissedAndSendsItOnTheNextRun()
         {
-            AppSettings.Set("webinterface", "http://127.0.0.1:" + FreePort() + "/usage");
+            AppSettings.Set("webinterface", "http://127.0.0.1:" + TcpPort.Free() + "/usage");
             RunClassCollect("智动课堂", "2.0.1", "", "first");
             Assert.Contains("channelname=first", File.ReadAllText(CacheFile));
 
@@ -83,15 +82,6 @@ namespace TraceBoard.Tests.Tools
                 .ToDictionary(pair => pair[0], pair => Uri.UnescapeDataString(pair[1]));
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         /// <summary>
         /// The usage-statistics endpoint: records each query and answers "ok".
         /// </summary>
@@ -101,7 +91,7 @@ namespace TraceBoard.Tests.Tools
 
             public UsageEndpoint()
             {
-                Url = "http://127.0.0.1:" + FreePort() + "/usage";
+                Url = "http://127.0.0.1:" + TcpPort.Free() + "/usage";
                 listener.Prefixes.Add(Url + "/");
                 listener.Start();
                 Task.Run(() =>
