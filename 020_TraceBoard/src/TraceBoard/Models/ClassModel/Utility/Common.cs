@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -47,11 +46,7 @@ namespace TraceBoard.Models.ClassModel.Utility
         /// </summary>
         public static string ConvertToMd5(string text)
         {
-            using (MD5 md5 = MD5.Create())
-            {
-                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(text ?? string.Empty));
-                return string.Concat(hash.Select(b => b.ToString("x2")));
-            }
+            return HostInformationHelper.ToMD5(text ?? string.Empty);
         }
 
         /// <summary>
