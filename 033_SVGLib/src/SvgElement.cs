@@ -2456,6 +2456,43 @@ namespace SVGLib
 		}
 		#endregion
 
+		/// <summary>
+		/// A length attribute as a number; empty text is 0.
+		/// </summary>
+		protected static float ParseLength(string value)
+		{
+			return value.Length > 0 ? SvgDoc.ParseFloat(value, localFormatProvider) : 0;
+		}
+
+		/// <summary>
+		/// The selection marks of a shape drawn as a box of the given size about its centre.
+		/// </summary>
+		protected void SetBoxMarks(float width, float height)
+		{
+			m_rectBounding = new RectangleF(-width / 2, -height / 2, width, height);
+			m_rectMidtop = new RectangleF(-m_nRotateCircleRadius, -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - height / 2, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
+			m_rectRightbottom = new RectangleF(width / 2, height / 2, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
+			m_rectLink = new RectangleF(-width / 2, height / 2 - m_nLinkRectangleLen, m_nLinkRectangleLen, m_nLinkRectangleLen);
+		}
+
+		/// <summary>
+		/// Keeps the current place as the start of the next edit and writes a box of the given size
+		/// about the centre back into the x, y, width and height attributes, with the transform.
+		/// </summary>
+		protected void WriteBox(float width, float height)
+		{
+			m_nXCenter0 = m_nXCenter;
+			m_nYCenter0 = m_nYCenter;
+			m_nXRotateCenter0 = m_nXRotateCenter;
+			m_nYRotateCenter0 = m_nYRotateCenter;
+			m_nRotateAngle0 = m_nRotateAngle;
+			SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_X, (m_nXCenter - width / 2).ToString("f2", localFormatProvider));
+			SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_Y, (m_nYCenter - height / 2).ToString("f2", localFormatProvider));
+			SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_Width, width.ToString("f2", localFormatProvider));
+			SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_Height, height.ToString("f2", localFormatProvider));
+			SetTransformData();
+		}
+
 		public static float m_nXDiff = 0.0F;
 		public static NumberFormatInfo localFormatProvider = (NumberFormatInfo)NumberFormatInfo.InvariantInfo.Clone();
 	}

@@ -58,11 +58,6 @@ namespace SVGLib
 			set { SetAttributeValue(SvgAttribute.SvgAttributeType.attrSpecific_RY, value); }
 		}
 
-		protected static float ParseLength(string value)
-		{
-			return value.Length > 0 ? SvgDoc.ParseFloat(value, localFormatProvider) : 0;
-		}
-
 		/// <summary>
 		/// The two radii as the attributes give them.
 		/// </summary>
@@ -108,10 +103,7 @@ namespace SVGLib
 			m_nRotateAngle0 = m_nRotateAngle;
 			if (root.m_bConvert)
 				SetTransformData();
-			m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-			m_rectMidtop = new RectangleF(-m_nRotateCircleRadius, -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			m_rectRightbottom = new RectangleF(nWidth / 2, nHeight / 2, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			m_rectLink = new RectangleF(-nWidth / 2, nHeight / 2 - m_nLinkRectangleLen, m_nLinkRectangleLen, m_nLinkRectangleLen);
+			SetBoxMarks(nWidth, nHeight);
 		}
 
 		public override void DrawShape(Graphics g)

@@ -100,29 +100,12 @@ namespace SVGLib
 			m_nYCenter0 = m_nYCenter;
 			m_nXRotateCenter0 = m_nXRotateCenter;
 			m_nYRotateCenter0 = m_nYRotateCenter;
-			SetMarks();
-		}
-
-		private void SetMarks()
-		{
-			m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-			m_rectMidtop = new RectangleF(-m_nRotateCircleRadius, -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			m_rectRightbottom = new RectangleF(nWidth / 2, nHeight / 2, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			m_rectLink = new RectangleF(-nWidth / 2, nHeight / 2 - m_nLinkRectangleLen, m_nLinkRectangleLen, m_nLinkRectangleLen);
+			SetBoxMarks(nWidth, nHeight);
 		}
 
 		public override bool SvgEnd()
 		{
-			m_nXCenter0 = m_nXCenter;
-			m_nYCenter0 = m_nYCenter;
-			m_nXRotateCenter0 = m_nXRotateCenter;
-			m_nYRotateCenter0 = m_nYRotateCenter;
-			m_nRotateAngle0 = m_nRotateAngle;
-			X = (m_nXCenter - nWidth / 2).ToString("f2", localFormatProvider);
-			Y = (m_nYCenter - nHeight / 2).ToString("f2", localFormatProvider);
-			Width = nWidth.ToString("f2", localFormatProvider);
-			Height = nHeight.ToString("f2", localFormatProvider);
-			SetTransformData();
+			WriteBox(nWidth, nHeight);
 			return base.SvgEnd();
 		}
 

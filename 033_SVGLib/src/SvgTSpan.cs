@@ -130,8 +130,8 @@ namespace SVGLib
 			SvgText text = getParent() as SvgText;
 			if (tspanFont == null || text == null || string.IsNullOrEmpty(Value))
 				return;
-			float x = -text.nWidth / 2 + (X.Length > 0 ? SvgDoc.ParseFloat(X, localFormatProvider) : 0);
-			float y = -text.nHeight / 2 + (Y.Length > 0 ? SvgDoc.ParseFloat(Y, localFormatProvider) : 0) - tspanFont.Height;
+			float x = -text.nWidth / 2 + ParseLength(X);
+			float y = -text.nHeight / 2 + ParseLength(Y) - tspanFont.Height;
 			using (Brush brush = new SolidBrush(Fill != Color.Transparent ? Fill : Color.Black))
 				g.DrawString(Value, tspanFont, brush, x, y);
 		}
