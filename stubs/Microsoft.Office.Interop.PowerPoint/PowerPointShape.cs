@@ -45,12 +45,6 @@ namespace Microsoft.Office.Interop.PowerPoint
             return string.Join(paragraphSeparator, body.Elements<A.Paragraph>().Select(p => string.Concat(p.Descendants<A.Text>().Select(t => t.Text))));
         }
 
-        private void Changed()
-        {
-            slide.Part.Slide.Save();
-            slide.Presentation.Changed();
-        }
-
         public object Parent
         {
             get { return slide; }
@@ -67,7 +61,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             set
             {
                 DrawingProperties(element).Name = value;
-                Changed();
+                slide.Changed();
             }
         }
 
@@ -129,7 +123,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             set
             {
                 DrawingProperties(element).Hidden = PowerPointApplication.IsTrue(value) ? null : new BooleanValue(true);
-                Changed();
+                slide.Changed();
             }
         }
 
@@ -252,7 +246,7 @@ namespace Microsoft.Office.Interop.PowerPoint
                     part.TagList.AppendChild(new P.Tag { Name = name, Val = Value });
                     part.TagList.Save();
                 }
-                shape.Changed();
+                shape.slide.Changed();
             }
 
             private UserDefinedTagsPart NewPart()

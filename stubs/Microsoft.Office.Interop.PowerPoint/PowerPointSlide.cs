@@ -54,6 +54,15 @@ namespace Microsoft.Office.Interop.PowerPoint
             get { return new Transition(this); }
         }
 
+        /// <summary>
+        /// Writes the slide's part back and marks the presentation unsaved.
+        /// </summary>
+        internal void Changed()
+        {
+            Part.Slide.Save();
+            Presentation.Changed();
+        }
+
         public void Select()
         {
             throw new NotSupportedException("The PowerPoint stand-in has no document window to select in.");
@@ -264,7 +273,7 @@ namespace Microsoft.Office.Interop.PowerPoint
                 set
                 {
                     Element(true).AdvanceOnClick = PowerPointApplication.IsTrue(value);
-                    Save();
+                    slide.Changed();
                 }
             }
 
@@ -286,14 +295,8 @@ namespace Microsoft.Office.Interop.PowerPoint
                     {
                         transition.AdvanceAfterTime = null;
                     }
-                    Save();
+                    slide.Changed();
                 }
-            }
-
-            private void Save()
-            {
-                slide.Part.Slide.Save();
-                slide.Presentation.Changed();
             }
         }
     }
