@@ -10,7 +10,6 @@
  */
 #include "CardInput.h"
 
-#include <pthread.h>
 #include <stdio.h>
 #include <string.h>
 
@@ -21,21 +20,10 @@
 
 typedef void (*answer_callback)(int device, int message, int parameter, const char *text);
 
-static pthread_mutex_t device_lock = PTHREAD_MUTEX_INITIALIZER;
 static int library_ready;
 static int device_open;
 static answer_callback callback;
 static struct card_input *receiver;
-
-static void stop_receiver(void)
-{
-    pthread_mutex_lock(&device_lock);
-    struct card_input *input = receiver;
-    receiver = NULL;
-    pthread_mutex_unlock(&device_lock);
-    if (input != NULL)
-        card_input_stop(input);
-}
 
 static void receive_line(const char *line)
 {
@@ -50,7 +38,7 @@ static void receive_line(const char *line)
     {
         if (current != NULL)
             current(DEVICE_HANDLE, MESSAGE_PULLED_OUT, 0, "");
-        stop_receiver();
+        card_input_slot_stop(&receiver);
         device_open = 0;
         return;
     }
@@ -94,7 +82,7 @@ int TB_CloseDevice(int device)
 {
     if (device != DEVICE_HANDLE || !device_open)
         return 0;
-    stop_receiver();
+    card_input_slot_stop(&receiver);
     device_open = 0;
     return 1;
 }
@@ -114,18 +102,13 @@ int TB_Start(int device)
 {
     if (device != DEVICE_HANDLE || !device_open)
         return 0;
-    pthread_mutex_lock(&device_lock);
-    if (receiver == NULL)
-        receiver = card_input_start("ANSWERS_COLLECTION_INPUT", "/tmp/AnswersCollectionSDK.input", receive_line);
-    int started = receiver != NULL;
-    pthread_mutex_unlock(&device_lock);
-    return started;
+    return card_input_slot_start(&receiver, "ANSWERS_COLLECTION_INPUT", "/tmp/AnswersCollectionSDK.input", receive_line);
 }
 
 int TB_Stop(int device)
 {
     if (device != DEVICE_HANDLE)
         return 0;
-    stop_receiver();
+    card_input_slot_stop(&receiver);
     return 1;
 }

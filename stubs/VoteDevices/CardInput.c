@@ -96,6 +96,28 @@ void card_input_stop(struct card_input *input)
     free(input);
 }
 
+static pthread_mutex_t slot_lock = PTHREAD_MUTEX_INITIALIZER;
+
+int card_input_slot_start(struct card_input **slot, const char *environment_name, const char *default_path, card_input_handler handler)
+{
+    pthread_mutex_lock(&slot_lock);
+    if (*slot == NULL)
+        *slot = card_input_start(environment_name, default_path, handler);
+    int started = *slot != NULL;
+    pthread_mutex_unlock(&slot_lock);
+    return started;
+}
+
+void card_input_slot_stop(struct card_input **slot)
+{
+    pthread_mutex_lock(&slot_lock);
+    struct card_input *input = *slot;
+    *slot = NULL;
+    pthread_mutex_unlock(&slot_lock);
+    if (input != NULL)
+        card_input_stop(input);
+}
+
 void card_input_json_string(char *output, size_t size, const char *text)
 {
     size_t used = 0;

@@ -20,6 +20,11 @@ struct card_input *card_input_start(const char *environment_name, const char *de
 /* Ends the receive thread; may be called from inside the handler (the thread then ends itself). */
 void card_input_stop(struct card_input *input);
 
+/* The device's receive thread, kept in *slot: starts it unless one runs there and says whether one
+ * runs; stopping empties the slot and may be called from inside the handler. */
+int card_input_slot_start(struct card_input **slot, const char *environment_name, const char *default_path, card_input_handler handler);
+void card_input_slot_stop(struct card_input **slot);
+
 /* Writes text as a quoted JSON string into output. */
 void card_input_json_string(char *output, size_t size, const char *text);
 

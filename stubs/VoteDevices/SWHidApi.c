@@ -10,7 +10,6 @@
  */
 #include "CardInput.h"
 
-#include <pthread.h>
 #include <stdio.h>
 #include <string.h>
 
@@ -23,7 +22,6 @@
 typedef int BOOL;
 typedef void (*json_callback)(int message, int parameter, const char *json);
 
-static pthread_mutex_t device_lock = PTHREAD_MUTEX_INITIALIZER;
 static int device_open;
 static int device_reading;
 static unsigned char device_type;
@@ -31,19 +29,9 @@ static unsigned char device_parameters[PARAMETER_LENGTH];
 static json_callback callback;
 static struct card_input *receiver;
 
-static void stop_receiver(void)
-{
-    pthread_mutex_lock(&device_lock);
-    struct card_input *input = receiver;
-    receiver = NULL;
-    pthread_mutex_unlock(&device_lock);
-    if (input != NULL)
-        card_input_stop(input);
-}
-
 static void close_device(void)
 {
-    stop_receiver();
+    card_input_slot_stop(&receiver);
     device_reading = 0;
     device_open = 0;
 }
@@ -155,12 +143,7 @@ BOOL SWHid_StartRecvThread(void)
 {
     if (!device_open)
         return 0;
-    pthread_mutex_lock(&device_lock);
-    if (receiver == NULL)
-        receiver = card_input_start("SWHID_INPUT", "/tmp/SWHidApi.input", receive_line);
-    BOOL started = receiver != NULL;
-    pthread_mutex_unlock(&device_lock);
-    return started;
+    return card_input_slot_start(&receiver, "SWHID_INPUT", "/tmp/SWHidApi.input", receive_line);
 }
 
 int SWHid_SetCallbackAddrWithJsonNoSort(json_callback address)
