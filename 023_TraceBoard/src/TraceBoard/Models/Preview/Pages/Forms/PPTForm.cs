@@ -29,6 +29,7 @@ using TraceBoard.Models;
 using TRACEBoard.Logger;
 using TraceBoard.Models.ConstData.Utility;
 using WelneZo.PPTDocumentViewEventExtends;
+using ShapeResourceTypes = WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes;
 using TraceBoard.Models.Objects.NewExamFormat;
 using PowerPointControlLib;
 using System.IO;
@@ -141,6 +142,34 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             this.FormBorderStyle = FormBorderStyle.None;
         }
 
+        /// <summary>
+        /// Builds the slide show control in the work area; it starts PowerPoint when it loads.
+        /// </summary>
+        private void PPTForm_Load(object sender, EventArgs e)
+        {
+            frmSlideShow = new WelneZo.OfficeInterface.UCSlideShow(OnTBNextBtnClick, ResFormFocus);
+            frmSlideShow.Dock = DockStyle.Fill;
+            panWorkArea.Controls.Add(frmSlideShow);
+        }
+
+        /// <summary>
+        /// 加载PPT：isEShowing 是否放映，viewPageNum 起始页码（从1开始）
+        /// </summary>
+        public void LoadPpt(string path, bool isEShowing, int viewPageNum)
+        {
+            PptPath = path;
+            frmSlideShow.Show(path, isEShowing, viewPageNum);
+            // The animation steps of the show are captured and sent by the handlers below.
+            var app = PntApp;
+            if (app != null)
+            {
+                app.SlideShowNextBuild -= _appPpt_SlideShowNextBuild;
+                app.SlideShowNextBuild += _appPpt_SlideShowNextBuild;
+                app.SlideShowOnPrevious -= PntApp_SlideShowOnPrevious;
+                app.SlideShowOnPrevious += PntApp_SlideShowOnPrevious;
+            }
+        }
+
         
         /// <summary>
         /// Runs on each animation build step and returns at once; the capture, disk write and
@@ -192,7 +221,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             // passed in. The image is then trimmed to the rectangle that
             // GetImageEffectivePixelsMinRange returns.
             Bitmap bmp = PrtWindow(Win32API.proMainWindow.MainWindowHandle);
-            byaRectangle = ImageHelper.GetImageEffectivePixelsMinRange(bmp);
+            byaRectangle = ImageHelper.GetImageEffectivePixelsMinRange(bmp, Padding.Empty);
             Image img = ImageHelper.ImageCut(bmp, new Point(byaRectangle.X, byaRectangle.Y), byaRectangle.Width, byaRectangle.Height);
             // Stretches the crop to a fixed 720x540 whatever its aspect ratio.
             Bitmap pptImg = new Bitmap(img, 720, 540);
