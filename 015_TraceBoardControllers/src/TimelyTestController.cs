@@ -66,6 +66,7 @@ namespace TraceBoard.Controllers
             //保存提问记录
             string id = ClassroomFacade.Instance.Lession.SaveTimelyQuestionRecord(Models.Enums.QuestionAnswerType.TimelyTest, rtaskid, rtype);
             TimelyQuestionState.Instance.SetPTimelyQuestionID(id);
+            ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue(LessonStatusValues.TimelyTestingId, id);
             //发送提问
             testinfo.psendtime = DateTime.Now.ToString("HH:mm");
             LessionState.Instance.SetCurrentTask(LessionPreviewType.TimelyTesting, rtaskid);

@@ -18,6 +18,12 @@ namespace TraceBoard.Tests.Core
     /// </summary>
     public class CoreServerFixture : IDisposable
     {
+        /// <summary>
+        /// The class model's database (traceboard_tests_classmodel), which this collection's tests
+        /// share with the test runs of every other checkout on this machine: one run at a time.
+        /// </summary>
+        private readonly MachineWideLock database = new MachineWideLock("ClassModelDatabase");
+
         public CoreServerFixture()
         {
             this.Application = new JApplication(Logger.Instance, Path.GetTempPath(), "127.0.0.1");
@@ -34,6 +40,7 @@ namespace TraceBoard.Tests.Core
         public void Dispose()
         {
             this.Application.Close();
+            this.database.Dispose();
         }
     }
 

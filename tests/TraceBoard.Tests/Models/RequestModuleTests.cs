@@ -53,9 +53,8 @@ namespace TraceBoard.Tests.Models
                 Assert.Contains("rsid", (string)noSid["presp"]["pbserrmsg"]);
                 Assert.Equal(6000, (int)noVersion["presp"]["pbserrcode"]);
                 Assert.Contains("rpver", (string)noVersion["presp"]["pbserrmsg"]);
-                // The log-on id passes the check; the tests' server has no route for it.
-                Assert.Equal(0, (int)logOn["presp"]["pbserrcode"]);
-                Assert.Equal(600, (int)logOn["perrorcode"]);
+                // The log-on id passes the check: WelneZoGetSid answers it.
+                Assert.Equal(1, (int)logOn["pret"]);
                 Assert.Equal(1, (int)valid["pret"]);
             }
         }

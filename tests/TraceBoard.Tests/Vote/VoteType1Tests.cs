@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using TraceBoard.Tests.Core;
 using TraceBoard.Vote;
 using Xunit;
 
@@ -8,8 +9,10 @@ namespace TraceBoard.Tests.Vote
 {
     /// <summary>
     /// The type-1 receiver as 015's VoteController drives it (VoteOperator, votetype from the
-    /// config), with card presses written to the SWHidApi stand-in's input file.
+    /// config), with card presses written to the SWHidApi stand-in's input file. In the class
+    /// server's collection: the controllers' tests (tests/Controllers) open the same receiver.
     /// </summary>
+    [Collection(ClassServerCollection.Name)]
     public class VoteType1Tests : IDisposable
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(5);

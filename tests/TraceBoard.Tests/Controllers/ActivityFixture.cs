@@ -1,0 +1,30 @@
+using System.IO;
+using System.Xml.Linq;
+using TraceBoard.Tests.ClassModel;
+
+namespace TraceBoard.Tests.Controllers
+{
+    /// <summary>
+    /// ClassModelFixture's lesson package with a self-probe ("probe-1", a page) and a class activity
+    /// ("activity-1", a document) beside its courseware and paper.
+    /// </summary>
+    public class ActivityFixture : ClassModelFixture
+    {
+        public ActivityFixture()
+        {
+            string config = Path.Combine(WorkingDir, "config.yjs");
+            XElement doc = XElement.Load(config);
+            doc.Element("packages").Add(Package("probe-1", "selfprobe", "Measure", "probe.html"), Package("activity-1", "activity", "Draw", "activity.docx"));
+            doc.Save(config);
+        }
+
+        private XElement Package(string id, string type, string desc, string file)
+        {
+            string dir = Path.Combine(WorkingDir, type, id, id + "-res");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, file), desc);
+            return new XElement("package", new XAttribute("id", id), new XAttribute("type", type), new XAttribute("desc", desc), new XAttribute("pagenum", ""),
+                new XElement("resource", new XAttribute("id", id + "-res"), new XAttribute("name", file), new XAttribute("type", Path.GetExtension(file)), new XAttribute("desc", desc)));
+        }
+    }
+}

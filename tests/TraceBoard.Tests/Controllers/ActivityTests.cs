@@ -1,0 +1,241 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using TraceBoard.Core;
+using TraceBoard.Models;
+using TraceBoard.Models.Activities;
+using TraceBoard.Models.Enums;
+using TraceBoard.Tests.Core;
+using Xunit;
+
+namespace TraceBoard.Tests.Controllers
+{
+    /// <summary>
+    /// The class activities over TCP (timely question and test, examination, class activity, probe,
+    /// group, guidance, homework, exercise): the teacher's pad starts them, the students' pads get
+    /// them and hand in, the teacher's pad is told.
+    /// </summary>
+    [Collection(ClassServerCollection.Name)]
+    public class ActivityTests : IClassFixture<ActivityFixture>
+    {
+        private readonly CoreServerFixture server;
+        private readonly ActivityFixture lesson;
+
+        public ActivityTests(CoreServerFixture server, ActivityFixture lesson)
+        {
+            this.server = server;
+            this.lesson = lesson;
+        }
+
+        private static IPreviewActivity Preview
+        {
+            get { return ClassroomFacade.Instance.Preview; }
+        }
+
+        private string Upload(string name)
+        {
+            string path = Path.Combine(lesson.WorkingDir, "upload", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, name);
+            return path;
+        }
+
+        [Fact]
+        public void TimelyQuestion_HandsUp_PointOut_AndPeerRating()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+                Pad bob = room.Student("Bob");
+                const int question = (int)ResponseCommandType.TimelyQuestion;
+
+                room.Teacher.Ok(500805, new { rtype = (int)QuestionAnswerType.HandUp, rtaskid = "q-1" });
+                Assert.Equal((int)QuestionAnswerType.HandUp, (int)alice.Push(question)["ptype"]);
+                Assert.Equal((int)QuestionAnswerType.HandUp, (int)bob.Push(question)["ptype"]);
+                alice.Ok(500807, new { rstudentid = alice.UserId });
+                Assert.Equal(alice.UserId, (string)room.Teacher.Push((int)ResponseCommandType.PreemptiveAnswerAndHandUpState)["pstudentid"]);
+                room.Teacher.Ok(500805, new { rtype = (int)QuestionAnswerType.HandUp, rstudentid = alice.UserId, rtaskid = "q-1" });
+                Assert.Equal(alice.UserId, (string)alice.Push(question)["pstudentid"]);
+
+                room.Teacher.Ok(500805, new { rtype = (int)QuestionAnswerType.PointOut, rstudentid = bob.UserId, rtaskid = "q-2" });
+                Assert.Equal((int)QuestionAnswerType.PointOut, (int)bob.Push(question)["ptype"]);
+                // Peer rating of the student pointed out (no rmarkstudentid: the one remarked on so far).
+                room.Teacher.Ok(500801, new { });
+                Assert.Equal(bob.UserId, (string)alice.Push((int)ResponseCommandType.TimelyQuestion_StudentGrade)["pstudentid"]);
+                alice.Ok(500802, new { rstudentid = alice.UserId, rmarkstudentid = bob.UserId, rmark = 90 });
+                Assert.Equal(alice.UserId, (string)room.Teacher.Push((int)ResponseCommandType.StudentFeedback)["pstudentid"]);
+                room.Teacher.Ok(500804);
+                Assert.Equal(90, (int)bob.Push((int)ResponseCommandType.TimelyQuestion_ShowScore)["pmark"]);
+                room.Teacher.Ok(500803);
+                alice.Push((int)ResponseCommandType.TimelyQuestion_ReceiveGrade);
+
+                room.Teacher.Ok(500805, new { rtype = (int)QuestionAnswerType.Random, rtaskid = "q-3" });
+                Assert.True(Preview.GetPage(PreviewType.TimelyTestRandom, -1, false).Visiable);
+            }
+        }
+
+        [Fact]
+        public void TimelyTest_ObjectiveAndPhotoAnswers_Statistics_AndTheTaskOfAReconnectingStudent()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+                Pad bob = room.Student("Bob");
+
+                room.Teacher.Ok(500901, new { rtype = 1, rtaskid = "test-1" });
+                Assert.Equal("单选题", (string)alice.Push((int)ResponseCommandType.TimelyTesting)["ptaskname"]);
+                Assert.True((bool)alice.Ok(500903, new { rstudentid = alice.UserId, ranswer = "A" }));
+                JToken handedIn = room.Teacher.Push((int)ResponseCommandType.StudentFeedback);
+                Assert.Equal(alice.UserId, (string)handedIn["pstudentid"]);
+                Assert.Equal("test-1", (string)handedIn["ptaskid"]);
+                Assert.NotNull(room.Teacher.Ok(500905));
+                // Bob's pad comes back and is given the test in progress.
+                bob.Push((int)ResponseCommandType.TimelyTesting);
+                bob.Ok(100044, new { rstudentid = bob.UserId });
+                Assert.Equal("test-1", (string)bob.Push(JProtocol.MSG_PRO_TIMELY_SYNC)["ptaskid"]);
+                Assert.NotEmpty(alice.Refused(100044, new { rstudentid = alice.UserId }));
+                room.Teacher.Ok(500902);
+                bob.Push((int)ResponseCommandType.TimelyTesting_Close);
+
+                room.Teacher.Ok(500901, new { rtype = 6, rtaskid = "test-2" });
+                Assert.Equal("拍照题", (string)bob.Push((int)ResponseCommandType.TimelyTesting)["ptaskname"]);
+                string photo = Upload("photo.jpg");
+                bob.Ok(500904, new { rstudentid = bob.UserId, rfiletype = ".jpg", rfilepath = photo });
+                Assert.Equal(bob.UserId, (string)room.Teacher.Push((int)ResponseCommandType.StudentFeedback)["pstudentid"]);
+                room.Teacher.Ok(100032, new { rtype = (int)LessionPreviewType.TimelyTesting, rpackid = "test-2", rstudentid = bob.UserId });
+                Assert.Equal(photo, (string)((PreviewWPF.PreviewPage)Preview.GetPage(PreviewType.File, -1, false)).Arguments[0]);
+                Assert.Contains("图片", bob.Refused(500907, new { rtaskid = "test-2", rstudentid = bob.UserId, rpath = photo + ".missing" }));
+            }
+        }
+
+        [Fact]
+        public void Examination_IsSent_Answered_Ranked_AndClosed()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+                Pad bob = room.Student("Bob");
+
+                room.Teacher.Ok(500201, new { rtestid = "exam-1" });
+                JToken paper = bob.Push((int)ResponseCommandType.LessionExamination);
+                Assert.Equal("exam-1", (string)paper["TestId"]);
+                Assert.Equal("Quiz", (string)paper["Title"]);
+                foreach (var (pad, score) in new[] { (alice, "70"), (bob, "95") })
+                {
+                    pad.Ok(500203, new { anuuid = "exam-1", anstuid = pad.UserId, aname = "Quiz", andesignscore = "100", angetscore = score, anstartime = 1L, anendtime = 2L, ans = new object[0] });
+                    JToken handedIn = room.Teacher.Push((int)ResponseCommandType.StudentFeedback);
+                    Assert.Equal(3, (int)handedIn["ptype"]);
+                    Assert.Equal(pad.UserId, (string)handedIn["pstudentid"]);
+                }
+                JToken board = room.Teacher.Ok(100047, new { rtaskid = "exam-1" });
+                Assert.Equal(new[] { bob.UserId, alice.UserId }, board["preview"].Select(r => (string)r["userid"]));
+                room.Teacher.Ok(500206, new { rtestid = "exam-1", rtype = 1 });
+                Assert.True(Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable);
+
+                room.Teacher.Ok(500202);
+                alice.Push((int)ResponseCommandType.LessionExamination_Close);
+            }
+        }
+
+        [Fact]
+        public void ClassActivity_AndProbe_AreSent_HandedIn_AndClosed()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+                Pad bob = room.Student("Bob");
+
+                room.Teacher.Ok(500101, new { rstatus = 1, ractivityid = "activity-1", rfiletype = ".docx", ractivityname = "Draw" });
+                Assert.Equal("activity-1", (string)alice.Push((int)ResponseCommandType.SendClassAcitivity)["pactivityid"]);
+                alice.Ok(500104, new { rstudentid = alice.UserId, rfiletype = ".jpg", rtaskid = "activity-1", rfilepath = Upload("drawing.jpg") });
+                Assert.Equal(6, (int)room.Teacher.Push((int)ResponseCommandType.StudentFeedback)["ptype"]);
+                room.Teacher.Ok(500103);
+                bob.Push((int)ResponseCommandType.ReceiveActivityResult);
+
+                room.Teacher.Ok(500701, new { rprobeid = "probe-1", rpage = 0 });
+                Assert.Equal("probe-1", (string)bob.Push((int)ResponseCommandType.Probe)["pprobeid"]);
+                bob.Ok(500703, new { rstudentid = bob.UserId, rusetime = "30", rfiletype = ".jpg", rtaskid = "probe-1", rfilepath = Upload("probe.jpg") });
+                JToken handedIn = room.Teacher.Push((int)ResponseCommandType.StudentFeedback);
+                Assert.Equal(bob.UserId, (string)handedIn["pstudentid"]);
+                Assert.Equal((int)TraceBoard.Controllers.StudentStatusType.学生自主探究提交, (int)handedIn["ptype"]);
+                room.Teacher.Ok(500702);
+                alice.Push((int)ResponseCommandType.Probe_Close);
+            }
+        }
+
+        [Fact]
+        public void Group_ChoiceWithinCapacity_FinalAndAutomaticGrouping_AndSharing()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+                Pad bob = room.Student("Bob");
+
+                room.Teacher.Ok(500401, new { rgroupcount = 2 });
+                Assert.Equal(2, bob.Push((int)ResponseCommandType.StudentSelectGroup)["pgroupinfo"].Count());
+                alice.Ok(500402, new { rgroupid = "1", rstudentid = alice.UserId, rstudentname = "Alice" });
+                Assert.Equal(alice.UserId, (string)room.Teacher.Push((int)ResponseCommandType.StudentSubmitGroupInfo)["pstudentid"]);
+                // Two students in two groups: one place in each.
+                Assert.Contains("1组", bob.Refused(500402, new { rgroupid = "1", rstudentid = bob.UserId, rstudentname = "Bob" }));
+                bob.Ok(500402, new { rgroupid = "2", rstudentid = bob.UserId, rstudentname = "Bob" });
+
+                room.Teacher.Ok(500403, new { rgroupinfo = new[] {
+                    new { rgroupid = "1", rgroupname = "1组", rstudentid = alice.UserId, rstudentname = "Alice" },
+                    new { rgroupid = "2", rgroupname = "2组", rstudentid = bob.UserId, rstudentname = "Bob" } } });
+                Assert.Equal(2, alice.Push((int)ResponseCommandType.TeacherSubmitFinalGroup)["pgroupinfo"].Count());
+                Assert.Equal(new[] { alice.UserId }, ClassroomFacade.Instance.Lession.GetGroupStudents("1").Select(u => u.UserId));
+
+                string result = Upload("share.jpg");
+                alice.Ok(500406, new { rgroupid = "1", ruserid = alice.UserId, rusername = "Alice", rfilename = "share.jpg", rfilepath = result, rtaskid = "task-1" });
+                Assert.NotEmpty((string)alice.Ok(500407, new { rgroupid = "1", rtaskid = "task-1" })["fileurl"]);
+
+                room.Teacher.Ok(500404, new { rgroupcount = 2 });
+                Assert.Equal(2, room.Teacher.Push((int)ResponseCommandType.AutoGroupInfo)["pgroupinfo"].Count());
+                bob.Push((int)ResponseCommandType.AutoGroupInfo);
+                room.Teacher.Ok(500405, new { rstate = 1 });
+                Assert.Equal(1, (int)bob.Push((int)ResponseCommandType.SetGroupState)["pstate"]);
+            }
+        }
+
+        [Fact]
+        public void Guidance_Homework_AndExercise()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+
+                Assert.NotNull(room.Teacher.Ok(500501)["pcourse"]);
+                room.Teacher.Ok(500502);
+                Assert.True(Preview.GetPage(PreviewType.WebPage, -1, false).Visiable);
+
+                room.Teacher.Ok(500601, new { rworkid = "work-1", rstudents = new[] { new { rstudentid = alice.UserId } } });
+                Assert.True(ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkPreview, -1, false).Visiable);
+                room.Teacher.Ok(500603, new { rworkid = "work-1", rclassid = "class-1", rtype = 1, rstate = 1 });
+                Assert.True(ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeworkStatistics, -1, false).Visiable);
+                room.Teacher.Ok(500602, new { rworkid = "work-1" });
+                Assert.False(ClassroomFacade.Instance.PreviewWPF.PageExists(PreviewType.HomeWorkPreview, 0));
+
+                room.Teacher.Ok(500301);
+                Assert.NotEmpty((string)alice.Push((int)ResponseCommandType.SendExcercise)["pfileurl"]);
+                alice.Ok(500303, new { rstudentid = alice.UserId, rfiletype = "0" });
+                Assert.Equal(10, (int)room.Teacher.Push((int)ResponseCommandType.StudentFeedback)["ptype"]);
+                room.Teacher.Ok(500302);
+                alice.Push((int)ResponseCommandType.ReceiveExcercise);
+            }
+        }
+
+        [Fact]
+        public void ActivitiesRefuse_AGroupChoiceBeforeTheGroups_ATaskWhenNoneIsOn_AnUnknownStudent_AndBadParameters()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+
+                Assert.NotEmpty(alice.Refused(500402, new { rgroupid = "1", rstudentid = alice.UserId, rstudentname = "Alice" }));
+                Assert.NotEmpty(room.Teacher.Refused(100004, new { rtype = 1, rstudentid = "nobody", rscreenindex = 0 }));
+                Assert.NotEmpty(alice.Refused(100044, new { rstudentid = alice.UserId }));
+                Assert.Contains("rgroupcount", room.Teacher.Refused(500404, new { rgroupcount = 0 }));
+            }
+        }
+    }
+}
