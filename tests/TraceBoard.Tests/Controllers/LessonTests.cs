@@ -89,6 +89,8 @@ namespace TraceBoard.Tests.Controllers
                 room.Teacher.Ok(100004, new { rtype = 1, rstudentid = alice.UserId, rscreenindex = 0 });
                 Assert.Equal(alice.UserId, (string)alice.Push(JProtocol.MSG_CUT_SCREEN)["reqstudentid"]);
                 Assert.True(Preview.GetPage(PreviewType.ScreenView, 0, false).Visiable);
+                room.Teacher.Ok(100005);
+                alice.Push(JProtocol.MSG_CLOSING_MULTI_DISPLAY);
                 room.Teacher.Ok(100007, new { rtype = 1, rstudentid = bob.UserId });
                 Assert.Equal(bob.UserId, (string)bob.Push(JProtocol.MSG_WATCH_SCREEN)["pstudentid"]);
 
