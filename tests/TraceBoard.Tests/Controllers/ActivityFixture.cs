@@ -1,12 +1,13 @@
 using System.IO;
 using System.Xml.Linq;
 using TraceBoard.Tests.ClassModel;
+using TraceBoard.Tests.ExamStatis;
 
 namespace TraceBoard.Tests.Controllers
 {
     /// <summary>
     /// ClassModelFixture's lesson package with a self-probe ("probe-1", a page) and a class activity
-    /// ("activity-1", a document) beside its courseware and paper.
+    /// ("activity-1", a document) beside its courseware, and ExamPaper's two questions as its paper.
     /// </summary>
     public class ActivityFixture : ClassModelFixture
     {
@@ -16,6 +17,7 @@ namespace TraceBoard.Tests.Controllers
             XElement doc = XElement.Load(config);
             doc.Element("packages").Add(Package("probe-1", "selfprobe", "Measure", "probe.html"), Package("activity-1", "activity", "Draw", "activity.docx"));
             doc.Save(config);
+            File.WriteAllText(Path.Combine(WorkingDir, "examination", "exam-1", "exam-1-res", "paper.json"), ExamPaper.Json());
         }
 
         private XElement Package(string id, string type, string desc, string file)

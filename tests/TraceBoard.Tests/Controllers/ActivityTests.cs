@@ -6,6 +6,7 @@ using TraceBoard.Models;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
 using TraceBoard.Tests.Core;
+using TraceBoard.Tests.ExamStatis;
 using Xunit;
 
 namespace TraceBoard.Tests.Controllers
@@ -119,16 +120,19 @@ namespace TraceBoard.Tests.Controllers
                 room.Teacher.Ok(500201, new { rtestid = "exam-1" });
                 JToken paper = bob.Push((int)ResponseCommandType.LessionExamination);
                 Assert.Equal("exam-1", (string)paper["TestId"]);
-                Assert.Equal("Quiz", (string)paper["Title"]);
-                foreach (var (pad, score) in new[] { (alice, "70"), (bob, "95") })
+                Assert.Equal("随堂测验", (string)paper["Title"]);
+                foreach (var (pad, score, first) in new[] { (alice, "5", "A"), (bob, "10", "B") })
                 {
-                    pad.Ok(500203, new { anuuid = "exam-1", anstuid = pad.UserId, aname = "Quiz", andesignscore = "100", angetscore = score, anstartime = 1L, anendtime = 2L, ans = new object[0] });
+                    JToken ans = JObject.FromObject(ExamPaper.Sheet(pad.UserId, "", first, "A;C"))["ans"];
+                    pad.Ok(500203, new { anuuid = "exam-1", anstuid = pad.UserId, aname = "随堂测验", andesignscore = "10", angetscore = score, anstartime = 1L, anendtime = 2L, ans });
                     JToken handedIn = room.Teacher.Push((int)ResponseCommandType.StudentFeedback);
                     Assert.Equal(3, (int)handedIn["ptype"]);
                     Assert.Equal(pad.UserId, (string)handedIn["pstudentid"]);
                 }
                 JToken board = room.Teacher.Ok(100047, new { rtaskid = "exam-1" });
                 Assert.Equal(new[] { bob.UserId, alice.UserId }, board["preview"].Select(r => (string)r["userid"]));
+                JToken q1 = room.Teacher.Ok(500204, new { rtestid = "exam-1" })["phomework"].First(q => (string)q["pquestionid"] == "q1");
+                Assert.Equal(new[] { "A", "B" }, q1["panswer"].Select(a => (string)a["pcontent"]));
                 room.Teacher.Ok(500206, new { rtestid = "exam-1", rtype = 1 });
                 Assert.True(Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable);
 
@@ -138,7 +142,7 @@ namespace TraceBoard.Tests.Controllers
         }
 
         [Fact]
-        public void ClassActivity_AndProbe_AreSent_HandedIn_AndClosed()
+        public void ClassActivity_IsSent_HandedIn_AndClosed()
         {
             using (var room = new Classroom(server, lesson, ClassMode.Offline))
             {
@@ -151,6 +155,16 @@ namespace TraceBoard.Tests.Controllers
                 Assert.Equal(6, (int)room.Teacher.Push((int)ResponseCommandType.StudentFeedback)["ptype"]);
                 room.Teacher.Ok(500103);
                 bob.Push((int)ResponseCommandType.ReceiveActivityResult);
+            }
+        }
+
+        [Fact]
+        public void Probe_IsSent_HandedIn_AndClosed()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+                Pad bob = room.Student("Bob");
 
                 room.Teacher.Ok(500701, new { rprobeid = "probe-1", rpage = 0 });
                 Assert.Equal("probe-1", (string)bob.Push((int)ResponseCommandType.Probe)["pprobeid"]);
@@ -198,15 +212,24 @@ namespace TraceBoard.Tests.Controllers
         }
 
         [Fact]
-        public void Guidance_Homework_AndExercise()
+        public void Guidance_ListsTheStudentsAndIsLookedOver()
         {
             using (var room = new Classroom(server, lesson, ClassMode.Offline))
             {
-                Pad alice = room.Student("Alice");
+                room.Student("Alice");
 
                 Assert.NotNull(room.Teacher.Ok(500501)["pcourse"]);
                 room.Teacher.Ok(500502);
                 Assert.True(Preview.GetPage(PreviewType.WebPage, -1, false).Visiable);
+            }
+        }
+
+        [Fact]
+        public void Homework_IsPreviewedAndItsStatisticsShown()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
 
                 room.Teacher.Ok(500601, new { rworkid = "work-1", rstudents = new[] { new { rstudentid = alice.UserId } } });
                 Assert.True(ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeWorkPreview, -1, false).Visiable);
@@ -214,6 +237,15 @@ namespace TraceBoard.Tests.Controllers
                 Assert.True(ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.HomeworkStatistics, -1, false).Visiable);
                 room.Teacher.Ok(500602, new { rworkid = "work-1" });
                 Assert.False(ClassroomFacade.Instance.PreviewWPF.PageExists(PreviewType.HomeWorkPreview, 0));
+            }
+        }
+
+        [Fact]
+        public void Exercise_IsSent_HandedIn_AndTakenBack()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
 
                 room.Teacher.Ok(500301);
                 Assert.NotEmpty((string)alice.Push((int)ResponseCommandType.SendExcercise)["pfileurl"]);

@@ -145,7 +145,7 @@ namespace TraceBoard.Models.ClassModel
                          select new
                          {
                              id = g.Key,
-                             label = questions[g.Key].id + ".",
+                             label = g.Key + ".",
                              right = 0.0,
                              ans = from a1 in g
                                    group a1 by a1.answer into ga
