@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using Newtonsoft.Json;
+using TraceBoard.Models;
+using TraceBoard.Models.Activities;
+using TraceBoard.Models.Enums;
+using TraceBoard.Models.Objects.NewExamFormat;
+using TraceBoard.Models.Preview.Pages.Forms;
+using TraceBoard.Models.Preview.TeacherExam;
+using TraceBoard.Tests.ClassModel;
+using TraceBoard.Tests.Core;
+using TraceBoard.Tests.ExamStatis;
+using Xunit;
+
+namespace TraceBoard.Tests.Preview
+{
+    /// <summary>
+    /// The pages that work with the exam statistics site (served by WebDev.WebServer40, the
+    /// StatisticsLocalUrl setting points at it) during a lesson of tests/ClassModel's package: the
+    /// teacher's task exam page, whose answers go to the site, and the site's statistics page.
+    /// </summary>
+    [Collection(ClassServerCollection.Name)]
+    public class PreviewStatisticsPagesTests : IClassFixture<PreviewFixture>, IClassFixture<ClassModelFixture>, IClassFixture<ExamSiteFixture>
+    {
+        private readonly PreviewHost _host;
+        private readonly ExamSiteFixture _site;
+
+        public PreviewStatisticsPagesTests(PreviewFixture preview, ClassModelFixture classModel, ExamSiteFixture site)
+        {
+            _host = preview.Host;
+            _site = site;
+            AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + site.Port);
+            Facade.Preview.CloseAll();
+            classModel.BeginLesson(ClassMode.Online);
+            Facade.UserManagement.OnlineTeacherLogOn(11, "10.0.0.2", "teacher-sid", "", "");
+            site.Get("/clear");
+        }
+
+        private static ClassroomFacade Facade
+        {
+            get { return ClassroomFacade.Instance; }
+        }
+
+        /// <summary>
+        /// ExamPaper's paper P1 as ExamintionController hands it to the page; its questions carry
+        /// their titles.
+        /// </summary>
+        private static StudentExamintionContentNew Paper()
+        {
+            var paper = JsonConvert.DeserializeObject<StudentExamintionContentNew>(ExamPaper.Json());
+            foreach (var item in paper.palevel.SelectMany(l => l.pacont).SelectMany(c => c.paqacont).SelectMany(q => q.paqamaincont))
+                item.paqaitem.qatitile = "1.选择题";
+            return paper;
+        }
+
+        [Fact]
+        public void The_teacher_task_exam_page_counts_the_clicker_answers_and_charts_them()
+        {
+            var page = Facade.Preview.GetPage(PreviewType.TeacherTaskExamPage, -1, true);
+
+            page.Open(Paper(), "q1");
+            var form = _host.WaitForForm<TeacherTaskExamForm>();
+            _host.WaitUntil(() => form.Controls.Find("webExam", true).Single().Controls[0].Text.Contains("1+1=?"));
+
+            // LessionController.StudentVoteSubmit, as the pads hand in their clicker answers.
+            page.Call<object[]>("SimulationVote", new object[] { "stu-1", "张三", "B" });
+            page.Call<object[]>("SimulationVote", new object[] { "stu-2", "李四", "A" });
+            var chart = PreviewHost.Find<Chart>(form, "countChart");
+            Assert.Equal(2, _host.OnUi(() => PreviewHost.Find<FlowLayoutPanel>(form, "flpStudents").Controls.OfType<StudentImage>().Count()));
+            Assert.Equal(2, _host.OnUi(() => chart.Series[0].Points.Single().YValues[0]));
+
+            page.Statis();
+            _host.WaitUntil(() => chart.Series[0].Points.Count == 2);
+            Assert.Equal(new[] { "B:1", "A:1" }, _host.OnUi(() => chart.Series[0].Points.Select(p => p.AxisLabel + ":" + p.YValues[0]).ToArray()));
+        }
+
+        [Fact]
+        public void The_statistics_service_page_shows_the_sites_page_of_the_paper()
+        {
+            string title = Regex.Match(_site.Get("/StatisPage/PaperAccuracyChart.aspx"), "<h3>(.*)</h3>").Groups[1].Value;
+
+            // ExamintionController.StatisticsRateDisplay.
+            Facade.Preview.GetPage(PreviewType.ExaminationService, -1, true).Open("P1", StatisticsServicePageType.PaperAccuracyChart);
+
+            var form = _host.WaitForForm<ExaminationServiceForm>();
+            _host.WaitUntil(() => form.Controls.Find("panWB", true).Single().Controls.OfType<Gecko.GeckoWebBrowser>().Any(b => b.Controls[0].Text.StartsWith(title)));
+        }
+    }
+}
