@@ -67,6 +67,8 @@ namespace InternetExplorer
 
         public void Navigate(string urlString)
         {
+            // No address is the blank page, as with the browser control.
+            if (string.IsNullOrEmpty(urlString)) urlString = "about:blank";
             Navigate(new Uri(urlString, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(urlString) : new Uri(Path.GetFullPath(urlString)));
         }
 

@@ -1,5 +1,9 @@
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Core;
 using TraceBoard.Models;
@@ -7,6 +11,7 @@ using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
 using TraceBoard.Tests.Core;
 using TraceBoard.Tests.ExamStatis;
+using TraceBoard.Tests.Preview;
 using Xunit;
 
 namespace TraceBoard.Tests.Controllers
@@ -17,15 +22,17 @@ namespace TraceBoard.Tests.Controllers
     /// them and hand in, the teacher's pad is told.
     /// </summary>
     [Collection(ClassServerCollection.Name)]
-    public class ActivityTests : IClassFixture<ActivityFixture>
+    public class ActivityTests : IClassFixture<ActivityFixture>, IClassFixture<ExamSiteFixture>
     {
         private readonly CoreServerFixture server;
         private readonly ActivityFixture lesson;
 
-        public ActivityTests(CoreServerFixture server, ActivityFixture lesson)
+        public ActivityTests(CoreServerFixture server, ActivityFixture lesson, ExamSiteFixture site)
         {
             this.server = server;
             this.lesson = lesson;
+            // The examination's statistics page shows the exam site's page.
+            AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + site.Port);
         }
 
         private static IPreviewActivity Preview
@@ -71,7 +78,7 @@ namespace TraceBoard.Tests.Controllers
                 alice.Push((int)ResponseCommandType.TimelyQuestion_ReceiveGrade);
 
                 room.Teacher.Ok(500805, new { rtype = (int)QuestionAnswerType.Random, rtaskid = "q-3" });
-                Assert.True(Preview.GetPage(PreviewType.TimelyTestRandom, -1, false).Visiable);
+                Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.TimelyTestRandom, -1, false).Visiable, 10000));
             }
         }
 
@@ -101,10 +108,14 @@ namespace TraceBoard.Tests.Controllers
                 room.Teacher.Ok(500901, new { rtype = 6, rtaskid = "test-2" });
                 Assert.Equal("拍照题", (string)bob.Push((int)ResponseCommandType.TimelyTesting)["ptaskname"]);
                 string photo = Upload("photo.jpg");
+                new Bitmap(40, 30).Save(photo, ImageFormat.Jpeg);
                 bob.Ok(500904, new { rstudentid = bob.UserId, rfiletype = ".jpg", rfilepath = photo });
                 Assert.Equal(bob.UserId, (string)room.Teacher.Push((int)ResponseCommandType.StudentFeedback)["pstudentid"]);
-                room.Teacher.Ok(100032, new { rtype = (int)LessionPreviewType.TimelyTesting, rpackid = "test-2", rstudentid = bob.UserId });
-                Assert.Equal(photo, (string)((PreviewWPF.PreviewPage)Preview.GetPage(PreviewType.File, -1, false)).Arguments[0]);
+                using (Viewer.Register(".tbp"))
+                {
+                    room.Teacher.Ok(100032, new { rtype = (int)LessionPreviewType.TimelyTesting, rpackid = "test-2", rstudentid = bob.UserId });
+                    Process.GetProcessById(Viewer.ProgramsWith(photo).Single()).Kill();
+                }
                 Assert.Contains("图片", bob.Refused(500907, new { rtaskid = "test-2", rstudentid = bob.UserId, rpath = photo + ".missing" }));
             }
         }
@@ -134,7 +145,7 @@ namespace TraceBoard.Tests.Controllers
                 JToken q1 = room.Teacher.Ok(500204, new { rtestid = "exam-1" })["phomework"].First(q => (string)q["pquestionid"] == "q1");
                 Assert.Equal(new[] { "A", "B" }, q1["panswer"].Select(a => (string)a["pcontent"]));
                 room.Teacher.Ok(500206, new { rtestid = "exam-1", rtype = 1 });
-                Assert.True(Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable);
+                Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable, 10000));
 
                 room.Teacher.Ok(500202);
                 alice.Push((int)ResponseCommandType.LessionExamination_Close);
@@ -220,7 +231,7 @@ namespace TraceBoard.Tests.Controllers
 
                 Assert.NotNull(room.Teacher.Ok(500501)["pcourse"]);
                 room.Teacher.Ok(500502);
-                Assert.True(Preview.GetPage(PreviewType.WebPage, -1, false).Visiable);
+                Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.WebPage, -1, false).Visiable, 10000));
             }
         }
 

@@ -1,8 +1,10 @@
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Core;
+using TraceBoard.Core.Service;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
@@ -73,7 +75,7 @@ namespace TraceBoard.Tests.Controllers
                 room.Teacher.Ok(100009);
                 Assert.Equal(100, (int)bob.Push(JProtocol.MSG_PRAISE)["pmark"]);
                 room.Teacher.Ok(100053, new { rstate = 1 });
-                Assert.True(Preview.GetPage(PreviewType.PriseRankList, -1, false).Visiable);
+                Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.PriseRankList, -1, false).Visiable, 10000));
                 Assert.Contains(alice.UserId, ClassroomFacade.Instance.Lession.GetPriseRankList().Select(r => r.StudentID));
             }
         }
@@ -88,7 +90,12 @@ namespace TraceBoard.Tests.Controllers
 
                 room.Teacher.Ok(100004, new { rtype = 1, rstudentid = alice.UserId, rscreenindex = 0 });
                 Assert.Equal(alice.UserId, (string)alice.Push(JProtocol.MSG_CUT_SCREEN)["reqstudentid"]);
-                Assert.True(Preview.GetPage(PreviewType.ScreenView, 0, false).Visiable);
+                // Alice's pad sends its screen to the screen-view service.
+                using (var screen = new TcpClient("127.0.0.1", ((ScreenViewService)JApplication.Current.ViewService).Port))
+                {
+                    ScreenViewServiceTests.SendImage(screen.GetStream(), 64, 48);
+                    Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.ScreenView, 0, false).Visiable, 10000));
+                }
                 room.Teacher.Ok(100005);
                 alice.Push(JProtocol.MSG_CLOSING_MULTI_DISPLAY);
                 room.Teacher.Ok(100007, new { rtype = 1, rstudentid = bob.UserId });

@@ -107,7 +107,9 @@ namespace TraceBoard.Tests.Core
         public FrameClient(int port)
         {
             this._client = new TcpClient("127.0.0.1", port);
-            this._client.ReceiveTimeout = 10000;
+            // Longer than the ten seconds a file page waits for its viewer's window handle, which
+            // Mono's Process never reports.
+            this._client.ReceiveTimeout = 20000;
             this._stream = this._client.GetStream();
         }
 

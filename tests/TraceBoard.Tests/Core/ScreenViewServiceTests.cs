@@ -31,7 +31,7 @@ namespace TraceBoard.Tests.Core
             service.Stop();
         }
 
-        private static void SendImage(NetworkStream stream, int width, int height)
+        internal static void SendImage(NetworkStream stream, int width, int height)
         {
             byte[] image;
             using (var bitmap = new Bitmap(width, height))

@@ -51,35 +51,6 @@ namespace TraceBoard.Tests.Preview
             get { return ClassroomFacade.Instance; }
         }
 
-        /// <summary>
-        /// Registers the viewer stand-in for the file type while the test runs (one test run of
-        /// the machine at a time).
-        /// </summary>
-        private static IDisposable RegisterViewer(string extension)
-        {
-            var machineWideLock = new MachineWideLock("FileAssociation" + extension);
-            string fileClass = "WelneZo" + extension;
-            using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(extension))
-                key.SetValue(string.Empty, fileClass);
-            using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(fileClass + @"\shell\open\command"))
-                key.SetValue(string.Empty, "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WelneZo.exe") + "\" \"%1\"");
-            return new Registration(machineWideLock, extension, fileClass);
-        }
-
-        /// <summary>
-        /// The programs running with the file among their arguments.
-        /// </summary>
-        private static int[] ProgramsWith(string file)
-        {
-            return Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(d => d.All(char.IsDigit))
-                .Where(pid =>
-                {
-                    try { return File.ReadAllText("/proc/" + pid + "/cmdline").Split('\0').Contains(file); }
-                    catch (IOException) { return false; }
-                })
-                .Select(int.Parse).ToArray();
-        }
-
         [Fact]
         public void The_web_page_shows_the_page_at_its_address()
         {
@@ -111,7 +82,7 @@ namespace TraceBoard.Tests.Preview
                 ScreenViewForm form;
                 using (var pad = new TcpClient("127.0.0.1", service.Port))
                 {
-                    SendScreen(pad.GetStream(), 64, 48);
+                    ScreenViewServiceTests.SendImage(pad.GetStream(), 64, 48);
                     form = _host.WaitForForm<ScreenViewForm>();
                     var screen = form.Controls.OfType<PictureBox>().Single(p => p.Dock == DockStyle.Fill);
                     _host.WaitUntil(() => screen.Image != null && screen.Image.Size == new Size(64, 48));
@@ -163,19 +134,19 @@ namespace TraceBoard.Tests.Preview
             string lesson = Path.Combine(_folder, "lesson.tbk");
             File.WriteAllText(lesson, "<?xml version=\"1.0\"?>\r\n<WelneZo AppVersion=\"1.0\" DocVersion=\"2\" DocTrace=\"\">"
                 + SvgDocTests.Page("Red") + SvgDocTests.Page("Blue") + "\r\n</WelneZo>");
-            using (RegisterViewer(".tbk"))
+            using (Viewer.Register(".tbk"))
             {
                 var page = Facade.Preview.GetPage(PreviewType.WelneZo, -1, true);
 
                 // The begin-class flow hands the lesson with the handle of its window.
                 page.Open(lesson, IntPtr.Zero);
-                Assert.NotEmpty(ProgramsWith(lesson));
+                Assert.NotEmpty(Viewer.ProgramsWith(lesson));
                 Assert.True(File.Exists(Path.Combine(_folder, "imagescale", "002.jpg")));
                 Assert.True(File.Exists(Path.Combine(_folder, "img", "2.jpg")));
                 Assert.True(File.Exists(Path.Combine(_folder, "img", "0.zip")));
 
                 page.Close(false);
-                _host.WaitUntil(() => ProgramsWith(lesson).Length == 0);
+                _host.WaitUntil(() => Viewer.ProgramsWith(lesson).Length == 0);
             }
         }
 
@@ -184,52 +155,15 @@ namespace TraceBoard.Tests.Preview
         {
             string picture = Path.Combine(_folder, "work.png");
             new Bitmap(40, 30).Save(picture, ImageFormat.Png);
-            using (RegisterViewer(".tbp"))
+            using (Viewer.Register(".tbp"))
             {
                 // LessionController.PreviewStudentResult: a student's uploaded work.
                 Facade.Preview.GetPage(PreviewType.File, -1, true).Open(picture);
 
-                int[] viewers = ProgramsWith(picture);
+                int[] viewers = Viewer.ProgramsWith(picture);
                 Assert.Single(viewers);
                 Assert.EndsWith("\0" + picture + "\00\00\0", File.ReadAllText("/proc/" + viewers[0] + "/cmdline"));
                 Process.GetProcessById(viewers[0]).Kill();
-            }
-        }
-
-        private static void SendScreen(NetworkStream stream, int width, int height)
-        {
-            byte[] image;
-            using (var bitmap = new Bitmap(width, height))
-            using (var memory = new MemoryStream())
-            {
-                bitmap.Save(memory, ImageFormat.Png);
-                image = memory.ToArray();
-            }
-            var writer = new BinaryWriter(stream);
-            writer.Write(new byte[] { 0x55, 0xAA, 0x55, 0xAA });
-            writer.Write(image.Length);
-            writer.Write(image);
-            writer.Flush();
-        }
-
-        private sealed class Registration : IDisposable
-        {
-            private readonly IDisposable machineWideLock;
-            private readonly string extension;
-            private readonly string fileClass;
-
-            public Registration(IDisposable machineWideLock, string extension, string fileClass)
-            {
-                this.machineWideLock = machineWideLock;
-                this.extension = extension;
-                this.fileClass = fileClass;
-            }
-
-            public void Dispose()
-            {
-                Registry.ClassesRoot.DeleteSubKeyTree(extension, false);
-                Registry.ClassesRoot.DeleteSubKeyTree(fileClass, false);
-                machineWideLock.Dispose();
             }
         }
     }

@@ -26,9 +26,9 @@ namespace TraceBoard.Models.ClassModel
         public void ShowPriseRankList()
         {
             TRACEBoard.Logger.Logger.Instance.Error("表扬排行开始开始");
-            List<PriseRankListData> list = new List<PriseRankListData>();
+            List<PriseRankListData> list = Global.Instance.GetPriseRankListData();
             TRACEBoard.Logger.Logger.Instance.Error("表扬学生个数:" + list.Count);
-            ClassroomFacade.Instance.Preview.GetPage(PreviewType.PriseRankList, -1, true).Open();
+            ClassroomFacade.Instance.Preview.GetPage(PreviewType.PriseRankList, -1, true).Open(list);
             TRACEBoard.Logger.Logger.Instance.Error("表扬排行结束结束");
         }
 
