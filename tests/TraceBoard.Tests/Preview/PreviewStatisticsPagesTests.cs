@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -59,14 +60,19 @@ namespace TraceBoard.Tests.Preview
         [Fact]
         public void The_teacher_task_exam_page_counts_the_clicker_answers_and_charts_them()
         {
+            // The answer receiver's (V2 clicker's) presses, written to its stand-in's input file.
+            string cards = Path.Combine(Path.GetTempPath(), "AnswersCollectionSDK-" + Guid.NewGuid().ToString("N") + ".input");
+            Environment.SetEnvironmentVariable("ANSWERS_COLLECTION_INPUT", cards);
             var page = Facade.Preview.GetPage(PreviewType.TeacherTaskExamPage, -1, true);
 
             page.Open(Paper(), "q1");
             var form = _host.WaitForForm<TeacherTaskExamForm>();
             _host.WaitUntil(() => form.Controls.Find("webExam", true).Single().Controls[0].Text.Contains("1+1=?"));
 
-            // LessionController.StudentVoteSubmit, as the pads hand in their clicker answers.
-            page.Call<object[]>("SimulationVote", new object[] { "stu-1", "张三", "B" });
+            // 张三 answers on his clicker (its card bound to him), 李四 from his pad
+            // (LessionController.StudentVoteSubmit).
+            File.AppendAllText(cards, "stu-1 B\n");
+            _host.WaitUntil(() => PreviewHost.Find<FlowLayoutPanel>(form, "flpStudents").Controls.Count == 1);
             page.Call<object[]>("SimulationVote", new object[] { "stu-2", "李四", "A" });
             var chart = PreviewHost.Find<Chart>(form, "countChart");
             Assert.Equal(2, _host.OnUi(() => PreviewHost.Find<FlowLayoutPanel>(form, "flpStudents").Controls.OfType<StudentImage>().Count()));
