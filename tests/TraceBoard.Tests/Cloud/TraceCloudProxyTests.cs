@@ -35,6 +35,9 @@ namespace TraceBoard.Tests.Cloud
                 string root = Path.Combine(cloud.DataDir, "root");
                 Directory.CreateDirectory(root);
                 File.WriteAllText(Path.Combine(root, "updatecloudsetting.txt"), "");
+                // Older than the second of the test's first change: Mono's watcher compares the
+                // times of the file.
+                File.SetLastWriteTime(Path.Combine(root, "updatecloudsetting.txt"), DateTime.Now.AddHours(-1));
                 AppSettings.Set("rootDir", root);
                 AppSettings.Set("enableUploadCompleted", "true");
                 Config.Instance.ReloadConfig();
