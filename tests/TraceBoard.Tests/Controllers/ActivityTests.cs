@@ -26,13 +26,13 @@ namespace TraceBoard.Tests.Controllers
     {
         private readonly CoreServerFixture server;
         private readonly ActivityFixture lesson;
+        private readonly ExamSiteFixture site;
 
         public ActivityTests(CoreServerFixture server, ActivityFixture lesson, ExamSiteFixture site)
         {
             this.server = server;
             this.lesson = lesson;
-            // The examination's statistics page shows the exam site's page.
-            AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + site.Port);
+            this.site = site;
         }
 
         private static IPreviewActivity Preview
@@ -144,8 +144,17 @@ namespace TraceBoard.Tests.Controllers
                 Assert.Equal(new[] { bob.UserId, alice.UserId }, board["preview"].Select(r => (string)r["userid"]));
                 JToken q1 = room.Teacher.Ok(500204, new { rtestid = "exam-1" })["phomework"].First(q => (string)q["pquestionid"] == "q1");
                 Assert.Equal(new[] { "A", "B" }, q1["panswer"].Select(a => (string)a["pcontent"]));
-                room.Teacher.Ok(500206, new { rtestid = "exam-1", rtype = 1 });
-                Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable, 10000));
+                // The examination's statistics page shows the exam site's page.
+                AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + site.Port);
+                try
+                {
+                    room.Teacher.Ok(500206, new { rtestid = "exam-1", rtype = 1 });
+                    Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable, 10000));
+                }
+                finally
+                {
+                    AppSettings.Set("StatisticsLocalUrl", "");
+                }
 
                 room.Teacher.Ok(500202);
                 alice.Push((int)ResponseCommandType.LessionExamination_Close);
