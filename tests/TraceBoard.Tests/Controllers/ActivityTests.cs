@@ -22,17 +22,15 @@ namespace TraceBoard.Tests.Controllers
     /// them and hand in, the teacher's pad is told.
     /// </summary>
     [Collection(ClassServerCollection.Name)]
-    public class ActivityTests : IClassFixture<ActivityFixture>, IClassFixture<ExamSiteFixture>
+    public class ActivityTests : IClassFixture<ActivityFixture>
     {
         private readonly CoreServerFixture server;
         private readonly ActivityFixture lesson;
-        private readonly ExamSiteFixture site;
 
-        public ActivityTests(CoreServerFixture server, ActivityFixture lesson, ExamSiteFixture site)
+        public ActivityTests(CoreServerFixture server, ActivityFixture lesson)
         {
             this.server = server;
             this.lesson = lesson;
-            this.site = site;
         }
 
         private static IPreviewActivity Preview
@@ -144,17 +142,9 @@ namespace TraceBoard.Tests.Controllers
                 Assert.Equal(new[] { bob.UserId, alice.UserId }, board["preview"].Select(r => (string)r["userid"]));
                 JToken q1 = room.Teacher.Ok(500204, new { rtestid = "exam-1" })["phomework"].First(q => (string)q["pquestionid"] == "q1");
                 Assert.Equal(new[] { "A", "B" }, q1["panswer"].Select(a => (string)a["pcontent"]));
-                // The examination's statistics page shows the exam site's page.
-                AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + site.Port);
-                try
-                {
-                    room.Teacher.Ok(500206, new { rtestid = "exam-1", rtype = 1 });
-                    Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable, 10000));
-                }
-                finally
-                {
-                    AppSettings.Set("StatisticsLocalUrl", "");
-                }
+                // The statistics page (the exam site's page; tests/Preview show it with the site).
+                room.Teacher.Ok(500206, new { rtestid = "exam-1", rtype = 1 });
+                Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable, 10000));
 
                 room.Teacher.Ok(500202);
                 alice.Push((int)ResponseCommandType.LessionExamination_Close);
