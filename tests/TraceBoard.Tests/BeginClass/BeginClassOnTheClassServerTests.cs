@@ -34,6 +34,7 @@ namespace TraceBoard.Tests.BeginClass
             Tb5DataHelper.LessionId = "lesson-1";
             Tb5DataHelper.TeacherSid = "teacher-1";
             Tb5DataHelper.Rsid = "teacher-sid";
+            string workFolder = Tb5DataHelper.TbpWorkFolder;
             Tb5DataHelper.TbpWorkFolder = lesson.WorkingDir;
             var failures = new List<string>();
             var progress = new List<int>();
@@ -43,7 +44,14 @@ namespace TraceBoard.Tests.BeginClass
             // A lesson left running by another test is begun anew.
             client.WhenNeedUserCheckReClassModel += (sender, e) => System.Windows.Forms.DialogResult.Yes;
 
-            client.GetClassState(IntPtr.Zero);
+            try
+            {
+                client.GetClassState(IntPtr.Zero);
+            }
+            finally
+            {
+                Tb5DataHelper.TbpWorkFolder = workFolder;
+            }
 
             Assert.Empty(failures);
             Assert.Contains(100, progress);

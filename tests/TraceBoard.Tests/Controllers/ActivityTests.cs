@@ -142,10 +142,6 @@ namespace TraceBoard.Tests.Controllers
                 Assert.Equal(new[] { bob.UserId, alice.UserId }, board["preview"].Select(r => (string)r["userid"]));
                 JToken q1 = room.Teacher.Ok(500204, new { rtestid = "exam-1" })["phomework"].First(q => (string)q["pquestionid"] == "q1");
                 Assert.Equal(new[] { "A", "B" }, q1["panswer"].Select(a => (string)a["pcontent"]));
-                // The statistics page (the exam site's page; tests/Preview show it with the site).
-                room.Teacher.Ok(500206, new { rtestid = "exam-1", rtype = 1 });
-                Assert.True(SpinWait.SpinUntil(() => Preview.GetPage(PreviewType.ExaminationService, -1, false).Visiable, 10000));
-
                 room.Teacher.Ok(500202);
                 alice.Push((int)ResponseCommandType.LessionExamination_Close);
             }
