@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Models.CloudProxy;
+using TraceBoard.Tests.Preview;
 using TRACEboard_CloudProxy;
 using Xunit;
 using LessionStatusType = TraceBoard.Models.Enums.LessionStatusType;
@@ -45,21 +46,18 @@ namespace TraceBoard.Tests.Cloud
             }
         }
 
+        /// <summary>
+        /// On the tests' one UI thread: forms painted from two threads over the one X connection
+        /// can hang both.
+        /// </summary>
         private static FrmMain StartWindow()
         {
-            FrmMain form = null;
-            var running = new ManualResetEventSlim();
-            var thread = new Thread(() =>
+            return PreviewHost.Shared.OnUi(() =>
             {
-                form = new FrmMain(new[] { "true" });
-                Application.Idle += (sender, e) => running.Set();
-                Application.Run(form);
+                var form = new FrmMain(new[] { "true" });
+                form.Show();
+                return form;
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
-            Assert.True(running.Wait(30000));
-            return form;
         }
 
         /// <summary>

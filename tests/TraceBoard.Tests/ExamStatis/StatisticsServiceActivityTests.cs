@@ -32,6 +32,8 @@ namespace TraceBoard.Tests.ExamStatis
         public void Dispose()
         {
             typeof(ClassroomFacade).GetProperty("Lession").SetValue(ClassroomFacade.Instance, lession);
+            // Back to no site: a later lesson's begin-class must not clear a site that is gone.
+            AppSettings.Set("StatisticsLocalUrl", null);
         }
 
         private class CurrentLesson : RealProxy

@@ -24,7 +24,7 @@ namespace TraceBoard.Tests.Preview
     /// teacher's task exam page, whose answers go to the site, and the site's statistics page.
     /// </summary>
     [Collection(ClassServerCollection.Name)]
-    public class PreviewStatisticsPagesTests : IClassFixture<PreviewFixture>, IClassFixture<ClassModelFixture>, IClassFixture<ExamSiteFixture>
+    public class PreviewStatisticsPagesTests : IClassFixture<PreviewFixture>, IClassFixture<ClassModelFixture>, IClassFixture<ExamSiteFixture>, IDisposable
     {
         private readonly PreviewHost _host;
         private readonly ExamSiteFixture _site;
@@ -38,6 +38,11 @@ namespace TraceBoard.Tests.Preview
             classModel.BeginLesson(ClassMode.Online);
             Facade.UserManagement.OnlineTeacherLogOn(11, "10.0.0.2", "teacher-sid", "", "");
             site.Get("/clear");
+        }
+
+        public void Dispose()
+        {
+            AppSettings.Set("StatisticsLocalUrl", null);
         }
 
         private static ClassroomFacade Facade
