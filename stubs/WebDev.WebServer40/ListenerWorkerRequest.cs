@@ -135,6 +135,9 @@ namespace WebDev.WebServer40
             ended = true;
             try
             {
+                // Each reply closes its connection: Mono's HTTP client can wait for good on a kept-alive
+                // connection the listener has since closed.
+                context.Response.KeepAlive = false;
                 context.Response.ContentLength64 = reply.Length;
                 reply.Position = 0;
                 reply.CopyTo(context.Response.OutputStream);
