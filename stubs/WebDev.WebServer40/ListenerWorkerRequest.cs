@@ -135,8 +135,7 @@ namespace WebDev.WebServer40
             ended = true;
             try
             {
-                // Each reply closes its connection: Mono's HTTP client can wait for good on a kept-alive
-                // connection the listener has since closed.
+                // Each reply closes its connection (no keep-alive).
                 context.Response.KeepAlive = false;
                 context.Response.ContentLength64 = reply.Length;
                 reply.Position = 0;

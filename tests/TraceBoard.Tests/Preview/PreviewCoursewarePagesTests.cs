@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -67,34 +66,23 @@ namespace TraceBoard.Tests.Preview
         [Fact]
         public void A_pads_screen_is_mirrored_until_the_pad_disconnects()
         {
-            // The class server's screenview service (035's <services>) on a free port.
-            AppSettings.Set("screenViewPort", "0");
-            var service = new ScreenViewService();
-            service.Start();
-            PropertyInfo viewService = typeof(JApplication).GetProperty("ViewService");
-            viewService.SetValue(JApplication.Current, service);
-            try
-            {
-                var student = new User { UserId = "stu-1", UserName = "张三", IpAddress = "127.0.0.1" };
+            // The class server's screenview service (035's <services>, which the tests' class server
+            // starts): the page registers with it when it is made.
+            var service = (ScreenViewService)JApplication.Current.ViewService;
+            var student = new User { UserId = "stu-1", UserName = "张三", IpAddress = "127.0.0.1" };
 
-                // LessionController.CutScreen.
-                Facade.Preview.GetPage(PreviewType.ScreenView, 0, true).Open(student);
-                ScreenViewForm form;
-                using (var pad = new TcpClient("127.0.0.1", service.Port))
-                {
-                    ScreenViewServiceTests.SendImage(pad.GetStream(), 64, 48);
-                    form = _host.WaitForForm<ScreenViewForm>();
-                    var screen = form.Controls.OfType<PictureBox>().Single(p => p.Dock == DockStyle.Fill);
-                    _host.WaitUntil(() => screen.Image != null && screen.Image.Size == new Size(64, 48));
-                    Assert.Equal("张三", _host.OnUi(() => form.Controls.OfType<Label>().Single(l => l.Dock == DockStyle.Top).Text));
-                }
-                _host.WaitUntil(() => form.IsDisposed || !form.Visible);
-            }
-            finally
+            // LessionController.CutScreen.
+            Facade.Preview.GetPage(PreviewType.ScreenView, 0, true).Open(student);
+            ScreenViewForm form;
+            using (var pad = new TcpClient("127.0.0.1", service.Port))
             {
-                viewService.SetValue(JApplication.Current, null);
-                service.Stop();
+                ScreenViewServiceTests.SendImage(pad.GetStream(), 64, 48);
+                form = _host.WaitForForm<ScreenViewForm>();
+                var screen = form.Controls.OfType<PictureBox>().Single(p => p.Dock == DockStyle.Fill);
+                _host.WaitUntil(() => screen.Image != null && screen.Image.Size == new Size(64, 48));
+                Assert.Equal("张三", _host.OnUi(() => form.Controls.OfType<Label>().Single(l => l.Dock == DockStyle.Top).Text));
             }
+            _host.WaitUntil(() => form.IsDisposed || !form.Visible);
         }
 
         [Fact]
