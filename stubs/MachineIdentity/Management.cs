@@ -1,6 +1,6 @@
 // Stand-in for WMI (System.Management), which throws under Mono: the classes and properties the
-// licence check, the request code, the machine code and the lesson-package opener (a process's
-// parent) read, answered from /proc and /sys.
+// licence check, the request code, the machine code, 009's hardware inventory and the lesson-package
+// opener (a process's parent) read, answered from /proc and /sys.
 // Projects reference this assembly in place of the framework's System.Management.
 using System;
 using System.Collections;
@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
 namespace System.Management
@@ -44,13 +45,19 @@ namespace System.Management
         }
     }
 
-    public class PropertyDataCollection
+    public class PropertyDataCollection : IEnumerable
     {
         private readonly IDictionary<string, object> values;
 
         internal PropertyDataCollection(IDictionary<string, object> values)
         {
-            this.values = values;
+            // WMI's property names are case-insensitive.
+            this.values = new Dictionary<string, object>(values, StringComparer.OrdinalIgnoreCase);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return values.Select(value => new PropertyData(value.Key, value.Value)).GetEnumerator();
         }
 
         public PropertyData this[string propertyName]
@@ -61,17 +68,20 @@ namespace System.Management
                 {
                     throw new ManagementException("Not found");
                 }
-                return new PropertyData(values[propertyName]);
+                return new PropertyData(propertyName, values[propertyName]);
             }
         }
     }
 
     public class PropertyData
     {
-        internal PropertyData(object value)
+        internal PropertyData(string name, object value)
         {
+            Name = name;
             Value = value;
         }
+
+        public string Name { get; private set; }
 
         public object Value { get; private set; }
     }
@@ -98,13 +108,52 @@ namespace System.Management
             get { return objects.Count; }
         }
 
-        public IEnumerator GetEnumerator()
+        public ManagementObjectEnumerator GetEnumerator()
         {
-            return objects.GetEnumerator();
+            return new ManagementObjectEnumerator(objects.GetEnumerator());
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         public void Dispose()
         {
+        }
+
+        public class ManagementObjectEnumerator : IEnumerator, IDisposable
+        {
+            private List<ManagementObject>.Enumerator objects;
+
+            internal ManagementObjectEnumerator(List<ManagementObject>.Enumerator objects)
+            {
+                this.objects = objects;
+            }
+
+            public ManagementBaseObject Current
+            {
+                get { return objects.Current; }
+            }
+
+            object IEnumerator.Current
+            {
+                get { return Current; }
+            }
+
+            public bool MoveNext()
+            {
+                return objects.MoveNext();
+            }
+
+            public void Reset()
+            {
+                throw new NotSupportedException();
+            }
+
+            public void Dispose()
+            {
+            }
         }
     }
 
@@ -127,12 +176,42 @@ namespace System.Management
         }
     }
 
+    /// <summary>
+    /// A query of a class's properties; the searcher answers every property of the class.
+    /// </summary>
+    public class SelectQuery
+    {
+        public SelectQuery(string className, string condition, string[] selectedProperties)
+        {
+            QueryString = "SELECT " + (selectedProperties.Length == 0 ? "*" : string.Join(",", selectedProperties)) + " FROM " + className
+                + (string.IsNullOrEmpty(condition) ? "" : " WHERE " + condition);
+        }
+
+        public string QueryString { get; private set; }
+    }
+
     public class ManagementObjectSearcher : IDisposable
     {
-        private readonly string className;
-        private readonly Match condition;
+        private string className;
+        private Match condition;
+        private SelectQuery query;
+
+        public ManagementObjectSearcher()
+        {
+        }
 
         public ManagementObjectSearcher(string queryString)
+        {
+            Parse(queryString);
+        }
+
+        public SelectQuery Query
+        {
+            get { return query; }
+            set { query = value; Parse(value.QueryString); }
+        }
+
+        private void Parse(string queryString)
         {
             className = Regex.Match(queryString, @"\bFROM\s+(\w+)", RegexOptions.IgnoreCase).Groups[1].Value;
             condition = Regex.Match(queryString, @"\bWHERE\s+(\w+)\s*=\s*'?([^'\s]*)'?", RegexOptions.IgnoreCase);
@@ -171,6 +250,28 @@ namespace System.Management
                     return Collect(Processors());
                 case "win32_physicalmedia":
                     return Collect(PhysicalMedia());
+                case "win32_diskdrive":
+                    return Collect(DiskDrives());
+                case "win32_networkadapterconfiguration":
+                    return Collect(NetworkAdapters());
+                case "win32_physicalmemory":
+                    return Collect(PhysicalMemory());
+                case "win32_baseboard":
+                    return Collect(new[] { new Dictionary<string, object> { { "SerialNumber", ReadText("/sys/class/dmi/id/board_serial") } } });
+                case "win32_bios":
+                    string biosVersion = ReadText("/sys/class/dmi/id/bios_version");
+                    return Collect(new[] { new Dictionary<string, object>
+                    {
+                        { "BIOSVersion", biosVersion == null ? new string[0] : new[] { biosVersion } },
+                        { "SerialNumber", ReadText("/sys/class/dmi/id/product_serial") }
+                    } });
+                case "win32_computersystem":
+                    string memTotal = (ReadText("/proc/meminfo") ?? "").Split('\n').FirstOrDefault(line => line.StartsWith("MemTotal:", StringComparison.Ordinal));
+                    return Collect(new[] { new Dictionary<string, object>
+                    {
+                        { "TotalPhysicalMemory", memTotal == null ? null : (object)(ulong.Parse(Regex.Match(memTotal, @"\d+").Value, CultureInfo.InvariantCulture) * 1024) },
+                        { "SystemType", (RuntimeInformation.OSArchitecture == Architecture.X64 ? "x64" : RuntimeInformation.OSArchitecture.ToString()) + "-based PC" }
+                    } });
                 case "win32_process":
                     return Collect(Processes());
                 case "win32_computersystemproduct":
@@ -229,19 +330,21 @@ namespace System.Management
             }
         }
 
-        // Win32_PhysicalMedia, one per disk that has a device behind it (not loop, zram, ...).
-        private static IEnumerable<Dictionary<string, object>> PhysicalMedia()
+        // The disks that have a device behind them (not loop, zram, ...).
+        private static IEnumerable<string> Disks()
         {
             if (!Directory.Exists("/sys/block"))
             {
-                yield break;
+                return new string[0];
             }
-            foreach (string disk in Directory.GetDirectories("/sys/block").OrderBy(path => path, StringComparer.Ordinal))
+            return Directory.GetDirectories("/sys/block").OrderBy(path => path, StringComparer.Ordinal).Where(disk => Directory.Exists(Path.Combine(disk, "device")));
+        }
+
+        // Win32_PhysicalMedia, one per disk.
+        private static IEnumerable<Dictionary<string, object>> PhysicalMedia()
+        {
+            foreach (string disk in Disks())
             {
-                if (!Directory.Exists(Path.Combine(disk, "device")))
-                {
-                    continue;
-                }
                 string serial = ReadText(Path.Combine(disk, "serial")) ?? ReadText(Path.Combine(disk, "device", "serial"));
                 string unitSerialPage = Path.Combine(disk, "device", "vpd_pg80");
                 if (serial == null && File.Exists(unitSerialPage))
@@ -249,8 +352,76 @@ namespace System.Management
                     byte[] page = File.ReadAllBytes(unitSerialPage);
                     serial = page.Length > 4 ? System.Text.Encoding.ASCII.GetString(page, 4, Math.Min(page[3], page.Length - 4)).Trim() : null;
                 }
-                yield return new Dictionary<string, object> { { "SerialNumber", string.IsNullOrEmpty(serial) ? null : serial } };
+                yield return new Dictionary<string, object>
+                {
+                    { "SerialNumber", string.IsNullOrEmpty(serial) ? null : serial },
+                    { "Model", ReadText(Path.Combine(disk, "device", "model")) }
+                };
             }
+        }
+
+        // Win32_DiskDrive, one per disk: Signature is the disk signature of its MBR (none on a GPT disk,
+        // behind its protective MBR, or when /dev/<disk> can't be read).
+        private static IEnumerable<Dictionary<string, object>> DiskDrives()
+        {
+            foreach (string disk in Disks())
+            {
+                object signature = null;
+                try
+                {
+                    var sector = new byte[512];
+                    using (FileStream device = File.OpenRead(Path.Combine("/dev", Path.GetFileName(disk))))
+                    {
+                        if (device.Read(sector, 0, sector.Length) == sector.Length && sector[510] == 0x55 && sector[511] == 0xAA && sector[450] != 0xEE)
+                        {
+                            signature = BitConverter.ToUInt32(sector, 440);
+                        }
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+                yield return new Dictionary<string, object> { { "Model", ReadText(Path.Combine(disk, "device", "model")) }, { "Signature", signature } };
+            }
+        }
+
+        // Win32_NetworkAdapterConfiguration, one per card in /sys/class/net but loopback: IPEnabled while
+        // the card is up, MACAddress as Windows writes it.
+        private static IEnumerable<Dictionary<string, object>> NetworkAdapters()
+        {
+            if (!Directory.Exists("/sys/class/net"))
+            {
+                yield break;
+            }
+            foreach (string card in Directory.GetFileSystemEntries("/sys/class/net").OrderBy(path => path, StringComparer.Ordinal))
+            {
+                if (ReadText(Path.Combine(card, "type")) == "772")
+                {
+                    continue;
+                }
+                string address = ReadText(Path.Combine(card, "address"));
+                string state = ReadText(Path.Combine(card, "operstate"));
+                yield return new Dictionary<string, object>
+                {
+                    { "IPEnabled", state == "up" || state == "unknown" },
+                    { "MACAddress", string.IsNullOrEmpty(address) ? null : address.ToUpperInvariant() }
+                };
+            }
+        }
+
+        // Win32_PhysicalMemory: the memory blocks online in /sys/devices/system/memory as one module.
+        private static IEnumerable<Dictionary<string, object>> PhysicalMemory()
+        {
+            string blockSize = ReadText("/sys/devices/system/memory/block_size_bytes");
+            if (blockSize == null)
+            {
+                yield break;
+            }
+            ulong blocks = (ulong)Directory.GetDirectories("/sys/devices/system/memory", "memory*").Count(block => ReadText(Path.Combine(block, "online")) == "1");
+            yield return new Dictionary<string, object> { { "Capacity", blocks * ulong.Parse(blockSize, NumberStyles.HexNumber) } };
         }
 
         // Win32_Process, one per /proc/<pid>: ProcessId, ParentProcessID and Name from its stat line
