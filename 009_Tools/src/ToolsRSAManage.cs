@@ -147,7 +147,7 @@ namespace Tools
                 //验证签名  将字符串转成Byte数组
                 byte[] HashbyteDeformatter1 = Convert.FromBase64String(p_strDeformatterData);
                 //验证说明签名是正确的；返回true  
-                if (rsaDeformatter.VerifySignature(HashbyteDeformatter, HashbyteDeformatter1))
+                if (rsaDeformatter.VerifySignature(HashbyteDeformatter1, HashbyteDeformatter))
                 {
                     return true;
                 }
