@@ -2,7 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
+using System.Linq;
 using System.Net.Sockets;
+using System.Threading;
+using System.Xml.Linq;
 using Xunit;
 
 namespace TraceBoard.Tests.Server
@@ -48,12 +51,52 @@ namespace TraceBoard.Tests.Server
             }
         }
 
-        private static Process StartClassServer()
+        [Fact]
+        public void WithoutTheAuthenticationModuleTheStartStillStopsAtTheLicence()
         {
-            return Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TraceClassService.exe") + "\"")
+            // A copy of the program whose config lists no authentication module; its libraries from beside the tests.
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            string folder = Path.Combine(Path.GetTempPath(), "classserver-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(bin, "TraceClassService.exe"), Path.Combine(folder, "TraceClassService.exe"));
+            XDocument config = XDocument.Load(Path.Combine(bin, "TraceClassService.exe.config"));
+            config.Descendants("add").Single(e => (string)e.Attribute("name") == "authentication").Remove();
+            config.Save(Path.Combine(folder, "TraceClassService.exe.config"));
+            string log = Path.Combine(folder, "logs", "TraceClassService.log");
+            using (new MachineWideLock("TraceClass"))
+            using (Process server = StartClassServer(Path.Combine(folder, "TraceClassService.exe")))
+            {
+                try
+                {
+                    Func<string> logged = () =>
+                    {
+                        if (!File.Exists(log))
+                            return "";
+                        using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                            return reader.ReadToEnd();
+                    };
+                    var watch = Stopwatch.StartNew();
+                    while (!logged().Contains("license验证错误") && watch.Elapsed < TimeSpan.FromSeconds(60))
+                        Thread.Sleep(200);
+                    Assert.Contains("license验证错误", logged());
+                }
+                finally
+                {
+                    server.Kill();
+                    server.WaitForExit();
+                    Directory.Delete(folder, true);
+                }
+            }
+        }
+
+        private static Process StartClassServer(string program = null)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + (program ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TraceClassService.exe")) + "\"")
             {
                 UseShellExecute = false,
-            });
+            };
+            start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
+            return Process.Start(start);
         }
     }
 

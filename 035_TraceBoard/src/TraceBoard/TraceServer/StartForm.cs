@@ -1,6 +1,6 @@
 /*
- * Hidden tray form that runs the class server for the whole process. On load it frees TCP port
- * 10001, then builds and starts the JApplication. Next it creates the plugins, which read that
+ * Hidden tray form that runs the class server for the whole process. On load it checks the licence,
+ * frees TCP port 10001, then builds and starts the JApplication. Next it creates the plugins, which read that
  * application's configuration, and registers itself with ClassroomFacade as the main UI and as the
  * IServiceHost that plugins use for tray menu items and balloon messages. It then launches the
  * collection helper, optionally the exam statistics web server on port 10020, logs screen and
@@ -323,6 +323,8 @@ namespace TraceBoard.TraceServer
             #endregion
             try
             {
+                // The licence first, whatever modules the config lists (JApplication checks only those).
+                LicenseManager.Validate(typeof(TraceBoard.Models.ModuleExtentions.AuthenticationModule));
                 // Runs before JApplication is created, so any process holding local port 10001 has
                 // been killed by the time the server starts.
                 CheckTcpServerPort();
