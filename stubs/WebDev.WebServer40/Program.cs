@@ -50,7 +50,14 @@ namespace WebDev.WebServer40
                     {
                         host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), virtualPath, path);
                         host.Start(port, virtualPath, path);
-                        Console.WriteLine("http://127.0.0.1:{0}{1} serves {2}", port, virtualPath, path);
+                        try
+                        {
+                            Console.WriteLine("http://127.0.0.1:{0}{1} serves {2}", port, virtualPath, path);
+                        }
+                        catch (IOException)
+                        {
+                            // Output closed (the class server's pipes, unread): serve on, as the real host has no console.
+                        }
                     }
                     host.Ping();
                 }

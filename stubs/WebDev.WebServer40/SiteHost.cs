@@ -31,8 +31,14 @@ namespace WebDev.WebServer40
                         }
                         catch (Exception exception)
                         {
-                            // One broken request must not end the server.
-                            Console.Error.WriteLine(exception);
+                            // One broken request must not end the server, nor a closed standard error.
+                            try
+                            {
+                                Console.Error.WriteLine(exception);
+                            }
+                            catch (System.IO.IOException)
+                            {
+                            }
                         }
                     });
                 }
