@@ -4,11 +4,14 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Core;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
+using TraceBoard.Models.Preview.Pages;
 using TraceBoard.Tests.Core;
 using TraceBoard.Tests.ExamStatis;
 using TraceBoard.Tests.Preview;
@@ -36,6 +39,16 @@ namespace TraceBoard.Tests.Controllers
         private static IPreviewActivity Preview
         {
             get { return ClassroomFacade.Instance.Preview; }
+        }
+
+        /// <summary>
+        /// Waits for a statistics chart (023's StatisticsForm on the tests' UI host) with these
+        /// labels, bottom to top.
+        /// </summary>
+        private static void ChartShows(params string[] labels)
+        {
+            PreviewHost.Shared.WaitUntil(() => Application.OpenForms.OfType<StatisticsForm>().Any(f => f.Visible
+                && PreviewHost.Find<Chart>(f, "chart1").Series.SelectMany(s => s.Points).Select(p => p.Label).SequenceEqual(labels)));
         }
 
         private string Upload(string name)
@@ -142,6 +155,11 @@ namespace TraceBoard.Tests.Controllers
                 Assert.Equal(new[] { bob.UserId, alice.UserId }, board["preview"].Select(r => (string)r["userid"]));
                 JToken q1 = room.Teacher.Ok(500204, new { rtestid = "exam-1" })["phomework"].First(q => (string)q["pquestionid"] == "q1");
                 Assert.Equal(new[] { "A", "B" }, q1["panswer"].Select(a => (string)a["pcontent"]));
+                // Shares of the two students who handed in, in percent.
+                Assert.Equal(100f, (float)q1["prightscale"]);
+                Assert.Equal(new[] { 50f, 50f }, q1["panswer"].Select(a => (float)a["pscale"]));
+                room.Teacher.Ok(500205, new { rtestid = "exam-1", rpage = 1, rid = "q1" });
+                ChartShows("50%", "50%");
                 room.Teacher.Ok(500202);
                 alice.Push((int)ResponseCommandType.LessionExamination_Close);
             }

@@ -146,13 +146,13 @@ namespace TraceBoard.Models.ClassModel
                          {
                              id = g.Key,
                              label = g.Key + ".",
-                             right = 0.0,
+                             right = System.Math.Round(100.0 * g.Count(a => !string.IsNullOrWhiteSpace(a.answer)) / users_total),
                              ans = from a1 in g
                                    group a1 by a1.answer into ga
                                    select new
                                    {
                                        cont = ga.Key,
-                                       right = 0.0,
+                                       right = System.Math.Round(100.0 * ga.Count() / users_total),
                                        students = from a2 in ga
                                                   select new
                                                   {
