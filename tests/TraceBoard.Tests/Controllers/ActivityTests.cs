@@ -132,6 +132,21 @@ namespace TraceBoard.Tests.Controllers
         }
 
         [Fact]
+        public void TimelyTest_StatisticsGiveEachAnswersShareInPercent()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad[] pads = { room.Student("Alice"), room.Student("Bob"), room.Student("Carol") };
+
+                room.Teacher.Ok(500901, new { rtype = 1, rtaskid = "test-3" });
+                foreach (var (pad, answer) in pads.Zip(new[] { "A", "B", "A" }, (pad, answer) => (pad, answer)))
+                    pad.Ok(500903, new { rstudentid = pad.UserId, ranswer = answer });
+                Assert.Equal(new[] { 67f, 33f }, room.Teacher.Ok(500905)["panswer"].Select(a => (float)a["pscale"]));
+                ChartShows("33%", "67%");
+            }
+        }
+
+        [Fact]
         public void Examination_IsSent_Answered_Ranked_AndClosed()
         {
             using (var room = new Classroom(server, lesson, ClassMode.Offline))

@@ -71,7 +71,7 @@ namespace TraceBoard.Models.ClassModel
         }
 
         /// <summary>
-        /// 各答案的人数比例和学生；该测试还没有答案时为 null
+        /// 各答案的人数百分比（75 即 75%）和学生；该测试还没有答案时为 null
         /// </summary>
         public TestingQuestion GetTeacherTimelyTestStatiStice(string taskid)
         {
@@ -86,7 +86,7 @@ namespace TraceBoard.Models.ClassModel
                     {
                         pcontent = group.Key,
                         pcontent_text = group.Key,
-                        pscale = (float)group.Count() / _answers.Count,
+                        pscale = (float)System.Math.Round(100.0 * group.Count() / _answers.Count),
                         pstudent = group.Select(a => ToStudent(a.Key)).ToList()
                     });
                 }
