@@ -54,6 +54,17 @@ namespace ExamStatisServer
                     url = string.Format("http://{0}:{1}/StatisPage/PaperAccuracyChartToPad.aspx?width={2}&height={3}", ipAddr, Config.Instance.ServerPort, url_request.width, url_request.height);
                 }
             }
+            else if (url_request.pagetype == StatisticsServicePageType.QuestionAccuracyChart)
+            {
+                if (url_request.platform == "windows")
+                {
+                    url = string.Format("http://{0}:{1}/StatisPage/QuestionAccuracyChart.aspx?width={2}&height={3}", ipAddr, Config.Instance.ServerPort, url_request.width, url_request.height);
+                }
+                else
+                {
+                    url = string.Format("http://{0}:{1}/StatisPage/QuestionAccuracyChartToPad.aspx?width={2}&height={3}", ipAddr, Config.Instance.ServerPort, url_request.width, url_request.height);
+                }
+            }
             else if (url_request.pagetype == StatisticsServicePageType.ScoreChart)
             {
                 if (url_request.platform == "windows")

@@ -99,5 +99,17 @@ namespace TraceBoard.Tests.Preview
             var form = _host.WaitForForm<ExaminationServiceForm>();
             _host.WaitUntil(() => form.Controls.Find("panWB", true).Single().Controls.OfType<Gecko.GeckoWebBrowser>().Any(b => b.Controls[0].Text.StartsWith(title)));
         }
+
+        [Fact]
+        public void Sending_an_exam_shows_the_sites_question_accuracy_page()
+        {
+            string title = Regex.Match(_site.Get("/StatisPage/QuestionAccuracyChart.aspx"), "<title>(.*)</title>").Groups[1].Value;
+
+            // ExamintionController.SendExamintionFromTeacher.
+            Facade.Preview.GetPage(PreviewType.ExaminationService, -1, true).Open("P1", StatisticsServicePageType.QuestionAccuracyChart);
+
+            var form = _host.WaitForForm<ExaminationServiceForm>();
+            _host.WaitUntil(() => form.Controls.Find("panWB", true).Single().Controls.OfType<Gecko.GeckoWebBrowser>().Any(b => b.Controls[0].Text.StartsWith(title)));
+        }
     }
 }
