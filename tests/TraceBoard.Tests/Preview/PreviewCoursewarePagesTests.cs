@@ -34,12 +34,14 @@ namespace TraceBoard.Tests.Preview
     {
         private readonly PreviewHost _host;
         private readonly CoreServerFixture _server;
+        private readonly ClassModelFixture _classModel;
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "courseware-" + Guid.NewGuid().ToString("N"));
 
         public PreviewCoursewarePagesTests(PreviewFixture preview, ClassModelFixture classModel, CoreServerFixture server)
         {
             _host = preview.Host;
             _server = server;
+            _classModel = classModel;
             Directory.CreateDirectory(_folder);
             Facade.Preview.CloseAll();
             classModel.BeginLesson(ClassMode.Online);
@@ -114,6 +116,38 @@ namespace TraceBoard.Tests.Preview
                 Assert.Equal(2, (int)turn["presp"]["pdata"]["data"]);
                 page.Close(false);
             }
+        }
+
+        [Fact]
+        public void The_lessons_deck_closes_with_all_pages_and_at_the_end_of_the_class()
+        {
+            // The lesson package with a deck of two slides as its courseware.
+            string work = Path.Combine(_folder, "work");
+            foreach (string file in Directory.GetFiles(_classModel.WorkingDir, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(work + file.Substring(_classModel.WorkingDir.Length)));
+                File.Copy(file, work + file.Substring(_classModel.WorkingDir.Length));
+            }
+            using (var deck = new TestDeck())
+            {
+                deck.AddSlide("one");
+                deck.AddSlide("two");
+                File.Copy(deck.Save(), Path.Combine(work, "lession", ClassModelFixture.LessionPackageId, ClassModelFixture.LessionPackageId, "fractions.pptx"), true);
+            }
+            Func<PPTForm> courseware = () =>
+            {
+                _classModel.BeginLesson(ClassMode.Online, BeginClassMode.Restart, work);
+                var form = _host.OnUi(() => (PPTForm)Facade.Preview.GetPage(PreviewType.PPTPage, -1, false).PageControl);
+                Assert.True(_host.OnUi(() => form.Visible));
+                return form;
+            };
+
+            PPTForm shown = courseware();
+            Facade.Preview.CloseAll();
+            _host.WaitUntil(() => shown.IsDisposed);
+            shown = courseware();
+            Facade.Lession.EndClass();
+            _host.WaitUntil(() => shown.IsDisposed);
         }
 
         [Fact]

@@ -20,6 +20,11 @@ namespace WelneZo.PPTDocumentViewEventExtends
         }
 
         /// <summary>
+        /// 幻灯片上按钮的请求（考试查看、下发）；弹出它的 WPF 窗口不在构建中，此处无人引发
+        /// </summary>
+        public event ShapeButtonEventHandler ShapeButtonClick;
+
+        /// <summary>
         /// 每页幻灯片的资源（按页序）
         /// </summary>
         public List<TBSlideEntity> GetSlideResources()

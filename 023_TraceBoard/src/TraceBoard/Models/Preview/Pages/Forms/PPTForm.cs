@@ -159,6 +159,11 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         {
             PptPath = path;
             frmSlideShow.Show(path, isEShowing, viewPageNum);
+            // The shown deck's document-view monitor, which DisposeOfficePowerPoint closes.
+            if (lsPPTDocRvem != null)
+                lsPPTDocRvem.Close();
+            lsPPTDocRvem = new PPTDocRunViewEventMonitor(new PPTLibEx.CustomPresentationReader(path));
+            lsPPTDocRvem.ShapeButtonClick += lsPPTDocRvem_ShapeButtonClick;
             // The animation steps of the show are captured and sent by the handlers below.
             var app = PntApp;
             if (app != null)
