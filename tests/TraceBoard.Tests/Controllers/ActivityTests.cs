@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -9,6 +10,8 @@ using TraceBoard.Core;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
+using TraceBoard.Models.Preview.Pages.Controls;
+using TraceBoard.Models.Preview.Pages.Forms;
 using TraceBoard.Tests.Core;
 using TraceBoard.Tests.ExamStatis;
 using TraceBoard.Tests.Preview;
@@ -259,6 +262,28 @@ namespace TraceBoard.Tests.Controllers
                 Assert.Equal(10, (int)room.Teacher.Push((int)ResponseCommandType.StudentFeedback)["ptype"]);
                 room.Teacher.Ok(500302);
                 alice.Push((int)ResponseCommandType.ReceiveExcercise);
+            }
+        }
+
+        [Fact]
+        public void ATask_IsShownOnTheBoardWithItsFiles_AndHidden()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                var page = Preview.GetPage(PreviewType.TaskToBoard, -1, true);
+                // The files of the tiles shown, each named after the task.
+                Func<string, string[]> shown = name => PreviewHost.Shared.OnUi(() => ((MultiPreviewExForm)page.PageControl).layout.Controls
+                    .OfType<WebPreviewBox>().Where(b => b.IsDisplay && b.StuName == name).Select(b => (string)b.Data.url).ToArray());
+
+                // An activity: an HTML page made from each of its two pages.
+                room.Teacher.Ok(100058, new { rtaskid = "activity-2", rstate = 1 });
+                Assert.Equal(2, shown("Pages").Count(f => File.ReadAllText(f).Contains(".jpg")));
+                // An exam: its preview page.
+                room.Teacher.Ok(100058, new { rtaskid = "exam-1", rstate = 1 });
+                Assert.Single(shown("Quiz"), f => File.Exists(f));
+
+                room.Teacher.Ok(100058, new { rtaskid = "exam-1", rstate = 0 });
+                PreviewHost.Shared.WaitUntil(() => !page.Visiable);
             }
         }
 

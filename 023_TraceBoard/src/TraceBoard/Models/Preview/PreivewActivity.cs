@@ -264,6 +264,11 @@ namespace TraceBoard.Models.Preview
                         page = new GroupPriseRankListPage(this);
                         break;
                     }
+                case PreviewType.TaskToBoard:
+                    {
+                        page = new TaskToBoardPage(this);
+                        break;
+                    }
                 default:
                     // Unknown types throw before anything is added to `_pages`, so the list and
                     // Current stay unchanged.
