@@ -1,7 +1,9 @@
 /*
  * Makes an empty lesson package (.tbp) for a platform lesson that has none yet, and uploads a
  * package to the cloud. CreateNewEmptyTBP writes config.xml and config.yjs (the same XML) whose
- * /config/base carries the given values, packs them with ZipTbp and returns the package path.
+ * /config/base carries the given values (those the class server reads default to empty), whose
+ * lesson package has its desc, an empty <pages> and one resource, the empty courseware: a .pptx of
+ * one blank slide in lession/<id>/<id>/. It packs them with ZipTbp and returns the package path.
  * UploadTBPSynch asks the cloud over HTTP how much of the file it already holds (IsReconnect) when
  * the lesson has an id, then sends the file over the cloud's TCP upload (big-endian, strings as
  * Int16 length + UTF-8): the command header, reply 90005, the bytes, reply 90006 whose message is
@@ -15,6 +17,8 @@ using System.Net.Sockets;
 using System.Text;
 using System.Web.Script.Serialization;
 using System.Xml;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using WelneZo.TBPUploadLib.PLPackages;
 
 namespace WelneZo.TBPUploadLib
@@ -51,6 +55,11 @@ namespace WelneZo.TBPUploadLib
             configNode.AppendChild(baseNode);
             baseNode.SetAttribute("onlinetype", "2");
             baseNode.SetAttribute("lessionid", string.Empty);
+            // 上课服务读取的属性
+            foreach (string name in new[] { "pointname", "pointid", "classid", "classname", "coursename", "courseid", "gradename", "teachername", "piinum", "sid" })
+            {
+                baseNode.SetAttribute(name, string.Empty);
+            }
             foreach (KeyValuePair<string, string> data in datas)
             {
                 baseNode.SetAttribute(data.Key, data.Value ?? string.Empty);
@@ -63,16 +72,24 @@ namespace WelneZo.TBPUploadLib
             packageNode.SetAttribute("pagenum", "0");
             packageNode.SetAttribute("type", "lession");
             packageNode.SetAttribute("id", LessionPackageId);
+            packageNode.SetAttribute("desc", baseNode.GetAttribute("pointname"));
+            packageNode.AppendChild(configDoc.CreateElement("pages"));
 
+            // 空课件
             string pptName;
-            if (datas.TryGetValue("pptname", out pptName) && !string.IsNullOrEmpty(pptName))
+            if (!datas.TryGetValue("pptname", out pptName) || string.IsNullOrEmpty(pptName))
             {
-                XmlElement resourceNode = configDoc.CreateElement("resource");
-                packageNode.AppendChild(resourceNode);
-                resourceNode.SetAttribute("id", LessionPackageId);
-                resourceNode.SetAttribute("name", pptName);
-                resourceNode.SetAttribute("type", Path.GetExtension(pptName).ToLower());
+                pptName = LessionPackageId;
             }
+            pptName = Path.ChangeExtension(pptName, ".pptx");
+            XmlElement resourceNode = configDoc.CreateElement("resource");
+            packageNode.AppendChild(resourceNode);
+            resourceNode.SetAttribute("id", LessionPackageId);
+            resourceNode.SetAttribute("name", pptName);
+            resourceNode.SetAttribute("type", ".pptx");
+            string pptFolder = Path.Combine(packageFolder, "lession", LessionPackageId, LessionPackageId);
+            Directory.CreateDirectory(pptFolder);
+            CreateEmptyPptx(Path.Combine(pptFolder, pptName));
 
             configDoc.Save(Path.Combine(packageFolder, "config.xml"));
             configDoc.Save(Path.Combine(packageFolder, "config.yjs"));
@@ -80,6 +97,60 @@ namespace WelneZo.TBPUploadLib
             string tbpFile = Path.Combine(workFolder, Guid.NewGuid().ToString("N") + ".tbp");
             TBPPackageHelper.ZipTbp(tbpFile, packageFolder);
             return tbpFile;
+        }
+
+        /// <summary>
+        /// 写一个只有一页空白幻灯片的 .pptx(演示文稿、母版、版式、主题各一)
+        /// </summary>
+        private static void CreateEmptyPptx(string pptFile)
+        {
+            const string ns = " xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\"";
+            const string emptySlide = "<p:cSld><p:spTree><p:nvGrpSpPr><p:cNvPr id=\"1\" name=\"\"/><p:cNvGrpSpPr/><p:nvPr/></p:nvGrpSpPr><p:grpSpPr/></p:spTree></p:cSld>";
+            string colors = string.Empty;
+            foreach (string color in new[] { "dk1 000000", "lt1 FFFFFF", "dk2 1F497D", "lt2 EEECE1", "accent1 4F81BD", "accent2 C0504D", "accent3 9BBB59", "accent4 8064A2", "accent5 4BACC6", "accent6 F79646", "hlink 0000FF", "folHlink 800080" })
+            {
+                string[] nameValue = color.Split(' ');
+                colors += string.Format("<a:{0}><a:srgbClr val=\"{1}\"/></a:{0}>", nameValue[0], nameValue[1]);
+            }
+            string fonts = "<a:latin typeface=\"Calibri\"/><a:ea typeface=\"\"/><a:cs typeface=\"\"/>";
+            string fill = "<a:solidFill><a:schemeClr val=\"phClr\"/></a:solidFill>";
+            string fills = fill + fill + fill;
+            string lines = "<a:ln>" + fill + "</a:ln><a:ln>" + fill + "</a:ln><a:ln>" + fill + "</a:ln>";
+            string effects = "<a:effectStyle><a:effectLst/></a:effectStyle><a:effectStyle><a:effectLst/></a:effectStyle><a:effectStyle><a:effectLst/></a:effectStyle>";
+
+            using (PresentationDocument document = PresentationDocument.Create(pptFile, PresentationDocumentType.Presentation))
+            {
+                PresentationPart presentationPart = document.AddPresentationPart();
+                SlideMasterPart masterPart = presentationPart.AddNewPart<SlideMasterPart>();
+                SlideLayoutPart layoutPart = masterPart.AddNewPart<SlideLayoutPart>();
+                layoutPart.AddPart(masterPart);
+                ThemePart themePart = masterPart.AddNewPart<ThemePart>();
+                presentationPart.AddPart(themePart);
+                SlidePart slidePart = presentationPart.AddNewPart<SlidePart>();
+                slidePart.AddPart(layoutPart);
+
+                FeedPart(themePart, "<a:theme" + ns + " name=\"Office\"><a:themeElements><a:clrScheme name=\"Office\">" + colors
+                    + "</a:clrScheme><a:fontScheme name=\"Office\"><a:majorFont>" + fonts + "</a:majorFont><a:minorFont>" + fonts
+                    + "</a:minorFont></a:fontScheme><a:fmtScheme name=\"Office\"><a:fillStyleLst>" + fills + "</a:fillStyleLst><a:lnStyleLst>" + lines
+                    + "</a:lnStyleLst><a:effectStyleLst>" + effects + "</a:effectStyleLst><a:bgFillStyleLst>" + fills
+                    + "</a:bgFillStyleLst></a:fmtScheme></a:themeElements></a:theme>");
+                FeedPart(masterPart, "<p:sldMaster" + ns + ">" + emptySlide
+                    + "<p:clrMap bg1=\"lt1\" tx1=\"dk1\" bg2=\"lt2\" tx2=\"dk2\" accent1=\"accent1\" accent2=\"accent2\" accent3=\"accent3\" accent4=\"accent4\" accent5=\"accent5\" accent6=\"accent6\" hlink=\"hlink\" folHlink=\"folHlink\"/>"
+                    + "<p:sldLayoutIdLst><p:sldLayoutId id=\"2147483649\" r:id=\"" + masterPart.GetIdOfPart(layoutPart) + "\"/></p:sldLayoutIdLst></p:sldMaster>");
+                FeedPart(layoutPart, "<p:sldLayout" + ns + ">" + emptySlide + "</p:sldLayout>");
+                FeedPart(slidePart, "<p:sld" + ns + ">" + emptySlide + "</p:sld>");
+                FeedPart(presentationPart, "<p:presentation" + ns + "><p:sldMasterIdLst><p:sldMasterId id=\"2147483648\" r:id=\"" + presentationPart.GetIdOfPart(masterPart)
+                    + "\"/></p:sldMasterIdLst><p:sldIdLst><p:sldId id=\"256\" r:id=\"" + presentationPart.GetIdOfPart(slidePart)
+                    + "\"/></p:sldIdLst><p:sldSz cx=\"9144000\" cy=\"6858000\"/><p:notesSz cx=\"6858000\" cy=\"9144000\"/></p:presentation>");
+            }
+        }
+
+        private static void FeedPart(OpenXmlPart part, string xml)
+        {
+            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
+            {
+                part.FeedData(stream);
+            }
         }
 
         /// <summary>
