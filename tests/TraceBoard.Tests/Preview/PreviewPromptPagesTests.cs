@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -38,6 +39,24 @@ namespace TraceBoard.Tests.Preview
             return _host.OnUi(() => form.Controls.OfType<TLabel>().Single().Text);
         }
 
+        /// <summary>
+        /// The share of the control's place on the screen that is white (every fourth pixel).
+        /// </summary>
+        private static double WhiteShare(Control control)
+        {
+            var bounds = Rectangle.Intersect(control.RectangleToScreen(control.ClientRectangle), Screen.PrimaryScreen.Bounds);
+            using (var shot = new Bitmap(bounds.Width, bounds.Height))
+            {
+                using (var graphics = Graphics.FromImage(shot))
+                    graphics.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size);
+                int white = 0, all = 0;
+                for (int x = 0; x < shot.Width; x += 4)
+                    for (int y = 0; y < shot.Height; y += 4, all++)
+                        white += shot.GetPixel(x, y).ToArgb() == Color.White.ToArgb() ? 1 : 0;
+                return (double)white / all;
+            }
+        }
+
         [Fact]
         public void The_countdown_counts_from_five_and_its_close_is_the_pages_close()
         {
@@ -49,6 +68,8 @@ namespace TraceBoard.Tests.Preview
             var form = _host.WaitForForm<DownCountForm>();
             Assert.Equal("5", TextOf<Label>(form));
             _host.WaitUntil(() => TextOf<Label>(form) == "4");
+            // The white digits show on the background.
+            _host.WaitUntil(() => WhiteShare(form) > 0 && WhiteShare(form) < 0.5);
 
             Assert.True(closed.Wait(TimeSpan.FromSeconds(8)));
             Assert.True(_host.OnUi(() => form.IsDisposed));
