@@ -2,7 +2,7 @@
  * Stands in for the Windows Forms chart control (System.Windows.Forms.DataVisualization, which Mono
  * ships with its members unimplemented): the collections the preview forms fill and a painter for
  * their bar (horizontal, first point at the bottom) and column (vertical) series, with the axis
- * lines, each point's category text and its label.
+ * lines, each point's category text and its label, repainted when a series' points change.
  */
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -21,6 +21,17 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class SeriesCollection : Collection<Series>
     {
+        /// <summary>
+        /// The chart's repaint, handed to each series' points.
+        /// </summary>
+        internal Action Changed;
+
+        protected override void InsertItem(int index, Series item)
+        {
+            item.Points.Changed = Changed;
+            base.InsertItem(index, item);
+        }
+
         public Series this[string name]
         {
             get { return this.First(s => s.Name == name); }
@@ -49,6 +60,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public Chart()
         {
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
+            Series.Changed = Invalidate;
         }
 
         public ChartAreaCollection ChartAreas { get; } = new ChartAreaCollection();

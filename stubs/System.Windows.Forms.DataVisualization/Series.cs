@@ -23,7 +23,16 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
 
         public double XValue { get; set; }
-        public double[] YValues { get; set; }
+        public double[] YValues
+        {
+            get { return _yValues; }
+            set { _yValues = value; Points?.Changed?.Invoke(); }
+        }
+        private double[] _yValues;
+        /// <summary>
+        /// The collection the point is in.
+        /// </summary>
+        internal DataPointCollection Points;
         /// <summary>
         /// The category text on the axis.
         /// </summary>
@@ -36,6 +45,30 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class DataPointCollection : Collection<DataPoint>
     {
+        /// <summary>
+        /// The chart's repaint, when a point is added or removed or its values change.
+        /// </summary>
+        internal Action Changed;
+
+        protected override void InsertItem(int index, DataPoint item)
+        {
+            item.Points = this;
+            base.InsertItem(index, item);
+            Changed?.Invoke();
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            base.RemoveItem(index);
+            Changed?.Invoke();
+        }
+
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            Changed?.Invoke();
+        }
+
         public DataPoint Add(params double[] y)
         {
             var point = new DataPoint { XValue = Count + 1, YValues = y };

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -74,12 +75,18 @@ namespace TraceBoard.Tests.Preview
             var form = _host.WaitForForm<TeacherTaskExamForm>();
             _host.WaitUntil(() => form.Controls.Find("webExam", true).Single().Controls[0].Text.Contains("1+1=?"));
 
+            // The chart is painted with each answer's count as it comes in.
+            var chart = PreviewHost.Find<Chart>(form, "countChart");
+            var painted = new List<double>();
+            _host.OnUi(() => { chart.Paint += (sender, e) => painted.AddRange(chart.Series[0].Points.Select(p => p.YValues[0])); return chart; });
+
             // 张三 answers on his clicker (its card bound to him), 李四 from his pad
             // (LessionController.StudentVoteSubmit).
             File.AppendAllText(cards, "stu-1 B\n");
             _host.WaitUntil(() => PreviewHost.Find<FlowLayoutPanel>(form, "flpStudents").Controls.Count == 1);
+            _host.WaitUntil(() => painted.Contains(1));
             page.Call<object[]>("SimulationVote", new object[] { "stu-2", "李四", "A" });
-            var chart = PreviewHost.Find<Chart>(form, "countChart");
+            _host.WaitUntil(() => painted.Contains(2));
             Assert.Equal(2, _host.OnUi(() => PreviewHost.Find<FlowLayoutPanel>(form, "flpStudents").Controls.OfType<StudentImage>().Count()));
             Assert.Equal(2, _host.OnUi(() => chart.Series[0].Points.Single().YValues[0]));
 
