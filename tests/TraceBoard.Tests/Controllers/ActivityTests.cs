@@ -4,11 +4,14 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Core;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
+using TraceBoard.Models.Preview.Pages.Controls;
+using TraceBoard.Models.Preview.Pages.Forms;
 using TraceBoard.Tests.Core;
 using TraceBoard.Tests.ExamStatis;
 using TraceBoard.Tests.Preview;
@@ -115,6 +118,35 @@ namespace TraceBoard.Tests.Controllers
                     Process.GetProcessById(Viewer.ProgramsWith(photo).Single()).Kill();
                 }
                 Assert.Contains("图片", bob.Refused(500907, new { rtaskid = "test-2", rstudentid = bob.UserId, rpath = photo + ".missing" }));
+            }
+        }
+
+        [Fact]
+        public void TimelyTest_ARecordedAnswer_PlaysToItsEndOnTheRecordingPage()
+        {
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad bob = room.Student("Bob");
+                room.Teacher.Ok(500901, new { rtype = 7, rtaskid = "test-3" });
+                Assert.Equal("录音题", (string)bob.Push((int)ResponseCommandType.TimelyTesting)["ptaskname"]);
+                string record = Upload("record.wav");
+                PreviewResultPagesTests.WriteSilence(record, 2, 44100);
+                bob.Ok(500904, new { rstudentid = bob.UserId, rfiletype = ".wav", rfilepath = record });
+                // ffmpeg.exe converts it to the .mp3 kept as the answer.
+                string mp3 = Path.ChangeExtension(record, ".mp3");
+                Assert.True(SpinWait.SpinUntil(() => File.Exists(mp3) && Viewer.ProgramsWith(mp3).Length == 0, 10000));
+
+                var rstudents = new[] { new { rstudentid = bob.UserId, rstudentname = "Bob" } };
+                room.Teacher.Ok(100031, new { rtype = (int)LessionPreviewType.TimelyTesting, rpackid = "test-3", rquestionid = "", rstudents, rparentviewhandle = 0 });
+                var host = PreviewHost.Shared;
+                var form = host.WaitForForm<RecordForm>();
+                var box = host.WaitFor(() => PreviewHost.Find<FlowLayoutPanel>(form, "layoutStudents").Controls.OfType<StudentRecordBox>().SingleOrDefault());
+                var bar = PreviewHost.Find<TrackBar>(form, "fusionTrackBar1");
+                host.OnUi(() => { PreviewResultPagesTests.Click(box); return box; });
+                Assert.Equal(2, host.OnUi(() => bar.Maximum));
+                host.WaitUntil(() => PreviewHost.Find<PictureBox>(form, "picPlay").Tag.ToString() == "0");
+                Assert.Equal(2, host.OnUi(() => bar.Value));
+                room.Teacher.Ok(100031, new { rtype = (int)LessionPreviewType.TimelyTesting, rpackid = "test-3", rquestionid = "", rstudents = new object[0], rparentviewhandle = 0 });
             }
         }
 

@@ -62,7 +62,7 @@ namespace TraceBoard.Tests.Preview
             return page;
         }
 
-        private static void Click(Control control)
+        internal static void Click(Control control)
         {
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
         }
@@ -137,9 +137,8 @@ namespace TraceBoard.Tests.Preview
             Assert.False(Facade.Preview.PageExists(PreviewType.Countdown));
         }
 
-        private static void WriteSilence(string path, int seconds)
+        internal static void WriteSilence(string path, int seconds, int rate = 8000)
         {
-            const int rate = 8000;
             using (var writer = new BinaryWriter(File.Create(path)))
             {
                 int size = rate * 2 * seconds;
