@@ -12,6 +12,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -74,7 +75,7 @@ namespace InternetExplorer
 
         public void Navigate(Uri uri)
         {
-            Task.Run(() => Fetch(uri)).ContinueWith(task => Show(uri, task.IsFaulted ? string.Empty : task.Result));
+            Task.Run(() => Fetch(uri)).ContinueWith(task => Show(uri, task.IsFaulted ? string.Empty : task.Result, true));
         }
 
         private static string Fetch(Uri uri)
@@ -86,7 +87,7 @@ namespace InternetExplorer
             }
         }
 
-        private void Show(Uri uri, string page)
+        private void Show(Uri uri, string page, bool fetched = false)
         {
             if (this.IsDisposed) return;
             Action show = () =>
@@ -99,7 +100,21 @@ namespace InternetExplorer
                     DocumentCompleted(this, new WebBrowserDocumentCompletedEventArgs(uri));
                 }
             };
-            if (this.IsHandleCreated && this.InvokeRequired) this.BeginInvoke(show); else show();
+            if (fetched && !this.IsHandleCreated)
+            {
+                // A page fetched before the control has its window shows once it has one, on the
+                // window's thread: the text box measured off that thread raced its drawing in GDI+.
+                int shown = 0;
+                EventHandler created = null;
+                created = (sender, e) =>
+                {
+                    this.HandleCreated -= created;
+                    if (Interlocked.Exchange(ref shown, 1) == 0) this.BeginInvoke(show);
+                };
+                this.HandleCreated += created;
+                if (this.IsHandleCreated) created(this, EventArgs.Empty);
+            }
+            else if (this.IsHandleCreated && this.InvokeRequired) this.BeginInvoke(show); else show();
         }
 
         internal void Zoom(int percent)
