@@ -49,8 +49,10 @@ namespace TraceBoard.Core.Service
             {
                 return;
             }
-            this._listener.Stop();
+            // Cleared first: the pending accept that Stop ends then finds no listener of its own to re-arm.
+            TcpListener listener = this._listener;
             this._listener = null;
+            listener.Stop();
             if (this.OnClosed != null)
             {
                 this.OnClosed(this, new ServerEventArgs() { Server = this });

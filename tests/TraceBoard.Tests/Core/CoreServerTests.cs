@@ -1,7 +1,12 @@
+using System.IO;
 using System.Threading;
 using FenmeNo.TraceClassWatcher;
+using log4net;
+using log4net.Appender;
+using log4net.Repository.Hierarchy;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Core.JProtocal;
+using TraceBoard.Core.Service;
 using Xunit;
 
 namespace TraceBoard.Tests.Core
@@ -132,6 +137,39 @@ namespace TraceBoard.Tests.Core
                     Assert.Equal("unlocked", (string)replayed["presp"]["pdata"]["rtext"]);
                     Assert.Equal(900006, (int)reply["ppid"]);
                 }
+            }
+        }
+
+        [Fact]
+        public void Stop_AfterPadsConnected_EndsCleanly()
+        {
+            // The accept Stop ends must not be re-armed on the stopped listener: that throws on a
+            // pool thread and ends the class server's process. The test host swallows such
+            // exceptions, so the accept error logged just before is what shows it.
+            var log = (Hierarchy)LogManager.GetRepository();
+            var errors = new MemoryAppender();
+            bool configured = log.Configured;
+            log.Root.AddAppender(errors);
+            log.Configured = true;
+            try
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    var server = new TcpServer(this._server.Application, 0, this._server.Application.AppConfig.MessageBufferRules);
+                    server.Start();
+                    using (var pad = new FrameClient(server.Port))
+                    {
+                        pad.Call(900003, new { });
+                        server.Stop();
+                        Assert.Throws<IOException>(() => pad.Read());
+                    }
+                }
+                Assert.DoesNotContain(errors.GetEvents(), e => e.RenderedMessage.StartsWith("TcpServer accept"));
+            }
+            finally
+            {
+                log.Root.RemoveAppender(errors);
+                log.Configured = configured;
             }
         }
     }
