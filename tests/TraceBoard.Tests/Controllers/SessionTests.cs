@@ -1,5 +1,8 @@
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Models;
+using TraceBoard.Models.Activities;
+using TraceBoard.Models.ClassModel;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.License;
 using TraceBoard.Models.Objects;
@@ -103,6 +106,41 @@ namespace TraceBoard.Tests.Controllers
                 Assert.Contains("ruserid", pad.Refused(300010, new { ruserid = "" }));
                 JToken unknown = pad.Ok(300003, new { ruserid = "nobody" });
                 Assert.Equal((int)ResumeErrorCode.UserError, (int)unknown["pstatus"]);
+            }
+        }
+
+        [Fact]
+        public void ASecondLesson_PingsItsPads_AndLogsOutASilentOne()
+        {
+            ClassConfig config = ClassConfig.Instance;
+            IUsersStatusActivity status = ClassroomFacade.Instance.UserStatus;
+            int period = config.SendPingPeriodicallySecond, offline = config.OfflineDurationSecond;
+            config.UserstatusMonitorEnabled = true;
+            config.SendPingPeriodicallySecond = 1;
+            config.OfflineDurationSecond = 2;
+            try
+            {
+                // The monitor as the program's start begins it.
+                ClassroomFacade.Instance.UserStatus = new UsersStatusActivity();
+                ClassroomFacade.Instance.UserStatus.StartUserStatusMonitor();
+                using (var first = new Classroom(server, lesson, ClassMode.Offline))
+                {
+                    first.Teacher.Ok(100024);
+                }
+                using (var second = new Classroom(server, lesson, ClassMode.Offline))
+                {
+                    Pad alice = second.Student("Alice");
+                    alice.Push((int)ResponseCommandType.SendPingToPad);
+                    Assert.True(SpinWait.SpinUntil(() => !ClassroomFacade.Instance.UserManagement.GetUser(alice.UserId).IsOnline, 10000));
+                }
+            }
+            finally
+            {
+                ClassroomFacade.Instance.UserStatus.StopUserStatusMonitor();
+                ClassroomFacade.Instance.UserStatus = status;
+                config.UserstatusMonitorEnabled = false;
+                config.SendPingPeriodicallySecond = period;
+                config.OfflineDurationSecond = offline;
             }
         }
     }

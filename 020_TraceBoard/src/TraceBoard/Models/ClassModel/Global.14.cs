@@ -229,6 +229,7 @@ namespace TraceBoard.Models.ClassModel
             ClassConfig.Instance.WelneZoHandle = welneZoInfo.BookHandle;
             ClassConfig.Instance.LessionID = welneZoInfo.LessionId;
             ClassConfig.Instance.LessionCode = Current.Code;
+            ClassroomFacade.Instance.UserStatus.StartUserStatusMonitor();   //每节课开始时启动用户状态监测（下课时停止）
         }
 
         //  ppt文档直接上课
@@ -310,6 +311,7 @@ namespace TraceBoard.Models.ClassModel
             ClassConfig.Instance.WelneZoHandle = welneZoInfo.BookHandle;
             ClassConfig.Instance.LessionID = welneZoInfo.LessionId;
             ClassConfig.Instance.LessionCode = Current.Code;
+            ClassroomFacade.Instance.UserStatus.StartUserStatusMonitor();   //每节课开始时启动用户状态监测（下课时停止）
         }
 
         //创建新的班课数据
