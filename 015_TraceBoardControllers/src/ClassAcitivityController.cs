@@ -17,7 +17,7 @@ namespace TraceBoard.Controllers
     using TraceBoard.Models.Objects;
     using TraceBoard.Internationality;
 
-    public class ClassAcitivityController : ControllerBase
+    public class ClassAcitivityController : LogNumControllerBase
     {
         private static long sendTimeTicks;
 

@@ -19,7 +19,7 @@ namespace TraceBoard.Controllers
     using System.Collections.Generic;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
-    public class ExamintionController : ControllerBase
+    public class ExamintionController : LogNumControllerBase
     {
         //是不是测验结束的标志
         private static bool isExamEnd = false;

@@ -31,7 +31,7 @@ namespace TraceBoard.Controllers
     /// <summary>
     /// 上课控制器
     /// </summary>
-    public class LessionController : ControllerBase
+    public class LessionController : LogNumControllerBase
     {
         private Action<int> turnPageAction;
 

@@ -15,7 +15,7 @@ using TraceBoard.Models.ConstData;
 
 namespace TraceBoard.Controllers
 {
-    public class ProbeController : ControllerBase
+    public class ProbeController : LogNumControllerBase
     {
 
         static long sendTimeTicks;

@@ -18,7 +18,7 @@ namespace TraceBoard.Controllers
     /// <summary>
     /// 用户管理
     /// </summary>
-    public class UserManagementController : ControllerBase
+    public class UserManagementController : LogNumControllerBase
     {
         private object syncLogOn = new object();
 

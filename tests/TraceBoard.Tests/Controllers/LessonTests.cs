@@ -11,6 +11,7 @@ using TraceBoard.Models.Enums;
 using TraceBoard.Models.Objects;
 using TraceBoard.Tests.ClassModel;
 using TraceBoard.Tests.Core;
+using WelneZo.LogNumAttribute;
 using Xunit;
 
 namespace TraceBoard.Tests.Controllers
@@ -151,6 +152,19 @@ namespace TraceBoard.Tests.Controllers
                 Pad late = room.Connect("pad-Dan");
                 Assert.NotEmpty(late.Refused(300008, new { rname = "Dan" }));
                 Assert.Equal((int)ResumeErrorCode.UserError, (int)late.Ok(300003, new { ruserid = alice.UserId })["pstatus"]);
+            }
+        }
+
+        [Fact]
+        public void LockingAScreen_AppendsItsCodeToTheUsageRecord()
+        {
+            string record = LogCollMessage.GetPathName(LogCollType.nums);
+            using (var room = new Classroom(server, lesson, ClassMode.Offline))
+            {
+                Pad alice = room.Student("Alice");
+                int before = LogCollMessage.GetFileContent(record).Length;
+                room.Teacher.Ok(100012, new { rtype = 1, rstudentid = alice.UserId });
+                Assert.Contains(",20000602,智动课堂,通用,工具,锁屏", LogCollMessage.GetFileContent(record).Substring(before));
             }
         }
     }
