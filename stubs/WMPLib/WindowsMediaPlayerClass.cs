@@ -2,7 +2,7 @@
  * Stand-in for Windows Media Player's player object (WMPLib), which can't be had here. It plays
  * nothing aloud: play() starts a clock, currentPosition follows it up to the media's duration and
  * playState turns to stopped at the end. newMedia reads the media's length in seconds from the
- * file's headers (TagLibSharp).
+ * file's headers (TagLibSharp), an MP3's from its frames (NLayer).
  */
 using System;
 using System.Diagnostics;
@@ -136,6 +136,15 @@ namespace WMPLib
             if (string.IsNullOrEmpty(path) || !File.Exists(path)) return 0;
             try
             {
+                // TagLib takes an MP3's length from its first frame's bitrate, which in ffmpeg's
+                // (LAME's Info frame) is not the file's: a 2 s recording at 8 kHz read as 0.8 s.
+                if (string.Equals(Path.GetExtension(path), ".mp3", StringComparison.OrdinalIgnoreCase))
+                {
+                    using (var mp3 = new NLayer.MpegFile(path))
+                    {
+                        return mp3.Duration.TotalSeconds;
+                    }
+                }
                 using (TagLib.File file = TagLib.File.Create(path))
                 {
                     return file.Properties.Duration.TotalSeconds;

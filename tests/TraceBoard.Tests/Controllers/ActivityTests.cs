@@ -158,7 +158,7 @@ namespace TraceBoard.Tests.Controllers
                 room.Teacher.Ok(500901, new { rtype = 7, rtaskid = "test-3" });
                 Assert.Equal("录音题", (string)bob.Push((int)ResponseCommandType.TimelyTesting)["ptaskname"]);
                 string record = Upload("record.wav");
-                PreviewResultPagesTests.WriteSilence(record, 2, 44100);
+                PreviewResultPagesTests.WriteSilence(record, 2);
                 bob.Ok(500904, new { rstudentid = bob.UserId, rfiletype = ".wav", rfilepath = record });
                 // ffmpeg.exe converts it to the .mp3 kept as the answer.
                 string mp3 = Path.ChangeExtension(record, ".mp3");

@@ -137,8 +137,9 @@ namespace TraceBoard.Tests.Preview
             Assert.False(Facade.Preview.PageExists(PreviewType.Countdown));
         }
 
-        internal static void WriteSilence(string path, int seconds, int rate = 8000)
+        internal static void WriteSilence(string path, int seconds)
         {
+            const int rate = 8000;
             using (var writer = new BinaryWriter(File.Create(path)))
             {
                 int size = rate * 2 * seconds;
