@@ -43,6 +43,9 @@ namespace TraceBoard.Tests.Cloud
                 AppSettings.Set("enableUploadCompleted", "true");
                 Config.Instance.ReloadConfig();
                 window = StartWindow();
+                // Its first status check (the cloud's address) over before a test changes the
+                // address: finishing after the change's check, it turned the red back to green.
+                Assert.True(SpinWait.SpinUntil(() => StatusColor() != Color.Blue, 30000));
             }
         }
 
