@@ -139,7 +139,7 @@ namespace TraceBoard.Models.Preview.Pages
             return CreateFileItem(studentId, studentName, file, ThumbnailOf(file));
         }
 
-        private static object CreateFileItem(string id, string name, string file, string thumbnail)
+        internal static object CreateFileItem(string id, string name, string file, string thumbnail)
         {
             dynamic item = new ExpandoObject();
             item.id = id;

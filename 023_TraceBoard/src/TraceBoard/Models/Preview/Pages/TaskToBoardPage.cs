@@ -5,7 +5,6 @@
  * name); Close(true) hides the grid.
  */
 using System.Collections.Generic;
-using System.Dynamic;
 using System.IO;
 using System.Windows.Forms;
 using TraceBoard.Models.Activities;
@@ -36,14 +35,9 @@ namespace TraceBoard.Models.Preview.Pages
             var results = new Dictionary<string, object>();
             foreach (string file in (string[])args[0])
             {
-                dynamic item = new ExpandoObject();
-                item.id = file;
-                item.name = args[1] as string;
+                dynamic item = MultiPreviewPage.CreateFileItem(file, args[1] as string, file, Path.ChangeExtension(file, ".jpg"));
                 item.one = true;
                 item.url = file;
-                item.tbk = file;
-                item.picurl = Path.ChangeExtension(file, ".jpg");
-                item.subType = 0;
                 results[file] = item;
             }
             Host.BeginInvoke(new MethodInvoker(() =>
