@@ -119,6 +119,16 @@ namespace TraceBoard.Tests.BeginClass
         }
 
         /// <summary>
+        /// A session id the cloud stand-in gave out, as a client asks for one.
+        /// </summary>
+        internal static string Sid(CloudServer cloud)
+        {
+            using (var web = new WebClient())
+                return (string)JObject.Parse(web.UploadString(cloud.BaseUrl + "webapi/api/Common/GetSidRest",
+                    "{\"rpver\":\"V1.0\",\"rpid\":100001,\"rkey\":\"traceboard\",\"rparams\":{\"rosver\":\"linux\",\"rpubver\":\"1\",\"rchannel\":\"0\"}}"))["presp"]["pdata"]["psid"];
+        }
+
+        /// <summary>
         /// A platform lesson without a package: an empty package is made and uploaded to the cloud,
         /// which gives the lesson its id; the class data come into the work folder and the class
         /// is begun online with that lesson.
@@ -133,10 +143,7 @@ namespace TraceBoard.Tests.BeginClass
             cloud.Start();
             try
             {
-                string sid;
-                using (var web = new WebClient())
-                    sid = (string)JObject.Parse(web.UploadString(cloud.BaseUrl + "webapi/api/Common/GetSidRest",
-                        "{\"rpver\":\"V1.0\",\"rpid\":100001,\"rkey\":\"traceboard\",\"rparams\":{\"rosver\":\"linux\",\"rpubver\":\"1\",\"rchannel\":\"0\"}}"))["presp"]["pdata"]["psid"];
+                string sid = Sid(cloud);
                 string classId = "class-" + Guid.NewGuid().ToString("N");
                 PrepareLessonsInfoEntity lesson = PrepareLessonsInfoEntity.CreateInstance(new JObject
                 {

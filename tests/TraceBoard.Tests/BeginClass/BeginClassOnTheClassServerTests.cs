@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Stubs.Cloud;
@@ -92,10 +91,7 @@ namespace TraceBoard.Tests.BeginClass
             cloud.Start();
             try
             {
-                string sid;
-                using (var web = new WebClient())
-                    sid = (string)JObject.Parse(web.UploadString(cloud.BaseUrl + "webapi/api/Common/GetSidRest",
-                        "{\"rpver\":\"V1.0\",\"rpid\":100001,\"rkey\":\"traceboard\",\"rparams\":{\"rosver\":\"linux\",\"rpubver\":\"1\",\"rchannel\":\"0\"}}"))["presp"]["pdata"]["psid"];
+                string sid = BeginClassFlowTests.Sid(cloud);
                 File.WriteAllText(Path.Combine(folder, "lesson.json"), new JObject
                 {
                     ["ip"] = "127.0.0.1", ["httpport"] = cloud.HttpPort.ToString(), ["socketport"] = cloud.TcpPort.ToString(),
