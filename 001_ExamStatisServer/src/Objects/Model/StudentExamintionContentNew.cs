@@ -112,6 +112,7 @@ namespace ExamStatisServer.Objects.Model
             // its own, plus its number within its section.
             int i = 0;
             int sectionIndex = 0; //所属大题的索引
+            PaLevelEntity matchedLevel = null;
             // The break below leaves only the innermost loop, so the scan goes on through the
             // whole paper and the last match wins; with no match sectionIndex stays 0 and no
             // earlier sections are counted.
@@ -129,6 +130,7 @@ namespace ExamStatisServer.Objects.Model
                                 // 3 gives sectionIndex 2, so the first two sections are summed
                                 // below.
                                 sectionIndex = content.pamaincode - 1;
+                                matchedLevel = paLevel;
                                 break;
                             }
                         }
@@ -136,22 +138,23 @@ namespace ExamStatisServer.Objects.Model
                 }
             }
 
-            // For every level, this adds the counts of that level's first sectionIndex sections;
-            // Convert.ToInt32 turns a null count into 0 and throws FormatException on non-numeric
-            // text, and a level with fewer sections throws ArgumentOutOfRangeException.
-            foreach (PaLevelEntity paLevel in this.palevel)
+            // For the level holding the question, this adds the counts of its first sectionIndex
+            // sections; Convert.ToInt32 turns a null count into 0 and throws FormatException on
+            // non-numeric text, and a pamaincode beyond that level's sections throws
+            // ArgumentOutOfRangeException.
+            if (matchedLevel != null)
             {
                 for (int j = 0; j < sectionIndex; j++)
                 {
-                    i += Convert.ToInt32(paLevel.pacont[j].pamaincocount);
+                    i += Convert.ToInt32(matchedLevel.pacont[j].pamaincocount);
                 }
             }
 
             // Example: the question is in the section with pamaincode 3, the two earlier sections
-            // have counts "5" and "10", and its group's first item has paqanum 2, giving 5 + 10 +
-            // 2 = 17. paqanum comes from the group's first item, not necessarily the matched one.
+            // have counts "5" and "10", and the matched item has paqanum 2, giving 5 + 10 +
+            // 2 = 17. paqanum comes from the matched item within its group.
             // When GetQuestion returns null this line throws NullReferenceException.
-            i += GetQuestion(questionId).paqamaincont[0].paqanum;
+            i += GetQuestion(questionId).paqamaincont.First(m => m.paqacloudnum == questionId).paqanum;
 
 
             return i;
@@ -569,9 +572,9 @@ namespace ExamStatisServer.Objects.Model
                     ch += string.Format("({0}).{1},", index + 1, item);
                     index++;
                 }
-                // TrimEnd strips every trailing comma, including any that end the last blank's own
-                // text: "a#GAP#b," gives "(1).a,(2).b".
-                return ch.TrimEnd(',');
+                // Only the final separator comma is removed, so commas ending the last blank's own
+                // text stay: "a#GAP#b," gives "(1).a,(2).b,".
+                return ch.Substring(0, ch.Length - 1);
             }
 
             // Every other type returns the answer as is, with only "&nbsp;" removed.
