@@ -133,7 +133,7 @@ namespace ExamStatisServer.StatisPage
                     Config.Instance.CurrentLessionId).Count<Students>();
                 foreach (AnswerData data2 in list)
                 {
-                    TimeSpan span = (TimeSpan)(DateTime.Parse(data2.time) - DateTime.Parse(data.time));
+                    TimeSpan span = data == null ? TimeSpan.Zero : (TimeSpan)(DateTime.Parse(data2.time) - DateTime.Parse(data.time));
                     str = str + string.Format("<font color=\"#0000FF\">{0}</font>" + this.string5 + "<br/>", HttpUtility.HtmlEncode(data2.stuname), span.ToString());
                 }
                 double num2 = 0.0;
