@@ -158,7 +158,7 @@ namespace ExamStatisServer.StatisPage
             foreach (var item in chartData)
             {
                 sb.Append(item.Key);
-                if ((int)(item.Value) > 1)
+                if (item.Value > 0)
                     colorsb.Append($"'{item.Value}@{"green"}'");
                 else
                     colorsb.Append($"'{100}@{"firebrick"}'");
