@@ -92,10 +92,13 @@ namespace ExamStatisServer.StatisPage
 
                 //获取试卷结构
                 var exam = entity.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
-                StudentExamintionContentNew stuHomeworkContent = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                StudentExamintionContentNew stuHomeworkContent = exam == null ? null : Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
 
                 var itemsdata = entity.ItemData.Where(id => id.lessionid == Config.Instance.CurrentLessionId && id.paperid == Config.Instance.CurrentPaperId).OrderByDescending(li => li.submittime).ToList();
+                if (stuHomeworkContent == null)
+                    itemsdata.Clear();
 
+                if (stuHomeworkContent != null)
                 foreach (var le in stuHomeworkContent.palevel)
                 {
                     foreach (var pa in le.pacont)
