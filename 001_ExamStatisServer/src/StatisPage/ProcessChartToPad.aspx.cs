@@ -73,12 +73,13 @@ namespace ExamStatisServer.StatisPage
                 sts.ForEach(s => students.Add(s.studentname));
                 var exam = dbcontext.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
                 //获取当前测试试卷
-                var paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                var paper = exam == null ? null : Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
                 //获取答题文件
                 var itemsTmp = dbcontext.ItemData.Where(li => li.lessionid == Config.Instance.CurrentLessionId && li.paperid == Config.Instance.CurrentPaperId);
-                var items = itemsTmp.OrderByDescending(li => li.submittime).ToList();
+                var items = paper == null ? new List<ItemData>() : itemsTmp.OrderByDescending(li => li.submittime).ToList();
 
                 //-------根据【试卷】获取题id,用于生产legend section-------
+                if (paper != null)
                 foreach (var level in paper.palevel)
                 {
                     foreach (var cont in level.pacont)
