@@ -30,8 +30,16 @@ namespace ExamStatisServer.StatisPage
         public String string26 = String.Empty;
         public String string27 = String.Empty;
         public String string11 = String.Empty;
-        private static string ItemID = string.Empty;
-        private static bool isShowAnswer = false; 
+        private static string ItemID
+        {
+            get { object v = HttpContext.Current.Session["QuestionAccuracyChartToPad.ItemID"]; return v == null ? string.Empty : (string)v; }
+            set { HttpContext.Current.Session["QuestionAccuracyChartToPad.ItemID"] = value; }
+        }
+        private static bool isShowAnswer
+        {
+            get { object v = HttpContext.Current.Session["QuestionAccuracyChartToPad.isShowAnswer"]; return v != null && (bool)v; }
+            set { HttpContext.Current.Session["QuestionAccuracyChartToPad.isShowAnswer"] = value; }
+        }
         private static readonly int[] AnswerOptionTypes = { 10, 20, 30 };
         #endregion
         #region 生成页面语言
