@@ -79,6 +79,10 @@ namespace ExamStatisServer.StatisPage
                 foreach (var an in ans.ToList())
                 {
                     answer = Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(an.answerpath);
+                    if (answer == null)
+                    {
+                        continue;
+                    }
                     StudentScore stuScore = new StudentScore();
                     stuScore.studentid = answer.anstuid;
                     stuScore.studentname = answer.aname;
@@ -206,6 +210,14 @@ namespace ExamStatisServer.StatisPage
             ExamItems = Exams;
 
             //动态添加列
+            for (int c = this.GridView1.Columns.Count - 1; c >= 0; c--)
+            {
+                BoundField oldField = this.GridView1.Columns[c] as BoundField;
+                if (oldField != null && string.IsNullOrEmpty(oldField.DataField))
+                {
+                    this.GridView1.Columns.RemoveAt(c);
+                }
+            }
             foreach (var item in Exams)
             {//判断题型，对错题型添加2列
                 if (item.type == 40 || item.type == 60 || item.type == 90 || item.type == 100)
