@@ -54,9 +54,16 @@ namespace ExamStatisServer.StatisPage
                         break;
                 }
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 LogerHelper.WriteLog(ex.ToString());
+                Response.Clear();
+                Response.StatusCode = 500;
+                Response.End();
             }
         }
         public string string16 = string.Empty;
@@ -85,6 +92,8 @@ namespace ExamStatisServer.StatisPage
                 foreach (var item in ans)
                 {
                     var stuan = Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    if (stuan == null)
+                        continue;
                     double right = 0;
                     foreach (var mainitem in stuan.ans[0].anmainitem)
                     {
@@ -165,6 +174,8 @@ namespace ExamStatisServer.StatisPage
                 foreach (var item in ans)
                 {
                     var stuan = Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    if (stuan == null)
+                        continue;
                     double right = 0;
                     foreach (var mainitem in stuan.ans[0].anmainitem)
                     {
