@@ -94,6 +94,10 @@ namespace ExamStatisServer.StatisPage
                 foreach (var item in ans)
                 {
                     var paper = Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    if (paper == null)
+                    {
+                        continue;
+                    }
                     double total = 0;
                     foreach (var anmainitem in paper.ans[0].anmainitem)
                     {
@@ -167,6 +171,9 @@ namespace ExamStatisServer.StatisPage
                                 && an.paperid == Config.Instance.CurrentPaperId select an).ToList();
                 foreach (var item in ans){
                     var paper = Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    if (paper == null){
+                        continue;
+                    }
                     double total = 0;
                     foreach (var anmainitem in paper.ans[0].anmainitem){
                         foreach (var item2 in anmainitem.anpaqamainitem){
