@@ -65,6 +65,14 @@ namespace ExamStatisServer.StatisPage
             }
         }
 
+        protected override void OnUnload(EventArgs e)
+        {
+            timer.Stop();
+            timer.Elapsed -= new ElapsedEventHandler(OnTimedEvent);
+            timer.Dispose();
+            base.OnUnload(e);
+        }
+
         private void OnTimedEvent(object sender, ElapsedEventArgs e)
         {
           
@@ -160,7 +168,7 @@ namespace ExamStatisServer.StatisPage
             int submitCount = 0;
             using (DataContext context = new DataContext())
             {
-                studentsCount = context.Students.Count();
+                studentsCount = context.Students.Where(s => s.paperid == Config.Instance.CurrentPaperId && s.lessonid == Config.Instance.CurrentLessionId).Count();
                 submitCount = context.AnswerData.Where(ans => ans.lessonid == Config.Instance.CurrentLessionId && ans.paperid == Config.Instance.CurrentPaperId).Count();
             }
             StringBuilder sbOption = new StringBuilder();
