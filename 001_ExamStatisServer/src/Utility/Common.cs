@@ -208,8 +208,12 @@ namespace ExamStatisServer.Utility
                         {
                             if (ci.paqacloudnum == cloudnum)
                             {
-                                // Unlike ItemIsRight, no semicolon is trimmed here, so for a type
-                                // 60 group the answer "A;C;" scores 0 against a key of "A;C".
+                                // As in ItemIsRight, for a type 60 group a single trailing
+                                // semicolon is dropped, so "A;C;" is scored against a key of "A;C".
+                                if (qac.paqamaintype == 60 && an != null && an.Length > 0 && an.Substring(an.Length - 1) == ";")
+                                {
+                                    an = an.Substring(0, an.Length - 1);
+                                }
                                 if (ci.paqaitem.qans[0].qaitemcont != an)
                                 {
                                     break;
