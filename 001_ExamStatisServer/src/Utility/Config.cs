@@ -14,17 +14,21 @@ namespace ExamStatisServer.Utility
         /// 单实例化初始化对象  
         /// </summary>
         private static Config _instance = null;
+        private static readonly object _instanceLock = new object();
         public static Config Instance
         {
             get 
             {
                 // The first read creates the instance, so it must happen while an HTTP request is
                 // being handled.
-                if (_instance == null)
+                lock (_instanceLock)
                 {
-                    _instance = new Config();
+                    if (_instance == null)
+                    {
+                        _instance = new Config();
+                    }
+                    return Config._instance; 
                 }
-                return Config._instance; 
             }
         }
 
