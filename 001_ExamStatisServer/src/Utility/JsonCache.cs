@@ -16,6 +16,8 @@ namespace ExamStatisServer.Utility
         /// </summary>
         private static Dictionary<String, Object> cacheMap = new Dictionary<string, object>();
 
+        private static readonly object cacheLock = new object();
+
 
         public static string SerializeObject<T>(T value)
         {
@@ -27,18 +29,22 @@ namespace ExamStatisServer.Utility
 
         public static void SerializeToFile<T>(T obj, String fileUrl)
         {
-            //缓存生成的JSON对象
-            if (cacheMap.ContainsKey(fileUrl))
-            {
-                cacheMap[fileUrl] = obj;
-            }
-            else
-            {
-                cacheMap.Add(fileUrl, obj);
-            }
-
             string jsonStr = SerializeObject<T>(obj);
             jsonStr = Regex.Replace(jsonStr, @"\[img\]([^\[\]]+)\[/img\]", "<img src='$1' />");
+
+            //缓存生成的JSON对象
+            T cached = DeserializeObject<T>(jsonStr);
+            lock (cacheLock)
+            {
+                if (cacheMap.ContainsKey(fileUrl))
+                {
+                    cacheMap[fileUrl] = cached;
+                }
+                else
+                {
+                    cacheMap.Add(fileUrl, cached);
+                }
+            }
 
             using (StreamWriter sw = File.CreateText(fileUrl))
             {
@@ -62,17 +68,20 @@ namespace ExamStatisServer.Utility
         public static T DeserializeFile<T>(String fileUrl)
         {
             //1.优先查找缓存的JSON对象,
-            if (cacheMap.ContainsKey(fileUrl))
+            lock (cacheLock)
             {
-                LogerHelper.WriteLog(String.Format("使用缓存, path={0}", fileUrl));
-                var model = (T)cacheMap[fileUrl];
-                if (model != null)
+                if (cacheMap.ContainsKey(fileUrl))
                 {
-                    return model;
-                }
-                else
-                {
-                    cacheMap.Remove(fileUrl);
+                    LogerHelper.WriteLog(String.Format("使用缓存, path={0}", fileUrl));
+                    var model = (T)cacheMap[fileUrl];
+                    if (model != null)
+                    {
+                        return model;
+                    }
+                    else
+                    {
+                        cacheMap.Remove(fileUrl);
+                    }
                 }
             }
 
@@ -102,7 +111,7 @@ namespace ExamStatisServer.Utility
             string str = string.Empty;
             try
             {
-                using (FileStream fs = File.Open(fileUrl, FileMode.Open))
+                using (FileStream fs = File.Open(fileUrl, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     using (StreamReader sr = new StreamReader(fs))
                     {
@@ -125,7 +134,10 @@ namespace ExamStatisServer.Utility
 
         internal static void Clear()
         {
-            cacheMap.Clear();
+            lock (cacheLock)
+            {
+                cacheMap.Clear();
+            }
         }
     }
 }
