@@ -51,7 +51,7 @@ namespace ExamStatisServer
                     RequestModel.StudentExamintionAnswerNew newAnsInfo = Common.Instance.ParserTestingJsonObject<RequestModel.StudentExamintionAnswerNew>(answerInfo.answerpath);
                     //问卷Json
                     string examJson = string.Empty;
-                    using (FileStream fs = File.Open(examInfo.exampath, FileMode.Open))
+                    using (FileStream fs = File.Open(examInfo.exampath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         using (StreamReader sr = new StreamReader(fs))
                         {
