@@ -266,7 +266,7 @@ namespace ExamStatisServer
 
             using (DataContext dbContext = new DataContext())
             {
-                var examEntity = dbContext.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                var examEntity = dbContext.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).OrderByDescending(e => e.time).FirstOrDefault();
                 if (examEntity != null)
                 {
                     var examcontent = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examEntity.exampath);//获取试卷类型
