@@ -87,7 +87,7 @@ namespace WelneZo.Datas
                     _strJson += (vitem.ToString() + ",");
                 }
             }
-            _strJson += "]";
+            _strJson += "]}";
 
             return _strJson;
         }
