@@ -43,7 +43,8 @@ namespace WelneZo.Datas
             _strJson += ",";
 
             _strJson += "qamaincont:\"";
-            _strJson += qamaincont.ToString();
+            string _cont = new JavaScriptSerializer().Serialize(qamaincont.ToString());
+            _strJson += _cont.Substring(1, _cont.Length - 2);
             _strJson += "\"}";
 
             return _strJson;
@@ -91,7 +92,8 @@ namespace WelneZo.Datas
             _strJson += ",";
 
             _strJson += "qaitemcont:\"";
-            _strJson += qaitemcont.ToString();
+            string _cont = new JavaScriptSerializer().Serialize(qaitemcont.ToString());
+            _strJson += _cont.Substring(1, _cont.Length - 2);
             _strJson += "\"}";
 
             return _strJson;
