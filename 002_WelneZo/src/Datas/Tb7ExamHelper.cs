@@ -180,7 +180,7 @@ namespace WelneZo.Datas
                                             {
                                                 foreach (var quesItem in paqacont.paqamaincont)
                                                 {
-                                                    if (paqacont.paqamaincont[0].paqacloudnum == questionNum)
+                                                    if (quesItem.paqacloudnum == questionNum)
                                                     {
                                                         sb.Append(string.Format("<div>{0}</div>", paqacont.paqamaintitle));
                                                         sb.Append(GetSingleQuesHtml(quesItem, (QuestionType)paqacont.paqamaintype, paqacont));
@@ -448,6 +448,7 @@ namespace WelneZo.Datas
             }
             catch
             {
+                throw;
             }
 
             string strTemplage = Resource.ExamViewTemplate;
@@ -633,12 +634,12 @@ namespace WelneZo.Datas
                 sb.Append(string.Format("<div>{0}</div>", paGroupQuestionsEntity.paqamaintitle));
                 foreach (var paqacloudnum in paGroupQuestionsEntity.paqamaincont)
                 {
-                    sb.Append(GetQuesHtml(paqacloudnum, (QuestionType)Enum.Parse(typeof(QuestionType), paqacloudnum.paqaitem.qatype.ToString()), null, isShowBorder));
+                    sb.Append(GetQuesHtml(paqacloudnum, (QuestionType)Enum.Parse(typeof(QuestionType), paqacloudnum.paqaitem.qatype.ToString()), paGroupQuestionsEntity, isShowBorder));
                 }
             }
             else if (paGroupQuestionsEntity.paqamaincont != null && paGroupQuestionsEntity.paqamaincont.Count == 1)
             {
-                sb.Append(GetQuesHtml(paGroupQuestionsEntity.paqamaincont[0], quesType, null, isShowBorder));
+                sb.Append(GetQuesHtml(paGroupQuestionsEntity.paqamaincont[0], quesType, paGroupQuestionsEntity, isShowBorder));
             }
             return sb.ToString();
         }
