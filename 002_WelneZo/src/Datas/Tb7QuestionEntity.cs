@@ -332,7 +332,8 @@ namespace WelneZo.Datas
 
         public Tb7QuestionEntity(bool isSetDefaultValue = true)
         {
-            SetQuestionEntityNewDefaultValue();
+            if (isSetDefaultValue)
+                SetQuestionEntityNewDefaultValue();
 
             qabk1 = "3.0";
             guid = Guid.NewGuid().ToString("N");
