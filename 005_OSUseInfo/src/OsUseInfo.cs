@@ -62,6 +62,8 @@ namespace OSUseInfo
             {
                 foreach (String s in rk.GetSubKeyNames())
                 {
+                    try
+                    {
                     regKey = rk.OpenSubKey(s);
                     displayName = regKey.GetValue("DisplayName");
                     unstr = regKey.GetValue("UninstallString");
@@ -79,6 +81,18 @@ namespace OSUseInfo
                     {
                         cnt++;
                         list.Add(displayName.ToString());
+                    }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    finally
+                    {
+                        if (regKey != null)
+                        {
+                            regKey.Close();
+                            regKey = null;
+                        }
                     }
                 }
             }
