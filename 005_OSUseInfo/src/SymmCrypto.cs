@@ -68,7 +68,7 @@ namespace OSUseInfo
                 //Key length is in bits
                 int lessSize = mobjCryptoService.LegalKeySizes[0].MinSize;
                 int moreSize = mobjCryptoService.LegalBlockSizes[0].MaxSize;
-                while (keyString.Length * 8 > lessSize)
+                while (keyString.Length * 8 > lessSize && lessSize < mobjCryptoService.LegalKeySizes[0].MaxSize)
                 {
                     lessSize += mobjCryptoService.LegalKeySizes[0].SkipSize;
                 }
@@ -153,10 +153,12 @@ namespace OSUseInfo
                 mobjCryptoService.Key = KeyArray;
                 mobjCryptoService.IV = KeyArray;
                 MemoryStream ms = new MemoryStream();
-                ICryptoTransform encrypto = mobjCryptoService.CreateEncryptor();
-                CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write);
-                cs.Write(bytIn, 0, bytIn.Length);
-                cs.FlushFinalBlock();
+                using (ICryptoTransform encrypto = mobjCryptoService.CreateEncryptor())
+                using (CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write))
+                {
+                    cs.Write(bytIn, 0, bytIn.Length);
+                    cs.FlushFinalBlock();
+                }
                 StringBuilder ret = new StringBuilder();
                 foreach (byte b in ms.ToArray())
                 {
@@ -167,7 +169,7 @@ namespace OSUseInfo
             }
             catch
             {
-                return Source;
+                throw;
             }
             finally
             {
@@ -197,10 +199,12 @@ namespace OSUseInfo
                 mobjCryptoService.Key = KeyArray;
                 mobjCryptoService.IV = KeyArray;
                 MemoryStream ms = new MemoryStream();
-                ICryptoTransform encrypto = mobjCryptoService.CreateDecryptor();
-                CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write);
-                cs.Write(bytIn, 0, bytIn.Length);
-                cs.FlushFinalBlock();
+                using (ICryptoTransform encrypto = mobjCryptoService.CreateDecryptor())
+                using (CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write))
+                {
+                    cs.Write(bytIn, 0, bytIn.Length);
+                    cs.FlushFinalBlock();
+                }
                 string ret = System.Text.Encoding.Default.GetString(ms.ToArray());
                 return ret;
             }
