@@ -41,8 +41,9 @@ namespace TraceBoard.Models.StatisticsServiceProxy
                     return ret;
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
+                Logger.Instance.Debug("随堂考统计RequestUrl exception: {0}", ex);
                 var ret = "";
                 return ret;
             }
@@ -71,8 +72,9 @@ namespace TraceBoard.Models.StatisticsServiceProxy
                     return ret;
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
+                Logger.Instance.Debug("随堂考统计ResultUrl exception: {0}", ex);
                 var ret = "";
                 return ret;
             }
