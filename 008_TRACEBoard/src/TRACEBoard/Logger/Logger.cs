@@ -28,7 +28,7 @@ namespace TRACEBoard.Logger
             }
 
             string logFilePath = Path.Combine(_logDir, _currentLogFileDate.ToString("yyyy-MM-dd") + ".txt");
-            FileStream stream = File.Create(logFilePath);
+            FileStream stream = File.Open(logFilePath, FileMode.Append, FileAccess.Write);
             this._listerner = new TextWriterTraceListener(stream);
             Trace.Listeners.Add(this._listerner);
             Trace.AutoFlush = true;
@@ -59,7 +59,7 @@ namespace TRACEBoard.Logger
 
             StringBuilder sbFormartedMessage = new StringBuilder(); 
             sbFormartedMessage.AppendFormat("{0}:[{1}]:", DateTime.Now, level.ToString().ToUpper());           
-            sbFormartedMessage.Append(string.Format( message, param));
+            sbFormartedMessage.Append(param != null && param.Length > 0 ? string.Format( message, param) : message);
             Trace.WriteLine(sbFormartedMessage.ToString()); 
         }
 
@@ -72,6 +72,7 @@ namespace TRACEBoard.Logger
                 if (this._listerner != null)
                 {
                     Trace.Listeners.Remove(this._listerner);
+                    this._listerner.Close();
                 }
 
                 string file = Path.Combine(_logDir, _currentLogFileDate.ToString("yyyy-MM-dd") + ".txt");
