@@ -33,7 +33,8 @@ namespace Tools
         public string RSAEncrypt(string xmlPublicKey, string m_strEncryptString, Encoding Encoder = null)
         {
             Encoder = Encoder == null ? Encoding.UTF8 : Encoder;
-            RSACryptoServiceProvider rsaCsp = new RSACryptoServiceProvider();
+            using (RSACryptoServiceProvider rsaCsp = new RSACryptoServiceProvider())
+            {
             rsaCsp.FromXmlString(xmlPublicKey);
 
             byte[] encryptBuffer = Encoder.GetBytes(m_strEncryptString);
@@ -62,6 +63,7 @@ namespace Tools
                  * 复制是从数组的起始位置开始的。目标数组从起始位置开始接受复制过来的元素*/
                 return Convert.ToBase64String(outputStream.ToArray(), Base64FormattingOptions.None);
             }
+            }
         }
         /// <summary>
         /// RSA解密
@@ -73,7 +75,8 @@ namespace Tools
         public string RSADecrypt(string xmlPrivateKey, string m_strDecryptString, Encoding Encoder = null)
         {
             Encoder = Encoder == null ? Encoding.UTF8 : Encoder;
-            RSACryptoServiceProvider rsaCsp = new RSACryptoServiceProvider();
+            using (RSACryptoServiceProvider rsaCsp = new RSACryptoServiceProvider())
+            {
             rsaCsp.FromXmlString(xmlPrivateKey);
             byte[] decryptBuffer = Convert.FromBase64String(m_strDecryptString);
 
@@ -99,6 +102,7 @@ namespace Tools
                 }
                 return Encoder.GetString(outputStream.ToArray());
             } 
+            }
         }
         /// <summary>
         /// 数字签名(RSA)
@@ -112,7 +116,8 @@ namespace Tools
 
             #region 命名(签名) RSA
 
-            RSACryptoServiceProvider rsaCsp = new RSACryptoServiceProvider();
+            using (RSACryptoServiceProvider rsaCsp = new RSACryptoServiceProvider())
+            {
             rsaCsp.FromXmlString(p_strKeyPrivate);
             RSAPKCS1SignatureFormatter rsaFormatter = new RSAPKCS1SignatureFormatter(rsaCsp);
             //设置签名的算法为MD5  
@@ -120,6 +125,7 @@ namespace Tools
             //执行签名；  
             byte[] SignedHashValue = rsaFormatter.CreateSignature(HashbyteSignature);//由散列值创建数据的数字签名。
             return Convert.ToBase64String(SignedHashValue);
+            }
 
             #endregion
         }
