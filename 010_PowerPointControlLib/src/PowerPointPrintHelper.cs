@@ -70,11 +70,12 @@ namespace PowerPointControlLib
             int i = 0;
             while (i < 3)
             {
+                PowerPointPrintHelper ppIndex = null;
                 try
                 {
                     // Each attempt builds a new helper, so a failed start or print is retried from
                     // scratch.
-                    PowerPointPrintHelper ppIndex = new PowerPointPrintHelper(srcPntFile);
+                    ppIndex = new PowerPointPrintHelper(srcPntFile);
                     // Printing only slide 1 gives totalCount 1; if no page file appears,
                     // PrintOutFiles[0] throws and the attempt counts as a failure.
                     ppIndex.PrintOut(1, 1);
@@ -89,6 +90,7 @@ namespace PowerPointControlLib
                         // image from the file stream, which Image.FromStream needs open for the
                         // image's lifetime.
                         iBitmap = new Bitmap(image);
+                        image.Dispose();
                     }
 
                     return iBitmap;
@@ -99,6 +101,17 @@ namespace PowerPointControlLib
                 }
                 finally
                 {
+                    if (ppIndex != null)
+                    {
+                        try
+                        {
+                            ppIndex.Dispose();
+                        }
+                        catch (Exception ex)
+                        {
+                            TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, "TBK2JPG.PowerPointPrintHelper public static System.Drawing.Image Thumbnail(string srcPntFile)", "35", false, false);
+                        }
+                    }
                     i++;
                 }
             }
@@ -195,6 +208,11 @@ namespace PowerPointControlLib
         private List<string> listPrintOut = new List<string>();
 
         /// <summary>
+        /// Incremented by each PrintOut; the delayed watcher shutdown applies only to the latest call.
+        /// </summary>
+        private int m_printOutGeneration = 0;
+
+        /// <summary>
         /// Zero-based count of pages handled so far; the watchers add one when reporting, so the
         /// first page is reported as 1.
         /// </summary>
@@ -280,6 +298,7 @@ namespace PowerPointControlLib
         public bool PrintOut(int from = -1, int to = -1)
         {
             bool isOk = false;
+            int generation = Interlocked.Increment(ref m_printOutGeneration);
             if (IsInitialized)
             {
                 // Resets the state shared with the watcher handlers so numbering and the file list
@@ -427,7 +446,11 @@ namespace PowerPointControlLib
                             foreach (Microsoft.Office
                                 .Interop.PowerPoint.Slide slide in presentation.Slides)
                             {
-                                // Names count from zero: the first slide becomes
+                                if (!(from <= 0 && to <= 0) && (slide.SlideIndex < from || slide.SlideIndex > to))
+                                {
+                                    continue;
+                                }
+                                // Names count from zero: the first exported slide becomes
                                 // TRACEPrint_Page_0.bmp, the second TRACEPrint_Page_1.bmp, which
                                 // the Office watcher filter matches.
                                 string outputBitPath = string
@@ -437,6 +460,7 @@ namespace PowerPointControlLib
                                 // here bmp, and every slide is written at 1024 by 768.
                                 slide.Export(outputBitPath, Path.GetExtension(outputBitPath)
                                     .Trim(new char[] { '.' }), 1024, 768);
+                                m_fileSystemWatcherOffice_Changed(m_fileSystemWatcherOffice, new FileSystemEventArgs(WatcherChangeTypes.Changed, Path.GetDirectoryName(outputBitPath), Path.GetFileName(outputBitPath)));
                             }
 
                             // Marking the presentation as saved lets the Close in the finally
@@ -469,10 +493,15 @@ namespace PowerPointControlLib
                 }
             }
             // Runs whether or not printing happened; the one-second delay lets late watcher events
-            // for the last pages arrive before both watchers are switched off.
+            // for the last pages arrive before both watchers are switched off, unless a later
+            // PrintOut has started.
             Thread thr = new Thread(() =>
             {
                 Thread.Sleep(1000);
+                if (generation != m_printOutGeneration)
+                {
+                    return;
+                }
                 if (m_fileSystemWatcherWPS != null)
                 {
                     m_fileSystemWatcherWPS.EnableRaisingEvents = false;
@@ -550,6 +579,7 @@ namespace PowerPointControlLib
         {
             // Changed can fire several times for one file, so a path is counted and reported only
             // the first time it appears.
+            lock (listPrintOut)
             if (!listPrintOut.Contains(e.FullPath))
             {
                 listPrintOut.Add(e.FullPath);
@@ -582,6 +612,16 @@ namespace PowerPointControlLib
         /// <returns>无返回值</returns>
         public void Dispose()
         {
+            if (m_fileSystemWatcherWPS != null)
+            {
+                m_fileSystemWatcherWPS.Dispose();
+                m_fileSystemWatcherWPS = null;
+            }
+            if (m_fileSystemWatcherOffice != null)
+            {
+                m_fileSystemWatcherOffice.Dispose();
+                m_fileSystemWatcherOffice = null;
+            }
             if (PowerPointApplication != null)
             {
                 int pptP = PowerPointApplication.Presentations.Count;
@@ -648,6 +688,7 @@ namespace PowerPointControlLib
             {
                 object nodePrintPath = localKey.GetValue("TRACEPrintPath");
                 object nodePageCount = localKey.GetValue("TRACEPrintPageCount");
+                localKey.Close();
 
                 // A missing path value falls back to C:\Windows\TEMP\; a missing page count falls
                 // back to 1, and a stored count must be a DWORD for the int cast to work.
