@@ -196,7 +196,10 @@ namespace FenmeNo.Logger
             {
                 res = ex.ToString();
                 res = Environment.NewLine + res;
-                File.AppendAllText(path, res);
+                if (!string.IsNullOrEmpty(path))
+                {
+                    File.AppendAllText(path, res);
+                }
             }
 
             return res;
@@ -236,7 +239,7 @@ namespace FenmeNo.Logger
                     fileName = string.Format("{0}{1}", PartFileName, partFileName);
                     nTryCnt--;
                 }
-                while (File.Exists(fileName) || nTryCnt < 0);
+                while (File.Exists(fileName) && nTryCnt >= 0);
 
                 if (nTryCnt < 0)
                 {
@@ -367,7 +370,10 @@ namespace FenmeNo.Logger
                 res = ex.ToString();
                 // The exception text is wrapped in newlines and appended to the same file.
                 res = Environment.NewLine + res + Environment.NewLine;
-                File.AppendAllText(path, res);
+                if (!string.IsNullOrEmpty(path))
+                {
+                    File.AppendAllText(path, res);
+                }
             }
 
             return res;
