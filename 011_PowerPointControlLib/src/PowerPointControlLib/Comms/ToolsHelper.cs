@@ -31,7 +31,7 @@ namespace PowerPointControlLib.Comms
             {
                 // The whole file is read into memory, so the FileStream can close while the image
                 // lives on.
-                using (FileStream fstream = new FileStream(imagePath, FileMode.Open))
+                using (FileStream fstream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     byte[] imageBytes = new byte[fstream.Length];
                     fstream.Read(imageBytes, 0, imageBytes.Length);
@@ -67,10 +67,10 @@ namespace PowerPointControlLib.Comms
                     var down = srcBitmap.Width;
                     int rt = size.Height;
                     int dt = size.Width;
-                    // Scaling keeps the aspect ratio: portrait sources take the box height, others
+                    // Scaling keeps the aspect ratio: sources relatively taller than the box take the box height, others
                     // take the box width. For example, 1600x1200 into 800x600 gives 800x600, and
                     // 1000x2000 into 800x600 gives 300x600.
-                    if (right > down)
+                    if ((long)right * dt > (long)down * rt)
                     {
                         dt = (int)(rt / ((right * 1.0) / down));
                     }
@@ -130,7 +130,16 @@ namespace PowerPointControlLib.Comms
             {
                 foreach (var p in arrayProcess)
                 {
-                    p.Kill();
+                    try
+                    {
+                        p.Kill();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                    }
                 }
             }
             // The success line is written whether or not any process was found; 896 is passed as
