@@ -54,7 +54,7 @@ namespace PowerPointControlLib
                 WinAPI.GetWindowThreadProcessId(new IntPtr(PowerPointApplication.HWND), out lsProcessID);
                 ProcessID = lsProcessID;
 
-                Process process = Process.GetProcessById(ProcessID);
+                using (Process process = Process.GetProcessById(ProcessID))
                 if (process != null)
 				{
                     try
@@ -165,6 +165,7 @@ namespace PowerPointControlLib
         {
             foreach (Process p in Process.GetProcesses())
             {
+                using (p)
                 if (p.ProcessName.Equals(proTitle))
                 {
                     p.Kill();
