@@ -254,7 +254,7 @@ namespace PowerPointControlLib
         private System.IO.FileSystemWatcher m_fileSystemWatcherWPS = null;
         private System.IO.FileSystemWatcher m_fileSystemWatcherOffice = null;
         private Thread threadAutoSetRaisingEnable = null;
-        public string[] PrintOutFiles { get { return listPrintOut.ToArray(); } }
+        public string[] PrintOutFiles { get { lock (listPrintOut) { return listPrintOut.ToArray(); } } }
         public bool PrintOut(string pptFilePath, int from = -1, int to = -1)
         {
             bool result = false;
@@ -274,7 +274,10 @@ namespace PowerPointControlLib
             {
                 totalCount = 0;
                 currentIndex = 0;
-                listPrintOut.Clear();
+                lock (listPrintOut)
+                {
+                    listPrintOut.Clear();
+                }
                 try
                 {
                     var lsBmp = Directory.GetFiles(m_szBmpSourcePath, "TRACEPrint_Page*.bmp", SearchOption.TopDirectoryOnly);
@@ -304,6 +307,11 @@ namespace PowerPointControlLib
                     if (pptPresentation != null)
                     {
                         int lsAllPageCount = pptPresentation.Slides.Count;
+
+                        if (from <= 0 && to > 0)
+                        {
+                            from = 1;
+                        }
 
                         if (to > lsAllPageCount)
                         {
@@ -361,11 +369,17 @@ namespace PowerPointControlLib
                             pptPresentation.PrintOptions.ActivePrinter = "TRACEPrint";
                             IntPtr lsHandle = WinAPI.CreateEvent(IntPtr.Zero, true, false, "Global\\TRACE_VIRTUALPRINT");
 
-                            pptPresentation.PrintOut(from, to, lsPrtScrit, 1, Microsoft.Office.Core.MsoTriState.msoFalse);
-                            result = true;
+                            try
+                            {
+                                pptPresentation.PrintOut(from, to, lsPrtScrit, 1, Microsoft.Office.Core.MsoTriState.msoFalse);
+                                result = true;
 
-                            WinAPI.WaitForSingleObject(lsHandle, 800000);
-                            WinAPI.CloseHandle(lsHandle);
+                                WinAPI.WaitForSingleObject(lsHandle, 800000);
+                            }
+                            finally
+                            {
+                                WinAPI.CloseHandle(lsHandle);
+                            }
                         }
                         else
                         {
@@ -459,7 +473,10 @@ namespace PowerPointControlLib
                         }
                         dicFileKey.Add(lsMaxKey);
                         string lsTempPath = string.Format("{0}VirtualPrinter\\TRACEPrint_Page_{1}.bmp", PowerPointControlLib.Globals.AppCommProgramDataWork, currentIndex);
-                        listPrintOut.Add(lsTempPath);
+                        lock (listPrintOut)
+                        {
+                            listPrintOut.Add(lsTempPath);
+                        }
                         int lsCurrentIndex = currentIndex + 1;
                         Thread threadEv = new Thread(delegate()
                         {
@@ -589,18 +606,20 @@ namespace PowerPointControlLib
             string lsBmpPath = string.Empty;
             try
             {
-                Microsoft.Win32.RegistryKey rkp = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE\\\\FenmeNo");
-                if (rkp == null)
+                using (Microsoft.Win32.RegistryKey rkp = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE\\\\FenmeNo"))
                 {
-                    pageCount = 0;
-                    return string.Empty;
-                }
-                else
-                {
-                    object valueBmp = rkp.GetValue("TRACEPrintPath");
-                    object valuePageCount = rkp.GetValue("TRACEPrintPageCount");
-                    lsBmpPath = (string)valueBmp;
-                    pageCount = (int)valuePageCount;
+                    if (rkp == null)
+                    {
+                        pageCount = 0;
+                        return string.Empty;
+                    }
+                    else
+                    {
+                        object valueBmp = rkp.GetValue("TRACEPrintPath");
+                        object valuePageCount = rkp.GetValue("TRACEPrintPageCount");
+                        lsBmpPath = (string)valueBmp;
+                        pageCount = (int)valuePageCount;
+                    }
                 }
             }
             catch
