@@ -40,6 +40,10 @@ namespace WelneZo.OfficeInterface
             }
             set
             {
+                if (thumbnail != null && thumbnail != value)
+                {
+                    thumbnail.Dispose();
+                }
                 thumbnail = value;
                 // Refresh repaints at once, while Selected and State only invalidate and wait for
                 // the next paint.
@@ -160,6 +164,9 @@ namespace WelneZo.OfficeInterface
                 thumbnail = null;
                 PenPaddingRegion.Dispose();
                 PenPaddingRegion = null;
+                this.Font.Dispose();
+                BrushText.Dispose();
+                StringFormat.Dispose();
             }
             base.Dispose(disposing);
         }
