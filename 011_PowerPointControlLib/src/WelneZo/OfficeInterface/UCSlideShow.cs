@@ -144,11 +144,14 @@ namespace WelneZo.OfficeInterface
 
                 powerPointEditorPanel.OpenDocument(file, false, 0);
                 // Reached only when OpenDocument did not throw; on failure the exception is
-                // swallowed and lastFile keeps its earlier value.
+                // logged and lastFile is cleared.
                 lastFile = file;
             }
             catch (Exception ex)
             {
+                lastFile = string.Empty;
+                TestLog.WriteLogAndRow(string.Format("GuidStartMark:{0},AppStartTime:{1},Exception:{2}",
+                    string.Empty, string.Empty, ex.ToString()), "public void BindingPntFile(string file)", string.Empty, false, false);
             }
         }
 
