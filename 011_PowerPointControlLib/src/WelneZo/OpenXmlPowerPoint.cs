@@ -688,7 +688,10 @@ namespace WelneZo
                 catch (XmlException ome)
                 {
                     string badChar = GetChar(xText, ome.LineNumber, ome.LinePosition);
-
+                    if (badChar == null || (XmlConvert.IsXmlChar(badChar[0]) && badChar[0] != '\uFFFD'))
+                    {
+                        return null;
+                    }
                     xText = xText.Replace(badChar, string.Empty);
                     SaveText(xText, xmlPath, System.Text.Encoding.UTF8);
                 }
@@ -907,7 +910,7 @@ namespace WelneZo
             }
             catch
             { ;}
-            return true;
+            return false;
         }
         /// <summary>
         /// 发布PPT附属资源到ProgramDate静态目录
@@ -1052,7 +1055,10 @@ namespace WelneZo
                                     enTry.Extract(mst);
                                     mst.Position = 0;
 
-                                    bm = (Bitmap)Image.FromStream(mst);
+                                    using (Image lsThumb = Image.FromStream(mst))
+                                    {
+                                        bm = new Bitmap(lsThumb);
+                                    }
                                 }
                                 #endregion
                                 break;
@@ -1223,7 +1229,11 @@ namespace WelneZo
                 {
                     pres.Slides[1].Export(tmpBmpFile, "bmp", 0, 0);
                     System.IO.FileStream stream = new System.IO.FileStream(tmpBmpFile, System.IO.FileMode.Open);
-                    System.Drawing.Bitmap bm = new System.Drawing.Bitmap(stream);
+                    System.Drawing.Bitmap bm;
+                    using (System.Drawing.Bitmap lsBm = new System.Drawing.Bitmap(stream))
+                    {
+                        bm = new System.Drawing.Bitmap(lsBm);
+                    }
                     stream.Close();
                     stream.Dispose();
                     stream = null;
@@ -1286,6 +1296,15 @@ namespace WelneZo
                 {
                     TRACEBoard.Logger.TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace
                                                                 , string.Format("生成幻灯片缩略图,删除文件", new object[] { }), "1021：" + "PptFirstSlideThumbnailImage()", false, false);
+                }
+                if (tempFile != pptPath)
+                {
+                    try
+                    {
+                        File.Delete(tempFile);
+                    }
+                    catch
+                    { ;}
                 }
                 #endregion
             }
@@ -1985,11 +2004,14 @@ namespace WelneZo
                                         Image img = PowerPointControlLib.Comms.ToolsHelper.GetImageFromFile(pptThums[bnum]);
                                         if (img != null)
                                         {
+                                            Image srcImg = img;
                                             img = PowerPointControlLib.Comms.ToolsHelper.GetZoomImage((Bitmap)img, new Size(256, 256));
                                             if (img != null)
                                             {
                                                 img.Save(thumbFile, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                                img.Dispose();
                                             }
+                                            srcImg.Dispose();
                                         }
                                     }
 
@@ -2004,7 +2026,9 @@ namespace WelneZo
                                 }
                             }
                             catch
-                            { ;}
+                            {
+                                lsFiles.Remove(sfile);
+                            }
                             #endregion
 
                             //通知当前转换进度--------------------------notify progress--------------notify progress--------//
