@@ -48,7 +48,8 @@ namespace SocketDll
             // Blocks until a client connects, and each further call replaces stream with the
             // newest connection.
             Socket socket= this.tcpListener.AcceptSocket();
-            stream = new NetworkStream(socket);
+            if (stream != null) stream.Close();
+            stream = new NetworkStream(socket, true);
         }
 
         /// <summary>
@@ -69,6 +70,17 @@ namespace SocketDll
             return res;
         }
 
+        private void ReadFully(byte[] buffer, int offset, int count)
+        {
+            while (count > 0)
+            {
+                int n = stream.Read(buffer, offset, count);
+                if (n <= 0) throw new System.IO.EndOfStreamException();
+                offset += n;
+                count -= n;
+            }
+        }
+
         /// <summary>
         /// 读取一个Int
         /// </summary>
@@ -83,7 +95,7 @@ namespace SocketDll
                 //该方法相当坑，由于是socket编程，只有对方响应后，才有该属性。所以导致该方法需要在客户端发送信息之后才调用，否则代码会暂停，跟java相比缺少redLine方法
                 while (!stream.DataAvailable);
                 /** 读取数据 */
-                stream.Read(buffer, 0, buffer.Length);
+                ReadFully(buffer, 0, buffer.Length);
                 // On a little-endian machine the received bytes 05 00 00 00 decode as 5.
                 res = BitConverter.ToInt32(buffer, 0);
 
@@ -110,7 +122,7 @@ namespace SocketDll
                 //该方法相当坑，由于是socket编程，只有对方响应后，才有该属性。所以导致该方法需要在客户端发送信息之后才调用，否则代码会暂停，跟java相比缺少redLine方法
                 while (!stream.DataAvailable);
                 /** 读取数据 */
-                stream.Read(buffer, 0, buffer.Length);
+                ReadFully(buffer, 0, buffer.Length);
                 res = BitConverter.ToInt64(buffer, 0);
 
             }
@@ -166,17 +178,17 @@ namespace SocketDll
                 //该方法相当坑，由于是socket编程，只有对方响应后，才有该属性。所以导致该方法需要在客户端发送信息之后才调用，否则代码会暂停，跟java相比缺少redLine方法
                 while (!stream.DataAvailable);
                 /** 读取数据 */
-                readSize = stream.Read(bytes, 0, bytes.Length);
+                ReadFully(bytes, 0, bytes.Length);
 
                 /** 转换为长度整体 */
-                int len = (Int16)BitConverter.ToInt16(bytes, 0);
+                int len = BitConverter.ToUInt16(bytes, 0);
 
                 byte[] buffer = new byte[len];
                 //该方法相当坑，由于是socket编程，只有对方响应后，才有该属性。所以导致该方法需要在客户端发送信息之后才调用，否则代码会暂停，跟java相比缺少redLine方法
                 while (!stream.DataAvailable);
-                readSize = stream.Read(buffer, 0, buffer.Length);
+                ReadFully(buffer, 0, buffer.Length);
 
-                res = Encoding.UTF8.GetString(buffer, 0, readSize);
+                res = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
             }
             catch (Exception e)
             {
