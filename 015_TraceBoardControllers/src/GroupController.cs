@@ -27,8 +27,11 @@ namespace TraceBoard.Controllers
                 throw new InvalidInputParameterException("分组数量不符合要求!");
             }
 
-            groupInfo.Clear();
-            groupCount = rgroupcount;
+            lock (groupInfo)
+            {
+                groupInfo.Clear();
+                groupCount = rgroupcount;
+            }
 
             var groups = new PGroupInfo();
             groups.pgroupinfo = new List<PGroup>();
