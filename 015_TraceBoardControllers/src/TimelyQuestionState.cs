@@ -103,6 +103,11 @@ namespace TraceBoard.Controllers
 
             lock (sync)
             {
+                if (scoreCard == null)
+                {
+                    ClearState();
+                }
+
                 bResult = ClassroomFacade.Instance.ClassRoom.Evaluate("ScoreBetweenStudents", scoreCard.SceneId, fromstudentId, toStudent, score);
             }
 
