@@ -130,7 +130,7 @@ namespace TraceBoard.Core
         {
             if (processingThread != null)
             {
-                processingThread.Abort();
+                this.Disconnect();
             }
         }
 
@@ -154,9 +154,9 @@ namespace TraceBoard.Core
         {
             Logger.Error("断开连接！！！");
 
-            if (this.isConnected)
+            lock (sync)
             {
-                lock (sync)
+                if (this.isConnected)
                 {
                     if (this.Disconnected != null)
                     {
