@@ -106,9 +106,12 @@ namespace TraceBoard.Core.Objects
         public List<IPAddress> GetAllAddresses()
         {
             List<IPAddress> ret = new List<IPAddress>();
-            foreach (JClient c in _clients.Values)
+            lock (_sync)
             {
-                ret.Add(c.IpAddress);
+                foreach (JClient c in _clients.Values)
+                {
+                    ret.Add(c.IpAddress);
+                }
             }
             return ret;
         }
