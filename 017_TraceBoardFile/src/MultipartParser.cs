@@ -65,8 +65,15 @@ namespace TraceBoard.File
                         startIndex = content.IndexOf("\r\n\r\n") + ("\r\n\r\n".Length);
                     }
 
+                    startIndex = encoding.GetByteCount(content.Substring(0, startIndex));
+
                     byte[] delimiterBytes = encoding.GetBytes("\r\n" + delimiter);
                     int endIndex = IndexOf(data, delimiterBytes, startIndex);
+
+                    if (endIndex == -1)
+                    {
+                        return;
+                    }
 
                     int contentLength = endIndex - startIndex;
 
