@@ -136,7 +136,7 @@ namespace TRACEBoard.Logger
             {
                 logerr = ex.ToString();
                 logerr = Environment.NewLine + logerr;
-                File.AppendAllText(path, logerr);
+                try { File.AppendAllText(path, logerr); } catch (Exception) { }
             }
             return logerr;
         }
@@ -260,7 +260,7 @@ namespace TRACEBoard.Logger
             {
                 logerr = ex.ToString();
                 logerr = Environment.NewLine + logerr + Environment.NewLine;
-                File.AppendAllText(path, logerr);
+                try { File.AppendAllText(path, logerr); } catch (Exception) { }
             }
             return logerr;
         }
