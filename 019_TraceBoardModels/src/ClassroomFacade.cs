@@ -6,7 +6,7 @@ namespace TraceBoard.Models
 {
     public class ClassroomFacade
     {
-        private static ClassroomFacade classroom = null;
+        private static volatile ClassroomFacade classroom = null;
         private static object sync = new object();
 
         public static ClassroomFacade Instance
@@ -19,8 +19,9 @@ namespace TraceBoard.Models
                     {
                         if (classroom == null)
                         {
-                            classroom = new ClassroomFacade();
-                            classroom.Initialize();                            
+                            var instance = new ClassroomFacade();
+                            instance.Initialize();
+                            classroom = instance;
                         }
                     }                    
                 }
