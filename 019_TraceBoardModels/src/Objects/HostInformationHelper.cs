@@ -189,11 +189,13 @@ namespace TraceBoard.Models.Objects
             List<Win32_Processor_Data_Entity> r = new List<Win32_Processor_Data_Entity>();
             try
             {
-                ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_Processor");
+                using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_Processor"))
+                using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
+                {
                 Win32_Processor_Data_Entity model;
                 Type t;
                 PropertyInfo[] infos;
-                foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+                foreach (ManagementObject managementObject in managementObjects)
                 {
                     try
                     {
@@ -211,6 +213,8 @@ namespace TraceBoard.Models.Objects
                         r.Add(model);
                     }
                     catch { }
+                    finally { managementObject.Dispose(); }
+                }
                 }
             }
             catch { }
@@ -225,11 +229,13 @@ namespace TraceBoard.Models.Objects
             List<Win32_BIOS_Data_Entity> r = new List<Win32_BIOS_Data_Entity>();
             try
             {
-                ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_BIOS");
+                using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_BIOS"))
+                using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
+                {
                 Win32_BIOS_Data_Entity model;
                 Type t;
                 PropertyInfo[] infos;
-                foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+                foreach (ManagementObject managementObject in managementObjects)
                 {
                     try
                     {
@@ -247,6 +253,8 @@ namespace TraceBoard.Models.Objects
                         r.Add(model);
                     }
                     catch { }
+                    finally { managementObject.Dispose(); }
+                }
                 }
             }
             catch { }
@@ -261,11 +269,13 @@ namespace TraceBoard.Models.Objects
             List<Win32_ComputerSystem_Data_Entity> r = new List<Win32_ComputerSystem_Data_Entity>();
             try
             {
-                ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystem");
+                using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystem"))
+                using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
+                {
                 Win32_ComputerSystem_Data_Entity model;
                 Type t;
                 PropertyInfo[] infos;
-                foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+                foreach (ManagementObject managementObject in managementObjects)
                 {
                     try
                     {
@@ -283,6 +293,8 @@ namespace TraceBoard.Models.Objects
                         r.Add(model);
                     }
                     catch { }
+                    finally { managementObject.Dispose(); }
+                }
                 }
             }
             catch { }
