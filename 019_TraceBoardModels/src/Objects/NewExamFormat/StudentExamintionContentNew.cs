@@ -95,6 +95,8 @@ namespace TraceBoard.Models.Objects.NewExamFormat
         {
             Int32 sum = 0;
             Int32 index = 0;
+            PaLevelEntity foundLevel = null;
+            PaqaContentEntity foundItem = null;
             foreach (var tlevel in this.palevel)
             {
 
@@ -108,7 +110,9 @@ namespace TraceBoard.Models.Objects.NewExamFormat
                         {
                             if (eitem.paqacloudnum == questionId)
                             {
-                                index = content.pamaincode - 1;
+                                index = tlevel.pacont.IndexOf(content);
+                                foundLevel = tlevel;
+                                foundItem = item;
                                 break;
                             }
                         }
@@ -116,16 +120,16 @@ namespace TraceBoard.Models.Objects.NewExamFormat
                 }
 
             }
-            foreach (var tlevel in this.palevel)
+            if (foundLevel == null)
             {
-
-                for (int i = 0; i < index; i++)
-                {
-                    sum += Convert.ToInt32(tlevel.pacont[i].pamaincocount);
-                }
+                throw new ArgumentException("questionId");
+            }
+            for (int i = 0; i < index; i++)
+            {
+                sum += Convert.ToInt32(foundLevel.pacont[i].pamaincocount);
             }
 
-            sum = sum + this.GetQuestion(questionId).paqamaincont[0].paqanum;
+            sum = sum + foundItem.paqamaincont[0].paqanum;
             return sum;
         }
         /// <summary>
