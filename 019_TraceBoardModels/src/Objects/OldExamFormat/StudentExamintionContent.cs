@@ -44,6 +44,7 @@ namespace TraceBoard.Models.Objects.OldExamFormat
         {
             Int32 sum = 0;
             Int32 index = 0;
+            PaqaContentEntity foundItem = null;
             foreach (PaContentEntity content in pacont)
             {
                 foreach (PaqaContentEntity item in content.paqacont)
@@ -51,6 +52,7 @@ namespace TraceBoard.Models.Objects.OldExamFormat
                     if (item.paqacloudnum == questionId)
                     {
                         index = content.pamaincode - 1;
+                        foundItem = item;
                         break;
                     }
                 }
@@ -59,7 +61,7 @@ namespace TraceBoard.Models.Objects.OldExamFormat
             {
                 sum += Convert.ToInt32(this.pacont[i].pamaincocount);
             }
-            sum = sum + this.GetQuestion(questionId).paqanum;
+            sum = sum + (foundItem != null ? foundItem.paqanum : 0);
             return sum;
         }
 
