@@ -27,7 +27,6 @@ namespace TraceBoard.Models.ClassModel
                 Task.Factory.StartNew(() => UserStatusMonitor());
                 Logger.Instance.Debug("UserStatusMonitor开启.");
                 Task.Factory.StartNew(() => SendPingToPad());
-                this._sendPingToPadLock.Set();
                 Logger.Instance.Debug("SendPingToPad开启.");
             }
         }
@@ -75,14 +74,24 @@ namespace TraceBoard.Models.ClassModel
                     var users = ClassroomFacade.Instance.ClassRoom.UserCached;
                     for (var i = 0; i < users.Count; i++)
                     {
+                        try
+                        {
                         if (users[i].IsOnline)
                         {
                             JApplication.Current.JServer.SendTo(users[i].ConnectionId,(int)ResponseCommandType.SendPingToPad,null);
                             Logger.Instance.Debug("UsersStatusActivity::SendPingToPad username={0},ip={1},connectionid={2}", users[i].UserName, users[i].IpAddress,users[i].ConnectionId);
                         }
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Instance.Debug("UsersStatusActivity::SendPingToPad error:{0}", ex);
+                        }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    Logger.Instance.Debug("UsersStatusActivity::SendPingToPad error:{0}", ex);
+                }
                  Thread.Sleep(1000 * ClassConfig.Instance.SendPingPeriodicallySecond);
             }
         }
@@ -211,6 +220,8 @@ namespace TraceBoard.Models.ClassModel
                     var users = ClassroomFacade.Instance.ClassRoom.UserCached;
                     for (var i = 0; i < users.Count; i++)
                     {
+                        try
+                        {
                         if (users[i].LastActiveTime > 0)
                         {
                             var lastdt = new DateTime(users[i].LastActiveTime);
@@ -230,9 +241,17 @@ namespace TraceBoard.Models.ClassModel
                                 }
                             }
                         }
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Instance.Debug("UsersStatusActivity::UserStatusMonitor error:{0}", ex);
+                        }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    Logger.Instance.Debug("UsersStatusActivity::UserStatusMonitor error:{0}", ex);
+                }
 
                 Thread.Sleep(1000 * ClassConfig.Instance.SendPingPeriodicallySecond);
             }
