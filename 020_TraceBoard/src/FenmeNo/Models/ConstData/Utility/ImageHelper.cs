@@ -208,9 +208,11 @@ namespace TraceBoard.Models.ConstData.Utility
                     return image;
                 }
 
-                Bitmap bit = new Bitmap(image);
-                Bitmap cutElephant = bit.Clone(cutArea, bit.PixelFormat);
-                return cutElephant;
+                using (Bitmap bit = new Bitmap(image))
+                {
+                    Bitmap cutElephant = bit.Clone(cutArea, bit.PixelFormat);
+                    return cutElephant;
+                }
             }
             catch
             {
