@@ -51,6 +51,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 catch (Exception ex)
                 {
+                    throw;
                 }
             }
         }
@@ -128,7 +129,7 @@ namespace TraceBoard.Models.ClassModel
 
         public bool HasLessonData
         {
-            get { return Global.Instance.Current.LessionId != null; }
+            get { return Global.Instance.Current != null && Global.Instance.Current.LessionId != null; }
         }
 
         public bool CanLessonResume()
