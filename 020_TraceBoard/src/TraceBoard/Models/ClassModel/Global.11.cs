@@ -38,7 +38,7 @@ namespace TraceBoard.Models.ClassModel
                     {
                         throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_061"));
                     }
-                    Resource lastResource = context.Resources.Where(r => (r.UserId == Teacher.UserId) && (r.PackageId == PackageIds.PreHomeworkDefaultPackageId)).FirstOrDefault();
+                    Resource lastResource = context.Resources.Where(r => (r.UserId == Teacher.UserId) && (r.PackageId == PackageIds.PreHomeworkDefaultPackageId)).OrderByDescending(r => r.Order).FirstOrDefault();
                     
                     if (lastResource == null)
                     {
@@ -105,9 +105,9 @@ namespace TraceBoard.Models.ClassModel
 
                         foreach (NewExamAnswerFormat.Answer ans in studentanswer.ans)
                         {
-                            foreach (NewExamAnswerFormat.AnswerMainItem amain in ans.anmainitem)
+                            if (ans.anmainitem != null)
                             {
-                                if (ans.anmainitem != null)
+                                foreach (NewExamAnswerFormat.AnswerMainItem amain in ans.anmainitem)
                                 {
                                     foreach (NewExamAnswerFormat.AnswerItem item in amain.anpaqamainitem)
                                     {
