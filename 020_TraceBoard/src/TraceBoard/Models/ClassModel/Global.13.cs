@@ -221,6 +221,10 @@ namespace TraceBoard.Models.ClassModel
 
                 return stat;
             }
+            catch (ClassModelException)
+            {
+                throw;
+            }
             catch (Exception e)
             {
                 Logger.Instance.Error("GetExamintionStatistics:{0}" + e.ToString());
