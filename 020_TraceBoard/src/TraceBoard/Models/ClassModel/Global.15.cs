@@ -342,10 +342,10 @@ namespace TraceBoard.Models.ClassModel
             TRACEBoard.Logger.Logger.Instance.Debug("Global::OfflineStudentLogOn(connectionId={0}, ip={1}, sid={2}, name={3})", connectionId, ip, rsid, name);
             if (_global.ClassModeType == Enums.BeginClassMode.Preclass)
                 throw new ClassModelException(ResourceCulture.Instance.GetString("repeatclass_text_020"));
-            if (Current != null && Current.LessionStatus != (int)LessionStatus.Starting)
-                throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_039"));
-            if (Current.LessionStatus == (int)LessionStatus.None)
+            if (Current != null && Current.LessionStatus == (int)LessionStatus.None)
                 throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_041"));
+            if (Current == null || Current.LessionStatus != (int)LessionStatus.Starting)
+                throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_039"));
 
             User student = OfflineUtil.Instance.StudentLogOn(connectionId, ip, rsid, name, "", pver);
             using (DataContext dbContext = new DataContext())
