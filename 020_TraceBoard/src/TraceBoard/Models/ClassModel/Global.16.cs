@@ -39,7 +39,8 @@ namespace TraceBoard.Models.ClassModel
 
             //if the pc of teacher was poweroff, the current lession was null
             if (this.Current == null
-                || this.Current.LessionStatus != (int)LessionStatus.Running)
+                || (this.Current.LessionStatus != (int)LessionStatus.Running
+                    && this.Current.LessionStatus != (int)LessionStatus.Practicing))
             {
                 throw new ClassModelException(Internationality.ResourceCulture.Instance.GetString("classmodel_message_039"));
             }
@@ -175,8 +176,10 @@ namespace TraceBoard.Models.ClassModel
                         return user;
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    // 断开连接事件(JClient.Disconnect)中调用，抛出会使服务崩溃，只记录
+                    Logger.Instance.Error("Global::LogOut(connectionId={0}) 失败:{1}", connectionId, ex);
                     return null;
                 }
             }//lock
@@ -207,7 +210,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 catch
                 {
-                    return null;
+                    throw;
                 }
             }//lock
         }
@@ -244,7 +247,8 @@ namespace TraceBoard.Models.ClassModel
                 {
                     ResumeConnectionStatus status = new ResumeConnectionStatus();
 
-                    if (this.Current.LessionStatus == (int)LessionStatus.Practicing
+                    if (this.Current == null
+                        || this.Current.LessionStatus == (int)LessionStatus.Practicing
                         || this.Current.LessionStatus == (int)LessionStatus.Prepare
                         || this.Current.LessionStatus == (int)LessionStatus.Pause)
                     {
