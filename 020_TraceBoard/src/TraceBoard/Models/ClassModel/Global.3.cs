@@ -185,7 +185,10 @@ namespace TraceBoard.Models.ClassModel
                 JApplication.Current.TeacherName = string.Empty;
             }
             ClassConfig.Instance.TeracherPhotoUrl = string.Empty;
-            JApplication.Current.ClassInProcessing = ClassConfig.Instance.ClassInProcessing;
+            if (JApplication.Current != null)
+            {
+                JApplication.Current.ClassInProcessing = ClassConfig.Instance.ClassInProcessing;
+            }
             ClassConfig.Instance.ReviewClassLessionCode = string.Empty;
             ClassConfig.Instance.TeaherIsLogin = false;
 
