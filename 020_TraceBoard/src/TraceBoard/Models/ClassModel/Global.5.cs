@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Web.Script.Serialization;
 using TraceBoard.Models.ClassModel.Data;
@@ -256,7 +257,17 @@ namespace TraceBoard.Models.ClassModel
                             if (System.IO.File.Exists(path))
                             {
                                 WindowsMediaPlayerClass wmp = new WindowsMediaPlayerClass();
-                                int time = (int)(wmp.newMedia(path).duration * 1000);
+                                int time;
+                                try
+                                {
+                                    time = (int)(wmp.newMedia(path).duration * 1000);
+                                }
+                                finally
+                                {
+                                    wmp.close();
+                                    if (Marshal.IsComObject(wmp))
+                                        Marshal.ReleaseComObject(wmp);
+                                }
                                 stu.FileData.Add(new VideoVoiceFileModel() { PlayTime = time });
                             }
                         }
