@@ -123,9 +123,9 @@ namespace TraceBoard.Models.ClassModel
             {
                 Package package = (from p in db.Packages
                                    where p.PackageType == "activity" && p.PackageId == activityid
-                                   select p).First();
+                                   select p).FirstOrDefault();
 
-                if (package.Status == "NotExists")
+                if (package == null || package.Status == "NotExists")
                 {
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_037"));
                 }
@@ -141,6 +141,11 @@ namespace TraceBoard.Models.ClassModel
                     resoure = (from r in db.Resources
                                where r.PackageId == package.ParentPackageID && r.UserId == this.Teacher.UserId
                                select r).FirstOrDefault();
+                }
+
+                if (resoure == null)
+                {
+                    throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_037"));
                 }
 
                 return new ClassAcitivityInfo
@@ -169,9 +174,9 @@ namespace TraceBoard.Models.ClassModel
             {
                 Package package = (from p in db.Packages
                                    where p.PackageType == "activity" && p.PackageId == activityid
-                                   select p).First();
+                                   select p).FirstOrDefault();
 
-                if (package.Status == "NotExists")
+                if (package == null || package.Status == "NotExists")
                 {
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_037"));
                 }
@@ -179,6 +184,19 @@ namespace TraceBoard.Models.ClassModel
                 Resource resoure = (from r in db.Resources
                                     where r.PackageId == activityid && r.UserId == this.Teacher.UserId
                                     select r).FirstOrDefault();
+                //取不到，则取父类文件
+                if (resoure == null
+                    && package.ParentPackageID != null
+                    && package.ParentPackageID.Trim().Length > 0)
+                {
+                    resoure = (from r in db.Resources
+                               where r.PackageId == package.ParentPackageID && r.UserId == this.Teacher.UserId
+                               select r).FirstOrDefault();
+                }
+                if (resoure == null)
+                {
+                    return true;
+                }
 
                 string contentFilePath = resoure.Path;
                 if (!System.IO.File.Exists(contentFilePath))
