@@ -40,6 +40,10 @@ namespace TraceBoard.Models.ClassModel
                     }
 
                     var resource = dc.Resources.FirstOrDefault(r => r.PackageId == packageId && r.UserId == this.Teacher.UserId);
+                    if (resource == null)
+                    {
+                        throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_037"));
+                    }
                     uploadCompressedFile(resource.Path, stream);
                     info.pactivityid = packageId;
                     info.pactivityname = pk.PackageName;
@@ -63,14 +67,24 @@ namespace TraceBoard.Models.ClassModel
                     uploadCompressedFile(rfilePath, stream);
                     
                     // 保存动态数据
-                    dc.Packages.Add(new Package()
+                    var pack = dc.Packages.Find(packageId);
+                    if (pack == null)
                     {
-                        LessionId = this.Current.LessionId,
-                        PackageId = packageId,
-                        PackageName = ractivityname,
-                        PackageType = "activity",
-                        Status = status.ToString()
-                    });
+                        dc.Packages.Add(new Package()
+                        {
+                            LessionId = this.Current.LessionId,
+                            PackageId = packageId,
+                            PackageName = ractivityname,
+                            PackageType = "activity",
+                            Status = status.ToString()
+                        });
+                    }
+                    else
+                    {
+                        pack.PackageName = ractivityname;
+                        pack.PackageType = "activity";
+                        pack.Status = status.ToString();
+                    }
                     dc.SaveChanges();
                     dc.Resources.Add(new Resource()
                     {
@@ -113,6 +127,10 @@ namespace TraceBoard.Models.ClassModel
                     }
 
                     var resource = dc.Resources.FirstOrDefault(r => r.PackageId == packageId && r.UserId == this.Teacher.UserId);
+                    if (resource == null)
+                    {
+                        throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_037"));
+                    }
                     uploadCompressedFile(resource.Path, rfilePath);
                     info.pactivityid = packageId;
                     info.pactivityname = pk.PackageName;
