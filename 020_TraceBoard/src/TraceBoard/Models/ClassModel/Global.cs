@@ -357,6 +357,8 @@ namespace TraceBoard.Models.ClassModel
             lock (_syncSetStatus)
             {
                 _global.Current = new Lession();
+                _global._teacherid = string.Empty;
+                _global._teacher = null;
             }
         }
 
