@@ -54,7 +54,7 @@ namespace TraceBoard.Models.ClassModel
             using (DataContext dataContext = new DataContext())
             {
                 //通过任务，从包中查询出文件的路径
-                var package = dataContext.Packages.First(p => p.PackageId == rtaskid);
+                var package = dataContext.Packages.FirstOrDefault(p => p.PackageId == rtaskid);
                 if (package == null)
                     return;
                 string packageType = package.PackageType;
@@ -87,9 +87,10 @@ namespace TraceBoard.Models.ClassModel
                     {
                         Image filePic = list[j];
                         int maxWidth1 = 800; //想要的最大宽度
-                        Bitmap btm = new Bitmap(filePic, new Size(maxWidth1, (int)((double)Screen.PrimaryScreen.Bounds.Height / (Screen.PrimaryScreen.Bounds.Width / maxWidth1))));
+                        Bitmap btm = new Bitmap(filePic, new Size(maxWidth1, (int)((double)Screen.PrimaryScreen.Bounds.Height / ((double)Screen.PrimaryScreen.Bounds.Width / maxWidth1))));
                         string filePicName = Path.Combine(clearPath, (j + 1) + ".jpg");
                         btm.Save(filePicName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        btm.Dispose();
                         list[j].Dispose();
                         string sessionHtml = string.Empty;
                         sessionHtml = sessionHtml + string.Format("<img style=\"width: 100%;height:80%\" class=\"img\" src='{0}'>", (j + 1) + ".jpg");
