@@ -68,7 +68,11 @@ namespace TraceBoard.Models.ClassModel
                     if (subtype == 7)
                     {
                         this.ToMp3(path);
-                        path = path.Substring(0, path.LastIndexOf('.')) + ".mp3";
+                        var mp3Path = path.Substring(0, path.LastIndexOf('.')) + ".mp3";
+                        if (File.Exists(mp3Path))
+                        {
+                            path = mp3Path;
+                        }
                     }
                 }
                 if (context.TimelyQuestionUser.Where(
@@ -115,11 +119,13 @@ namespace TraceBoard.Models.ClassModel
                         process.StartInfo.FileName = "ffmpeg.exe";
                         process.StartInfo.UseShellExecute = false;
                         process.StartInfo.RedirectStandardInput = true;
-                        process.StartInfo.RedirectStandardOutput = true;
-                        process.StartInfo.RedirectStandardError = true;
+                        process.StartInfo.RedirectStandardOutput = false;
+                        process.StartInfo.RedirectStandardError = false;
                         process.StartInfo.CreateNoWindow = true;
                         process.StartInfo.Arguments = string.Format("-i \"{0}\" \"{1}\"", recordPath, target);
                         process.Start();
+                        process.StandardInput.Close();
+                        process.WaitForExit();
                     } 
                 }
             }
