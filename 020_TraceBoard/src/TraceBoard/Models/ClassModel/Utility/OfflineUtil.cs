@@ -70,7 +70,9 @@ namespace TraceBoard.Models.ClassModel.Utility
                         cuser.LastActiveTime = user.LastActiveTime;
                         cuser.ConnectionId = user.ConnectionId;
                         cuser.IsOnline = true;
+                        cuser.Sid = sid;
                     }
+                    user.Sid = sid;
                 }
                 else
                 {
