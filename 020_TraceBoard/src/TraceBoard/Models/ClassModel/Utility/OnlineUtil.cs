@@ -136,14 +136,19 @@ namespace TraceBoard.Models.ClassModel.Utility
                         dataContext.Entry(user).State = System.Data.Entity.EntityState.Modified;
                         dataContext.SaveChanges();
 
-                        var cachedUser = (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.Sid == user.Sid).FirstOrDefault());
+                        var cachedUser = (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.UserId == user.UserId).FirstOrDefault());
                         if (cachedUser != null)
                         {
+                            cachedUser.Sid = user.Sid;
                             cachedUser.UserId = user.UserId;
                             cachedUser.UserName = user.UserName;
                             cachedUser.LastActiveTime = user.LastActiveTime;
                             cachedUser.ConnectionId = user.ConnectionId;
                             cachedUser.IsOnline = true;
+                        }
+                        else
+                        {
+                            ClassroomFacade.Instance.ClassRoom.UserCached.Add(user);
                         }
                     }
                     return user;
@@ -192,9 +197,10 @@ namespace TraceBoard.Models.ClassModel.Utility
                         dataContext.SaveChanges();
 
 
-                        var cachedUser = (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.Sid == user.Sid).FirstOrDefault());
+                        var cachedUser = (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.UserId == user.UserId).FirstOrDefault());
                         if (cachedUser != null)
                         {
+                            cachedUser.Sid = user.Sid;
                             cachedUser.UserId = user.UserId;
                             cachedUser.UserName = user.UserName;
                             cachedUser.LastActiveTime = user.LastActiveTime;
@@ -239,9 +245,10 @@ namespace TraceBoard.Models.ClassModel.Utility
                     user.OrignalConnectionId = user.ConnectionId;
                     user.ConnectionId = connectionId;
                     dataContext.Entry(user).State = System.Data.Entity.EntityState.Modified;
-                    var cachedUser = (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.Sid == user.Sid).FirstOrDefault());
+                    var cachedUser = (ClassroomFacade.Instance.ClassRoom.UserCached.Where(u => u.UserId == user.UserId).FirstOrDefault());
                     if (cachedUser != null)
                     {
+                        cachedUser.Sid = user.Sid;
                         cachedUser.UserId = user.UserId;
                         cachedUser.UserName = user.UserName;
                         cachedUser.LastActiveTime = user.LastActiveTime;
