@@ -38,6 +38,10 @@ namespace WelneZo.QuestionsDatasConvertNew.Comms
             }
             //重新加载根据网页正文大小设置的网页地址
             web.Url = urlString;
+            while (web.ReadyState != WebBrowserReadyState.Complete)
+            {
+                Application.DoEvents();
+            }
             //根据网页大小进行截图
             WebControlImage.Snapshot snap = new WebControlImage.Snapshot();
             
@@ -47,7 +51,12 @@ namespace WelneZo.QuestionsDatasConvertNew.Comms
             web.Dispose();
             
             //移除图片底部部分
-            image = ImageCut(image, new Point(0, 0), image.Width , image.Height - 10) as Bitmap;
+            Bitmap cutImage = ImageCut(image, new Point(0, 0), image.Width , image.Height - 10) as Bitmap;
+            if (cutImage != image)
+            {
+                image.Dispose();
+            }
+            image = cutImage;
 
           
 
@@ -73,9 +82,11 @@ namespace WelneZo.QuestionsDatasConvertNew.Comms
                     return image;
                 }
 
-                Bitmap source = new Bitmap(image);
-                Bitmap target = source.Clone(destRect, source.PixelFormat);
-                return target;
+                using (Bitmap source = new Bitmap(image))
+                {
+                    Bitmap target = source.Clone(destRect, source.PixelFormat);
+                    return target;
+                }
             }
             catch
             {
