@@ -534,6 +534,8 @@ namespace TraceBoard.Models.CloudProxy.Cache
             {
                 Logger.Instance.Error(ex.Message);
             }
+            lock (_errorSync)
+            {
             Interlocked.Increment(ref _messageCompletedCount);
 
             if (_messageTotalCount == _messageCompletedCount)
@@ -549,6 +551,7 @@ namespace TraceBoard.Models.CloudProxy.Cache
                 _messageCompletedCount = 0;
                 _messageErrorCount = 0;
                 _messageBlockedCount = 0;
+            }
             }
         }
         private void WriteCompleteFlag()
@@ -645,7 +648,16 @@ namespace TraceBoard.Models.CloudProxy.Cache
                 SearchOption.TopDirectoryOnly);
             foreach (var fileName in files)
             {
-                var message = Deserialize(fileName);
+                ICachedMessage message;
+                try
+                {
+                    message = Deserialize(fileName);
+                }
+                catch (Exception e)
+                {
+                    Logger.Instance.Error(e.Message);
+                    continue;
+                }
                 message.LessionID = LessionID;
                 yield return message;
             }
