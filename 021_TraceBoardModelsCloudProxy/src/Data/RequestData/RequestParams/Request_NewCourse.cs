@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace TraceBoard.Models.CloudProxy.Data.RequestData.RequestParams
 {
@@ -67,6 +68,8 @@ namespace TraceBoard.Models.CloudProxy.Data.RequestData.RequestParams
             {
                 this.rbegtime = DateTime.Now.AddDays(2).ToString("yyyy-MM-dd HH:mm:00");
                 this.rendtime = DateTime.Now.AddDays(2).AddMinutes(45).ToString("yyyy-MM-dd HH:mm:00");
+                this.rbegtime = string.Join(",", Enumerable.Repeat(this.rbegtime, rClassArray.Length));
+                this.rendtime = string.Join(",", Enumerable.Repeat(this.rendtime, rClassArray.Length));
             }
 
             string[] Begtime = rbegtime.Split(',');
