@@ -50,7 +50,7 @@ namespace TraceBoard.Models.CloudProxy.Objects
                 byte[] bBack = Encoding.UTF8.GetBytes(Back ?? "");
                 bw.Write(CloudConvertor.ToBytes<Int16>((Int16)bBack.Length));
                 bw.Write(bBack);
-                fs = File.Open(FilePath, FileMode.Open);
+                fs = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 FileSize = fs.Length;
                 bw.Write(CloudConvertor.ToBytes<Int64>(FileSize));
                 bw.Close();
