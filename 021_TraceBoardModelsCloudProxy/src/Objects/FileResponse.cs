@@ -50,25 +50,32 @@ namespace TraceBoard.Models.CloudProxy.Objects
         public string Unzip(string targetDir)
         {
             string zipFileName = Path.GetTempFileName();
-            //先通过流写入到文件
-            using (Stream s = _Response.GetResponseStream())
+            try
             {
-                s.ReadTimeout = 3600000;
-                var b = new byte[102400];
-                using (FileStream fs = File.Create(zipFileName))
+                //先通过流写入到文件
+                using (Stream s = _Response.GetResponseStream())
                 {
-                    using (var br = new BinaryReader(s))
+                    s.ReadTimeout = 3600000;
+                    var b = new byte[102400];
+                    using (FileStream fs = File.Create(zipFileName))
                     {
-                        int readSize = br.Read(b, 0, 102400);
-                        while (readSize > 0)
+                        using (var br = new BinaryReader(s))
                         {
-                            fs.Write(b, 0, readSize);
-                            readSize = br.Read(b, 0, 102400);
+                            int readSize = br.Read(b, 0, 102400);
+                            while (readSize > 0)
+                            {
+                                fs.Write(b, 0, readSize);
+                                readSize = br.Read(b, 0, 102400);
+                            }
                         }
                     }
                 }
+                return GetZipFile(zipFileName, targetDir);
             }
-            return GetZipFile(zipFileName, targetDir);
+            finally
+            {
+                File.Delete(zipFileName);
+            }
         }
 
         /// <summary>
