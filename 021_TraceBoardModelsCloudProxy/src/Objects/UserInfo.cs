@@ -53,6 +53,10 @@ namespace TraceBoard.Models.CloudProxy.Objects
             pbk3 = userInfo.pbk3;
             pbk4 = userInfo.pbk4;
             pbk5 = userInfo.pbk5;
+            parraywait = userInfo.parraywait;
+            parrayfinish = userInfo.parrayfinish;
+            ppageurl = userInfo.ppageurl;
+            ppagecount = userInfo.ppagecount;
         }
 
         public string plessionid { get; set; }//备用 课程ID
