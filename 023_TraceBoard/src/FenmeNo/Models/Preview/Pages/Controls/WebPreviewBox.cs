@@ -336,6 +336,10 @@ namespace TraceBoard.Models.Preview.Pages.Controls
             }
             else
             {
+                if (_content != null)
+                {
+                    _content.Dispose();
+                }
                 // A true one flag loads the item's url directly and lets page script call this
                 // control; otherwise the page loaded is the picurl path with .jpg replaced by
                 // .html.
@@ -577,9 +581,8 @@ namespace TraceBoard.Models.Preview.Pages.Controls
 
         private void panelContent_Paint(object sender, PaintEventArgs e)
         {
-            // Draws a 1-pixel light gray line on all four sides of e.ClipRectangle, the area being
-            // repainted.
-            System.Windows.Forms.ControlPaint.DrawBorder(e.Graphics, e.ClipRectangle,
+            // Draws a 1-pixel light gray line on all four sides of the panel's client area.
+            System.Windows.Forms.ControlPaint.DrawBorder(e.Graphics, this.panelContent.ClientRectangle,
                Color.LightGray, 1, ButtonBorderStyle.Solid, //左边
                Color.LightGray, 1, ButtonBorderStyle.Solid, //右边
                Color.LightGray, 1, ButtonBorderStyle.Solid, //顶边
@@ -821,7 +824,7 @@ namespace TraceBoard.Models.Preview.Pages.Controls
                 zoom += 25;
             }
             WebBrowser web = _content as WebBrowser;
-            if (web != null)
+            if (web != null && web.Document != null && web.Document.Body != null)
             {
                 // Zoom applies through the body's inline style, so a browser whose document has
                 // not loaded yet has no Body to set.
@@ -837,7 +840,7 @@ namespace TraceBoard.Models.Preview.Pages.Controls
                 zoom -= 25;
             }
             WebBrowser web = _content as WebBrowser;
-            if (web != null)
+            if (web != null && web.Document != null && web.Document.Body != null)
             {
                 web.Document.Body.Style = string.Format("zoom:{0}%;", zoom);
             }
