@@ -59,6 +59,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
         private GeckoWebBrowser Browser;
         private WebBrowser webBroswer;
+        private bool isFormLoaded;
         #endregion
 
         #region 构造函数
@@ -85,6 +86,8 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             // ComVisible.
             if (ClassConfig.Instance.IEMainVersion >= 9)
             {
+                if (this.webBroswer != null)
+                    this.webBroswer.Dispose();
                 this.webBroswer = new WebBrowser();
                 this.webBroswer.ObjectForScripting = this;
                 this.webBroswer.ScriptErrorsSuppressed = false;
@@ -92,16 +95,25 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 this.webBroswer.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBroswer_DocumentCompleted);
                 this.webBroswer.Dock = DockStyle.Fill;
 
-                // Clearing the panel first leaves only the newest IE control in it. The panel
+                // Clearing the panel first leaves only the newest IE control in it, with the close
+                // button put back when Load had moved it there. The panel
                 // stays hidden until a document completes, so a blank control never shows in the
                 // meantime.
+                bool closeInPanel = btnClose.Parent == panWB;
                 panWB.Controls.Clear();
                 panWB.Visible = false;
                 panWB.Controls.Add(this.webBroswer);
+                if (closeInPanel)
+                {
+                    btnClose.Parent = panWB;
+                    btnClose.BringToFront();
+                }
             }
             else
             {
                 Xpcom.Initialize(xulrunnerPath);
+                if (this.Browser != null)
+                    this.Browser.Dispose();
                 this.Browser = new GeckoWebBrowser();
 
                 if (Browser != null)
@@ -111,6 +123,8 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     Browser.BackColor = Color.White;
                     Browser.Dock = DockStyle.Fill;
                     panWB.Controls.Add(Browser);
+                    if (isFormLoaded)
+                        AddBrowserMessageListeners();
 
                     // The Gecko control starts on a blank page, and Navigate then loads the real
                     // URL.
@@ -265,10 +279,23 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             }
         }
 
+        private void AddBrowserMessageListeners()
+        {
+            try
+            {
+                Browser.AddMessageEventListener("OpenUserResult", new Action<string>(OpenUserResult));
+                Browser.AddMessageEventListener("OpenUserAnswer", new Action<string>(OpenUserAnswertCall));
+                Browser.AddMessageEventListener("PraiseAll", new Action<string>(PraiseAllCall));
+            }
+            catch { }
+        }
+
         private void ExaminationServiceForm_Load(object sender, EventArgs e)
         {
-            // Gecko listeners are registered only if Navigate already created the Gecko control
-            // before Load. Each message carries one string, which the Call methods below split.
+            isFormLoaded = true;
+            // Gecko listeners are registered here if Navigate already created the Gecko control
+            // before Load; controls built later get them in InitWebBrowser. Each message carries
+            // one string, which the Call methods below split.
             if (Browser != null)
             {
                 try
