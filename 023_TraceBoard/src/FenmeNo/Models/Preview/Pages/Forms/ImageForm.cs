@@ -57,6 +57,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 // The old bitmap is released before it is replaced, so repeated calls do not pile
                 // up image memory.
                 picBox.Image.Dispose();
+                picBox.Image = null;
             }
             if (File.Exists(file))
             {
@@ -120,16 +121,28 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         {
             // The copy is turned by 270 degrees, a quarter turn counter-clockwise, which swaps its
             // width and height, and the copy then replaces the displayed image.
-            Bitmap now = new Bitmap(this.Image);
+            Image old = this.Image;
+            if (old == null)
+            {
+                return;
+            }
+            Bitmap now = new Bitmap(old);
             now.RotateFlip(RotateFlipType.Rotate270FlipNone);
             this.Image = now;
+            old.Dispose();
         }
 
         private void btnRight_Click(object sender, EventArgs e)
         {
-            Bitmap now = new Bitmap(this.Image);
+            Image old = this.Image;
+            if (old == null)
+            {
+                return;
+            }
+            Bitmap now = new Bitmap(old);
             now.RotateFlip(RotateFlipType.Rotate90FlipNone);
             this.Image = now;
+            old.Dispose();
         }
 
         protected override void OnClosing(CancelEventArgs e)
