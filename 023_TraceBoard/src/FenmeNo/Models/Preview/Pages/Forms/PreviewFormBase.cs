@@ -85,6 +85,13 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         {
             if (IsDisplayCloseButton)
             {
+                // Only a button that the false branch hid is shown again; forms that hide the
+                // button themselves keep it hidden.
+                if (closeHiddenByFlag)
+                {
+                    btnClose.Visible = true;
+                    closeHiddenByFlag = false;
+                }
                 btnClose.Left = 5;
                 // Height is the whole borderless form, so on a form 1080 pixels high with a
                 // 32-pixel icon, Top = 1080 - 32 - 5 = 1043.
@@ -95,11 +102,14 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             }
             else
             {
-                // The true branch only moves the button and never sets Visible, so a button hidden
-                // here stays hidden.
+                // The true branch makes the button visible again, so a button hidden here returns
+                // once the flag is set back to true.
                 btnClose.Visible = false;
+                closeHiddenByFlag = true;
             }
         }
+
+        private bool closeHiddenByFlag;
 
         private void btnClose_Click(object sender, EventArgs e)
         {
