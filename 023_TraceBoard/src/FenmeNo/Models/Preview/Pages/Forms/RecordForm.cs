@@ -73,6 +73,15 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             Stop();
             CurrentStuBox = null;
             submitStudent1.ClearInfo();
+            foreach (Control old in layoutStudents.Controls.Cast<Control>().ToList())
+            {
+                var oldBox = old as Pages.Controls.StudentRecordBox;
+                if (oldBox != null)
+                {
+                    oldBox.Stuclick -= StuClick;
+                }
+                old.Dispose();
+            }
             layoutStudents.Controls.Clear();
             // Each arg is dynamic and must expose studentid, studentname and record, or the
             // binding fails at runtime.
