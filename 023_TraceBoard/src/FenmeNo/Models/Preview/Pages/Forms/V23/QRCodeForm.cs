@@ -62,6 +62,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
             {
                 components.Dispose();
             }
+            if (disposing && picNormal != null && picNormal.Image != null)
+            {
+                picNormal.Image.Dispose();
+            }
             // The base Dispose also disposes the child controls held in the Controls collection.
             base.Dispose(disposing);
         }
