@@ -36,6 +36,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
         {
             // Clearing first means each call starts an empty row, so students must be added again
             // afterwards.
+            for (int i = this.flpStudents.Controls.Count - 1; i >= 0; i--)
+            {
+                this.flpStudents.Controls[i].Dispose();
+            }
             this.flpStudents.Controls.Clear();
             // Only ids "1" to "10" get a colour; any other id keeps whatever colour the title
             // already had.
@@ -108,6 +112,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
                 if (item != null && item.Tag.ToString() == stuid)
                 {
                     this.flpStudents.Controls.Remove(item);
+                    item.Dispose();
                     break;
                 }
             }
