@@ -86,6 +86,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
                 // answer text itself rather than a path.
                 if (ClassroomFacade.Instance.Lession.TimelyTestIsSubject(taskid) == false)
                 {
+                    browser.Visible = false;
                     lblAnswer.Text = resultPath;
                     lblAnswer.Visible = true;
                 }
@@ -94,7 +95,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
                 {
                     browser.Visible = false;
 
-                    panShow.BackgroundImage = Image.FromFile(resultPath);
+                    ShowBackground(resultPath);
 
                 }
             }
@@ -125,7 +126,20 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
 
                 // Satisfaction and Recognize arrive here and load the .jpg image that GetResult
                 // derived.
-                panShow.BackgroundImage = Image.FromFile(resultPath);
+                ShowBackground(resultPath);
+            }
+        }
+
+        private void ShowBackground(string path)
+        {
+            var old = panShow.BackgroundImage;
+            using (var img = Image.FromFile(path))
+            {
+                panShow.BackgroundImage = new Bitmap(img);
+            }
+            if (old != null)
+            {
+                old.Dispose();
             }
         }
 
@@ -278,7 +292,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
                         using (var db = new DataContext())
                         {
                             var timealyQuestionUser = db.TimelyQuestionUser.Where(t => t.UserID == student.UserId && t.TimelyQuestionRecordID == packId).FirstOrDefault();
-                            content = timealyQuestionUser.rpbk2;
+                            content = timealyQuestionUser != null ? timealyQuestionUser.rpbk2 : string.Empty;
                         }
                         result = content;
                         break;
