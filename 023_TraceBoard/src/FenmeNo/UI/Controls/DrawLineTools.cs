@@ -121,14 +121,14 @@ namespace TraceBoard.UI.Controls
         {
             // Paints directly on the parent's surface, outside the control's own Paint handling,
             // so a repaint of the parent erases the line.
-            Graphics g = conParent.CreateGraphics();
-            Pen p = new Pen(Color.Red, 3);
-            g.DrawLine(p, x, y, x1, y2);
+            using (Graphics g = conParent.CreateGraphics())
+            using (Pen p = new Pen(Color.Red, 3))
+                g.DrawLine(p, x, y, x1, y2);
         }
         public static void DrawLine(Control conParent, int x, int y, int x1, int y2,Pen p)
         {
-            Graphics g = conParent.CreateGraphics();
-            g.DrawLine(p, x, y, x1, y2);
+            using (Graphics g = conParent.CreateGraphics())
+                g.DrawLine(p, x, y, x1, y2);
         }
         /// <summary>
         /// The pen colour comes from GetColor and is picked again on each call; penWidth sets the
@@ -136,9 +136,9 @@ namespace TraceBoard.UI.Controls
         /// </summary>
         public static void DrawLine(Control conParent, int x, int y, int x1, int y2,bool autoPen=true,int penWidth=3)
         {
-            Graphics g = conParent.CreateGraphics();
-            Pen p = new Pen(GetColor(), penWidth);
-            g.DrawLine(p, x, y, x1, y2);
+            using (Graphics g = conParent.CreateGraphics())
+            using (Pen p = new Pen(GetColor(), penWidth))
+                g.DrawLine(p, x, y, x1, y2);
         }
 
         public static Color GetColor()
