@@ -243,16 +243,17 @@ namespace TraceBoard.UI.Controls
                      if (_lsRowTraceImageLabelInfo[i].RowName == btuName)
                      {
                          // Walks Controls backward so RemoveAt does not skip the next control.
-                         // Boxes match when their Name contains the row name; buttons match only
-                         // on an exact name.
+                         // Boxes match when their Name contains the row name or they belong to the
+                         // row; buttons match only on an exact name.
                          for (int j = conParent.Controls.Count-1; j >= 0; j--)
                          {
                              if (conParent.Controls[j].GetType() == typeof(TraceImageLabel))
                              {
                                  TraceImageLabel t = conParent.Controls[j] as TraceImageLabel;
-                                 if (t.Name.IndexOf(btuName) > -1)
+                                 if (t.Name.IndexOf(btuName) > -1 || _lsRowTraceImageLabelInfo[i].TraceImageLabelList.Contains(t))
                                  {
                                      conParent.Controls.RemoveAt(j);
+                                     t.Dispose();
                                  }
                              }
                              else if (conParent.Controls[j].GetType() == typeof(Button))
@@ -261,6 +262,7 @@ namespace TraceBoard.UI.Controls
                                  if (b.Name == btuName)
                                  {
                                      conParent.Controls.RemoveAt(j);
+                                     b.Dispose();
                                  }
                              }
                          }
@@ -292,9 +294,10 @@ namespace TraceBoard.UI.Controls
                             if (conParent.Controls[j].GetType() == typeof(TraceImageLabel))
                             {
                                 TraceImageLabel t = conParent.Controls[j] as TraceImageLabel;
-                                if (t.Name.IndexOf(_lsRowTraceImageLabelInfo[i].RowName) > -1)
+                                if (t.Name.IndexOf(_lsRowTraceImageLabelInfo[i].RowName) > -1 || _lsRowTraceImageLabelInfo[i].TraceImageLabelList.Contains(t))
                                 {
                                     conParent.Controls.RemoveAt(j);
+                                    t.Dispose();
                                 }
                             }
                             else if (conParent.Controls[j].GetType() == typeof(Button))
@@ -303,6 +306,7 @@ namespace TraceBoard.UI.Controls
                                 if (b.Name == _lsRowTraceImageLabelInfo[i].RowName)
                                 {
                                     conParent.Controls.RemoveAt(j);
+                                    b.Dispose();
                                 }
                             }
                         }
