@@ -167,9 +167,12 @@ namespace Obderix.Controls
                 {
                     using (Control control = new Control())
                     {
-                        Graphics g = control.CreateGraphics();
-                        SizeF sizef = g.MeasureString(_text, _font);
-                        g.Dispose();
+                        SizeF sizef;
+                        using (Graphics g = control.CreateGraphics())
+                        using (Font font = _font)
+                        {
+                            sizef = g.MeasureString(_text, font);
+                        }
 
                         Size size = new Size((int)sizef.Width, (int)sizef.Height);
 
