@@ -75,7 +75,10 @@ namespace TraceBoard.Models.Preview.Pages
                 {
                     this._packid = args[3].ToString();
                 }
-                StuName = args[4].ToString();
+                if (args.Length >= 5)
+                {
+                    StuName = args[4].ToString();
+                }
             }
            
             this.StuID = args[0] as string;
@@ -85,6 +88,14 @@ namespace TraceBoard.Models.Preview.Pages
 
             action = () =>
             {
+                var oldPage = this.Page;
+                if (oldPage != null)
+                {
+                    oldPage.VisibleChanged -= this.MultiPreviewOneExForm_VisibleChanged;
+                    oldPage.FormClosed -= Page_FormClosed;
+                    oldPage.Close();
+                    oldPage.Dispose();
+                }
                 this.Page = new MultiPreviewOneExForm();
                 if (this.Page == null || !this.Page.Visible)
                 {
