@@ -89,9 +89,9 @@ namespace TraceBoard.Models.Preview.Pages
                     LoadPageAction(exclusive, url, paperId, pageType);
                 }
             }
-            catch
+            catch (Exception e)
             {
-
+                TRACEBoard.Logger.Logger.Instance.Error("ExaminationStatisticsServicePage::OpenAs failed: {0}", e);
             }
             finally
             {
