@@ -144,6 +144,7 @@ namespace TraceBoard.Models.Preview.Pages
                 }
                 catch (Exception ex)
                 {
+                    this._path = string.Empty;
                     TRACEBoard.Logger.Logger.Instance.Error("FilePreviewPage:StartProcess,error={0}", ex);
                 }
                 if (args.Length == 2)
@@ -223,16 +224,22 @@ namespace TraceBoard.Models.Preview.Pages
             try
             {
                 this.isAutoClose = false;
-                lock (locker)
+                lock (sync)
                 {
-                    if (PageHandle != IntPtr.Zero)
+                    try
                     {
-                        ScreenIndex = -1;
-                        KillProcess();
-                        Thread.Sleep(200);
+                        if (PageHandle != IntPtr.Zero)
+                        {
+                            ScreenIndex = -1;
+                            KillProcess();
+                            Thread.Sleep(200);
+                        }
                     }
-                    base.Close(true);
-                    _path = string.Empty;
+                    finally
+                    {
+                        base.Close(true);
+                        _path = string.Empty;
+                    }
                 }
             }
             catch
@@ -249,16 +256,22 @@ namespace TraceBoard.Models.Preview.Pages
             {
 
                 this.isAutoClose = true; //模拟老师点击关闭
-                lock (locker)
+                lock (sync)
                 {
 
-                    if (PageHandle != IntPtr.Zero)
+                    try
                     {
-                        KillProcess();
-                        Thread.Sleep(200);
+                        if (PageHandle != IntPtr.Zero)
+                        {
+                            KillProcess();
+                            Thread.Sleep(200);
+                        }
                     }
-                    base.Close(hideOnly);
-                    _path = string.Empty;
+                    finally
+                    {
+                        base.Close(hideOnly);
+                        _path = string.Empty;
+                    }
                 }
             }
             catch
