@@ -373,7 +373,15 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             image.Dispose();
 
             //显示到界面
-            picCoder.Image = Image.FromFile(savePath);
+            Image oldImage = picCoder.Image;
+            using (Image loaded = Image.FromFile(savePath))
+            {
+                picCoder.Image = new Bitmap(loaded);
+            }
+            if (oldImage != null)
+            {
+                oldImage.Dispose();
+            }
             picCoder.Visible = true;
 
             // Stored so picCoder_Click can open the latest image; until the first call it is
