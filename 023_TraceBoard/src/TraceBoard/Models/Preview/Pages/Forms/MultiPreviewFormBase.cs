@@ -185,9 +185,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 {
                     box = GetPreviewBox(key);
 
-                    if (exceptKeys.Contains(key) && box != null)
+                    if (exceptKeys.Contains(key))
                     {
-                        box.IsDisplay = false;
+                        if (box != null)
+                            box.IsDisplay = false;
                         continue;
                     }
                     //新添加的结果
