@@ -70,6 +70,11 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             this.panVideo.Visible = false;
             // Must run before the image loops, because it is what sets pageCount for this file.
             ClassroomFacade.Instance.ClassRoom.TeacherTasks = this.GetTeacherTasks(file);
+            this.picShow.Image = null;
+            foreach (System.Drawing.Image oldImage in this.images)
+            {
+                oldImage.Dispose();
+            }
             this.images.Clear();
             // Both working folders sit beside the file's own folder: for root/ppt/deck.pptx they
             // are root/imagescale and root/img.
@@ -116,8 +121,8 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     this.images.Add(System.Drawing.Image.FromFile(filename));
                 }
             }
-            // With zero pages the list stays empty, and the counter, picture and page number keep
-            // their previous values.
+            // With zero pages the list stays empty and the picture stays cleared, while the counter
+            // and page number keep their previous values.
             bool flag4 = this.images.Count > 0;
             if (flag4)
             {
