@@ -74,14 +74,13 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         /// </summary>
         public void Init(List<User> users, string taskname)
         {
-            // The ranking state is reset at once on the caller's thread, while the tiles are
-            // rebuilt later when the queued delegate runs; BeginInvoke needs the window handle to
-            // already exist.
-            userCount = 0;
-            order = 0;
-            submitStudetns.Clear();
+            // The ranking state is reset and the tiles are rebuilt when the queued delegate runs
+            // on the UI thread; BeginInvoke needs the window handle to already exist.
             this.BeginInvoke(new MethodInvoker(() =>
             {
+                userCount = 0;
+                order = 0;
+                submitStudetns.Clear();
                 if (taskname.Length > 0)
                 {
                     lblTitle.Visible = true;
@@ -97,6 +96,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 // Layout is suspended so that adding many tiles causes one relayout at
                 // ResumeLayout instead of one per tile.
                 flpComplete.SuspendLayout();
+                foreach (var old in stuforms)
+                {
+                    old.Dispose();
+                }
                 flpComplete.Controls.Clear();
                 stuforms.Clear();
                 foreach (User stu in users)
@@ -118,9 +121,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         /// <param name="studentId"></param>
         public void Submit(string studentId)
         {
-            // The lock serialises callers on several threads, and Invoke blocks until the UI
-            // thread has applied the change, so submissions are ranked one at a time.
-            lock (this)
+            // The lock serialises callers on other threads, and Invoke blocks until the UI
+            // thread has applied the change, so submissions are ranked one at a time; the UI
+            // thread itself runs the change inline without waiting on the lock.
+            lock (this.InvokeRequired ? (object)this : new object())
             {
                 this.Invoke(new MethodInvoker(() =>
                 {
