@@ -45,8 +45,8 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         private int _second;//计时器秒钟
         private string _lessionid = string.Empty;
         /// <summary>
-        /// Last student handled, overwritten by every answer and read by the tile update that the
-        /// handler queues.
+        /// Last student handled, overwritten by every answer and read by the tile update in
+        /// SimulationVote.
         /// </summary>
         private string _userid = string.Empty;
         private string _username = string.Empty;
@@ -324,7 +324,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             {
                 // Time is milliseconds since LoadExam, e.g. an answer 1 min 5 s after loading
                 // sends 65000.
-                DoStatisticAsync(_itemContent, 2, _lessionid, _userid, _username, (int)(DateTime.Now - _startTime).TotalMilliseconds);
+                DoStatisticAsync(new ExamItemSubmitContent { Pauuid = _itemContent.Pauuid, Pamaincode = _itemContent.Pamaincode, Paqanum = _itemContent.Paqanum, Paqacloudnum = _itemContent.Paqacloudnum, Answer = answer.Trim().Replace(" ", "") }, 2, _lessionid, _userid, _username, (int)(DateTime.Now - _startTime).TotalMilliseconds);
             }
         }
 
@@ -361,12 +361,14 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         {
                             _submitCount++;
                             stuSubmits.Add(vote);
+                            var tileUserId = _userid;
+                            var tileUserName = _username;
                             // BeginInvoke queues the tile and bar update without waiting for the
                             // UI thread.
                             this.BeginInvoke(new Action(() =>
                             {
                                 StudentImage student = new StudentImage();
-                                student.SetName(_username, _userid);
+                                student.SetName(tileUserName, tileUserId);
                                 flpStudents.Controls.Add(student);
                                 UpdateChart("提交人数", _submitCount);
                             }));
@@ -397,7 +399,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                             }
                         }
                         // Every device answer is posted, whether it is the first or a change.
-                        this.DoStatisticAsync(_itemContent, 2, _lessionid, _userid, _username, (int)(DateTime.Now - _startTime).TotalMilliseconds);
+                        this.DoStatisticAsync(new ExamItemSubmitContent { Pauuid = _itemContent.Pauuid, Pamaincode = _itemContent.Pamaincode, Paqanum = _itemContent.Paqanum, Paqacloudnum = _itemContent.Paqacloudnum, Answer = vote.Answer }, 2, _lessionid, _userid, _username, (int)(DateTime.Now - _startTime).TotalMilliseconds);
                     }
                 }
                 else if (msg == AnswersCollection.CALLBACK_MSG.MSG_ERROR)
