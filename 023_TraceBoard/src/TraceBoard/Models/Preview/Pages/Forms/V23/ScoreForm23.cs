@@ -60,9 +60,15 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
         public void ShowScore(string message, int score, User user)
         {
             this.lblMessage.Text = message;
+            int photoHeight = this.photoHeight;
             if (user != null)
             {
+                Image oldPhoto = this.picPhoto.Image;
                 this.picPhoto.Image = this.GetUserPhoto(user);
+                if (oldPhoto != null)
+                {
+                    oldPhoto.Dispose();
+                }
                 this.picPhoto.SizeMode = PictureBoxSizeMode.Zoom;
                 this.picPhoto.Width = this.photoHeight;
                 this.picPhoto.Height = this.photoHeight;
@@ -72,12 +78,12 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
             }
             else
             {
-                this.photoHeight = 0;
+                photoHeight = 0;
                 this.picPhoto.Hide();
             }
-            if (this.Height < this.photoHeight + this.lblMessage.Height + this.starPanel.Height + (this.control_margin * 4) + this.top)
+            if (this.Height < photoHeight + this.lblMessage.Height + this.starPanel.Height + (this.control_margin * 4) + this.top)
             {
-                this.Height = this.photoHeight + this.lblMessage.Height + this.starPanel.Height + (this.control_margin * 5) + this.top;
+                this.Height = photoHeight + this.lblMessage.Height + this.starPanel.Height + (this.control_margin * 5) + this.top;
             }
             if (this.Width < this.lblMessage.Width)
             {
