@@ -72,6 +72,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
               }
               // Clearing also removes the twelve designer sample tiles, so only the given entries
               // remain.
+              while (this.flpComplete.Controls.Count > 0)
+              {
+                  this.flpComplete.Controls[0].Dispose();
+              }
               this.flpComplete.Controls.Clear();
               this.flpComplete.SuspendLayout();
               foreach (var da in data)
