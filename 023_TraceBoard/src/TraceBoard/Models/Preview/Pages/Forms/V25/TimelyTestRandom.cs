@@ -79,10 +79,12 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
             lblStudent.BringToFront();
 
             // Set before the task starts, otherwise the worker would block at its first WaitOne.
+            int generation = ++randGeneration;
+            finalIndex = 0;
             randomLock.Set();
             Task.Factory.StartNew(() =>
                 {
-                    this.StartRand();
+                    this.StartRand(generation);
                 });//线程进入
         }
 
@@ -91,6 +93,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
             // Reset first so the worker stops stepping; finalIndex holds the index of the name
             // last written to lblStudent.
             randomLock.Reset();
+            if (this.allUserCache.Count == 0)
+            {
+                return;
+            }
             User selectUser = this.allUserCache[finalIndex];
 
             this.BeginInvoke(new MethodInvoker(delegate()
@@ -137,15 +143,20 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
         }
 
         int finalIndex = 0;//最终确定下来的那个学生索引
-        private void StartRand()
+        volatile int randGeneration = 0;
+        private void StartRand(int generation)
         {
             MethodInvoker invoker = null;
             int count = allUserCache.Count;
+            if (count == 0)
+            {
+                return;
+            }
             int index1 = 0;
             int index2 = count - 1;
             int selectindex = 0;
             int flag = 0;
-            while (randomLock.WaitOne())
+            while (randomLock.WaitOne() && generation == randGeneration)
             {
                 if (invoker == null)
                 {
