@@ -390,6 +390,10 @@ namespace TraceBoard.Models.Preview.Pages
             // Hides the chart and rebuilds the panel from scratch, so each call replaces the
             // students shown before.
             chart1.Visible = false;
+            for (int c = tlp_StudentImage.Controls.Count - 1; c >= 0; c--)
+            {
+                tlp_StudentImage.Controls[c].Dispose();
+            }
             tlp_StudentImage.Controls.Clear();
             int studentCount = students.Count;
             // The panel is first sized to the screen minus fixed margins, because ReLayout derives
@@ -429,10 +433,12 @@ namespace TraceBoard.Models.Preview.Pages
                         // image for the student's gender.
                         if (ClassConfig.Instance.ClassMode == ClassMode.Remote && File.Exists(user.PhotoLocalPath))
                         {
-                            Image img = Image.FromFile(user.PhotoLocalPath);
-                            // The whole photo is passed to CutEllipseImage at its own size.
-                            Image image = TraceBoard.Models.ClassModel.Utility.Common.CutEllipseImage(img, new System.Drawing.Rectangle(0, 0, img.Width, img.Height), new Size(img.Width, img.Height));
-                            control.SetImage(image, user.UserName);
+                            using (Image img = Image.FromFile(user.PhotoLocalPath))
+                            {
+                                // The whole photo is passed to CutEllipseImage at its own size.
+                                Image image = TraceBoard.Models.ClassModel.Utility.Common.CutEllipseImage(img, new System.Drawing.Rectangle(0, 0, img.Width, img.Height), new Size(img.Width, img.Height));
+                                control.SetImage(image, user.UserName);
+                            }
                         }
                         else
                         {
