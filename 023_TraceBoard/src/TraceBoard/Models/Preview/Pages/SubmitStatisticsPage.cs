@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reactive.Linq;
+using System.Reactive.Concurrency;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Preview.Native;
 using TraceBoard.Models.Data;
@@ -23,6 +24,7 @@ namespace TraceBoard.Models.Preview.Pages
     /// </summary>
     public class SubmitStatisticsPage : PreviewPageBase<SubmitStatisticsFormNew>
     {
+        private readonly EventLoopScheduler _scheduler = new EventLoopScheduler();
         /// <summary>
         /// 页面预览类型
         /// </summary>
@@ -73,7 +75,7 @@ namespace TraceBoard.Models.Preview.Pages
                             Page.Init(list, _messages);
                         }
                     }), null);
-            });
+            }, _scheduler);
         }
 
         /// <summary>
@@ -88,15 +90,17 @@ namespace TraceBoard.Models.Preview.Pages
                 ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                     () =>
                     {
-                        // A submission that arrives before the form exists is dropped. Each call
-                        // goes through its own background task, so a Submit issued right after
-                        // OpenAs can reach the UI thread before the form is created.
+                        // A submission that arrives before the form exists is dropped. Both calls
+                        // go through one ordered scheduler, so a Submit issued right after
+                        // OpenAs reaches the UI thread after the form is created, and it is
+                        // queued on the form behind the tiles that Init queues.
                         if (Page != null)
                         {
-                            Page.Submit(studentId);
+                            var form = Page;
+                            form.BeginInvoke(new MethodInvoker(() => form.Submit(studentId)));
                         }
                     }), null);
-            });
+            }, _scheduler);
         }
     }
 }
