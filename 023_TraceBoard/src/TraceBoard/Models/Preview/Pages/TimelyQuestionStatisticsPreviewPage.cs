@@ -22,6 +22,11 @@ namespace TraceBoard.Models.Preview.Pages
         private object sync = new object();
 
         /// <summary>
+        /// 打开次数
+        /// </summary>
+        private int openCount;
+
+        /// <summary>
         /// 初始化限时提问统计响应器
         /// </summary>
         /// <param name="activity"></param>
@@ -50,6 +55,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             // Observable.Start runs this action on a background scheduler, so the sleep never
             // blocks the UI thread or the caller.
+            int ticket = System.Threading.Interlocked.Increment(ref openCount);
             System.Reactive.Linq.Observable.Start(() =>
             {
 
@@ -70,9 +76,10 @@ namespace TraceBoard.Models.Preview.Pages
                 }), null);
 
                 // The five seconds count from queuing, not from showing; each OpenAs starts its
-                // own timer, so a second prompt within that window is closed by the first timer.
+                // own timer, and only the timer of the latest prompt closes it.
                 System.Threading.Thread.Sleep(5 * 1000);
-                this.Close(false);
+                if (System.Threading.Interlocked.CompareExchange(ref openCount, 0, 0) == ticket)
+                    this.Close(false);
             });
         }
 
