@@ -530,14 +530,16 @@ namespace TraceBoard.Models.Preview
             // may still be running and the file may not exist yet. A faulted task surfaces from
             // Wait as an AggregateException.
             var staTask = new StaTaskScheduler(1);
-            Task.Factory.StartNew(() =>
+            var task = Task.Factory.StartNew(() =>
             {
                 using (var img = new HtmlToBitmapConverter().Render(html, new Size(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height)))
                 {
                     img.Save(path);
                     img.Dispose();
                 }
-            }, CancellationToken.None, TaskCreationOptions.None, staTask).Wait(3000 * 10);
+            }, CancellationToken.None, TaskCreationOptions.None, staTask);
+            task.ContinueWith(t => staTask.Dispose(), TaskScheduler.Default);
+            task.Wait(3000 * 10);
         }
 
         /// <summary>
@@ -550,7 +552,7 @@ namespace TraceBoard.Models.Preview
             // Same scheduling, size and 30-second wait as the HTML overload, but the converter
             // loads the page from the given URI instead of an HTML string.
             var staTask = new StaTaskScheduler(1);
-            Task.Factory.StartNew(() =>
+            var task = Task.Factory.StartNew(() =>
             {
                 using (
                     var img = new HtmlToBitmapConverter().Render(uri,
@@ -559,7 +561,9 @@ namespace TraceBoard.Models.Preview
                 {
                     img.Save(path);
                 }
-            }, CancellationToken.None, TaskCreationOptions.None, staTask).Wait(3000 * 10);
+            }, CancellationToken.None, TaskCreationOptions.None, staTask);
+            task.ContinueWith(t => staTask.Dispose(), TaskScheduler.Default);
+            task.Wait(3000 * 10);
         }
 
         /// <summary>
@@ -604,15 +608,14 @@ namespace TraceBoard.Models.Preview
         }
 
         /// <summary>
-        /// Indices outside 0 to Count - 1 fall back to PrimaryScreenIndex, which assumes keys run
-        /// contiguously from 0. When only one screen is kept under a key other than 0, that key is
-        /// itself out of range and falls back too. A fallback index that is not a key makes the
-        /// dictionary indexer throw KeyNotFoundException.
+        /// Indices that are not keys in the screen table fall back to PrimaryScreenIndex. A
+        /// fallback index that is not a key makes the dictionary indexer throw
+        /// KeyNotFoundException.
         /// </summary>
         public Screen GetScreen(int screenIndex)
         {
             Logger.Instance.Debug("PreviewActivity::GetScreen, index={0}", screenIndex);
-            if (screenIndex < 0 || screenIndex > (_screens.Count - 1))
+            if (!_screens.ContainsKey(screenIndex))
                 screenIndex = PrimaryScreenIndex;
             return _screens[screenIndex];
         }
@@ -892,11 +895,12 @@ namespace TraceBoard.Models.Preview
                             ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, screen.Key, true)
                                 .Close(false);
                     }
-                    // The screen keeps whatever the first entry's id and name are, and loses its
+                    // The screen keeps whatever the first entry's id and name are (empty when it
+                    // has no entry), and loses its
                     // page reference, so the form refresh below shows it without a preview.
                     LocalAllScreenInfo scInfo1 = _globalScreensInfo.Where(s => s.rscreenindex == screen.Key).FirstOrDefault();
-                    scInfo1.rstudentid = rstudents[0].rstudentid;
-                    scInfo1.rstudentname = rstudents[0].rstudentname;
+                    scInfo1.rstudentid = rstudents.Length > 0 ? rstudents[0].rstudentid : string.Empty;
+                    scInfo1.rstudentname = rstudents.Length > 0 ? rstudents[0].rstudentname : string.Empty;
                     scInfo1.Page = null;
                 }
             }
@@ -980,14 +984,17 @@ namespace TraceBoard.Models.Preview
         /// </summary>
         public void ProcessSyncScreen(int rprimaryscreenindex, int rtype, int rtasktype, string rtaskid, ScreenInfo[] rscreens)
         {
-            SyncScreensData.Push(new SyncScreenInfo()
+            lock (SyncScreensData)
             {
-                rprimaryscreenindex = rprimaryscreenindex,
-                rtype = rtype,
-                rtasktype = rtasktype,
-                rtaskid = rtaskid,
-                rscreens = rscreens
-            });
+                SyncScreensData.Push(new SyncScreenInfo()
+                {
+                    rprimaryscreenindex = rprimaryscreenindex,
+                    rtype = rtype,
+                    rtasktype = rtasktype,
+                    rtaskid = rtaskid,
+                    rscreens = rscreens
+                });
+            }
         }
 
         /// <summary>
@@ -1005,8 +1012,12 @@ namespace TraceBoard.Models.Preview
                     System.Threading.Thread.Sleep(500);
                     if (SyncScreensData.Count > 0 && !IsProcessSyncScreen)
                     {
-                        SyncScreenInfo ssinfo = SyncScreensData.Pop();
-                        SyncScreensData.Clear();
+                        SyncScreenInfo ssinfo;
+                        lock (SyncScreensData)
+                        {
+                            ssinfo = SyncScreensData.Pop();
+                            SyncScreensData.Clear();
+                        }
                         IsProcessSyncScreen = true;
                         if (ssinfo != null)
                         {
