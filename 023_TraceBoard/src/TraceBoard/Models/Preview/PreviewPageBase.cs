@@ -405,6 +405,7 @@ namespace TraceBoard.Models.Preview
             set
             {
                 _page = value;
+                lock (_sync) { _pageHandle = IntPtr.Zero; }
 
                 this.context.MainForm = _page;
             }
@@ -557,6 +558,7 @@ namespace TraceBoard.Models.Preview
             // ScreenIndex.
             Page.SetPrimaryScreenIndex(ScreenIndex);
             Page.Show();
+            Page.FormClosed -= new FormClosedEventHandler(Page_FormClosed);
             Page.FormClosed += new FormClosedEventHandler(Page_FormClosed);
             if (Page != null)
             {
