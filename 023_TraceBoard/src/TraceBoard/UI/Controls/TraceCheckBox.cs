@@ -43,6 +43,20 @@ namespace TraceBoard.UI.Controls
             this.BackColor = System.Drawing.Color.Transparent;
         }
 
+        private int RowHeightAt(int index)
+        {
+            int value;
+            return rowHeight.TryGetValue(index, out value) ? value : this.Font.Height;
+        }
+
+        private SizeF MeasureText(string text)
+        {
+            using (Graphics g = this.CreateGraphics())
+            {
+                return g.MeasureString(text, this.Font);
+            }
+        }
+
         /// <summary>
         /// OnPaint事件响应
         /// </summary>
@@ -76,7 +90,7 @@ namespace TraceBoard.UI.Controls
                     // moves down by the finished row's height plus a 3-pixel gap.
                     if (x + (int)e.Graphics.MeasureString(str, this.Font).Width > this.Width)
                     {
-                        yOffset += rowHeight[rowIndex] + 3;
+                        yOffset += RowHeightAt(rowIndex) + 3;
                         rowIndex++;
                         x = 10;
                     }
@@ -86,7 +100,7 @@ namespace TraceBoard.UI.Controls
                                    this.Font,
                                    new SolidBrush(this.ForeColor),
                                    x,
-                                   (rowHeight[rowIndex] + yCorrect - this.Font.Height) / 2 + yOffset
+                                   (RowHeightAt(rowIndex) + yCorrect - this.Font.Height) / 2 + yOffset
                                    );
                     // A single space moves x by the font's em size (21 pixels) instead of its
                     // measured width. The setter uses the same rule, so both passes break rows at
@@ -109,12 +123,12 @@ namespace TraceBoard.UI.Controls
                         // their own pixel width.
                         if (x + img.Width > this.Width)
                         {
-                            yOffset += rowHeight[rowIndex] + 3;
+                            yOffset += RowHeightAt(rowIndex) + 3;
                             rowIndex++;
                             x = 10;
                         }
                         // The image is centred like text and drawn at its own size, unscaled.
-                        e.Graphics.DrawImage(img, x, (rowHeight[rowIndex] + yCorrect - img.Height) / 2 + yOffset, img.Width, img.Height);
+                        e.Graphics.DrawImage(img, x, (RowHeightAt(rowIndex) + yCorrect - img.Height) / 2 + yOffset, img.Width, img.Height);
                         x += img.Width;
                     }
                 }
@@ -159,19 +173,19 @@ namespace TraceBoard.UI.Controls
                         if (item is string || item is char)
                         {
                             string str = item.ToString();
-                            int strWidth = (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                            int strWidth = (int)this.MeasureText(str).Width;
                             int totalWidth = this.Width - 20;
                             if (strWidth > totalWidth)
                             {
-                                int firstCharWidth = (int)this.CreateGraphics().MeasureString("一", this.Font).Width;
+                                int firstCharWidth = (int)this.MeasureText("一").Width;
                                 // The piece length comes from the width of one reference
                                 // character. With Width 200, totalWidth 180 and a character width
                                 // of 21, rowCharCount is 180 / 21 = 8.
-                                int rowCharCount = totalWidth / firstCharWidth;
-                                // The piece count is strWidth over the pixel width of a full
-                                // piece, rounded up. For example, 400 over 8 * 21 = 168 is 2 with
-                                // remainder 64, so 3 pieces.
-                                int rowCount = strWidth % (firstCharWidth * rowCharCount) == 0 ? strWidth / (firstCharWidth * rowCharCount) : (strWidth / (firstCharWidth * rowCharCount) + 1);
+                                int rowCharCount = Math.Max(1, totalWidth / firstCharWidth);
+                                // The piece count is the character count over rowCharCount,
+                                // rounded up. For example, 20 characters at 8 per piece give
+                                // 3 pieces.
+                                int rowCount = (str.Length + rowCharCount - 1) / rowCharCount;
                                 // Every piece but the last takes rowCharCount characters, and the
                                 // last takes the rest. With 8 per piece, that gives characters
                                 // 0-7, 8-15 and 16 onward.
@@ -212,14 +226,13 @@ namespace TraceBoard.UI.Controls
                         if (item is string)
                         {
                             string str = item.ToString();
-                            int singleRowHeight = (int)this.CreateGraphics().MeasureString(str, this.Font).Height;
+                            int singleRowHeight = (int)this.MeasureText(str).Height;
                             // This is the same wrap test OnPaint uses, and a wrapped row starts at
-                            // this item's height. In this pass, x begins at 10 on the first row
-                            // and 0 on later rows.
-                            if (x + (int)this.CreateGraphics().MeasureString(str, this.Font).Width > this.Width)
+                            // this item's height. As in OnPaint, x begins at 10 on every row.
+                            if (x + (int)this.MeasureText(str).Width > this.Width)
                             {
                                 index++;
-                                x = 0;
+                                x = 10;
                                 rowHeight[index] = singleRowHeight;
                             }
                             // A row's height is that of the tallest item in it.
@@ -227,9 +240,9 @@ namespace TraceBoard.UI.Controls
                             {
                                 rowHeight[index] = singleRowHeight;
                             }
-                            if (maxWidth < (int)this.CreateGraphics().MeasureString(str, this.Font).Width)
+                            if (maxWidth < (int)this.MeasureText(str).Width)
                             {
-                                maxWidth = (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                                maxWidth = (int)this.MeasureText(str).Width;
                             }
                             if (str == " ")
                             {
@@ -237,7 +250,7 @@ namespace TraceBoard.UI.Controls
                             }
                             else
                             {
-                                x += (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                                x += (int)this.MeasureText(str).Width;
                             }
                         }
                         else if (item is Bitmap)
@@ -250,7 +263,7 @@ namespace TraceBoard.UI.Controls
                             if (x + img.Width > this.Width)
                             {
                                 index++;
-                                x = 0;
+                                x = 10;
                                 rowHeight[index] = img.Height;
                             }
                             if (img.Height > rowHeight[index])
