@@ -135,7 +135,7 @@ namespace TraceBoard.UI.ExamControlNew
                     {
                         // A '<' counts as an image tag only when the next three characters read
                         // "img" in any case. Any other '<' is kept as a plain character.
-                        if (content.Substring(i + 1, 3).ToLower() == "img")
+                        if (i + 3 < content.Length && content.Substring(i + 1, 3).ToLower() == "img")
                         {
                             int pos = content.IndexOf("/>", i);
                             string str = content.Substring(i, pos - i + 2);
@@ -152,7 +152,7 @@ namespace TraceBoard.UI.ExamControlNew
                             // The base64 text is decoded into an Image and placed in the content
                             // list at the spot where the tag stood.
                             objs.Add(Common.Base64StringToImage(str));
-                            i = pos + 2;
+                            i = pos + 1;
                         }
                         else
                         {
@@ -250,7 +250,7 @@ namespace TraceBoard.UI.ExamControlNew
                         {
                             if (content[i] == '<')
                             {
-                                if (content.Substring(i + 1, 3).ToLower() == "img")
+                                if (i + 3 < content.Length && content.Substring(i + 1, 3).ToLower() == "img")
                                 {
                                     int pos = content.IndexOf("/>", i);
                                     string str = content.Substring(i, pos - i + 2);
@@ -260,7 +260,7 @@ namespace TraceBoard.UI.ExamControlNew
                                     //ABC,'data:image/jpeg;base64,/09/iasddadasdasda'
                                     str = str.Substring(str.IndexOf(',') + 1, length);//从逗号到行结束的所有字符
                                     leftObjs.Add(Common.Base64StringToImage(str));
-                                    i = pos + 2;
+                                    i = pos + 1;
                                 }
                                 else
                                 {
@@ -284,7 +284,7 @@ namespace TraceBoard.UI.ExamControlNew
                         {
                             if (content[i] == '<')
                             {
-                                if (content.Substring(i + 1, 3).ToLower() == "img")
+                                if (i + 3 < content.Length && content.Substring(i + 1, 3).ToLower() == "img")
                                 {
                                     int pos = content.IndexOf("/>", i);
                                     string str = content.Substring(i, pos - i + 2);
@@ -294,7 +294,7 @@ namespace TraceBoard.UI.ExamControlNew
                                     //ABC,'data:image/jpeg;base64,/09/iasddadasdasda'
                                     str = str.Substring(str.IndexOf(',') + 1, length);//从逗号到行结束的所有字符
                                     rightObjs.Add(Common.Base64StringToImage(str));
-                                    i = pos + 2;
+                                    i = pos + 1;
                                 }
                                 else
                                 {
@@ -424,7 +424,7 @@ namespace TraceBoard.UI.ExamControlNew
                     {
                         if (content[i] == '<')
                         {
-                            if (content.Substring(i + 1, 3).ToLower() == "img")
+                            if (i + 3 < content.Length && content.Substring(i + 1, 3).ToLower() == "img")
                             {
                                 int pos = content.IndexOf("/>", i);
                                 string str = content.Substring(i, pos - i + 2);
@@ -432,7 +432,7 @@ namespace TraceBoard.UI.ExamControlNew
                                 str = str.Substring(str.IndexOf(',') + 1, length);
                                 str = str.Substring(str.IndexOf(',') + 1, length);
                                 objs.Add(Common.Base64StringToImage(str));
-                                i = pos + 2;
+                                i = pos + 1;
                             }
                             else
                             {
@@ -611,7 +611,12 @@ namespace TraceBoard.UI.ExamControlNew
         {
             // Every option control and blank panel is removed, so the next layout starts from an
             // empty panel.
+            List<Control> oldControls = flpQuestion.Controls.Cast<Control>().ToList();
             flpQuestion.Controls.Clear();
+            foreach (Control c in oldControls)
+            {
+                c.Dispose();
+            }
         }
 
         /// <summary>
