@@ -64,9 +64,9 @@ namespace TraceBoard.UI
                 if (item is string)
                 {
                     string str = item.ToString();
-                    // An item wider than the remaining room goes to the next row, and yOffset
-                    // grows by that row's height plus a 3-pixel gap.
-                    if (x + (int)e.Graphics.MeasureString(str, this.Font).Width > this.Width)
+                    // An item wider than the remaining room goes to the next measured row, and
+                    // yOffset grows by that row's height plus a 3-pixel gap.
+                    if (x + (int)e.Graphics.MeasureString(str, this.Font).Width > this.Width && rowHeight.ContainsKey(rowIndex + 1))
                     {
                         yOffset += rowHeight[rowIndex] + 3;
                         rowIndex++;
@@ -74,7 +74,10 @@ namespace TraceBoard.UI
                     }
                     // The text is centred with no extra margin. A 32-pixel row and a 24-pixel font
                     // give y = (32 - 24) / 2 = 4, plus yOffset.
-                    e.Graphics.DrawString(str, this.Font, new SolidBrush(this.ForeColor), x, (rowHeight[rowIndex] - this.Font.Height) / 2 + yOffset);
+                    using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                    {
+                        e.Graphics.DrawString(str, this.Font, brush, x, (rowHeight[rowIndex] - this.Font.Height) / 2 + yOffset);
+                    }
                     // A lone space advances by Font.Size, not its measured width. The setter uses
                     // the same rule, so the rows found there line up with the rows drawn here.
                     if (str == " ")
@@ -92,7 +95,7 @@ namespace TraceBoard.UI
                     if (img != null)
                     {
                         // Images wrap on the same rule as text, by pixel width.
-                        if (x + img.Width > this.Width)
+                        if (x + img.Width > this.Width && rowHeight.ContainsKey(rowIndex + 1))
                         {
                             yOffset += rowHeight[rowIndex] + 3;
                             rowIndex++;
@@ -103,6 +106,14 @@ namespace TraceBoard.UI
                         x += img.Width;
                     }
                 }
+            }
+        }
+
+        private SizeF MeasureText(string str)
+        {
+            using (Graphics g = this.CreateGraphics())
+            {
+                return g.MeasureString(str, this.Font);
             }
         }
 
@@ -128,7 +139,7 @@ namespace TraceBoard.UI
                     // label drawing a caption.
                     this.AutoSize = false;
                     this.Text = string.Empty;
-                    int x = 10;
+                    int x = 0;
                     int height = 0;
                     int index = 0;
                     // Row 0 begins at height 0 and takes the height of its tallest item.
@@ -143,13 +154,13 @@ namespace TraceBoard.UI
                         if (item is string || item is char)
                         {
                             string str = item.ToString();
-                            int strWidth = (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                            int strWidth = (int)MeasureText(str).Width;
                             // 20 pixels of the width are held back when deciding whether a string
                             // needs splitting.
                             int totalWidth = this.Width - 20;
                             if (strWidth > totalWidth)
                             {
-                                int firstCharWidth = (int)this.CreateGraphics().MeasureString("一", this.Font).Width;
+                                int firstCharWidth = (int)MeasureText("一").Width;
                                 // The characters per piece come from one reference character's
                                 // width. For example, 180 / 21 gives 8.
                                 int rowCharCount = totalWidth / firstCharWidth;
@@ -196,11 +207,10 @@ namespace TraceBoard.UI
                         if (item is string)
                         {
                             string str = item.ToString();
-                            int singleRowHeight = (int)this.CreateGraphics().MeasureString(str, this.Font).Height;
+                            int singleRowHeight = (int)MeasureText(str).Height;
                             // This is the same wrap test as OnPaint, and a new row starts at this
-                            // item's height. The first row's x begins at 10, and later rows begin
-                            // at 0.
-                            if (x + (int)this.CreateGraphics().MeasureString(str, this.Font).Width > this.Width)
+                            // item's height. Every row's x begins at 0.
+                            if (x + (int)MeasureText(str).Width > this.Width)
                             {
                                 index++;
                                 x = 0;
@@ -211,9 +221,9 @@ namespace TraceBoard.UI
                             {
                                 rowHeight[index] = singleRowHeight;
                             }
-                            if (maxWidth < (int)this.CreateGraphics().MeasureString(str, this.Font).Width)
+                            if (maxWidth < (int)MeasureText(str).Width)
                             {
-                                maxWidth = (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                                maxWidth = (int)MeasureText(str).Width;
                             }
                             if (str == " ")
                             {
@@ -221,7 +231,7 @@ namespace TraceBoard.UI
                             }
                             else
                             {
-                                x += (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                                x += (int)MeasureText(str).Width;
                             }
                         }
                         else if (item is Bitmap)
