@@ -60,7 +60,12 @@ namespace FenmeNo.Models.Preview.WPF.Pages.Forms.V25
             // This forces a layout pass so the ActualWidth and ActualHeight values used for
             // centring below are current.
             this.UpdateLayout();
-            allUserCache = ClassroomFacade.Instance.ClassRoom.OnlineStudents;
+            lock (this.randSync)
+            {
+                this.randGeneration++;
+                allUserCache = ClassroomFacade.Instance.ClassRoom.OnlineStudents;
+                this.finalIndex = 0;
+            }
 
             this.Dispatcher.Invoke(new MSForms.MethodInvoker(() =>
             {
@@ -87,13 +92,19 @@ namespace FenmeNo.Models.Preview.WPF.Pages.Forms.V25
         }
         public void OnStop()
         {
-            // Closing the gate first makes the loop block at its next WaitOne, so finalIndex and
-            // the centre label stop moving.
-            this.randomLock.Reset();
+            User selectUser;
+            lock (this.randSync)
+            {
+                // Closing the gate first makes the loop block at its next WaitOne, so finalIndex and
+                // the centre label stop moving.
+                this.randomLock.Reset();
+                if (this.allUserCache.Count == 0)
+                    return;
 
-            // The user is taken into a local so the queued UI update and every message below refer
-            // to the same student.
-            User selectUser = allUserCache[this.finalIndex];
+                // The user is taken into a local so the queued UI update and every message below refer
+                // to the same student.
+                selectUser = allUserCache[this.finalIndex];
+            }
 
             this.Dispatcher.BeginInvoke(new MSForms.MethodInvoker(() =>
             {
@@ -149,60 +160,78 @@ namespace FenmeNo.Models.Preview.WPF.Pages.Forms.V25
         /// </summary>
         private int finalIndex = 0;
 
+        private int randGeneration = 0;
+
+        private readonly object randSync = new object();
+
         private void StartRand()
         {
             // The count is taken once per call. The cursors below are locals captured by the
             // lambda, so they persist across ticks.
-            int count = this.allUserCache.Count;
+            int generation;
+            int count;
+            lock (this.randSync)
+            {
+                generation = ++this.randGeneration;
+                count = this.allUserCache.Count;
+            }
+            if (count == 0)
+                return;
             int index1 = 0;
             int index2 = count - 1;
             int selectindex = 0;
             int flag = 0;
 
-            while (this.randomLock.WaitOne())
+            while (this.randomLock.WaitOne() && generation == Thread.VolatileRead(ref this.randGeneration))
             {
                 // Invoke is synchronous, so each tick's label updates finish before the sleep
                 // starts.
                 this.Dispatcher.Invoke(new MSForms.MethodInvoker(() =>
                 {
-                    if (index1 > count - 1)
-                        index1 = 0;
-                    User user1 = this.allUserCache[index1];
-                    this.lblRand1.Content = user1.UserName;
-                    index1 ++;
-
-                    if (index2 < 0)
-                        index2 = count - 1;
-                    User user2 = this.allUserCache[index2];
-                    this.lblRand2.Content = user2.UserName;
-                    index2--;
-
-                    // The centre cursor bounces, and each end is shown twice. With a count of 3
-                    // the sequence is 0, 1, 2, 2, 1, 0, 0, 1 and so on. When it passes either end,
-                    // it is clamped and flag flips direction.
-                    if (selectindex > count - 1)
+                    lock (this.randSync)
                     {
-                        selectindex = count - 1;
-                        flag = 1;
-                    }
+                        if (generation != this.randGeneration || !this.randomLock.WaitOne(0))
+                            return;
 
-                    if (selectindex < 0)
-                    {
-                        selectindex = 0;
-                        flag = 0;
-                    }
+                        if (index1 > count - 1)
+                            index1 = 0;
+                        User user1 = this.allUserCache[index1];
+                        this.lblRand1.Content = user1.UserName;
+                        index1 ++;
 
-                    this.finalIndex = selectindex;
+                        if (index2 < 0)
+                            index2 = count - 1;
+                        User user2 = this.allUserCache[index2];
+                        this.lblRand2.Content = user2.UserName;
+                        index2--;
 
-                    this.lblStudent.Content = allUserCache[this.finalIndex].UserName;
+                        // The centre cursor bounces, and each end is shown twice. With a count of 3
+                        // the sequence is 0, 1, 2, 2, 1, 0, 0, 1 and so on. When it passes either end,
+                        // it is clamped and flag flips direction.
+                        if (selectindex > count - 1)
+                        {
+                            selectindex = count - 1;
+                            flag = 1;
+                        }
 
-                    if (flag == 0)
-                    {
-                        selectindex++;
-                    }
-                    else if (flag == 1)
-                    {
-                        selectindex--;
+                        if (selectindex < 0)
+                        {
+                            selectindex = 0;
+                            flag = 0;
+                        }
+
+                        this.finalIndex = selectindex;
+
+                        this.lblStudent.Content = allUserCache[this.finalIndex].UserName;
+
+                        if (flag == 0)
+                        {
+                            selectindex++;
+                        }
+                        else if (flag == 1)
+                        {
+                            selectindex--;
+                        }
                     }
                 }));
 
