@@ -6,6 +6,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Documents;
 using FenmeNo.Models.Objects;
 
@@ -60,6 +61,7 @@ namespace FenmeNo.Models.Preview.WPF.Pages.Forms.V26.Controls
 			}
 			
 			dgTaskList.DataContext = data;
+			CollectionViewSource.GetDefaultView(data).Refresh();
 		}
 
         private void dgTaskList_Sorting(object sender, DataGridSortingEventArgs e)
