@@ -58,6 +58,12 @@ namespace TraceBoard.Models.Preview.WPF.Pages.Forms.V25
             }
             UpdateLayout();
             panshow.Children.Clear();
+            if (browser != null)
+                browser.Dispose();
+            if (browser1 != null)
+                browser1.Dispose();
+            browser = null;
+            browser1 = null;
 
             curStus = stus;
             this.workid = workid;
