@@ -84,6 +84,16 @@ namespace TraceBoard.Models.Preview.WPF.Pages.Forms.V25
    passKey);
             }
 
+            for (int i = panshow.Children.Count - 1; i >= 0; i--)
+            {
+                WebBrowser oldBrowser = panshow.Children[i] as WebBrowser;
+                if (oldBrowser != null)
+                {
+                    panshow.Children.RemoveAt(i);
+                    oldBrowser.Dispose();
+                }
+            }
+
             WebBrowser browser = new WebBrowser();
             browser.Navigate(curl);
             SetWebBrowserSilent(browser, true);
