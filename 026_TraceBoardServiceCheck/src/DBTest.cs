@@ -49,6 +49,7 @@ namespace TraceBoard.ServiceCheck
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
 
