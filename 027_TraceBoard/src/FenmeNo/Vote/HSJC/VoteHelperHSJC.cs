@@ -85,13 +85,17 @@ namespace TraceBoard.Vote.HSJC
 
             string names = str.ToString();
             string[] arrDeviceNames = names.Split(';');
+            bool opened = false;
             foreach (string name in arrDeviceNames)
             {
                 if (name.Trim() != string.Empty)
                 {
                     // Each open replaces _device whatever it returns, so with names "A;B" only B's
                     // handle is configured and started.
+                    if (opened)
+                        AnswersCollection.TB_CloseDevice(this._device);
                     this._device = AnswersCollection.TB_OpenDevice(name.ToString());
+                    opened = true;
                 }
             }
 
