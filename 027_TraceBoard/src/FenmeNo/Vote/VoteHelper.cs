@@ -3,7 +3,7 @@
  * library, enumerates receivers, opens each one, registers CallbackFun and starts collection.
  * CallbackFun then relays every answer message to the handlers attached to VoteCallbackEvent.
  * StartVote must run before the parameterless TB_CloseDevice, because that method stops and closes
- * the handle StartVote last stored in _device.
+ * the handles StartVote opened, including the one last stored in _device.
  */
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,7 @@ namespace TraceBoard.Vote
         /// </summary>
         private AnswersCollection.CallbackDelegate DeleFun;
         private int _device; // 当前使用的表决器设备
+        private List<int> _openDevices = new List<int>(); // 已打开的表决器设备
         private VoteHelper()
         {
 
@@ -99,6 +100,7 @@ namespace TraceBoard.Vote
                     if (device > 0)
                     {
                         listOpenDevices.Add(device);
+                        _openDevices.Add(device);
                     }
 
                 }
@@ -121,6 +123,15 @@ namespace TraceBoard.Vote
 
         public void TB_CloseDevice()
         {
+            foreach (int device in _openDevices)
+            {
+                if (device != _device)
+                {
+                    AnswersCollection.TB_Stop(device);
+                    AnswersCollection.TB_CloseDevice(device);
+                }
+            }
+            _openDevices.Clear();
             AnswersCollection.TB_Stop(_device);
             AnswersCollection.TB_CloseDevice(_device);
         }
@@ -138,9 +149,10 @@ namespace TraceBoard.Vote
         private void CallbackFun(int iDevice, AnswersCollection.CALLBACK_MSG msg, int param1, string param2) // 答题回调函数
         {
             // With no subscribers the message is dropped.
-            if (voteCallback != null)
+            VoteCallback handler = voteCallback;
+            if (handler != null)
             {
-                voteCallback(iDevice, msg, param1, param2);
+                handler(iDevice, msg, param1, param2);
             }
         }
     }
