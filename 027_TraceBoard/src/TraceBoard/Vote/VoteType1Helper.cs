@@ -167,16 +167,26 @@ namespace TraceBoard.Vote
             {
                 // Newtonsoft.Json matches property names case-insensitively by default, and absent
                 // keys leave DevSN or AnswerKey null. A null AnswerKey, an empty list or an ID
-                // that is not hexadecimal throws here, and nothing in this method catches it.
-                VoteData1 vote = Newtonsoft.Json.JsonConvert.DeserializeObject<VoteData1>(param2);
-                // Only the first key press in the list is used. Its ID is read as hexadecimal and
-                // written as a decimal padded with zeros to at least ten digits: ID "7A120" is
-                // 500000 and becomes "0000500000", while values above 9999999999 come out with
-                // eleven or more digits.
-                string num = long.Parse(vote.AnswerKey[0].ID, System.Globalization.NumberStyles.HexNumber).ToString("D10");
-                // The key text is passed on unchanged as the answer, or as null if the entry has
-                // no Key.
-                string key = vote.AnswerKey[0].Key;
+                // that is not hexadecimal throws here; it is caught below, logged, and the press is dropped.
+                string num;
+                string key;
+                try
+                {
+                    VoteData1 vote = Newtonsoft.Json.JsonConvert.DeserializeObject<VoteData1>(param2);
+                    // Only the first key press in the list is used. Its ID is read as hexadecimal and
+                    // written as a decimal padded with zeros to at least ten digits: ID "7A120" is
+                    // 500000 and becomes "0000500000", while values above 9999999999 come out with
+                    // eleven or more digits.
+                    num = long.Parse(vote.AnswerKey[0].ID, System.Globalization.NumberStyles.HexNumber).ToString("D10");
+                    // The key text is passed on unchanged as the answer, or as null if the entry has
+                    // no Key.
+                    key = vote.AnswerKey[0].Key;
+                }
+                catch (Exception ex)
+                {
+                    TRACEBoard.Logger.Logger.Instance.Error("投票器回调解析失败:" + ex.Message, new object[] { });
+                    return;
+                }
 
                 // Without a handler the parsed press is discarded.
                 if (VoteCallbackFun != null)
