@@ -112,7 +112,7 @@ namespace WelneZo.BeginClassLib
         /// <summary>
         /// 
         /// </summary>
-        bort = 42,
+        bort = 2,
         /// <summary>
         /// 
         /// </summary>
