@@ -18,22 +18,26 @@ namespace WelneZo
         public CloudErrorCode CloudErrorCode { get; set; }
 
         public CloudProxyException(string message, Exception innerException)
+            : base(message, innerException)
         {
             this.Message = message;
         }
 
         public CloudProxyException(string message)
+            : base(message)
         {
             this.Message = message;
         }
 
         public CloudProxyException(string message, CloudErrorCode cloudErrorCode)
+            : base(message)
         {
             this.Message = message;
             this.CloudErrorCode = cloudErrorCode;
         }
 
         public CloudProxyException(string message, Exception innerException, CloudErrorCode cloudErrorCode)
+            : base(message, innerException)
         {
             this.Message = message;
             this.CloudErrorCode = cloudErrorCode;
