@@ -105,8 +105,8 @@ namespace WelneZo
                 //抛出业务异常
                 if (null != response.presp)
                 {
-                    // The raw reply JSON becomes the exception message.
-                    throw new CloudProxyException(responseJson);
+                    // The service's pbserrmsg becomes the exception message.
+                    throw new CloudProxyException(responseJson, response.presp);
                 }
 
                 //抛出系统异常
