@@ -84,6 +84,7 @@ namespace WelneZo
                 request.rsid = this.rsid;
             }
            
+            request.rpid = (int)this.rpid;
             string requestStr = JsonConvert.SerializeObject(request);
 
             CloudInvoker invoker = new CloudInvoker(url, "POST");
