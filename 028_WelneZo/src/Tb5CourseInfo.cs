@@ -51,7 +51,7 @@ namespace WelneZo
         public bool isHaveTbp = true; //是否含有Tbp文件
 
         /// <summary>
-        /// Each copied field is a long or an immutable string, so sharing the string references
+        /// Each copied field is a long, a bool or an immutable string, so sharing the string references
         /// still leaves the copy independent of the source.
         /// </summary>
         public Tb5CourseInfo Clone()
@@ -59,6 +59,7 @@ namespace WelneZo
             Tb5CourseInfo rtb5ci = new Tb5CourseInfo()
             {
                 pTeachingPlanName = this.pTeachingPlanName,
+                IsOpenPlan = this.IsOpenPlan,
                 plessionid = this.plessionid,
                 pcoursename = this.pcoursename,
                 pcourseid = this.pcourseid,
@@ -74,7 +75,9 @@ namespace WelneZo
                 pstarttime = this.pstarttime,
                 pendtime = this.pendtime,
                 plessionpagecount = this.plessionpagecount,
-                pcurrentpage = this.pcurrentpage
+                pcurrentpage = this.pcurrentpage,
+                pbk2 = this.pbk2,
+                isHaveTbp = this.isHaveTbp
             };
             return rtb5ci;
         }
