@@ -355,16 +355,20 @@ namespace WelneZo
             try
             {
                 var classNameSearch = "Select * From Win32_Process Where ProcessId=" + processID;
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(classNameSearch);
-                ManagementObjectCollection managementObjects = searcher.Get();
-
-                var parentProssId = 0;
-                foreach (ManagementObject managementObject in managementObjects)
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(classNameSearch))
+                using (ManagementObjectCollection managementObjects = searcher.Get())
                 {
-                    parentProssId = Convert.ToInt32(managementObject["ParentProcessID"]);
-                    break;
+                    var parentProssId = 0;
+                    foreach (ManagementObject managementObject in managementObjects)
+                    {
+                        parentProssId = Convert.ToInt32(managementObject["ParentProcessID"]);
+                        break;
+                    }
+                    if (parentProssId != 0)
+                    {
+                        result = Process.GetProcessById(parentProssId);
+                    }
                 }
-                result = Process.GetProcessById(parentProssId);
             }
             catch { }
 
