@@ -130,7 +130,7 @@ namespace TRACEBoard.Logger
             {
                 result = ex.ToString();
                 result = Environment.NewLine + result;
-                File.AppendAllText(path, result);
+                try { File.AppendAllText(path, result); } catch (Exception) { }
             }
             return result;
         }
@@ -229,7 +229,7 @@ namespace TRACEBoard.Logger
             {
                 result = ex.ToString();
                 result = Environment.NewLine + result + Environment.NewLine;
-                File.AppendAllText(path, result);
+                try { File.AppendAllText(path, result); } catch (Exception) { }
             }
             return result;
         }
