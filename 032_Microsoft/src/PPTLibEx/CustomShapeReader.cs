@@ -165,6 +165,15 @@ namespace PPTLibEx
                                                                         isTypeReaded = true;
                                                                         break;
                                                                     }
+                                                                case "p:graphicFrame":
+                                                                    {//图表及smartart会被识别为graphicFrame
+                                                                        if (((XmlElement)xnSpTree).GetElementsByTagName("p:oleObj").Count > 0)
+                                                                        {
+                                                                            _Type = MsoShapeType.msoOLEControlObject;
+                                                                            isTypeReaded = true;
+                                                                        }
+                                                                        break;
+                                                                    }
                                                                 default:
                                                                     break;
                                                             }
@@ -233,12 +242,12 @@ namespace PPTLibEx
         {
             foreach (XmlNode xnGrpSource in xnGrp.ChildNodes)
             {
-                if (xnGrpSource.Name == "p:sp" || xnGrpSource.Name == "p:pic" || xnGrpSource.Name == "p:graphicFrame")
+                if (xnGrpSource.Name == "p:sp" || xnGrpSource.Name == "p:pic" || xnGrpSource.Name == "p:grpSp" || xnGrpSource.Name == "p:graphicFrame")
                 {//查找shape对象节点(先层次遍历Group节点找到shape或pic节点，再深度遍历以便查找val元素节点)
 
                     foreach (XmlNode xnSpSource in xnGrpSource.ChildNodes)
                     {//遍历shape对象节点的子节点
-                        if (xnSpSource.Name == "p:nvSpPr" || xnSpSource.Name == "p:nvPicPr" || xnSpSource.Name == "p:nvGraphicFramePr")
+                        if (xnSpSource.Name == "p:nvSpPr" || xnSpSource.Name == "p:nvPicPr" || xnSpSource.Name == "p:nvGrpSpPr" || xnSpSource.Name == "p:nvGraphicFramePr")
                         {//找到"p:nvSpPr"节点，其下含有Id、Name等shape对象属性值
                             foreach (XmlNode xnNvSpPrChild in xnSpSource.ChildNodes)
                             {//遍历"p:nvSpPr"节点，获取Id、Name等shape对象属性值
@@ -325,6 +334,10 @@ namespace PPTLibEx
                             }//遍历"p:nvSpPr"节点，获取Id、Name等shape对象属性值结束
                         }
                     }//遍历shape对象节点的子节点结束
+                    if (!isTypeReaded && xnGrpSource.Name == "p:grpSp")
+                    {//嵌套组，继续查找组内shape
+                        getTypeInGrp(xnGrpSource);
+                    }
 
                 }
             }
