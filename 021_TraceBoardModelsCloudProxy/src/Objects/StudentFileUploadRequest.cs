@@ -44,7 +44,7 @@ namespace TraceBoard.Models.CloudProxy.Objects
                 WriteText(bw, SID);
                 WriteText(bw, ItemName);
                 WriteText(bw, Back ?? "");
-                fs = File.Open(FilePath, FileMode.Open);
+                fs = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 FileSize = fs.Length;
                 bw.Write(CloudConvertor.ToBytes<Int64>(FileSize));
                 bw.Close();
