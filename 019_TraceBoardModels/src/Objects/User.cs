@@ -118,6 +118,10 @@ namespace TraceBoard.Models.Objects
             this.pbk3 = userInfo.pbk3;
             this.pbk4 = userInfo.pbk4;
             this.pbk5 = userInfo.pbk5;
+            this.parraywait = userInfo.parraywait;
+            this.parrayfinish = userInfo.parrayfinish;
+            this.ppageurl = userInfo.ppageurl;
+            this.ppagecount = userInfo.ppagecount;
         }
         public string plessionid { get; set; }
 
