@@ -158,6 +158,25 @@ namespace TraceBoard.Tests.Transport
         }
 
         [Fact]
+        public void AnUploadWithAnAccentedFileNameIsSavedByteForByte()
+        {
+            byte[] zip = Zip("page.png", Encoding.UTF8.GetBytes("page one of the student's work"));
+            string boundary = Guid.NewGuid().ToString("N");
+            var body = new MemoryStream();
+            // "\u00dcbung \u00e9t\u00e9.zip": the header's characters are fewer than its UTF-8 bytes.
+            byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"\u00dcbung \u00e9t\u00e9.zip\"\r\nContent-Type: application/zip\r\n\r\n");
+            byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
+            body.Write(head, 0, head.Length);
+            body.Write(zip, 0, zip.Length);
+            body.Write(tail, 0, tail.Length);
+
+            var result = host.Post("upload/" + lessonId + "/png", "multipart/form-data; boundary=" + boundary, body.ToArray());
+
+            Assert.Equal(1, (int)result["state"]);
+            Assert.Equal(zip, System.IO.File.ReadAllBytes(Path.GetDirectoryName((string)result["filepath"]) + ".zip"));
+        }
+
+        [Fact]
         public void ABadUploadIsAnsweredWithItsErrorState()
         {
             // An empty file is no zip (DecompressdError); a zip without the photo has nothing to
