@@ -46,6 +46,21 @@ namespace TraceBoard.Tests.Models
         }
 
         [Fact]
+        public void AQuestionsNumberCountsOnlyTheBigQuestionsBeforeItInItsOwnLevel()
+        {
+            // Level A: big questions of 2 and 1 items; level B after it: one of 5 items.
+            var paper = JsonConvert.DeserializeObject<StudentExamintionContentNew>(@"{ ""palevel"": [
+  { ""paleveltitle"": ""A"", ""pacont"": [
+    { ""pamaincode"": 1, ""pamaincocount"": ""2"", ""paqacont"": [ { ""paqamaincont"": [ { ""paqanum"": 1, ""paqacloudnum"": ""A1"", ""paqaitem"": { ""qatype"": 10, ""qans"": [ { ""qaitemcont"": ""A"" } ] } } ] } ] },
+    { ""pamaincode"": 2, ""pamaincocount"": ""1"", ""paqacont"": [ { ""paqamaincont"": [ { ""paqanum"": 1, ""paqacloudnum"": ""A2"", ""paqaitem"": { ""qatype"": 10, ""qans"": [ { ""qaitemcont"": ""B"" } ] } } ] } ] } ] },
+  { ""paleveltitle"": ""B"", ""pacont"": [
+    { ""pamaincode"": 1, ""pamaincocount"": ""5"", ""paqacont"": [ { ""paqamaincont"": [ { ""paqanum"": 1, ""paqacloudnum"": ""B1"", ""paqaitem"": { ""qatype"": 10, ""qans"": [ { ""qaitemcont"": ""C"" } ] } } ] } ] } ] } ] }");
+
+            // 2 items before it in level A, then item 1; level B's 5 items come after it.
+            Assert.Equal(3, paper.GetContentSequence("A2"));
+        }
+
+        [Fact]
         public void AnswersReadAsTheirQuestionType()
         {
             var paper = Load();
