@@ -391,8 +391,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
         private void picCoder_Click(object sender, EventArgs e)
         {
-            QRCodeForm form = new QRCodeForm(imagepath);
-            form.ShowDialog();
+            using (QRCodeForm form = new QRCodeForm(imagepath))
+            {
+                form.ShowDialog();
+            }
         }
         private IntPtr _bookHandler = IntPtr.Zero;
 
