@@ -588,12 +588,12 @@ namespace TraceBoard.Models.Preview.Pages
         }
 
         /// <summary>
-        /// Draws a one-pixel light gray line on every side of the clip rectangle each time the
-        /// picture box paints.
+        /// Draws a one-pixel light gray line on every side of the picture box's client area each
+        /// time the picture box paints.
         /// </summary>
         private void picBox_Paint(object sender, PaintEventArgs e)
         {
-            ControlPaint.DrawBorder(e.Graphics, e.ClipRectangle, Color.LightGray, 1, ButtonBorderStyle.Solid, Color.LightGray, 1, ButtonBorderStyle.Solid, Color.LightGray, 1, ButtonBorderStyle.Solid, Color.LightGray, 1, ButtonBorderStyle.Solid);
+            ControlPaint.DrawBorder(e.Graphics, this.picBox.ClientRectangle, Color.LightGray, 1, ButtonBorderStyle.Solid, Color.LightGray, 1, ButtonBorderStyle.Solid, Color.LightGray, 1, ButtonBorderStyle.Solid, Color.LightGray, 1, ButtonBorderStyle.Solid);
         }
 
         /// <summary>
