@@ -85,5 +85,17 @@ namespace TraceBoard.Tests.Preview
             page.Call<int>("SetScore", 100);
             _host.WaitUntil(() => PreviewHost.Find<Label>(form, "lblXianhua").Text == "1");
         }
+
+        [Fact]
+        public void The_grading_page_opens_for_a_student_who_did_not_answer()
+        {
+            string task = Facade.Lession.SaveTimelyQuestionRecord(QuestionAnswerType.TimelyTest, "choice-1", 1);
+            Facade.Lession.SaveTimelyQuestionUser("stu-1", task, "B", "");
+
+            Facade.Preview.GetPage(PreviewType.SetScoreV25, -1, true).Open(LessionPreviewType.TimelyQuestion, Facade.ClassRoom.GetStudent("stu-2"), task);
+            var form = _host.WaitForForm<SetScoreV25>();
+            Assert.Equal("正在给李四同学评分", _host.OnUi(() => PreviewHost.Find<Label>(form, "lblName").Text));
+            Assert.Equal("", _host.OnUi(() => PreviewHost.Find<Label>(form, "lblAnswer").Text));
+        }
     }
 }
