@@ -93,6 +93,22 @@ namespace TraceBoard.Tests.Preview
         }
 
         [Fact]
+        public void A_second_student_on_the_same_screen_replaces_the_first_ones_answer_page()
+        {
+            string zhangsan = HandIn("stu-1", "张三");
+            string lisi = HandIn("stu-2", "李四");
+            var page = Facade.Preview.GetPage(PreviewType.PreviewOnePage, 0, true);
+            page.Open("stu-2", lisi, LessionPreviewType.Examination, "exam-1", "李四");
+            var first = _host.WaitForForm<MultiPreviewOneExForm>();
+            _host.WaitUntil(() => BrowserText(first) == "李四的答卷：B");
+
+            page.Open("stu-1", zhangsan, LessionPreviewType.Examination, "exam-1", "张三");
+            var second = _host.WaitFor(() => Application.OpenForms.OfType<MultiPreviewOneExForm>().FirstOrDefault(f => f.Visible && f != first));
+            _host.WaitUntil(() => BrowserText(second) == "张三的答卷：B");
+            Assert.Equal(1, _host.OnUi(() => Application.OpenForms.OfType<MultiPreviewOneExForm>().Count(f => f.Visible)));
+        }
+
+        [Fact]
         public void A_students_recording_plays_to_its_end()
         {
             string record = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
