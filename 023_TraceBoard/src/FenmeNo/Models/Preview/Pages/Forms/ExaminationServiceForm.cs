@@ -424,7 +424,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 zoom = zoom + 25;
             }
 
-            if (this.webBroswer != null)
+            if (this.webBroswer != null && this.webBroswer.Document != null && this.webBroswer.Document.Body != null)
             {
                 // Setting Style replaces the body's whole inline style, so the background image is
                 // written again along with the zoom.
@@ -447,7 +447,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 zoom = zoom - 25;
             }
 
-            if (this.webBroswer != null)
+            if (this.webBroswer != null && this.webBroswer.Document != null && this.webBroswer.Document.Body != null)
             {
                 this.webBroswer.Document.Body.Style = string.Format("zoom:{0}%;background-image:url(../images/background.png);", zoom);
             }
