@@ -57,6 +57,18 @@ namespace TraceBoard.Tests.Vote
         }
 
         [Fact]
+        public void AMessageWithoutKeyPressesIsDroppedAndTheNextPressStillArrives()
+        {
+            VoteType1Helper helper = new VoteType1Helper();
+            helper.SetCallBackDelegate(Record);
+
+            helper.ProcessDelegate(2, 0, "{\"DevSN\":\"1\",\"AnswerKey\":[]}");
+            helper.ProcessDelegate(2, 0, "{\"DevSN\":\"1\",\"AnswerKey\":[{\"ID\":\"7A120\",\"Key\":\"B\"}]}");
+
+            Assert.Equal("0000500000 B", NextPress(Wait));
+        }
+
+        [Fact]
         public void ClosingFromTheCallbackEndsTheRoundAndTheDeviceOpensAgain()
         {
             VoteOperator.Instance.SetCallBackDelegate((cardid, answer) =>
