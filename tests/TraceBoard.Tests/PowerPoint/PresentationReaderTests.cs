@@ -81,5 +81,30 @@ namespace TraceBoard.Tests.PowerPoint
                 Assert.False(Directory.Exists(reader.PackagePath));
             }
         }
+
+        [Fact]
+        public void AGroupInsideAGroupIsReadAsAGroup()
+        {
+            using (TestDeck deck = new TestDeck())
+            {
+                SlidePart slide = deck.AddSlide(null);
+                var outer = deck.AddGroup(slide, "Outer");
+                var inner = deck.AddGroup(slide, "Inner");
+                inner.Remove();
+                outer.AppendChild(inner);
+                deck.AddText(slide, "Deep", "grouped", inner);
+                CustomPresentationReader reader = new CustomPresentationReader(deck.Save());
+                try
+                {
+                    CustomShapeReader group = reader.Slides[0].Shapes.Single(s => s.Name == "Outer").Shapes.Single();
+                    Assert.Equal("Inner", group.Name);
+                    Assert.Equal(MsoShapeType.msoGroup, group.Type);
+                }
+                finally
+                {
+                    reader.Close();
+                }
+            }
+        }
     }
 }
