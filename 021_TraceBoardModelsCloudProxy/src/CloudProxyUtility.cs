@@ -274,6 +274,10 @@ namespace TraceBoard.Models.CloudProxy
             //判断返回结果
             if (!Convert.ToBoolean(response.pret))
             {
+                if (response.presp != null)
+                {
+                    throw new CloudProxyException(result, response.presp);
+                }
                 throw new CloudProxyException(result);
             }
 
