@@ -127,9 +127,10 @@ namespace TraceBoard.Vote.HSJC
         private void CallbackFun(int iDevice, AnswersCollection.CALLBACK_MSG msg, int param1, string param2) // 答题回调函数
         {
             // With no subscribers the message is dropped.
-            if (voteCallback != null)
+            VoteCallback handler = voteCallback;
+            if (handler != null)
             {
-                voteCallback(iDevice, msg, param1, param2);
+                handler(iDevice, msg, param1, param2);
             }
         }
     }
