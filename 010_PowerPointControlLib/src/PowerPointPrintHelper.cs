@@ -195,7 +195,10 @@ namespace PowerPointControlLib
             get
             {
                 // Returns a copy, in the order the watcher handlers added the files.
-                return listPrintOut.ToArray();
+                lock (listPrintOut)
+                {
+                    return listPrintOut.ToArray();
+                }
             }
         }
 
@@ -305,7 +308,10 @@ namespace PowerPointControlLib
                 // start fresh on each call.
                 totalCount = 0;
                 currentIndex = 0;
-                listPrintOut.Clear();
+                lock (listPrintOut)
+                {
+                    listPrintOut.Clear();
+                }
 
                 // Old page files are removed so the watchers and PrintOutFiles see only this run's
                 // output; a file that cannot be deleted is left in place.
@@ -341,6 +347,11 @@ namespace PowerPointControlLib
                         // 4; from 3, to 1 becomes to 3 and totalCount 1; the defaults -1, -1 keep
                         // totalCount at 5.
                         int count = presentation.Slides.Count;
+
+                        if (from <= 0 && to > 0)
+                        {
+                            from = 1;
+                        }
 
                         if (to > count)
                         {
@@ -428,14 +439,20 @@ namespace PowerPointControlLib
                             // before PrintOut, so a signal raised while printing is still waiting
                             // when WaitForSingleObject runs.
                             IntPtr evtCompleted = WinAPI.CreateEvent(IntPtr.Zero, true, false, "Global\\TRACE_VIRTUALPRINT");
-                            presentation.PrintOut(from, to, fileName, 1, MsoTriState.msoFalse);
-                            isOk = true;
+                            try
+                            {
+                                presentation.PrintOut(from, to, fileName, 1, MsoTriState.msoFalse);
+                                isOk = true;
 
-                            // Blocks this thread for up to 800000 ms; page files keep arriving
-                            // through the watcher meanwhile, and the result is already true
-                            // whether the wait ends by signal or by timeout.
-                            WinAPI.WaitForSingleObject(evtCompleted, 800000); //默认等待800秒执行完成
-                            WinAPI.CloseHandle(evtCompleted);
+                                // Blocks this thread for up to 800000 ms; page files keep arriving
+                                // through the watcher meanwhile, and the result is already true
+                                // whether the wait ends by signal or by timeout.
+                                WinAPI.WaitForSingleObject(evtCompleted, 800000); //默认等待800秒执行完成
+                            }
+                            finally
+                            {
+                                WinAPI.CloseHandle(evtCompleted);
+                            }
                             #endregion
                             //以上为WPS打印处理
                         }
@@ -537,7 +554,10 @@ namespace PowerPointControlLib
                         }
                         File.Move(m_tempZeroPath, lsTempPath);
 
-                        listPrintOut.Add(lsTempPath);
+                        lock (listPrintOut)
+                        {
+                            listPrintOut.Add(lsTempPath);
+                        }
 
                         // Copies of the 1-based number and the path are taken now so the progress
                         // thread reports these values even after currentIndex moves on.
