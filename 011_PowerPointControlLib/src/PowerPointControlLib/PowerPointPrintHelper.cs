@@ -570,6 +570,16 @@ namespace PowerPointControlLib
         /// </summary>
         public void Dispose()
         {
+            if (m_fileSystemWatcherWPS != null)
+            {
+                m_fileSystemWatcherWPS.Dispose();
+                m_fileSystemWatcherWPS = null;
+            }
+            if (m_fileSystemWatcherOffice != null)
+            {
+                m_fileSystemWatcherOffice.Dispose();
+                m_fileSystemWatcherOffice = null;
+            }
             if (PowerPointApplication != null)
             {
                 int q = this.PowerPointApplication.Presentations.Count;
