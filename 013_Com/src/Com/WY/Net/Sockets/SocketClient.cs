@@ -435,6 +435,17 @@ namespace Com.WY.Net.Sockets
             return res;
         }
 
+        private void ReadFully(byte[] buffer, int offset, int count)
+        {
+            while (count > 0)
+            {
+                int n = stream.Read(buffer, offset, count);
+                if (n <= 0) throw new System.IO.EndOfStreamException();
+                offset += n;
+                count -= n;
+            }
+        }
+
         /// <summary>
         /// The counterpart of WriteInt: the four received bytes 00 00 00 05 are reversed and
         /// decoded as 5.
@@ -447,7 +458,7 @@ namespace Com.WY.Net.Sockets
                 /** 创建一个读取文件的数组大小 */
                 byte[] buffer = new byte[4];
                 /** 读取数据 */
-                stream.Read(buffer, 0, buffer.Length);
+                ReadFully(buffer, 0, buffer.Length);
                 /** 因为c#是高字节存放数据开始头，所以需要进行翻转 */ ;
                 res = BitConverter.ToInt32(convertBytes(buffer), 0);
 
@@ -472,7 +483,7 @@ namespace Com.WY.Net.Sockets
                 /** 创建一个读取文件的数组大小 */
                 byte[] buffer = new byte[8];
                 /** 读取数据 */
-                stream.Read(buffer, 0, buffer.Length);
+                ReadFully(buffer, 0, buffer.Length);
                 res = BitConverter.ToInt64(convertBytes(buffer), 0);
 
             }
@@ -499,17 +510,16 @@ namespace Com.WY.Net.Sockets
                 /** 创建一个两个字节的流 */
                 byte[] bytes = new byte[2];
                 /** 读取数据 */
-                int readSize = stream.Read(bytes, 0, bytes.Length);
+                ReadFully(bytes, 0, bytes.Length);
 
                 /** 转换为长度整体 */
-                int len = (Int16)BitConverter.ToInt16(convertBytes(bytes), 0);
+                int len = BitConverter.ToUInt16(convertBytes(bytes), 0);
 
                 byte[] buffer = new byte[len];
-                readSize = stream.Read(buffer, 0, buffer.Length);
+                ReadFully(buffer, 0, buffer.Length);
 
-                // The text is decoded from readSize bytes rather than len, so only what has
-                // arrived is turned into text, and a count of 0 gives the empty string.
-                res = Encoding.UTF8.GetString(buffer, 0, readSize);
+                // All len bytes are read before decoding, and a count of 0 gives the empty string.
+                res = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
             }
             catch (Exception e)
             {
