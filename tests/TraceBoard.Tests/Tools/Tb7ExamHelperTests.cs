@@ -25,5 +25,21 @@ namespace TraceBoard.Tests.Tools
             Assert.Contains("<u>学生答案：</u><span>B</span>", html);
             Assert.DoesNotContain("<!--QuesViewContent-->", html);
         }
+
+        [Fact]
+        public void ItemHtmlRendersTheRequestedSubQuestionOfAComprehensiveGroup()
+        {
+            // One comprehensive group (type 100) holding two single-choice sub-questions.
+            const string paper = @"{""paname"":""综合测验"",""palevel"":[{""pacont"":[{""pamaincont"":""一、综合题"",""paqacont"":[
+                {""paqamainnum"":1,""paqamaintype"":100,""paqamaintitle"":""阅读材料"",""paqamaincont"":[
+                    {""paqanum"":1,""paqacloudnum"":""C1"",""paqaitem"":{""qatype"":10,""qamain"":[{""qaflag"":1,""qamaincont"":""first sub-question""}]}},
+                    {""paqanum"":2,""paqacloudnum"":""C2"",""paqaitem"":{""qatype"":10,""qamain"":[{""qaflag"":1,""qamaincont"":""second sub-question""}]}}]}]}]}]}";
+
+            string html = Tb7ExamHelper.GetItemHtml(paper, "C2");
+
+            Assert.Contains("<div>阅读材料</div>", html);
+            Assert.Contains("second sub-question", html);
+            Assert.DoesNotContain("first sub-question", html);
+        }
     }
 }
