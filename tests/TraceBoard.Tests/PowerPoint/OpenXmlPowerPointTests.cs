@@ -137,5 +137,23 @@ namespace TraceBoard.Tests.PowerPoint
                 Assert.Equal(new[] { new Size(1280, 720), new Size(1280, 720) }, sizes);
             }
         }
+
+        [Fact]
+        public void RepairDropsGarbledBytesButLeavesAMisnestedSlideAlone()
+        {
+            using (TestDeck deck = new TestDeck())
+            {
+                string misnested = Path.Combine(deck.Folder, "slide1.xml");
+                File.WriteAllText(misnested, "<sld><a>text</b></sld>");
+                string garbled = Path.Combine(deck.Folder, "slide2.xml");
+                File.WriteAllBytes(garbled, System.Text.Encoding.UTF8.GetBytes("<sld><a>te")
+                    .Concat(new byte[] { 0xFF }).Concat(System.Text.Encoding.UTF8.GetBytes("xt</a></sld>")).ToArray());
+
+                Assert.Null(OpenXmlPowerPoint.CheckAndRepairXMLFile(misnested));
+                Assert.Equal("<sld><a>text</b></sld>", File.ReadAllText(misnested));
+                Assert.True(OpenXmlPowerPoint.CheckAndRepairXMLFile(garbled));
+                Assert.Equal("<sld><a>text</a></sld>", File.ReadAllText(garbled));
+            }
+        }
     }
 }
