@@ -1,8 +1,13 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Com.WY.Net.Sockets;
+using SocketDll;
 using Xunit;
 
 namespace TraceBoard.Tests.Tools
@@ -41,6 +46,34 @@ namespace TraceBoard.Tests.Tools
             Assert.Equal("中文", client.ReadUTF());
             client.Close();
             listener.Stop();
+        }
+
+        [Fact]
+        public void ServerReadsAnIntAndAStringThatArriveInPieces()
+        {
+            int port = TcpPort.Free();
+            var server = new SocketServer(port);
+            server.Start();
+            var peer = Task.Run(() =>
+            {
+                using (var c = new TcpClient("127.0.0.1", port) { NoDelay = true })
+                {
+                    var stream = c.GetStream();
+                    byte[] value = BitConverter.GetBytes(90005);
+                    byte[] text = Encoding.UTF8.GetBytes("中文");
+                    // Each piece is its own segment: half an int, a count and then a string body in two parts.
+                    foreach (byte[] piece in new[] { value.Take(2).ToArray(), value.Skip(2).ToArray(), new byte[] { (byte)text.Length, 0 }, text.Take(4).ToArray(), text.Skip(4).ToArray() })
+                    {
+                        stream.Write(piece, 0, piece.Length);
+                        Thread.Sleep(100);
+                    }
+                }
+            });
+            server.AcceptTcpClient();
+
+            Assert.Equal(90005, server.ReadInt());
+            Assert.Equal("中文", server.ReadUTF());
+            peer.Wait();
         }
     }
 }
