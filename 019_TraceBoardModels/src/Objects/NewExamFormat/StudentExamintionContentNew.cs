@@ -96,7 +96,7 @@ namespace TraceBoard.Models.Objects.NewExamFormat
             Int32 sum = 0;
             Int32 index = 0;
             PaLevelEntity foundLevel = null;
-            PaqaContentEntity foundItem = null;
+            PaqaMainContentEntity foundItem = null;
             foreach (var tlevel in this.palevel)
             {
 
@@ -112,7 +112,7 @@ namespace TraceBoard.Models.Objects.NewExamFormat
                             {
                                 index = tlevel.pacont.IndexOf(content);
                                 foundLevel = tlevel;
-                                foundItem = item;
+                                foundItem = eitem;
                                 break;
                             }
                         }
@@ -129,7 +129,7 @@ namespace TraceBoard.Models.Objects.NewExamFormat
                 sum += Convert.ToInt32(foundLevel.pacont[i].pamaincocount);
             }
 
-            sum = sum + foundItem.paqamaincont[0].paqanum;
+            sum = sum + foundItem.paqanum;
             return sum;
         }
         /// <summary>
