@@ -404,7 +404,7 @@ namespace TraceBoard.Models.Objects.NewExamFormat
                 {
                     gap += string.Format("({0}).{1},", i + 1, v); i++;
                 }
-                return gap.TrimEnd(',');
+                return gap.Substring(0, gap.Length - 1);
             }
             else
             {
