@@ -243,7 +243,7 @@ namespace ExamStatisServer.Utility
             {
                 // FileMode.Open makes a missing file throw, and that exception ends up in the
                 // catch below.
-                using (var sr = File.Open(fileUrl, FileMode.Open))
+                using (var sr = File.Open(fileUrl, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     using (var sd = new StreamReader(sr))
                     {
