@@ -33,6 +33,15 @@ namespace TraceBoard.Tests.ExamStatis
         }
 
         [Fact]
+        public void GetItemScore_ScoresAMultipleChoiceWithItsTrailingSemicolonAsItsItemIsRight()
+        {
+            // The answer format ends a multiple choice with ';' (as 张三's sheet does).
+            Assert.True(Common.Instance.ItemIsRight(paper, "q2", "A;C;"));
+            Assert.Equal(5, Common.Instance.GetItemScore(paper, "q2", "A;C;"));
+            Assert.Equal(0, Common.Instance.GetItemScore(paper, "q2", "A;"));
+        }
+
+        [Fact]
         public void Lookups_FindTheGroupTypeAndKeyByCloudNumberOrItemNumber()
         {
             Assert.Equal(60, Common.Instance.GetItemType(paper, "q2"));

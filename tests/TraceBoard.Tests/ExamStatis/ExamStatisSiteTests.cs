@@ -171,6 +171,17 @@ namespace TraceBoard.Tests.ExamStatis
         }
 
         [Fact]
+        public void StatusChart_CountsTheStudentsOfTheCurrentPaperOnly()
+        {
+            SendPaperAndAnswers();
+            // A second paper of the lesson, sent to the same three students, is now the current one.
+            Assert.Equal("{\"status\":1}", site.Post("/status?lessonid=L1&paperid=P2", JsonConvert.SerializeObject(new { status = 1, time = "2026-12-18 13:10:00",
+                data = new { paper = ExamPaper.Paper(), students = new[] { Student("s1", "张三"), Student("s2", "李四"), Student("s3", "王五") } } })));
+
+            Assert.Equal("[1.1,2.1];[0,0];[''];[0];3;P2;L1", site.Get("/StatisPage/StatusChart.aspx?oper=statuschartdata"));
+        }
+
+        [Fact]
         public void SPChart_ColoursEachStudentsAnswers()
         {
             SendPaperAndAnswers();
