@@ -36,7 +36,7 @@ namespace ExamStatisServer.StatisPage
             using (DataContext context = new DataContext())
             {
                 List<ExamItemInfo> list = new List<ExamItemInfo>();
-                ExamData data = context.ExamData.Where(e => e.lessonid == lessionid && e.paperid == paperid).FirstOrDefault<ExamData>();
+                ExamData data = context.ExamData.Where(e => e.lessonid == lessionid && e.paperid == paperid).OrderByDescending(e => e.time).FirstOrDefault<ExamData>();
                 if (data != null)
                 {
                     StudentExamintionContentNew testingPaperContent =
