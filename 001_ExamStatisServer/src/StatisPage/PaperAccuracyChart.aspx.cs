@@ -60,6 +60,7 @@ namespace ExamStatisServer.StatisPage
 
                 var exam = db.ExamData
                     .Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId)
+                    .OrderByDescending(e => e.time)
                     .FirstOrDefault();
                 if (exam != null)
                 {
