@@ -62,7 +62,7 @@ namespace ExamStatisServer.StatisPage
             using (DataContext data = new DataContext())
             {
                 List<ExamItemInfo> examItemInfoList = new List<ExamItemInfo>();
-                var examData = data.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                var examData = data.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).OrderByDescending(e => e.time).FirstOrDefault();
                 if (examData != null)
                 {
                     StudentExamintionContentNew studentExamintionModel = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examData.exampath);
