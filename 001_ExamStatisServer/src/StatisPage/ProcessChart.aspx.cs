@@ -91,7 +91,7 @@ namespace ExamStatisServer.StatisPage
                 allstudents.ForEach(s => { students.Add(s.studentname); });
 
                 //获取试卷结构
-                var exam = entity.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                var exam = entity.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).OrderByDescending(e => e.time).FirstOrDefault();
                 StudentExamintionContentNew stuHomeworkContent = exam == null ? null : Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
 
                 var itemsdata = entity.ItemData.Where(id => id.lessionid == Config.Instance.CurrentLessionId && id.paperid == Config.Instance.CurrentPaperId).OrderByDescending(li => li.submittime).ToList();
