@@ -71,7 +71,7 @@ namespace ExamStatisServer.StatisPage
             {
                 List<Students> sts = dbcontext.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
                 sts.ForEach(s => students.Add(s.studentname));
-                var exam = dbcontext.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                var exam = dbcontext.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).OrderByDescending(e => e.time).FirstOrDefault();
                 //获取当前测试试卷
                 var paper = exam == null ? null : Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
                 //获取答题文件
