@@ -114,7 +114,7 @@ namespace ExamStatisServer.StatisPage
             Session["itemid"] = itemID;
             using (DataContext dc = new DataContext())
             {
-                var examdata = dc.ExamData.FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
+                var examdata = dc.ExamData.OrderByDescending(e => e.time).FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
                 var paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
 
                
@@ -151,7 +151,7 @@ namespace ExamStatisServer.StatisPage
                 int itemtype = 0;
                 string cloudnum = string.Empty;
 
-                var examdata = dc.ExamData.FirstOrDefault(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId);
+                var examdata = dc.ExamData.OrderByDescending(ex => ex.time).FirstOrDefault(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId);
                 if (examdata != null)
                 {
                     stuobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
@@ -248,7 +248,7 @@ namespace ExamStatisServer.StatisPage
                 List<ExamItemInfo> model = new List<ExamItemInfo>();
                 StudentExamintionContentNew stobj = null;
 
-                var examdata = df.ExamData.FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
+                var examdata = df.ExamData.OrderByDescending(e => e.time).FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
                 if (examdata != null)
                 {
                     stobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
@@ -400,7 +400,7 @@ namespace ExamStatisServer.StatisPage
                 StudentExamintionContentNew stuinfo = null;
                 //查找答案
               
-                var examdata = dc.ExamData.FirstOrDefault(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId);
+                var examdata = dc.ExamData.OrderByDescending(ex => ex.time).FirstOrDefault(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId);
                 if (examdata != null)
                 {
                     stuinfo = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
