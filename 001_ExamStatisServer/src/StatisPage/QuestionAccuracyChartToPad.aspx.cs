@@ -103,7 +103,7 @@ namespace ExamStatisServer.StatisPage
             Session["itemid"] = itemID;
             using (DataContext dal = new DataContext())
             {
-                ExamData exam = dal.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                ExamData exam = dal.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).OrderByDescending(e => e.time).FirstOrDefault();
                 StudentExamintionContentNew paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
                 string json = JsonCache.ReadFile(exam.exampath);
                 string html = Tb7ExamHelper.GetItemHtml(json, Common.Instance.GetQuestionidByItemnum(paper, itemID));
@@ -121,7 +121,7 @@ namespace ExamStatisServer.StatisPage
                 //查找题目类型————用于计算作答完成
                 int iType = 0;
                 string cloudnum = string.Empty;
-                ExamData exam = dal.ExamData.Where(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                ExamData exam = dal.ExamData.Where(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId).OrderByDescending(ex => ex.time).FirstOrDefault();
                 if (exam != null)
                 {
                     paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
@@ -200,7 +200,7 @@ namespace ExamStatisServer.StatisPage
 
                 #region 获取当前课程下的试卷，拿到所有的item题
                 StudentExamintionContentNew paper = null;
-                ExamData exam = context.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                ExamData exam = context.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).OrderByDescending(e => e.time).FirstOrDefault();
                 if (exam != null)
                 {
                     paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
@@ -330,7 +330,7 @@ namespace ExamStatisServer.StatisPage
             string answer = string.Empty;
             using (DataContext context = new DataContext())
             {
-                ExamData exam = context.ExamData.Where(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                ExamData exam = context.ExamData.Where(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId).OrderByDescending(ex => ex.time).FirstOrDefault();
                 if (exam != null)
                 {
                     StudentExamintionContentNew paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
