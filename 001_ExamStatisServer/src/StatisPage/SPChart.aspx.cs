@@ -62,7 +62,7 @@ namespace ExamStatisServer.StatisPage
             using (DataContext dc = new DataContext())
             {
                 double totalScore = 0;
-                var examData = dc.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                var examData = dc.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).OrderByDescending(e => e.time).FirstOrDefault();
                 if (examData == null)
                 {
                     return;
