@@ -80,7 +80,7 @@ namespace ExamStatisServer.StatisPage
             using (DataContext hd = new DataContext())
             {
 
-                ExamStatisServer.Data.Model.ExamData exam = hd.ExamData.FirstOrDefault(e => e.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && e.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId);
+                ExamStatisServer.Data.Model.ExamData exam = hd.ExamData.OrderByDescending(e => e.time).FirstOrDefault(e => e.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && e.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId);
                 double sum = 0;
                 if (exam == null)
                     return;
@@ -162,7 +162,7 @@ namespace ExamStatisServer.StatisPage
             using (DataContext hd = new DataContext())
             {
 
-                ExamStatisServer.Data.Model.ExamData exam = hd.ExamData.FirstOrDefault(e => e.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && e.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId);
+                ExamStatisServer.Data.Model.ExamData exam = hd.ExamData.OrderByDescending(e => e.time).FirstOrDefault(e => e.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && e.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId);
                 double sum = 0;
                 if (exam == null)
                     return;
