@@ -102,7 +102,7 @@ namespace ExamStatisServer.StatisPage
             using (DataContext context = new DataContext())
             {
                 List<ExamItemInfo> infos = new List<ExamItemInfo>();
-                ExamData exam = context.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).FirstOrDefault();
+                ExamData exam = context.ExamData.Where(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId).OrderByDescending(e => e.time).FirstOrDefault();
                 if (exam != null)
                 {
                     StudentExamintionContentNew content = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
