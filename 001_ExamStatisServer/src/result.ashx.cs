@@ -43,7 +43,7 @@ namespace ExamStatisServer
             string resultHtml = string.Empty;
             using (DataContext data = new DataContext())
             {
-                var examInfo = data.ExamData.Where(e => e.lessonid == _lessionid && e.paperid == _paperid).FirstOrDefault();
+                var examInfo = data.ExamData.Where(e => e.lessonid == _lessionid && e.paperid == _paperid).OrderByDescending(e => e.time).FirstOrDefault();
                 var answerInfo = data.AnswerData.Where(an => an.lessonid == _lessionid && an.paperid == _paperid && an.stuid == _studentid).FirstOrDefault();
                 if (examInfo != null && answerInfo != null)
                 {
