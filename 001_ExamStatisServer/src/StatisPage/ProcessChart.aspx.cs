@@ -70,6 +70,10 @@ namespace ExamStatisServer.StatisPage
                      default:break;
                 }
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 LogerHelper.WriteLog(ex.ToString());
