@@ -56,6 +56,10 @@ namespace ExamStatisServer.StatisPage
                         break;
                 }
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 LogerHelper.WriteLog(ex.ToString());
