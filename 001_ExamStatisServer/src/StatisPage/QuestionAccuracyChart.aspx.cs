@@ -99,6 +99,10 @@ namespace ExamStatisServer.StatisPage
                 btnShowAnswer.Text = string32;
 
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 LogerHelper.WriteLog(ex.ToString());
