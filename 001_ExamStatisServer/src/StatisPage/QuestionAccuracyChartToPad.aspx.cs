@@ -92,6 +92,10 @@ namespace ExamStatisServer.StatisPage
                 }
                 #endregion
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 LogerHelper.WriteLog(ex.ToString());
