@@ -55,6 +55,10 @@ namespace ExamStatisServer.StatisPage
                     case "getstulist": GetStuList(Page.Response, choose, id); break;
                 }               
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 ExamStatisServer.Utility.LogerHelper.WriteLog(ex.ToString());
