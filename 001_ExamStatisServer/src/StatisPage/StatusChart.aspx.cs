@@ -59,6 +59,10 @@ namespace ExamStatisServer.StatisPage
                         break;
                 }
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 Utility.LogerHelper.WriteLog(ex.ToString());
