@@ -124,6 +124,42 @@ namespace TraceBoard.Tests.ExamStatis
             Assert.Contains("<span id=\"lblAnswer\">B</span>", answered);
             Assert.Equal("['A','B','C','未作答'];['1-firebrick','2-green','0-firebrick','0-firebrick'];1.1", site.Get(page + "?oper=loaddata&id=1.1"));
         }
+        [Fact]
+        public void QuestionAccuracyToPad_ShowsTheKeyOnlyToThePadThatAskedForIt()
+        {
+            SendPaperAndAnswers();
+            const string page = "/StatisPage/QuestionAccuracyChartToPad.aspx";
+            var pad = new System.Net.CookieContainer();
+            var otherPad = new System.Net.CookieContainer();
+            string html = Request(pad, page + "?id=1.1", null);
+            Request(pad, page + "?oper=loaddata&id=1.1", null);
+            Request(otherPad, page + "?oper=loaddata&id=1.1", null);
+
+            string viewState = Regex.Match(html, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;
+            string validation = Regex.Match(html, "id=\"__EVENTVALIDATION\" value=\"([^\"]*)\"").Groups[1].Value;
+            string answered = Request(pad, page + "?id=1.1", "__VIEWSTATE=" + System.Uri.EscapeDataString(viewState) + "&__EVENTVALIDATION=" + System.Uri.EscapeDataString(validation) + "&btnShowAnswer=x");
+            Assert.Contains("<span id=\"lblAnswer\">B</span>", answered);
+            Assert.Equal("['A','B','C','未作答'];['1-red','2-green','0-red','0-red'];1.1", Request(pad, page + "?oper=loaddata&id=1.1", null));
+            Assert.Equal("['A','B','C','未作答'];['1-red','2-red','0-red','0-red'];1.1", Request(otherPad, page + "?oper=loaddata&id=1.1", null));
+        }
+
+        // A request of one browser, which keeps its session cookie; form is posted when not null.
+        private string Request(System.Net.CookieContainer cookies, string pathAndQuery, string form)
+        {
+            var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1:" + site.Port + pathAndQuery);
+            request.CookieContainer = cookies;
+            if (form != null)
+            {
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                using (var writer = new System.IO.StreamWriter(request.GetRequestStream()))
+                    writer.Write(form);
+            }
+            using (var response = request.GetResponse())
+            using (var reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8))
+                return reader.ReadToEnd();
+        }
+
             [Fact]
         public void ProcessChart_GivesEachStudentsAnswerTimeRightOrWrong()
         {
