@@ -163,7 +163,7 @@ namespace TraceBoard.UI
                                 int firstCharWidth = (int)MeasureText("一").Width;
                                 // The characters per piece come from one reference character's
                                 // width. For example, 180 / 21 gives 8.
-                                int rowCharCount = totalWidth / firstCharWidth;
+                                int rowCharCount = Math.Max(1, totalWidth / firstCharWidth);
                                 // The piece count here comes from the character count, rounded up.
                                 // For example, a 20-character string at 8 per piece has remainder
                                 // 4, so 20 / 8 + 1 = 3 pieces.
