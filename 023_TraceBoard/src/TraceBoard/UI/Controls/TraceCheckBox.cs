@@ -96,12 +96,15 @@ namespace TraceBoard.UI.Controls
                     }
                     // Text is centred in its row. For a row 32 high, yCorrect 10 and font height
                     // 24, y is (32 + 10 - 24) / 2 = 9, plus yOffset.
-                    e.Graphics.DrawString(str,
-                                   this.Font,
-                                   new SolidBrush(this.ForeColor),
-                                   x,
-                                   (RowHeightAt(rowIndex) + yCorrect - this.Font.Height) / 2 + yOffset
-                                   );
+                    using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                    {
+                        e.Graphics.DrawString(str,
+                                       this.Font,
+                                       brush,
+                                       x,
+                                       (RowHeightAt(rowIndex) + yCorrect - this.Font.Height) / 2 + yOffset
+                                       );
+                    }
                     // A single space moves x by the font's em size (21 pixels) instead of its
                     // measured width. The setter uses the same rule, so both passes break rows at
                     // the same items.
