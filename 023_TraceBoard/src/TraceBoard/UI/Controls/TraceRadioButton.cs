@@ -41,6 +41,20 @@ namespace TraceBoard.UI.Controls
             this.BackColor = System.Drawing.Color.Transparent;
         }
 
+        private int RowHeightAt(int index)
+        {
+            int value;
+            return rowHeight.TryGetValue(index, out value) ? value : this.Font.Height;
+        }
+
+        private SizeF MeasureText(string text)
+        {
+            using (Graphics g = this.CreateGraphics())
+            {
+                return g.MeasureString(text, this.Font);
+            }
+        }
+
         /// <summary>
         /// OnPaint事件响应
         /// </summary>
@@ -68,19 +82,22 @@ namespace TraceBoard.UI.Controls
                     // row's height and a 3-pixel gap.
                     if (x + (int)e.Graphics.MeasureString(str, this.Font).Width > this.Width)
                     {
-                        yOffset += rowHeight[rowIndex] + 3;
+                        yOffset += RowHeightAt(rowIndex) + 3;
                         rowIndex++;
                         x = 10;
                     }
                     // The text is centred in its row without the extra margin the setter may add
                     // to the height. A 32-pixel row with a 24-pixel font puts it 4 pixels below
                     // the row top.
-                    e.Graphics.DrawString(str,
-                                   this.Font,
-                                   new SolidBrush(this.ForeColor),
-                                   x,
-                                   (rowHeight[rowIndex] - this.Font.Height) / 2 + yOffset
-                                   );
+                    using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                    {
+                        e.Graphics.DrawString(str,
+                                       this.Font,
+                                       brush,
+                                       x,
+                                       (RowHeightAt(rowIndex) - this.Font.Height) / 2 + yOffset
+                                       );
+                    }
                     // A lone space moves x by Font.Size, matching the setter, so both passes break
                     // rows at the same items.
                     if (str == " ")
@@ -100,12 +117,12 @@ namespace TraceBoard.UI.Controls
                         // Images follow the same wrap rule, by their pixel width.
                         if (x + img.Width > this.Width)
                         {
-                            yOffset += rowHeight[rowIndex] + 3;
+                            yOffset += RowHeightAt(rowIndex) + 3;
                             rowIndex++;
                             x = 10;
                         }
                         // The image is centred in its row and drawn at its own size.
-                        e.Graphics.DrawImage(img, x, (rowHeight[rowIndex] - img.Height) / 2 + yOffset, img.Width, img.Height);
+                        e.Graphics.DrawImage(img, x, (RowHeightAt(rowIndex) - img.Height) / 2 + yOffset, img.Width, img.Height);
                         x += img.Width;
                     }
                 }
@@ -150,18 +167,18 @@ namespace TraceBoard.UI.Controls
                         if (item is string || item is char)
                         {
                             string str = item.ToString();
-                            int strWidth = (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                            int strWidth = (int)this.MeasureText(str).Width;
                             // The split test keeps 20 pixels of the width free.
                             int totalWidth = this.Width - 20;
                             if (strWidth > totalWidth)
                             {
-                                int firstCharWidth = (int)this.CreateGraphics().MeasureString("一", this.Font).Width;
+                                int firstCharWidth = (int)this.MeasureText("一").Width;
                                 // The count per piece is the free width over one reference
                                 // character's width. For example, 180 / 21 = 8.
-                                int rowCharCount = totalWidth / firstCharWidth;
-                                // The piece count is the pixel width over the width of a full
-                                // piece, rounded up. A 400-pixel string over 168 gives 3.
-                                int rowCount = strWidth % (firstCharWidth * rowCharCount) == 0 ? strWidth / (firstCharWidth * rowCharCount) : (strWidth / (firstCharWidth * rowCharCount) + 1);
+                                int rowCharCount = Math.Max(1, totalWidth / firstCharWidth);
+                                // The piece count is the character count over rowCharCount,
+                                // rounded up. A 20-character string at 8 per piece gives 3.
+                                int rowCount = (str.Length + rowCharCount - 1) / rowCharCount;
                                 // Every piece except the last has rowCharCount characters, and the
                                 // last has what remains.
                                 for (int i = 0; i < rowCount; i++)
@@ -201,14 +218,14 @@ namespace TraceBoard.UI.Controls
                         if (item is string)
                         {
                             string str = item.ToString();
-                            int singleRowHeight = (int)this.CreateGraphics().MeasureString(str, this.Font).Height;
+                            int singleRowHeight = (int)this.MeasureText(str).Height;
                             // This matches the OnPaint wrap test, and a wrapped row takes this
-                            // item's height as its start. This pass begins the first row at x 10
-                            // and later rows at 0.
-                            if (x + (int)this.CreateGraphics().MeasureString(str, this.Font).Width > this.Width)
+                            // item's height as its start. As in OnPaint, x begins at 10 on every
+                            // row.
+                            if (x + (int)this.MeasureText(str).Width > this.Width)
                             {
                                 index++;
-                                x = 0;
+                                x = 10;
                                 rowHeight[index] = singleRowHeight;
                             }
                             // Each row keeps the height of its tallest item.
@@ -216,9 +233,9 @@ namespace TraceBoard.UI.Controls
                             {
                                 rowHeight[index] = singleRowHeight;
                             }
-                            if (maxWidth < (int)this.CreateGraphics().MeasureString(str, this.Font).Width)
+                            if (maxWidth < (int)this.MeasureText(str).Width)
                             {
-                                maxWidth = (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                                maxWidth = (int)this.MeasureText(str).Width;
                             }
                             if (str == " ")
                             {
@@ -226,7 +243,7 @@ namespace TraceBoard.UI.Controls
                             }
                             else
                             {
-                                x += (int)this.CreateGraphics().MeasureString(str, this.Font).Width;
+                                x += (int)this.MeasureText(str).Width;
                             }
                         }
                         else if (item is Bitmap)
@@ -239,7 +256,7 @@ namespace TraceBoard.UI.Controls
                             if (x + img.Width > this.Width)
                             {
                                 index++;
-                                x = 0;
+                                x = 10;
                                 rowHeight[index] = img.Height;
                             }
                             if (img.Height > rowHeight[index])
