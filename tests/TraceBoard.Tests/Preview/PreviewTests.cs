@@ -241,6 +241,20 @@ namespace TraceBoard.Tests.Preview
         }
 
         [Fact]
+        public void The_score_page_shows_the_students_photo_after_a_score_without_one()
+        {
+            var page = Preview.GetPage(PreviewType.ScorePage, 0);
+            page.Open("回答得很好", 3);
+            var form = _host.WaitForForm<ScoreForm23>();
+            _host.WaitUntil(() => PreviewHost.Find<Label>(form, "lblMessage").Text == "回答得很好3");
+
+            // The same form is reused for the next score, which names a student.
+            page.Open("回答正确", 4, Students()[0]);
+            _host.WaitUntil(() => PreviewHost.Find<Label>(form, "lblMessage").Text == "回答正确4");
+            Assert.Equal(new Size(200, 200), _host.OnUi(() => PreviewHost.Find<PictureBox>(form, "picPhoto").Size));
+        }
+
+        [Fact]
         public void The_image_view_zooms_and_turns_the_students_picture()
         {
             string file = Path.Combine(ClassConfig.Instance.ClassDir, "answer.png");
