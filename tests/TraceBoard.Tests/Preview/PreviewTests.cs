@@ -255,6 +255,22 @@ namespace TraceBoard.Tests.Preview
         }
 
         [Fact]
+        public void A_reopened_page_hands_out_the_handle_of_its_new_form()
+        {
+            var page = Preview.GetPage(PreviewType.SubmitStatisticsPage, 0);
+            page.Open(Students(), "作业");
+            var first = _host.WaitForForm<SubmitStatisticsFormNew>();
+            Assert.Equal(_host.OnUi(() => first.Handle), _host.OnUi(() => page.PageHandle));
+
+            page.Close(false);
+            _host.WaitUntil(() => first.IsDisposed);
+            page.Open(Students(), "作业");
+            var second = _host.WaitFor(() => Application.OpenForms.OfType<SubmitStatisticsFormNew>().FirstOrDefault(f => f.Visible && f != first));
+
+            Assert.Equal(_host.OnUi(() => second.Handle), _host.OnUi(() => page.PageHandle));
+        }
+
+        [Fact]
         public void The_image_view_zooms_and_turns_the_students_picture()
         {
             string file = Path.Combine(ClassConfig.Instance.ClassDir, "answer.png");
