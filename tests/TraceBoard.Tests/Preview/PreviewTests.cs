@@ -197,6 +197,17 @@ namespace TraceBoard.Tests.Preview
         }
 
         [Fact]
+        public void A_submission_right_after_the_ranking_opens_is_counted()
+        {
+            var page = Preview.GetPage(PreviewType.SubmitStatisticsPage, 0);
+            page.Open(Students(), "作业");
+            page.Call("Submit", "stu-2");
+
+            var form = _host.WaitForForm<SubmitStatisticsFormNew>();
+            _host.WaitUntil(() => PreviewHost.Find<Label>(form, "lblCount").Text == "1/2");
+        }
+
+        [Fact]
         public void The_groups_page_moves_a_student_into_a_group_and_adds_ungrouped_ones()
         {
             var page = Preview.GetPage(PreviewType.StudentGroup, 0);
