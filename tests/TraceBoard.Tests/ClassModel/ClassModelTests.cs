@@ -89,6 +89,21 @@ namespace TraceBoard.Tests.ClassModel
         }
 
         [Fact]
+        public void AStudentLoggingOnAgainFromAnotherPadIsCachedWithTheNewConnection()
+        {
+            _fixture.BeginLesson(ClassMode.Online);
+            Facade.UserManagement.OnlineTeacherLogOn(11, "10.0.0.2", "teacher-sid", "", "");
+            Facade.UserManagement.OnlineStudentLogOn(21, "10.0.0.21", "pad-1", "zhangsan", "123456", "2.0");
+            Facade.UserManagement.LogOut(21);
+
+            Facade.UserManagement.OnlineStudentLogOn(24, "10.0.0.24", "pad-4", "zhangsan", "123456", "2.0");
+            // The status monitor pings and logs out by the cached connection.
+            var cached = Facade.ClassRoom.UserCached.Where(u => u.UserId == "stu-1").ToList();
+            Assert.NotEmpty(cached);
+            Assert.All(cached, u => Assert.Equal(24, u.ConnectionId));
+        }
+
+        [Fact]
         public void StudentsLogOnOfflineByNameOnlyWhileALessonIsInProgress()
         {
             _fixture.BeginLesson(ClassMode.Offline);
