@@ -187,14 +187,15 @@ namespace TraceBoard.Tests.Controllers
                 room.Teacher.Ok(500901, new { rtype = 7, rtaskid = "test-3" });
                 bob.Push((int)ResponseCommandType.TimelyTesting);
                 string record = Upload("again.wav");
-                PreviewResultPagesTests.WriteSilence(record, 1);
+                PreviewResultPagesTests.WriteSilence(record, 600);
                 string mp3 = Path.ChangeExtension(record, ".mp3");
-                // The .mp3 kept as the answer is there when the pad is answered, and a second hand-in
-                // of the same recording (its .mp3 already there) is answered too.
+                // The .mp3 kept as the answer is whole (ffmpeg done with it) when the pad is answered,
+                // and a second hand-in of the same recording (its .mp3 already there) is answered too.
                 for (int i = 0; i < 2; i++)
                 {
                     bob.Ok(500904, new { rstudentid = bob.UserId, rfiletype = ".wav", rfilepath = record });
                     Assert.True(File.Exists(mp3));
+                    Assert.Empty(Viewer.ProgramsWith(mp3));
                 }
             }
         }
