@@ -197,6 +197,8 @@ namespace TraceBoard.Tests.Controllers
                     Assert.True(File.Exists(mp3));
                     Assert.Empty(Viewer.ProgramsWith(mp3));
                 }
+                // The end of the lesson reads the recording's length for the usage statistics.
+                room.Teacher.Ok(100024);
             }
         }
 
