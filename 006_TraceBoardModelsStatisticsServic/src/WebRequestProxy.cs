@@ -43,7 +43,7 @@ namespace TraceBoard.Models.StatisticsServiceProxy
             }
             catch (System.Exception ex)
             {
-                Logger.Instance.Debug("随堂考统计RequestUrl exception: {0}", ex);
+                Logger.Instance.Error("随堂考统计RequestUrl exception: {0}", ex);
                 var ret = "";
                 return ret;
             }
@@ -74,7 +74,7 @@ namespace TraceBoard.Models.StatisticsServiceProxy
             }
             catch (System.Exception ex)
             {
-                Logger.Instance.Debug("随堂考统计ResultUrl exception: {0}", ex);
+                Logger.Instance.Error("随堂考统计ResultUrl exception: {0}", ex);
                 var ret = "";
                 return ret;
             }

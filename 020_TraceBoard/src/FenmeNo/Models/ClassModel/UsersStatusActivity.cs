@@ -84,13 +84,13 @@ namespace TraceBoard.Models.ClassModel
                         }
                         catch (Exception ex)
                         {
-                            Logger.Instance.Debug("UsersStatusActivity::SendPingToPad error:{0}", ex);
+                            Logger.Instance.Error("UsersStatusActivity::SendPingToPad error:{0}", ex);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logger.Instance.Debug("UsersStatusActivity::SendPingToPad error:{0}", ex);
+                    Logger.Instance.Error("UsersStatusActivity::SendPingToPad error:{0}", ex);
                 }
                  Thread.Sleep(1000 * ClassConfig.Instance.SendPingPeriodicallySecond);
             }
@@ -244,13 +244,13 @@ namespace TraceBoard.Models.ClassModel
                         }
                         catch (Exception ex)
                         {
-                            Logger.Instance.Debug("UsersStatusActivity::UserStatusMonitor error:{0}", ex);
+                            Logger.Instance.Error("UsersStatusActivity::UserStatusMonitor error:{0}", ex);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logger.Instance.Debug("UsersStatusActivity::UserStatusMonitor error:{0}", ex);
+                    Logger.Instance.Error("UsersStatusActivity::UserStatusMonitor error:{0}", ex);
                 }
 
                 Thread.Sleep(1000 * ClassConfig.Instance.SendPingPeriodicallySecond);
