@@ -121,27 +121,7 @@ namespace TraceBoard.Models.ClassModel
                 new object[] { activityid });
             using (TraceBoard.Models.ClassModel.Data.DataContext db = new TraceBoard.Models.ClassModel.Data.DataContext())
             {
-                Package package = (from p in db.Packages
-                                   where p.PackageType == "activity" && p.PackageId == activityid
-                                   select p).FirstOrDefault();
-
-                if (package == null || package.Status == "NotExists")
-                {
-                    throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_037"));
-                }
-
-                Resource resoure = (from r in db.Resources
-                                    where r.PackageId == activityid && r.UserId == this.Teacher.UserId
-                                    select r).FirstOrDefault();
-                //取不到，则取父类文件
-                if (resoure == null
-                    && package.ParentPackageID != null
-                    && package.ParentPackageID.Trim().Length > 0)
-                {
-                    resoure = (from r in db.Resources
-                               where r.PackageId == package.ParentPackageID && r.UserId == this.Teacher.UserId
-                               select r).FirstOrDefault();
-                }
+                Resource resoure = FindActivityResource(db, activityid);
 
                 if (resoure == null)
                 {
@@ -159,6 +139,35 @@ namespace TraceBoard.Models.ClassModel
         }
         #endregion
 
+        /// <summary>
+        /// 课堂活动的教师资源，取不到则取父类文件；活动不存在时抛出异常
+        /// </summary>
+        private Resource FindActivityResource(TraceBoard.Models.ClassModel.Data.DataContext db, string activityid)
+        {
+            Package package = (from p in db.Packages
+                               where p.PackageType == "activity" && p.PackageId == activityid
+                               select p).FirstOrDefault();
+
+            if (package == null || package.Status == "NotExists")
+            {
+                throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_037"));
+            }
+
+            Resource resoure = (from r in db.Resources
+                                where r.PackageId == activityid && r.UserId == this.Teacher.UserId
+                                select r).FirstOrDefault();
+            //取不到，则取父类文件
+            if (resoure == null
+                && package.ParentPackageID != null
+                && package.ParentPackageID.Trim().Length > 0)
+            {
+                resoure = (from r in db.Resources
+                           where r.PackageId == package.ParentPackageID && r.UserId == this.Teacher.UserId
+                           select r).FirstOrDefault();
+            }
+            return resoure;
+        }
+
         #region 检查课堂活动文件，大小是否可以接收
         /// <summary>
         /// 检查课堂活动文件，大小是否可以接收
@@ -172,27 +181,7 @@ namespace TraceBoard.Models.ClassModel
 
             using (TraceBoard.Models.ClassModel.Data.DataContext db = new TraceBoard.Models.ClassModel.Data.DataContext())
             {
-                Package package = (from p in db.Packages
-                                   where p.PackageType == "activity" && p.PackageId == activityid
-                                   select p).FirstOrDefault();
-
-                if (package == null || package.Status == "NotExists")
-                {
-                    throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_037"));
-                }
-
-                Resource resoure = (from r in db.Resources
-                                    where r.PackageId == activityid && r.UserId == this.Teacher.UserId
-                                    select r).FirstOrDefault();
-                //取不到，则取父类文件
-                if (resoure == null
-                    && package.ParentPackageID != null
-                    && package.ParentPackageID.Trim().Length > 0)
-                {
-                    resoure = (from r in db.Resources
-                               where r.PackageId == package.ParentPackageID && r.UserId == this.Teacher.UserId
-                               select r).FirstOrDefault();
-                }
+                Resource resoure = FindActivityResource(db, activityid);
                 if (resoure == null)
                 {
                     return true;
