@@ -310,7 +310,6 @@ namespace TraceBoard.Models.Preview.Pages
 
         private static object sync = new object();
         private String _path = string.Empty; //当前页面对应路径
-        private static object locker = new object();
         string welneZoExePath = string.Empty;
         private TraceBoard.Models.Preview.Pages.Controls.TipWindow tipWindow;
         /// <summary>
