@@ -101,15 +101,16 @@ namespace WelneZo.PPTDocumentViewEventExtends
                 {
                     try
                     {
-                        // Screen position of the window's top-left corner. The pointer counts as
+                        // Pointer position relative to the window's top-left corner, in window
+                        // units. The pointer counts as
                         // inside when its offset from that corner lies within ActualWidth and
                         // ActualHeight, edges included. An exception, such as one thrown after the
                         // window has closed, leaves the previous value in place.
-                        Point lsPoint = this.PointToScreen(new Point(0, 0));
-                        lsIsMouseAre = System.Windows.Forms.Control.MousePosition.X - lsPoint.X >= 0
-                            && System.Windows.Forms.Control.MousePosition.X - lsPoint.X <= this.ActualWidth
-                            && System.Windows.Forms.Control.MousePosition.Y - lsPoint.Y >= 0
-                            && System.Windows.Forms.Control.MousePosition.Y - lsPoint.Y <= this.ActualHeight;
+                        Point lsPoint = this.PointFromScreen(new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y));
+                        lsIsMouseAre = lsPoint.X >= 0
+                            && lsPoint.X <= this.ActualWidth
+                            && lsPoint.Y >= 0
+                            && lsPoint.Y <= this.ActualHeight;
                     }
                     catch { }
                 }));
@@ -120,7 +121,8 @@ namespace WelneZo.PPTDocumentViewEventExtends
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 this.Close();
-                Instence = null;
+                if (Instence == this)
+                    Instence = null;
             }));
         }
         #endregion
@@ -169,7 +171,7 @@ namespace WelneZo.PPTDocumentViewEventExtends
                                     // </EXAMDATA> (11 bytes), and the bound keeps i+10 inside the
                                     // buffer. Later matches overwrite earlier ones, so the last
                                     // start tag and the last end tag are used.
-                                    for (int i = 0; i < lsDatabuffer.Length - 11; i++)
+                                    for (int i = 0; i <= lsDatabuffer.Length - 11; i++)
                                     {
                                         if (lsDatabuffer[i] == '<'
                                             && lsDatabuffer[i + 1] == 'E'
