@@ -85,8 +85,11 @@ namespace WelneZo.PPTDocumentViewEventExtends
 								// uses.
 								foreach (System.Diagnostics.Process i in System.Diagnostics.Process.GetProcesses())
 								{
-									if (i.ProcessName.Equals("POWERPNT"))
-										i.Kill();
+									using (i)
+									{
+										if (i.ProcessName.Equals("POWERPNT"))
+											i.Kill();
+									}
 								}
 							}
 							catch { }
