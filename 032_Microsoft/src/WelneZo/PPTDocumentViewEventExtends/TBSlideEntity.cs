@@ -341,7 +341,7 @@ namespace  WelneZo.PPTDocumentViewEventExtends
                 oleDataStream.Read(oleDataBytes, 0, oleDataBytes.Length);
                 int startIndex=-1;
                 int endIndex=-1;
-                for (int i = 0; i < oleDataBytes.Length-11; i++)
+                for (int i = 0; i <= oleDataBytes.Length-11; i++)
                 {
                     if (oleDataBytes[i] == '<' && oleDataBytes[i + 1] == 'E' && oleDataBytes[i + 2] == 'X' && oleDataBytes[i + 3] == 'A' && oleDataBytes[i + 4] == 'M' && oleDataBytes[i + 5] == 'D' && oleDataBytes[i + 6] == 'A' && oleDataBytes[i + 7] == 'T' &&
                         oleDataBytes[i + 8] == 'A' && oleDataBytes[i + 9] == '>')
@@ -356,7 +356,7 @@ namespace  WelneZo.PPTDocumentViewEventExtends
                 }
                 oleDataStream.Close();
                 oleDataStream.Dispose();
-                if (endIndex > startIndex && startIndex>0)
+                if (endIndex > startIndex && startIndex>=0)
                 {
                     byte[] oleDataExBytes = new byte[endIndex - startIndex - 21];
                     Array.Copy(oleDataBytes, (startIndex + 10), oleDataExBytes, 0, oleDataExBytes.Length);
@@ -411,7 +411,7 @@ namespace  WelneZo.PPTDocumentViewEventExtends
                 {
                     if (PPTShape.Type == Microsoft.Office.Core.MsoShapeType.msoOLEControlObject)
                     {
-                        try { PPTShape.OLEFormat.Object.controls.play(); }
+                        try { PPTShape.OLEFormat.Object.controls.play(); blnFlag = true; }
                         catch { }
                     }
                     else
@@ -438,7 +438,7 @@ namespace  WelneZo.PPTDocumentViewEventExtends
                 {
                     if (PPTShape.Type == Microsoft.Office.Core.MsoShapeType.msoOLEControlObject)
                     {
-                        try { PPTShape.OLEFormat.Object.controls.pause(); }
+                        try { PPTShape.OLEFormat.Object.controls.pause(); blnFlag = true; }
                         catch { }
                     }
                     else
@@ -465,7 +465,7 @@ namespace  WelneZo.PPTDocumentViewEventExtends
                 {
                     if (PPTShape.Type == Microsoft.Office.Core.MsoShapeType.msoOLEControlObject)
                     {
-                        try { PPTShape.OLEFormat.Object.controls.stop(); }
+                        try { PPTShape.OLEFormat.Object.controls.stop(); blnFlag = true; }
                         catch { }
                     }
                     else
