@@ -248,7 +248,6 @@ namespace SVGLib.Svg3Ds
 		{
 			m_Point3D =new Point(dx,dy);
 			Matrix matrix = new Matrix();
-			matrix.Rotate((float)Math.PI/2);
 			Point[] pt = new Point[1];
 			pt[0].X = dx;
 			pt[0].Y = dy;
@@ -382,10 +381,10 @@ namespace SVGLib.Svg3Ds
 		{
 			if(nWidth0 * dXref > 4000 || nHeight0 * dYref > 4000)
 				return false;
+			if((float)(nWidth0 * dXref) < 50 || (float)(nHeight0 * dYref) < 50)
+				return false;
 			nWidth=(float)(nWidth0 * dXref);
 			nHeight=(float)(nHeight0 * dYref);
-			if(nWidth < 50 || nHeight < 50)
-				return false;
 			//计算变形后图片宽高倍率
 			float scalex=nWidth/nWidth0;
 			float scaley=nHeight/nHeight0;
