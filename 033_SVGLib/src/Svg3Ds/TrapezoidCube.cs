@@ -78,7 +78,7 @@ namespace SVGLib.Svg3Ds
 		}
 		private Color[] clrs = new Color[6];
 		public ColorDialog m_cFillColor = new ColorDialog();
-		public TrapezoidCube(SvgDoc doc) : base(doc)
+		public TrapezoidCube(SvgDoc doc) : this(doc,100,100,30)
 		{
 			clrs[0] = Color.Transparent;
 			clrs[1] = Color.Transparent;
@@ -86,10 +86,12 @@ namespace SVGLib.Svg3Ds
 			clrs[3] = Color.Transparent;
 			clrs[4] = Color.Transparent;
 			clrs[5] = Color.Transparent;
-
+		}
+		public TrapezoidCube(SvgDoc doc,double a,double b,double c) : base (doc)
+		{
 			Init();
 
-			InitPoints(100,100,30);
+			InitPoints((float)a,(float)b,(float)c);
 			double x = 0 ;
 			double y = 0 ;
 			double z = 0 ;
@@ -105,10 +107,6 @@ namespace SVGLib.Svg3Ds
 
 			pto = pto.Trim();
 			Point3Ds = pto ;
-		}
-		public TrapezoidCube(SvgDoc doc,double a,double b,double c) : base (doc)
-		{
-			Init();
 		}
 		private void Init()
 		{
@@ -292,6 +290,8 @@ namespace SVGLib.Svg3Ds
 				}
 			}
 			p.Dispose();
+			bruh.Dispose();
+			for(int i=0;i<6;i++)path[i].Dispose();
 			PointF[] pointf = new PointF[1];
 			pointf[0].X = pointf[0].Y = 0.0f;
 				g.Transform.TransformPoints(pointf);
@@ -372,6 +372,7 @@ namespace SVGLib.Svg3Ds
 				}
 			}
 
+			for(int i=0;i<6;i++)path[i].Dispose();
 		}
 		public override bool SvgEnd()
 		{
