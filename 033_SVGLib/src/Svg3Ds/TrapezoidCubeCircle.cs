@@ -133,7 +133,6 @@ namespace SVGLib.Svg3Ds
 
 			m_Point3D = new Point(dx,dy);
 			Matrix matrix = new Matrix();
-			matrix.Rotate(1.5707964f,MatrixOrder.Prepend );
 			Point[] ptaryAdjust = new Point[] {new Point(dx,dy)};
 			matrix.Rotate(90,MatrixOrder.Prepend );
 			matrix.TransformPoints(ptaryAdjust);
@@ -221,6 +220,7 @@ namespace SVGLib.Svg3Ds
 						}
 					}
 				}
+				brush.Dispose();
 			}
 			else
 			{
@@ -280,7 +280,8 @@ namespace SVGLib.Svg3Ds
 			}
 			pen.Dispose();
 			PointF[] pta = new PointF[1] {new PointF(0,0)};
-			g.Transform.TransformPoints(pta);
+			using (Matrix mxWorld = g.Transform)
+				mxWorld.TransformPoints(pta);
 			m_nXRealCenter = pta[0].X;
 			m_nYRealCenter = pta[0].Y;
 			g.ResetTransform();
