@@ -337,6 +337,8 @@ namespace SVGLib.Svg3Ds
                 } 
             }
             pen.Dispose();
+            brush.Dispose();
+            for (int i = 0; i < 6; i++) FillGroupPath[i].Dispose();
 
             PointF[] pt = new PointF[1];
             pt[0].X = 0;
@@ -411,6 +413,7 @@ namespace SVGLib.Svg3Ds
                     }
                 }
             }
+            for (int i = 0; i < 6; i++) FillGroupPath[i].Dispose();
         } 
         public override bool SvgEnd()
         {
