@@ -274,8 +274,8 @@ namespace SVGLib.Svg3Ds
             pen.StartCap = System.Drawing.Drawing2D.LineCap.Round;
             pen.EndCap = System.Drawing.Drawing2D.LineCap.Round;
             //画矩形区域
-            Fill = Color.FromArgb(m_nFillOpacity, Fill);
-            Brush brush = new SolidBrush(Fill);
+            Color fillColor = Color.FromArgb(m_nFillOpacity, Fill);
+            Brush brush = new SolidBrush(fillColor);
 
             for (int i = 0; i < 6; i++)
             {
@@ -289,6 +289,9 @@ namespace SVGLib.Svg3Ds
                     }
                 }
             }
+            brush.Dispose();
+            for (int i = 0; i < 6; i++)
+                gp[i].Dispose();
 
 
             for (int i = 0; i < 12; i++)
@@ -413,6 +416,8 @@ namespace SVGLib.Svg3Ds
                         }
                     }
             }
+            for (int i = 0; i < 6; i++)
+                gp[i].Dispose();
         }//end of Function:setCurPoint(Point pt)
         public override bool SvgEnd()
         {
