@@ -1433,6 +1433,7 @@ namespace SVGLib
 							//Link icon has been deleted for Doc is protractor
 							Pen pen2 = new Pen(Color.Black, 1.0F);
 							g.DrawEllipse(pen2, m_rectRightbottom);
+							pen2.Dispose();
 						}
 						g.ResetTransform();
 						return;
@@ -1661,6 +1662,7 @@ namespace SVGLib
 				Graphics g = Graphics.FromImage(image);
 				SetRotateCenter(g,new PointF( xRotateCenter+m_nXCenter, yRotateCenter+m_nYCenter));
 				g.Dispose();
+				image.Dispose();
 				return true;
 			}
 			//copy offsert to x,y, no rotate and no translate
@@ -2095,8 +2097,8 @@ namespace SVGLib
 			}
 			else
 			{
-				x = x1 - (m_nXCenter0 - m_nXRotateCenter0);
-				y = y1 - (m_nYCenter0 - m_nYRotateCenter0);
+				x = x1;
+				y = y1;
 			}
 			return new PointF(x, y);
 		}
@@ -2150,6 +2152,7 @@ namespace SVGLib
 			g.Transform.TransformPoints(pt2);
 			g.ResetTransform();
 			g.Dispose();
+			image.Dispose();
 
 			m_nXCenter0 = m_nXCenter = pt2[0].X;
 			m_nYCenter0 = m_nYCenter = pt2[0].Y;
