@@ -208,11 +208,11 @@ namespace SVGLib
                     {
                         if (this.StartArrow == SvgAttribute.SvgLineArrowType.normal)
                         {
-                            pen.CustomStartCap = cap;
+                            pen.CustomEndCap = cap;
                         }
                         if (this.EndArrow == SvgAttribute.SvgLineArrowType.normal)
                         {
-                            pen.CustomEndCap = cap;
+                            pen.CustomStartCap = cap;
                         }
                     }
                     g.DrawLine(pen, -this.nWidth / 2f, -this.nHeight / 2f, this.nWidth / 2f, this.nHeight / 2f);
@@ -234,11 +234,11 @@ namespace SVGLib
                     {
                         if (this.StartArrow == SvgAttribute.SvgLineArrowType.normal)
                         {
-                            pen.CustomStartCap = cap;
+                            pen.CustomEndCap = cap;
                         }
                         if (this.EndArrow == SvgAttribute.SvgLineArrowType.normal)
                         {
-                            pen.CustomEndCap = cap;
+                            pen.CustomStartCap = cap;
                         }
                     }
                     g.DrawLine(pen, -this.nWidth / 2f, this.nHeight / 2f, this.nWidth / 2f, -this.nHeight / 2f);
