@@ -242,9 +242,9 @@ namespace SVGLib
                         ctx.ppx = ctx.cpx;
                         ctx.ppy = ctx.cpy;
 
-                        // Since cmd stays 'm', any further pairs under the same letter repeat the
-                        // move.
+                        // Any further pairs under the same letter are implicit lines.
                         ctx.param = 0;
+                        ctx.cmd = 'l';
                     }
                     break;
 
@@ -392,7 +392,7 @@ namespace SVGLib
 
                 // Inside an exponent a sign only sets p3. Otherwise any non-digit closes an open
                 // number, so '10-5' stores 10 and the '-' below starts -5.
-                if ((c == '+' || c == '-') && in_exp)
+                if ((c == '+' || c == '-') && in_exp && sign)
                 {
                     p3 = (c == '+' ? 1 : -1);
                 }
@@ -468,6 +468,10 @@ namespace SVGLib
                         in_frac = true;
                         in_exp = false;
                         p4 = 1;
+                        p1 = 1;
+                        p2 = 0;
+                        p3 = 1;
+                        sign = false;
                     }
                     else
                     {
@@ -570,11 +574,11 @@ namespace SVGLib
 
             // calculate the boundings of this shape
             RectangleF r = ctx.path.GetBounds();            
-            // The centre is half the path's width and height, and the bounding box has that size
-            // centred on the origin; r.X and r.Y play no part. A line from (10,20) to (30,40) has
-            // bounds 20 by 20, giving centre (10,10) and bounding (-10,-10,20,20).
-            m_nXCenter = r.Width / 2.0F;
-            m_nYCenter = r.Height / 2.0F;
+            // The centre is the middle of the path's bounds, and the bounding box has that size
+            // centred on the origin. A line from (10,20) to (30,40) has bounds 20 by 20, giving
+            // centre (20,30) and bounding (-10,-10,20,20).
+            m_nXCenter = r.X + r.Width / 2.0F;
+            m_nYCenter = r.Y + r.Height / 2.0F;
 
             // The rotation centre starts at the shape centre, and the fields ending in 0 keep
             // copies of these starting values.
