@@ -273,6 +273,8 @@ namespace SVGLib
         protected virtual void SetConcreteShapePath()
         {
             m_gpConcretePath.Reset();
+            if (pointArray.Length == 0)
+                return;
             PointF[] pins = new PointF[pointArray.Length + 1];
             for (int i = 0; i < pointArray.Length; i++)
             {
@@ -280,6 +282,19 @@ namespace SVGLib
             }
             pins[pointArray.Length] = pointArray[0];
             m_gpConcretePath.AddLines(pins);
+        }
+
+        /// <summary>
+        /// 点到线段的距离
+        /// </summary>
+        private static float SegmentDistance(PointF p, PointF a, PointF b)
+        {
+            float dx = b.X - a.X, dy = b.Y - a.Y;
+            float lenSq = dx * dx + dy * dy;
+            float t = lenSq == 0 ? 0 : ((p.X - a.X) * dx + (p.Y - a.Y) * dy) / lenSq;
+            t = Math.Max(0, Math.Min(1, t));
+            float ex = a.X + t * dx - p.X, ey = a.Y + t * dy - p.Y;
+            return (float)Math.Sqrt(ex * ex + ey * ey);
         }
 
 
@@ -676,21 +691,16 @@ namespace SVGLib
         {
             string strCoord = sPoints;
             strCoord = strCoord.Trim();
-            string[] strSplit = strCoord.Split(' ');
+            string[] strSplit = strCoord.Split(new char[] { ' ', ',', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             ArrayList pointList = new ArrayList();
-            foreach (string str in strSplit)
+            for (int j = 0; j + 1 < strSplit.Length; j += 2)
             {
-                string str0 = str.Trim();
-                if (str0 != "")
-                {
-                    int ind = str0.IndexOf(',');
-                    string strX = str0.Substring(0, ind);
-                    string strY = str0.Substring(ind + 1, str0.Length - ind - 1);
-                    float xPos = SvgDoc.ParseFloat(strX, localFormatProvider);
-                    float yPos = SvgDoc.ParseFloat(strY, localFormatProvider);
-                    PointF point = new PointF(xPos, yPos);
-                    pointList.Add(point);
-                }
+                string strX = strSplit[j];
+                string strY = strSplit[j + 1];
+                float xPos = SvgDoc.ParseFloat(strX, localFormatProvider);
+                float yPos = SvgDoc.ParseFloat(strY, localFormatProvider);
+                PointF point = new PointF(xPos, yPos);
+                pointList.Add(point);
             }
 
             int vaildPoint = pointList.Count;
@@ -777,6 +787,11 @@ namespace SVGLib
                 m_nYCenter *= scaleY;
                 nWidth *= scaleX;
                 nHeight *= scaleY;
+                for (int i = 0; i < pointArray.Length; i++)
+                {
+                    pointArray[i].X *= scaleX;
+                    pointArray[i].Y *= scaleY;
+                }
                 SvgEnd();
                 return true;
         }
@@ -922,18 +937,15 @@ namespace SVGLib
                 k0 = pointArray[i + 1].Y - pointArray[i].Y;
                 if (k == 0 && k0 == 0)
                     continue;
-                delta = Math.Abs((k0 * pPoint0.X - k * pPoint0.Y +
-                    pointArray[i].Y * pointArray[i + 1].X - pointArray[i].X * pointArray[i + 1].Y) /
-                    (float)Math.Sqrt(k * k + k0 * k0));
+                delta = SegmentDistance(pPoint0, pointArray[i], pointArray[i + 1]);
                 if (Math.Abs(delta) < DragSize)
                     return SvgElement.PointPosition.ppSelect;
             }
             int len = pointArray.Length;
-            float k1, k2, delta0;
-            k1 = pointArray[0].X - pointArray[len - 1].X;
-            k2 = pointArray[0].Y - pointArray[len - 1].Y;
-            delta0 = Math.Abs((k2 * pPoint0.X - k1 * pPoint0.Y + pointArray[len - 1].Y * pointArray[0].X -
-                pointArray[len - 1].X * pointArray[0].Y) / (float)Math.Sqrt(k1 * k1 + k2 * k2));
+            if (len == 0)
+                return SvgElement.PointPosition.ppUndefined;
+            float delta0;
+            delta0 = SegmentDistance(pPoint0, pointArray[len - 1], pointArray[0]);
             if (Math.Abs(delta0) < DragSize || m_gpConcretePath.IsVisible(pPoint0))
                 return SvgElement.PointPosition.ppSelect;
             return SvgElement.PointPosition.ppUndefined;
