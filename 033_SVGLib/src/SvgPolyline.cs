@@ -738,24 +738,18 @@ namespace SVGLib
 			string sOut = sPoints;
 			sOut = sOut.Trim();
 
-			string[] points = sOut.Split(' ');
+			string[] points = sOut.Replace(',', ' ').Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 			ArrayList list = new ArrayList();
-			foreach (string point in points)
+			for (int n = 0; n + 1 < points.Length; n += 2)
 			{
-				string p = point.Trim();
-				if (p != "")
-				{
-					int nComma = p.IndexOf(',');
+				string strX = points[n];
+				string strY = points[n + 1];
 
-					string strX = p.Substring(0, nComma);
-					string strY = p.Substring(nComma + 1, p.Length - nComma - 1);
+				float nX = SvgDoc.ParseFloat(strX, localFormatProvider);
+				float nY = SvgDoc.ParseFloat(strY, localFormatProvider);
 
-					float nX = SvgDoc.ParseFloat(strX, localFormatProvider);
-					float nY = SvgDoc.ParseFloat(strY, localFormatProvider);
-
-					PointF pt = new PointF(nX, nY);
-					list.Add(pt);
-				}
+				PointF pt = new PointF(nX, nY);
+				list.Add(pt);
 			}
 
 			int len = list.Count;
@@ -974,8 +968,8 @@ namespace SVGLib
 				string sPoints = "";
 				for (int i = 0; i < pointArray.Length; i++)
 				{
-					x = pointArray[i].X + m_nXCenter;
-					y = pointArray[i].Y + m_nYCenter;
+					x = pointArray[i].X;
+					y = pointArray[i].Y;
 					sPoints += x.ToString("f2", localFormatProvider) + "," + y.ToString("f2", localFormatProvider) + " ";
 				}
 				this.Points = sPoints.Trim();
