@@ -669,6 +669,11 @@ namespace SVGLib
             m_nYCenter = m_nYCenter * scaleY;
             nWidth = nWidth * scaleX;
             nHeight = nHeight * scaleY;
+            for (int i = 0; i < pointArray.Length; i++)
+            {
+                pointArray[i].X = pointArray[i].X * scaleX;
+                pointArray[i].Y = pointArray[i].Y * scaleY;
+            }
             SvgEnd();
             return true;
         }
@@ -765,8 +770,8 @@ namespace SVGLib
                 string  sval = "";
                 for (int i = 0; i < pointArray.Length; i++)
                 {
-                    fx = pointArray[i].X + m_nXCenter;
-                    fy = pointArray[i].Y + m_nYCenter;
+                    fx = pointArray[i].X;
+                    fy = pointArray[i].Y;
                     sval = sval + fx.ToString("f2", localFormatProvider) + "," + fy.ToString("f2", localFormatProvider) + " ";
                 }
                 sval = sval.Trim();
