@@ -117,7 +117,10 @@ namespace SVGLib
             // The integer screen width divided by a float gives a float result. For example, a
             // 1920x1080 screen and a 1024x768 page give Y = 1080/768 = 1.40625 and X = 1890/994 ≈
             // 1.901.
-            m_nXRatio = (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width - 30) / (m_nWidth - 30);
+            if (m_nWidth > 30)
+                m_nXRatio = (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width - 30) / (m_nWidth - 30);
+            else
+                m_nXRatio = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / m_nWidth;
             // Both ratios take the smaller value so the page scales uniformly and fits both ways;
             // in the example both become 1.40625.
             if (m_nXRatio > m_nYRatio) m_nXRatio = m_nYRatio;
