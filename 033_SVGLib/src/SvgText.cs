@@ -363,10 +363,17 @@ namespace SVGLib
 			try
 			{
 				Region[] regions = g.MeasureCharacterRanges(text+"A", font, rectf, sformat);
-				return regions[0].GetBounds(g).Width - regions[1].GetBounds(g).Width;
+				float fLen = regions[0].GetBounds(g).Width - regions[1].GetBounds(g).Width;
+				foreach(Region r in regions)
+					r.Dispose();
+				return fLen;
 			}catch(Exception)
 			{
 				return g.MeasureString(text, font).Width;
+			}
+			finally
+			{
+				sformat.Dispose();
 			}
 		}
 
@@ -585,7 +592,7 @@ namespace SVGLib
 
 						InstalledFontCollection installedFonts = new InstalledFontCollection();
 						bool bexist = false;
-						for(int k=270; k<installedFonts.Families.GetLength(0); k++)
+						for(int k=0; k<installedFonts.Families.GetLength(0); k++)
 						{
 							string sTemp = installedFonts.Families[k].ToString();
 							if(sTemp.Contains(sFontFamily))
@@ -609,9 +616,12 @@ namespace SVGLib
 							}
 							catch(Exception)
 							{
+								fontFamily.Dispose();
+								tb.Dispose();
 								return;
 							}
 						}
+						fontFamily.Dispose();
 						if(((SvgTSpan)ts).Fill != Color.Transparent)
 						{
 							tb.SelectionColor = ((SvgTSpan)ts).Fill;
@@ -652,7 +662,10 @@ namespace SVGLib
 				RectangleF rf = new RectangleF(0.0f, 0.0f, nWidth + 400.0f, nHeight + 400.0f);
 
 				if(tb.TextLength <= 0)
+				{
+					tb.Dispose();
 					return;
+				}
 
 				tb.Select(0,1);
 				text1 = tb.SelectedText;
@@ -850,7 +863,7 @@ namespace SVGLib
 										ele_2.FontFamily = text4;
 										ele_2.FontSize = text5;
 
-										if(f2.Italic)
+										if(f1.Italic)
 										{
 											ele_2.FontStyle = SvgFontStyle.italic;
 										}
@@ -858,7 +871,7 @@ namespace SVGLib
 										{
 											ele_2.FontStyle = SvgFontStyle.normal;
 										}
-										if(f2.Bold)
+										if(f1.Bold)
 										{
 											ele_2.FontWeight = SvgFontWeight.bold;
 										}
@@ -867,7 +880,7 @@ namespace SVGLib
 											ele_2.FontWeight = SvgFontWeight.normal;
 										}
 										//v4.3
-										if(f2.Underline)
+										if(f1.Underline)
 										{
 											ele_2.Underline = SvgFontUnderline.underline;
 										}
@@ -875,7 +888,7 @@ namespace SVGLib
 										{
 											ele_2.Underline = SvgFontUnderline.normal;
 										}
-										if(f2.Strikeout)
+										if(f1.Strikeout)
 										{
 											ele_2.Strikeout = SvgFontStrikeout.strikeout;
 										}
@@ -1235,7 +1248,8 @@ namespace SVGLib
 
 			PointF[] pointf = new PointF[1];
 			pointf[0].X = pointf[0].Y = 0;
-			g.Transform.TransformPoints(pointf);
+			using(Matrix mtx = g.Transform)
+				mtx.TransformPoints(pointf);
 			m_nXRealCenter = pointf[0].X;
 			m_nYRealCenter = pointf[0].Y;
 
@@ -1482,6 +1496,7 @@ namespace SVGLib
 			Graphics g = Graphics.FromImage(image);
 			updateFontAttr(FontFamily, fFontSize, italic, bold, underline, strikeout, Color.Transparent, nWidth, g);
 			g.Dispose();
+			image.Dispose();
 		}
 
 		public override SvgOperation GetOperation(OperationType type)
