@@ -178,7 +178,8 @@ namespace SVGLib
 
 			PointF[] pts = new PointF[4];
 			pts[0].X = pts[0].Y = 0;
-			g.Transform.TransformPoints(pts);
+			using (System.Drawing.Drawing2D.Matrix mtx = g.Transform)
+				mtx.TransformPoints(pts);
 			m_nXRealCenter = pts[0].X;
 			m_nYRealCenter = pts[0].Y;
 			
@@ -244,6 +245,7 @@ namespace SVGLib
 				Fill = Color.FromArgb (m_nFillOpacity, Fill);
 				brush = new SolidBrush(Fill);
 				g.FillPolygon(brush, pts);
+				brush.Dispose();
 				Stroke = Color.FromArgb(m_nStrokeOpacity, Stroke);
 				pen = new Pen(Stroke, m_nStrokeWidth);
 				g.DrawPolygon(pen, pts);
