@@ -122,9 +122,10 @@ namespace System.Net
             if (Method == "POST")
             {
                 if (PostData != null && PostData.Length > 0) {
-                    BinaryWriter bw = new BinaryWriter(req.GetRequestStream());
-                    bw.Write(PostData);
-                    bw.Flush();
+                    using (BinaryWriter bw = new BinaryWriter(req.GetRequestStream())) {
+                        bw.Write(PostData);
+                        bw.Flush();
+                    }
                 }
                 else {
                     // A POST with no data sends an explicit zero Content-Length instead of leaving
