@@ -96,11 +96,13 @@ namespace TraceBoard.TraceServer
                     XmlSerializer xss = new XmlSerializer(typeof(Routes));
                     // FileMode.Create truncates an existing file, so its previous contents are
                     // replaced by the current list.
-                    FileStream path = new FileStream(routeConfigFilePath, FileMode.Create);
-                    Routes rs = new Routes();
-                    rs.routes = routes;
-                    xss.Serialize(path, rs);
-                    path.Close();
+                    using (FileStream path = new FileStream(routeConfigFilePath, FileMode.Create))
+                    {
+                        Routes rs = new Routes();
+                        rs.routes = routes;
+                        xss.Serialize(path, rs);
+                        path.Close();
+                    }
                 }
                 catch (System.IO.IOException ex1)
                 {
