@@ -226,7 +226,7 @@ namespace TRACEboard_CloudProxy
                                         // LessionFileW file, so the next pass skips this
                                         // directory. If that name already exists, the W marker is
                                         // deleted instead. Move and Delete errors are logged, and
-                                        // the lesson is still queued afterwards.
+                                        // the lesson is left for a later pass.
                                         string rename = Path.Combine(item, string.Format("P-{0}", Config.Instance.LessionFile));
                                         if (!File.Exists(rename))
                                         {
@@ -241,6 +241,7 @@ namespace TRACEboard_CloudProxy
                                     catch (Exception ex)
                                     {
                                         Logger.Instance.Error(ex.Message);
+                                        continue;
                                     }
                                     Config.Instance.LessionDataDir.Enqueue(new LessionData()
                                     {
