@@ -40,11 +40,11 @@ namespace SVGLib.Svg3Ds
 			pts[10] = new Point3d(0,0,2*c);
 		}
 
-		public TrapezoidCubeCircle(SvgDoc doc) :base(doc)
+		public TrapezoidCubeCircle(SvgDoc doc,double a,double b,double c) : base(doc)
 		{        	
             
 			Init();
-            InitPoints(100, 100, 30);    
+            InitPoints((float)a, (float)b, (float)c);    
 			double x=0,y=0,z=0;
 			string str="";
 			for(int i=0;i<pts.Length;i++)
@@ -58,9 +58,8 @@ namespace SVGLib.Svg3Ds
 			Point3Ds = str;
                         
 		}
-		public TrapezoidCubeCircle(SvgDoc doc,double a,double b,double c) : base(doc)
+		public TrapezoidCubeCircle(SvgDoc doc) : this(doc,100,100,30)
 		{
-			Init();            
 		}
 		private void Init()
 		{

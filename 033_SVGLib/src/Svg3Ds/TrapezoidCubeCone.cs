@@ -105,7 +105,7 @@ namespace SVGLib.Svg3Ds
         private Color[] clrs = new Color[6];
         public ColorDialog m_cFillColor = new ColorDialog();
         public TrapezoidCubeCone(SvgDoc doc)
-            : base(doc)
+            : this(doc, 100, 100, 30)
         {
             clrs[0] = Color.Transparent;
             clrs[1] = Color.Transparent;
@@ -113,9 +113,12 @@ namespace SVGLib.Svg3Ds
             clrs[3] = Color.Transparent;
             clrs[4] = Color.Transparent;
             clrs[5] = Color.Transparent;
-
+        }
+        public TrapezoidCubeCone(SvgDoc doc, double a, double b, double c)
+            : base(doc)
+        {
             Init();
-            InitPoints(100, 100, 30);
+            InitPoints((float)a, (float)b, (float)c);
             double x = 0, y = 0, z = 0;
             string points = "";
             for (int i = 0; i < pts.Length; i++)
@@ -127,11 +130,6 @@ namespace SVGLib.Svg3Ds
             }
             points = points.Trim();
             Point3Ds = points;
-        }
-        public TrapezoidCubeCone(SvgDoc doc, double x, double y, double z)
-            : base(doc)
-        {
-            Init();
         }
         private void Init()
         {

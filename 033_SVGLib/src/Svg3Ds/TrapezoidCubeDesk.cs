@@ -112,7 +112,7 @@ namespace SVGLib.Svg3Ds
 
 
         public TrapezoidCubeDesk(SvgDoc doc)
-			: base(doc)
+			: this(doc, 100, 100, 30)
 		{
             clrs[0] = Color.Transparent;
             clrs[1] = Color.Transparent;
@@ -120,8 +120,12 @@ namespace SVGLib.Svg3Ds
             clrs[3] = Color.Transparent;
             clrs[4] = Color.Transparent;
             clrs[5] = Color.Transparent;
+        }
+		public TrapezoidCubeDesk(SvgDoc doc, double a, double b, double c)
+			:base(doc)
+		{
             Init();
-            InitPoints(100, 100, 30);   //设置点的坐标
+            InitPoints((float)a, (float)b, (float)c);   //设置点的坐标
 
             double x, y, z;
             string strPoint3Ds = "";
@@ -135,11 +139,6 @@ namespace SVGLib.Svg3Ds
             strPoint3Ds = strPoint3Ds.Trim();
 
             Point3Ds = strPoint3Ds;
-        }
-		public TrapezoidCubeDesk(SvgDoc doc, double x, double y, double z)
-			:base(doc)
-		{
-            Init();
         }
 
         private void Init()
