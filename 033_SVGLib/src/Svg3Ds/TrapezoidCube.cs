@@ -223,8 +223,8 @@ namespace SVGLib.Svg3Ds
 			p.StartCap=LineCap.Round;
 			p.EndCap=LineCap.Round;
 
-			Fill = Color.FromArgb(m_nFillOpacity,Fill);
-			Brush bruh = new SolidBrush(Fill);
+			Color fillColor = Color.FromArgb(m_nFillOpacity,Fill);
+			Brush bruh = new SolidBrush(fillColor);
 
 			for(int i = 0; i<6 ; i++)
 			{

@@ -266,9 +266,9 @@ namespace SVGLib.Svg3Ds
             Pen pen = new Pen(lineColor);
             pen.StartCap = LineCap.Round;
             pen.EndCap = LineCap.Round;
-            Fill= Color.FromArgb(m_nFillOpacity, Fill);
+            Color fillColor = Color.FromArgb(m_nFillOpacity, Fill);
             //这成立当且仅当a,b,c顺时针顺序时成立
-            SolidBrush brush = new SolidBrush(Fill);
+            SolidBrush brush = new SolidBrush(fillColor);
             for (int i= 0; i < 6; i++)
             {
                 if (Vector.IsClockwise (GroupPoints[i][0],GroupPoints[i][1],GroupPoints[i][2],GroupPoints[i][3]))
