@@ -1503,7 +1503,8 @@ namespace SVGLib
 					pt[4] = new PointF(0, -m_rectBounding.Height / 2);
 					pt[5] = new PointF(0, -m_rectBounding.Height / 2 - m_nRotateCircleHeight);
 
-					g.Transform.TransformPoints(pt);
+					using (Matrix mtx = g.Transform)
+						mtx.TransformPoints(pt);
 					for(int i=0; i<4; i++)
 					{
 						p[i].X = (int)pt[i].X;
@@ -2001,7 +2002,8 @@ namespace SVGLib
 			{
 				g.TranslateTransform(m_nXTranslateDist, m_nYTranslateDist, MatrixOrder.Append);
 			}
-			g.Transform.TransformPoints(pt2);
+			using (Matrix mtx = g.Transform)
+				mtx.TransformPoints(pt2);
 			ptBeforeRotate = pt2[0];
 			g.ResetTransform();
 			m_nXRotateCenter0 = m_nXRotateCenter = pt.X;
@@ -2149,7 +2151,8 @@ namespace SVGLib
 				g.TranslateTransform(m_nXTranslateDist, m_nYTranslateDist, MatrixOrder.Append);
 			}
 			pt2[0].X = pt2[0].Y = 0.0F;
-			g.Transform.TransformPoints(pt2);
+			using (Matrix mtx = g.Transform)
+				mtx.TransformPoints(pt2);
 			g.ResetTransform();
 			g.Dispose();
 			image.Dispose();

@@ -161,7 +161,8 @@ namespace SVGLib
             }
             PointF[] points = new PointF[1];
             points[0].X = points[0].Y = 0f;
-            g.Transform.TransformPoints(points);
+            using (Matrix mtx = g.Transform)
+                mtx.TransformPoints(points);
             this.m_nXRealCenter = points[0].X;
             this.m_nYRealCenter = points[0].Y;
             this.Stroke = Color.FromArgb(this.m_nStrokeOpacity, this.Stroke);

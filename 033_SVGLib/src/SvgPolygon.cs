@@ -190,7 +190,8 @@ namespace SVGLib
 
             PointF[] ppp = new PointF[1];
             ppp[0].X = ppp[0].Y = 0;
-            g.Transform.TransformPoints(ppp);
+            using (Matrix mtx = g.Transform)
+                mtx.TransformPoints(ppp);
             m_nXRealCenter = ppp[0].X;
             m_nYRealCenter = ppp[0].Y;
             if (m_bHorizFlipped)

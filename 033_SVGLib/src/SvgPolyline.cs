@@ -359,7 +359,8 @@ namespace SVGLib
 
 			PointF[] aCenter = new PointF[1];
 			aCenter[0].X = aCenter[0].Y = 0;
-			g.Transform.TransformPoints(aCenter);
+			using (Matrix mtx = g.Transform)
+				mtx.TransformPoints(aCenter);
 			m_nXRealCenter = aCenter[0].X;
 			m_nYRealCenter = aCenter[0].Y;
 

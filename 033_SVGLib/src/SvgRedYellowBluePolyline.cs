@@ -163,7 +163,8 @@ namespace SVGLib
 
             PointF[] ptArray = new PointF[1];
             ptArray[0].X = ptArray[0].Y = 0;
-            g.Transform.TransformPoints(ptArray);
+            using (Matrix mtx = g.Transform)
+                mtx.TransformPoints(ptArray);
             m_nXRealCenter = ptArray[0].X;
             m_nYRealCenter = ptArray[0].Y;
 

@@ -294,7 +294,8 @@ namespace SVGLib.Svg3Ds
 			for(int i=0;i<6;i++)path[i].Dispose();
 			PointF[] pointf = new PointF[1];
 			pointf[0].X = pointf[0].Y = 0.0f;
-				g.Transform.TransformPoints(pointf);
+				using (Matrix mtx = g.Transform)
+					mtx.TransformPoints(pointf);
 				m_nXRealCenter = pointf[0].X;
 				m_nYRealCenter = pointf[0].Y;
 			g.ResetTransform();

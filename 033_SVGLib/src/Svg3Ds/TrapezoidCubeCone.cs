@@ -341,7 +341,8 @@ namespace SVGLib.Svg3Ds
             PointF[] pt = new PointF[1];
             pt[0].X = 0;
             pt[0].Y = 0;
-            g.Transform.TransformPoints(pt);
+            using (Matrix mtx = g.Transform)
+                mtx.TransformPoints(pt);
 
             m_nXRealCenter = pt[0].X;
             m_nYRealCenter = pt[0].Y;

@@ -335,7 +335,8 @@ namespace SVGLib.Svg3Ds
 
             PointF[] pts1 = new PointF[1];
             pts1[0].X = pts1[0].Y = 0;
-            g.Transform.TransformPoints(pts1);
+            using (Matrix mtx = g.Transform)
+                mtx.TransformPoints(pts1);
             m_nXRealCenter = pts1[0].X;
             m_nYRealCenter = pts1[0].Y;
             g.ResetTransform();
