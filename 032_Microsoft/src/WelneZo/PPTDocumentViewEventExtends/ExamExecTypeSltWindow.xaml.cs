@@ -205,8 +205,8 @@ namespace WelneZo.PPTDocumentViewEventExtends
                                     lsMemoryStream.Close();
                                     lsMemoryStream.Dispose();
                                     // Both tags must be found and the end must come after the
-                                    // start. A start tag at offset 0 is not accepted.
-                                    if (lsXmlLastPos > lsXmlHeadPos && lsXmlHeadPos > 0)
+                                    // start.
+                                    if (lsXmlLastPos > lsXmlHeadPos && lsXmlHeadPos >= 0)
                                     {
                                         // Length of the content between the tags. For a start tag
                                         // at 100 and an end tag at 150, lsXmlLastPos is 161 and
