@@ -742,6 +742,7 @@ namespace PowerPointControlLib
                 Process temp = myproc[n];
                 // ProcessName has no extension and Equals compares case-sensitively, so only an
                 // exact name match is killed.
+                using (temp)
                 if (temp.ProcessName.Equals(proTitle))
                 {
                     temp.Kill();

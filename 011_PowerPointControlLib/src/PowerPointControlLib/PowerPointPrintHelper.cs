@@ -651,6 +651,7 @@ namespace PowerPointControlLib
         {
             foreach (Process p in Process.GetProcesses())
             {
+                using (p)
                 if (p.ProcessName.Equals(proTitle))
                 {
                     p.Kill();
