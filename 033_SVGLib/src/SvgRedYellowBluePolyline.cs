@@ -564,28 +564,23 @@ namespace SVGLib
         {
             string  s = sPoints;
             s = s.Trim();
-            string[] pointList = s.Split(' ');
+            string[] pointList = s.Replace(',', ' ').Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
             ArrayList pt = new ArrayList();
-            foreach (string  pointPair in pointList)
+            for (int n = 0; n + 1 < pointList.Length; n += 2)
             {
-                string  pair = pointPair.Trim();
-                if (pair != "")
+                string  sX = pointList[n];
+                string  sY = pointList[n + 1];
+                try
                 {
-                    int pos = pair.IndexOf(',');
-                    string  sX = pair.Substring(0, pos);
-                    string  sY = pair.Substring(pos + 1, pair.Length - pos - 1);
-                    try
-                    {
-                        float fx = SvgDoc.ParseFloat(sX, localFormatProvider);
-                        float fy = SvgDoc.ParseFloat(sY, localFormatProvider);
-                        PointF p = new PointF(fx, fy);
-                        pt.Add(p);
-                    }
-                    catch (Exception ex)
-                    {
-                        MessageBox.Show(ex.Message);
-                    }
+                    float fx = SvgDoc.ParseFloat(sX, localFormatProvider);
+                    float fy = SvgDoc.ParseFloat(sY, localFormatProvider);
+                    PointF p = new PointF(fx, fy);
+                    pt.Add(p);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
                 }
             }
 
