@@ -855,6 +855,11 @@ namespace SVGLib
 
 			nWidth *= scaleX;
 			nHeight *= scaleY;
+			for (int i = 0; i < pointArray.Length; i++)
+			{
+				pointArray[i].X *= scaleX;
+				pointArray[i].Y *= scaleY;
+			}
 
 			SvgEnd();
 
