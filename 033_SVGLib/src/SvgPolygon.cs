@@ -874,8 +874,8 @@ namespace SVGLib
                 string strPoints = "";
                 for (int i = 0; i < pointArray.Length; i++)
                 {
-                    nx = pointArray[i].X + m_nXCenter;
-                    ny = pointArray[i].Y + m_nYCenter;
+                    nx = pointArray[i].X;
+                    ny = pointArray[i].Y;
                     strPoints = strPoints + nx.ToString("f2", localFormatProvider) + "," + ny.ToString("f2", localFormatProvider) + " ";
                 }
                 strPoints = strPoints.Trim();
