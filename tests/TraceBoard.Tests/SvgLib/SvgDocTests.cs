@@ -174,6 +174,45 @@ namespace TraceBoard.Tests.SvgLib
         }
 
         [Fact]
+        public void MovedPolylinesLoadBackWhereTheyWereSaved()
+        {
+            SvgDoc doc = SvgDoc.LoadFromXML(Page("White", "<polyline points=\"100,100 200,200 100,200\"/>",
+                "<redyellowbluepolyline points=\"300,300 400,400\"/>"));
+            SvgElement polyline = doc.GetSvgTopGroup().getChild();
+            polyline.SvgPan(50, 20);
+            polyline.SvgEnd();
+            polyline.getNext().SvgPan(50, 20);
+            polyline.getNext().SvgEnd();
+
+            SvgElement loaded = SvgDoc.LoadFromXML(doc.GetXML()).GetSvgTopGroup().getChild();
+
+            Assert.Equal("150.00,120.00 250.00,220.00 150.00,220.00", ((SvgPolyline)loaded).Points);
+            Assert.Equal("350.00,320.00 450.00,420.00", ((SvgRedYellowBluePolyline)loaded.getNext()).Points);
+        }
+
+        [Fact]
+        public void DrawingLeavesTheTransparentFillOf3DShapes()
+        {
+            SvgDoc doc = SvgDoc.LoadFromXML(Page("White", "<TrapezoidCube/>", "<TrapezoidCubeDesk/>", "<TrapezoidCubeCone/>"));
+            string xml = doc.GetXML();
+
+            doc.ThumbnailImage.Dispose();
+
+            Assert.Equal(xml, doc.GetXML());
+        }
+
+        [Fact]
+        public void PolygonsWithPointsSeparatedBySpacesOrWithoutPointsLoadAndDraw()
+        {
+            SvgDoc doc = SvgDoc.LoadFromXML(Page("Beige", "<polygon points=\"\" fill=\"Red\"/>",
+                "<polygon points=\"400 400 500 400 450 480\" fill=\"Orange\"/>", "<polyline points=\"100, 600 150, 650\"/>"));
+
+            using (Bitmap thumbnail = (Bitmap)doc.ThumbnailImage)
+                Assert.Equal(Color.Orange.ToArgb(), thumbnail.GetPixel(450, 430).ToArgb());
+            Assert.Equal("100.00,600.00 150.00,650.00", ((SvgPolyline)doc.GetSvgTopGroup().getChild().getNext().getNext()).Points);
+        }
+
+        [Fact]
         public void AnEmptyDisplayOrderKeepsTheElementOnLoad()
         {
             SvgDoc doc = SvgDoc.LoadFromXML(Page("White", "<rect x=\"1\" y=\"1\" width=\"5\" height=\"5\" OrderOfShow=\"\" ShowMode=\"\"/>"));
