@@ -739,7 +739,7 @@ namespace SVGLib
 			string sOut = sPoints;
 			sOut = sOut.Trim();
 
-			string[] points = sOut.Replace(',', ' ').Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] points = sOut.Split(new char[] { ' ', ',', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 			ArrayList list = new ArrayList();
 			for (int n = 0; n + 1 < points.Length; n += 2)
 			{

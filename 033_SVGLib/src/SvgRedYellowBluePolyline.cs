@@ -564,7 +564,7 @@ namespace SVGLib
         {
             string  s = sPoints;
             s = s.Trim();
-            string[] pointList = s.Replace(',', ' ').Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] pointList = s.Split(new char[] { ' ', ',', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
             ArrayList pt = new ArrayList();
             for (int n = 0; n + 1 < pointList.Length; n += 2)
