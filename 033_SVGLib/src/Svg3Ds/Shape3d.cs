@@ -381,10 +381,12 @@ namespace SVGLib.Svg3Ds
 		{
 			if(nWidth0 * dXref > 4000 || nHeight0 * dYref > 4000)
 				return false;
-			if((float)(nWidth0 * dXref) < 50 || (float)(nHeight0 * dYref) < 50)
+			float w=(float)(nWidth0 * dXref);
+			float h=(float)(nHeight0 * dYref);
+			if(w < 50 || h < 50)
 				return false;
-			nWidth=(float)(nWidth0 * dXref);
-			nHeight=(float)(nHeight0 * dYref);
+			nWidth=w;
+			nHeight=h;
 			//计算变形后图片宽高倍率
 			float scalex=nWidth/nWidth0;
 			float scaley=nHeight/nHeight0;
