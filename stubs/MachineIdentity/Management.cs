@@ -1,5 +1,5 @@
 // Stand-in for WMI (System.Management), which throws under Mono: the classes and properties the
-// licence check, the request code, the machine code, 009's hardware inventory and the lesson-package
+// licence check, the request code, the machine code, Tools' hardware inventory and the lesson-package
 // opener (a process's parent) read, answered from /proc and /sys.
 // Projects reference this assembly in place of the framework's System.Management.
 using System;

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the part of System.Management (WMI) that the watcher (036) uses: an event query
+ * Stand-in for the part of System.Management (WMI) that the watcher (TraceClassWatcher) uses: an event query
  * "SELECT * FROM __InstanceDeletionEvent WITHIN n WHERE TargetInstance ISA 'Win32_Process' AND
  * TargetInstance.Name = 'x.exe'". Mono has no WMI, so the process list is polled every n seconds
  * (ProcessTable, which also finds a managed program that Mono runs under the runtime's name) and

@@ -1,6 +1,6 @@
 /*
  * Stands in for the PowerPoint and Office type-library types that none of the embedded interop
- * copies (011, 023, 032) carried but the code names: the coclass interfaces Application,
+ * copies (PowerPointControlLib, TraceBoard.Models.Preview, WelneZo.PPTDocumentViewEventExtends) carried but the code names: the coclass interfaces Application,
  * Presentation and Slide, the collections and print options they hand out, the enumerations and
  * the slide-show-end, slide-selection and close-final events. Application's CoClass attribute makes
  * `new Application()` create the plain stand-in PowerPointApplication (Mono cannot create the COM

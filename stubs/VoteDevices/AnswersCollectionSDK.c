@@ -1,5 +1,5 @@
 /*
- * Stand-in for AnswersCollectionSDK.dll, the driver of the answer-collection receiver that 027's
+ * Stand-in for AnswersCollectionSDK.dll, the driver of the answer-collection receiver that TraceBoard.Vote's
  * VoteHelperHSJC and VoteHelper drive; Mono reaches it through the <dllmap> of
  * "AnswersCollectionSDK.dll" in TraceBoard.Vote.dll.config. Only the calls those helpers make are
  * here. It reports one receiver, "COM1", and while it is started delivers card answers to the

@@ -1,6 +1,6 @@
 /*
  * Stand-in for SWHidApi.dll, the driver of the type-1 voting receiver (a USB HID device) that
- * 027's VoteType1Helper drives; Mono reaches it through the <dllmap> of "VoteType1\SWHidApi.dll"
+ * TraceBoard.Vote's VoteType1Helper drives; Mono reaches it through the <dllmap> of "VoteType1\SWHidApi.dll"
  * in TraceBoard.Vote.dll.config. Only the calls the helper makes are here. It reports one
  * receiver, keeps the parameter block written to it, and once reading and the receive thread are
  * started it delivers card presses to the registered callback: message 2 with

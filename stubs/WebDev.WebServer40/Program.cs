@@ -1,6 +1,6 @@
 /*
  * Stand-in for WebDev.WebServer40.exe, the ASP.NET development web server that the class server
- * (035 StartForm) starts for the exam statistics site as
+ * (TraceClassService StartForm) starts for the exam statistics site as
  *     WebDev.WebServer40.exe /port:10020 /path:<ClassDir>\ExamStatisSite /vpath:/
  * It hosts the site folder through System.Web.Hosting.ApplicationHost and answers HTTP on
  * 127.0.0.1:<port> with an HttpListener; each request runs through ASP.NET's own pipeline.

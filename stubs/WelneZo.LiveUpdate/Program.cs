@@ -1,4 +1,4 @@
-// Stand-in for WelneZo.LiveUpdate.exe, the updater the class server (035) runs at its start
+// Stand-in for WelneZo.LiveUpdate.exe, the updater the class server (TraceClassService) runs at its start
 // ("-nupnui -wprightbottom") and from its tray menu 检查更新 ("-wprightbottom"), then reads
 // HKEY_CURRENT_USER\Software\Really\TraceClassService\Update (RemindRedMark, LastVersion) to mark
 // the menu. There is no update server here: it reports that there is no update, i.e. the latest

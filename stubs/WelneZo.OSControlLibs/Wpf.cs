@@ -1,5 +1,5 @@
 /*
- * Stand-in for the WPF types the lesson-package opener (031) names, which Mono lacks: a routed
+ * Stand-in for the WPF types the lesson-package opener (WelneZo.TbpOpenSelector) names, which Mono lacks: a routed
  * event with its handler and arguments, and the hyperlink whose Tag says what a click asks for.
  */
 namespace System.Windows

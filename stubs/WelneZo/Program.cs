@@ -1,6 +1,6 @@
 /*
  * Stand-in for WelneZo.exe, the authoring program that edits lesson packages (.tbp) and views
- * lessons, which can't be had here. The lesson-package opener (031) starts it with its own
+ * lessons, which can't be had here. The lesson-package opener (WelneZo.TbpOpenSelector) starts it with its own
  * arguments, each in quotes. It opens each .tbp among them (a zip), prints the lesson of its
  * config.xml (/config/base) and the package's files, and ends; any other argument is printed as
  * given. Started with a file that is no package (the preview pages start it so with a lesson .tbk

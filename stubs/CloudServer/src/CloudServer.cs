@@ -1,6 +1,6 @@
 /*
  * Stand-in for the school platform's cloud server ("learning centre"), written from the calls of
- * 021's cloud client and 034's package upload: it is not the platform's code. It keeps its data in
+ * TraceBoard.Models.CloudProxy's cloud client and WelneZo.TBPUploadLib's package upload: it is not the platform's code. It keeps its data in
  * <data>/cloud.json (classes with students and group files, lessons, homework records,
  * downloadable resources; files it names lie under <data>/files) and writes back what the calls
  * change (sessions, lesson states, scores, praise, uploads).
@@ -14,7 +14,7 @@
  *   the command's header fields ending in the Int64 file size; reply Int32 90005 and the file
  *   name, extension and a note; then the file's bytes; reply Int32 90006 and a message. Files go
  *   to <data>/uploads/<lesson id>/<name>; an upload method of 1 (resume) appends. A teacher's
- *   lesson package (80015, from 034's TBPUploadHelper) with no lesson id gets a new lesson; it
+ *   lesson package (80015, from WelneZo.TBPUploadLib's TBPUploadHelper) with no lesson id gets a new lesson; it
  *   becomes the lesson's package that getfile.shtml serves, and the final message is the lesson id.
  */
 using System;
@@ -47,7 +47,7 @@ namespace Stubs.Cloud
             { 80011, new[] { "u:SessionId", "s:UploadMethod", "u:LessionId", "u:SID", "u:Item", "u:Back", "l:FileSize" } },
             // probe result
             { 80014, new[] { "u:SessionId", "s:UploadMethod", "s:ProbeType", "u:LessionId", "u:SID", "u:Item", "u:Back", "l:FileSize" } },
-            // a teacher's lesson package (034); an empty lesson id gets a new lesson
+            // a teacher's lesson package (WelneZo.TBPUploadLib); an empty lesson id gets a new lesson
             { 80015, new[] { "u:SessionId", "s:UploadMethod", "u:LessionId", "u:SID", "u:ClassId", "u:PointId", "u:PointName", "l:StartTime", "l:EndTime", "u:PlanName", "u:Item", "l:FileSize" } },
         };
 

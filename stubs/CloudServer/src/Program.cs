@@ -1,6 +1,6 @@
 /*
- * Stand-in for the school platform's cloud server (the "learning centre" that 021's
- * CloudProxyActivity and 037's TraceCloudProxy talk to). Not the platform's code: a plain server
+ * Stand-in for the school platform's cloud server (the "learning centre" that TraceBoard.Models.CloudProxy's
+ * CloudProxyActivity and TraceCloudProxy talk to). Not the platform's code: a plain server
  * written from the client's calls.
  *
  *   mono CloudServer.exe [--http 7072] [--tcp 7777] [--data <folder with cloud.json>]

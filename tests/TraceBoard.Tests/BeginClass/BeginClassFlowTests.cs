@@ -22,7 +22,7 @@ namespace TraceBoard.Tests.BeginClass
     }
 
     /// <summary>
-    /// The begin-class flow of a lesson package, as the opener (031) runs it: with a process named
+    /// The begin-class flow of a lesson package, as the opener (WelneZo.TbpOpenSelector) runs it: with a process named
     /// TraceClassService for the class service and a peer speaking the class server's protocol.
     /// </summary>
     [Collection("BeginClass")]
@@ -157,7 +157,7 @@ namespace TraceBoard.Tests.BeginClass
                     ["pstudents"] = new JArray(new JObject { ["psid"] = "stu-1", ["pname"] = "张三" }),
                     ["pgroups"] = new JArray(new JObject { ["presurl"] = cloud.BaseUrl + "files/group.xml", ["puploadtime"] = 1 }),
                 }.ToString());
-                // What the opener (031) takes from the platform's lesson before the flow starts.
+                // What the opener (WelneZo.TbpOpenSelector) takes from the platform's lesson before the flow starts.
                 Tb5DataHelper.Rsid = sid;
                 Tb5DataHelper.TeacherSid = lesson.userlgnjson.puserid;
                 Tb5DataHelper.ClassId = classId;

@@ -18,7 +18,7 @@ using Xunit;
 namespace TraceBoard.Tests.BeginClass
 {
     /// <summary>
-    /// The hand-over of the begin-class flow to the tests' class server (015's LessionController
+    /// The hand-over of the begin-class flow to the tests' class server (TraceBoard.Controllers's LessionController
     /// behind the licence check, as the tray form starts it), with the lesson of
     /// tests/ClassModel's package.
     /// </summary>

@@ -12,7 +12,7 @@ using Xunit;
 namespace TraceBoard.Tests.ClassModel
 {
     /// <summary>
-    /// The class model (020) through ClassroomFacade.Instance, as the controllers and the tray form
+    /// The class model (TraceBoard.Models.ClassModel) through ClassroomFacade.Instance, as the controllers and the tray form
     /// call it, on MariaDB (database traceboard_tests_classmodel) and behind the licence check (no
     /// licence here). Each test begins its lesson from WelneZo's begin-class request.
     /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace TraceBoard.Tests.Cloud
 {
     /// <summary>
-    /// The class server's cloud calls (021's CloudProxyActivity) against the stand-in.
+    /// The class server's cloud calls (TraceBoard.Models.CloudProxy's CloudProxyActivity) against the stand-in.
     /// </summary>
     [Collection("Cloud")]
     public class CloudProxyActivityTests

@@ -10,7 +10,7 @@ using FileUploadStatusObject = TraceBoard.Models.Objects.FileUploadStatusObject;
 namespace TraceBoard.Tests.Cloud
 {
     /// <summary>
-    /// The TCP upload (021's FileRequest and upload requests) against the stand-in.
+    /// The TCP upload (TraceBoard.Models.CloudProxy's FileRequest and upload requests) against the stand-in.
     /// </summary>
     [Collection("Cloud")]
     public class CloudUploadTests

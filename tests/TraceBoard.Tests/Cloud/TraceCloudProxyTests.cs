@@ -15,7 +15,7 @@ namespace TraceBoard.Tests.Cloud
 {
     /// <summary>
     /// Lessons queued on disk by the class server's cloud activity at the end of class, uploaded
-    /// by TraceCloudProxy's window (037) to the stand-in.
+    /// by TraceCloudProxy's window to the stand-in.
     /// </summary>
     [Collection("Cloud")]
     public class TraceCloudProxyTests

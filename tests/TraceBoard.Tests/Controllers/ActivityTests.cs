@@ -45,7 +45,7 @@ namespace TraceBoard.Tests.Controllers
         }
 
         /// <summary>
-        /// Waits for a statistics chart (023's StatisticsForm on the tests' UI host) with these
+        /// Waits for a statistics chart (TraceBoard.Models.Preview's StatisticsForm on the tests' UI host) with these
         /// labels, bottom to top.
         /// </summary>
         private static void ChartShows(params string[] labels)

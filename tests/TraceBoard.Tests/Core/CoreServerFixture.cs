@@ -14,7 +14,7 @@ namespace TraceBoard.Tests.Core
 {
     /// <summary>
     /// The class server as the tests' App.config (&lt;traceboard port="0"&gt;) makes it: a free port,
-    /// 015's WatcherController and the TestController below.
+    /// TraceBoard.Controllers's WatcherController and the TestController below.
     /// </summary>
     public class CoreServerFixture : IDisposable
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace TraceBoard.Tests.Core
 {
     /// <summary>
-    /// The class server (016) through real TCP connections on 127.0.0.1; routes in the tests' App.config.
+    /// The class server (TraceBoard.Core) through real TCP connections on 127.0.0.1; routes in the tests' App.config.
     /// </summary>
     [Collection(ClassServerCollection.Name)]
     public class CoreServerTests
@@ -27,7 +27,7 @@ namespace TraceBoard.Tests.Core
         [Fact]
         public void WatcherPing_ThroughTheWatchersClient_IsAnsweredAlive()
         {
-            // The watcher's (036) own client and ping message: rpid 1, rkey "watcher" -> WatcherController.Ping.
+            // The watcher's (TraceClassWatcher) own client and ping message: rpid 1, rkey "watcher" -> WatcherController.Ping.
             var client = new TraceclassClient("127.0.0.1", this._server.Port);
             ResponseArgs response = null;
             client.OnResponse += (sender, e) => response = e;

@@ -6,7 +6,7 @@ using Xunit;
 namespace TraceBoard.Tests.ExamStatis
 {
     /// <summary>
-    /// 001's grading rules (Common) on the test paper: 1.1 (q1) single choice key B, 2.1 (q2) a
+    /// ExamStatisServer's grading rules (Common) on the test paper: 1.1 (q1) single choice key B, 2.1 (q2) a
     /// type-60 multiple choice key A;C, each worth 5.
     /// </summary>
     public class CommonTests

@@ -8,7 +8,7 @@ using MySql.Data.MySqlClient;
 namespace TraceBoard.Tests.ExamStatis
 {
     /// <summary>
-    /// A copy of the built exam statistics site (001_ExamStatisServer/bin/ExamStatisSite) on its own
+    /// A copy of the built exam statistics site (ExamStatisServer/bin/ExamStatisSite) on its own
     /// database, served by WebDev.WebServer40 on a free port of 127.0.0.1.
     /// </summary>
     public sealed class ExamSiteFixture : IDisposable
@@ -24,7 +24,7 @@ namespace TraceBoard.Tests.ExamStatis
             while (!File.Exists(Path.Combine(root, "TraceBoard.sln")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             SiteDir = Path.Combine(Path.GetTempPath(), "examsite-" + Guid.NewGuid().ToString("N"));
-            Copy(Path.Combine(root, "001_ExamStatisServer", "bin", "ExamStatisSite"), SiteDir);
+            Copy(Path.Combine(root, "ExamStatisServer", "bin", "ExamStatisSite"), SiteDir);
             Port = TcpPort.Free();
             string config = Path.Combine(SiteDir, "Web.config");
             File.WriteAllText(config, File.ReadAllText(config)

@@ -115,7 +115,7 @@ namespace TraceBoard.Tests.ExamStatis
             Assert.Equal("张三", (string)right.Single()["stuname"]);
             Assert.Equal("7", (string)right.Single()["time"]);
 
-            // The question's text (002 renders it), and the key after "show answer".
+            // The question's text (WelneZo.QuestionConvertLib renders it), and the key after "show answer".
             string html = site.Get(page + "?id=1.1");
             Assert.Contains("1+1=?", html);
             string viewState = Regex.Match(html, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;

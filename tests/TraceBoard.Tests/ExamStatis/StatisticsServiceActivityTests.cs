@@ -9,7 +9,7 @@ using Xunit;
 namespace TraceBoard.Tests.ExamStatis
 {
     /// <summary>
-    /// 006's client of the site, as ClassroomFacade creates it from the configuration: the class
+    /// TraceBoard.Models.StatisticsServiceProxy's client of the site, as ClassroomFacade creates it from the configuration: the class
     /// server's messages to the site served by WebDev.WebServer40 (the StatisticsLocalUrl setting
     /// points at it).
     /// </summary>
@@ -25,7 +25,7 @@ namespace TraceBoard.Tests.ExamStatis
             this.site = site;
             AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + site.Port);
             // The current lesson, which the client reads from the class server's lesson activity
-            // (020's, whose lesson the class model tests begin: these tests share their collection).
+            // (TraceBoard.Models.ClassModel's, whose lesson the class model tests begin: these tests share their collection).
             typeof(ClassroomFacade).GetProperty("Lession").SetValue(ClassroomFacade.Instance, new CurrentLesson().GetTransparentProxy());
         }
 
@@ -51,7 +51,7 @@ namespace TraceBoard.Tests.ExamStatis
         public void SendStatus_ThePaperWithItsStudentsAndASheetHandedInAfterNoon()
         {
             site.Get("/clear");
-            // The students as 015's ExamintionController lists them.
+            // The students as TraceBoard.Controllers's ExamintionController lists them.
             var students = new[] { new { studentid = "s1", studentname = "张三", gender = 1, photourl = "" } };
 
             Assert.True(activity.SendStatus("P1", StatusType.Send, new DateTime(2026, 12, 18, 12, 58, 0), new { paper = ExamPaper.Paper(), students }));

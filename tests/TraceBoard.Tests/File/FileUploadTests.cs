@@ -11,7 +11,7 @@ using Xunit;
 namespace TraceBoard.Tests.Transport
 {
     /// <summary>
-    /// 017's upload routes, through TraceBoard.Transport.exe on 127.0.0.1. Uploads land under
+    /// TraceBoard.File's upload routes, through TraceBoard.Transport.exe on 127.0.0.1. Uploads land under
     /// %ProgramData%/TraceClass/{lessonId}/upload; each test uses a lesson of its own.
     /// </summary>
     public class FileUploadTests : IClassFixture<TransportHost>, IDisposable
@@ -74,7 +74,7 @@ namespace TraceBoard.Tests.Transport
         public void GetQRCodeReturnsWhatTheAssistantWrote()
         {
             string path = Path.Combine(Root, "qrcode", "code.txt");
-            // The join details as 023's AssistantForm.CreateQRCode writes them.
+            // The join details as TraceBoard.Models.Preview's AssistantForm.CreateQRCode writes them.
             var written = JObject.FromObject(new { pip = "127.0.0.1", pservername = "TraceClass", pserverid = "app01", piinum = "30", pteacherid = "t01", pteachername = "Teacher", pclassname = "Class 1", pclassid = "c01", pmode = 1, pcode = "123456" });
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             System.IO.File.WriteAllText(path, JsonConvert.SerializeObject(written));
@@ -124,7 +124,7 @@ namespace TraceBoard.Tests.Transport
         [Fact]
         public void ATbkUploadGetsAThumbnailOfItsFirstPage()
         {
-            // A plain .tbk of two pages, red and blue (033's WelneZo.SvgDocument reads it).
+            // A plain .tbk of two pages, red and blue (SVGLib's WelneZo.SvgDocument reads it).
             string tbk = "<?xml version=\"1.0\"?>\r\n<WelneZo AppVersion=\"1.0\" DocVersion=\"2\" DocTrace=\"\">"
                 + "<svg width=\"1280\" height=\"1024\"><rect x=\"0\" y=\"0\" width=\"100%\" height=\"100%\" fill=\"Red\"/></svg>"
                 + "<svg width=\"1280\" height=\"1024\"><rect x=\"0\" y=\"0\" width=\"100%\" height=\"100%\" fill=\"Blue\"/></svg>\r\n</WelneZo>";

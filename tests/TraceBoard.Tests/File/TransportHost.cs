@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 namespace TraceBoard.Tests.Transport
 {
     /// <summary>
-    /// TraceBoard.Transport.exe (003) started as the class server starts it: hidden, standard input
+    /// TraceBoard.Transport.exe (TraceBoard.Transport) started as the class server starts it: hidden, standard input
     /// closed. It runs from a folder of its own whose TraceBoard.Transport.exe.config (the shipped
     /// one) names a free port; MONO_PATH finds its libraries beside the tests.
     /// </summary>

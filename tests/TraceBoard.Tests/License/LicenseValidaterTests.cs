@@ -122,7 +122,7 @@ namespace TraceBoard.Tests.License
 
         /// <summary>
         /// The class server's start (JApplication.Start) validates each module it creates; a module
-        /// that carries 022's provider, as 019's AuthenticationModule does, needs the whole licence.
+        /// that carries TraceBoard.Models.License's provider, as TraceBoard.Models's AuthenticationModule does, needs the whole licence.
         /// </summary>
         private static void AssertTheClassServerDoesNotStart()
         {

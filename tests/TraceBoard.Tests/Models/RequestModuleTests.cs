@@ -6,9 +6,9 @@ using Xunit;
 namespace TraceBoard.Tests.Models
 {
     /// <summary>
-    /// 019's request modules on the tests' class server, joined the way JApplication.Start joins
+    /// TraceBoard.Models's request modules on the tests' class server, joined the way JApplication.Start joins
     /// the modules of its config (Init on the application). The modules are made here directly:
-    /// the licence check on creating them is 022's and is tested there.
+    /// the licence check on creating them is TraceBoard.Models.License's and is tested there.
     /// </summary>
     [Collection(ClassServerCollection.Name)]
     public class RequestModuleTests

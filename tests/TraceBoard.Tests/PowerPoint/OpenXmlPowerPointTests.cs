@@ -15,7 +15,7 @@ using P = DocumentFormat.OpenXml.Presentation;
 namespace TraceBoard.Tests.PowerPoint
 {
     /// <summary>
-    /// 011's OpenXmlPowerPoint on decks the tests write: split, pack and unpack, the external
+    /// PowerPointControlLib's OpenXmlPowerPoint on decks the tests write: split, pack and unpack, the external
     /// hyperlink list, copying with linked files re-linked, and slide thumbnails.
     /// </summary>
     public class OpenXmlPowerPointTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace TraceBoard.Tests.PowerPoint
 {
     /// <summary>
-    /// 011's PowerPointPrintHelper exporting slides through the PowerPoint stand-in into the
+    /// PowerPointControlLib's PowerPointPrintHelper exporting slides through the PowerPoint stand-in into the
     /// folder the TRACEPrint printer's registry setting names (here a folder of the test's own).
     /// </summary>
     public class PowerPointPrintHelperTests : IDisposable

@@ -10,7 +10,7 @@ using Xunit;
 namespace TraceBoard.Tests.PowerPoint
 {
     /// <summary>
-    /// 032's resource reading from an unpacked .pptx: the shape reader's types, tags and media
+    /// WelneZo.PPTDocumentViewEventExtends's resource reading from an unpacked .pptx: the shape reader's types, tags and media
     /// paths, and each slide's teaching resources as the preview's PPT forms take them.
     /// </summary>
     public class PresentationReaderTests

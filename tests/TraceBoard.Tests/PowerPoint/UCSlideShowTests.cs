@@ -5,7 +5,7 @@ using Xunit;
 namespace TraceBoard.Tests.PowerPoint
 {
     /// <summary>
-    /// 011's UCSlideShow as 023's PPT form holds it: it starts PowerPoint when it loads, shows a
+    /// PowerPointControlLib's UCSlideShow as TraceBoard.Models.Preview's PPT form holds it: it starts PowerPoint when it loads, shows a
     /// file as a slide show from a page, and calls the next-file callback when the show ends.
     /// </summary>
     public class UCSlideShowTests

@@ -68,7 +68,7 @@ namespace TraceBoard.Tests.Preview
         [Fact]
         public void A_pads_screen_is_mirrored_until_the_pad_disconnects()
         {
-            // The class server's screenview service (035's <services>, which the tests' class server
+            // The class server's screenview service (TraceClassService's <services>, which the tests' class server
             // starts): the page registers with it when it is made.
             var service = (ScreenViewService)JApplication.Current.ViewService;
             var student = new User { UserId = "stu-1", UserName = "张三", IpAddress = "127.0.0.1" };

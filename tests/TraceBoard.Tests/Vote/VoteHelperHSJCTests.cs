@@ -9,7 +9,7 @@ using Xunit;
 namespace TraceBoard.Tests.Vote
 {
     /// <summary>
-    /// The answer-collection receiver as 023's TeacherTaskExamForm drives it (VoteHelperHSJC), with
+    /// The answer-collection receiver as TraceBoard.Models.Preview's TeacherTaskExamForm drives it (VoteHelperHSJC), with
     /// card answers written to the AnswersCollectionSDK stand-in's input file.
     /// </summary>
     public class VoteHelperHSJCTests : IDisposable
@@ -34,7 +34,7 @@ namespace TraceBoard.Tests.Vote
         }
 
         /// <summary>
-        /// Answers as 023's handler takes them; a pulled-out receiver is stopped and closed from
+        /// Answers as TraceBoard.Models.Preview's handler takes them; a pulled-out receiver is stopped and closed from
         /// inside the callback, as that handler does.
         /// </summary>
         private void Record(int device, AnswersCollection.CALLBACK_MSG msg, int param1, string param2)

@@ -8,7 +8,7 @@ using Xunit;
 namespace TraceBoard.Tests.Vote
 {
     /// <summary>
-    /// The type-1 receiver as 015's VoteController drives it (VoteOperator, votetype from the
+    /// The type-1 receiver as TraceBoard.Controllers's VoteController drives it (VoteOperator, votetype from the
     /// config), with card presses written to the SWHidApi stand-in's input file. In the class
     /// server's collection: the controllers' tests (tests/Controllers) open the same receiver.
     /// </summary>
