@@ -1,132 +1,89 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using TraceBoard.Models.Enums;
 using TraceBoard.Models.Data;
-using System.ComponentModel.DataAnnotations.Schema;
-using TraceBoard.Core;
-using TraceBoard.Core.Interfaces;
-using System.Data.Entity;
-
+using TraceBoard.Models.Enums;
+using TraceBoard.Models.Objects;
 
 namespace TraceBoard.Models.Activities
 {
-    public interface IClassRoomActivity
+    public interface IClassRoomActivity : IHost
     {
-        TransalteMapForStudent MapImportForStudent
-        {
-            get;
-            set;
-        }
-        IHostForm Host { get; set; }
+        string TeacherAddress { get; }
+        User Teacher { get; }
+
+        IntPtr GetCurrentCoursewareHandle();
+
+        //上传锦囊笔记
+        void UploadNote(string rstudentid, int rcount, long rusetime,string fileExtName, string filePath);
+        List<User> AllStudents { get; }
+        /// <summary>
+        /// 返回学生(含状态)/听课用户/试题回答情况列表
+        /// </summary>
+        List<User> AllTypeStudents { get; }
+        List<User> FirstUsers { get; }
+        List<User> UserCached { get; set; }
+        List<TeacherTaskEntity> TeacherTasks { get; set; }
+        List<RStudentPhotoId> CurrPhotoPreviews { get; set; }
+        List<PPTPageInfo> PptPageInfo { get; set; }
+        /// <summary>
+        /// 学生共享结果列表
+        /// </summary>
+        List<GroupShareResult> GroupShareResultList { get; set; }
+        /// <summary>
+        /// 是否开启会话接受（客户端状态）
+        /// 此对象为了让每次开启时判断是否已开启最后一次课堂数据是否能被接受
+        /// 如果开启，则会清除本地定时器，如果由于网速慢，下个锦囊还未开启，
+        /// 上个定时器不清除则会产生上个锦囊的数据被累加到当前锦囊的显示中。
+        /// 老师端状态  1 开始上课  2布置锦囊  3 分组讨论  4全班分享  5计时考试 6抢答 7 选人  8 评分
+        /// </summary>
+        int GroupState { get; set; }
+        /// <summary>
+        /// 存储分享标注信息
+        /// </summary>
+        List<TeacherSendExam> AlerdySendTeacherExam { get; set; }
+        /// <summary>
+        /// 获取当前课程信息
+        /// </summary>
         Lession Current { get; }
         /// <summary>
-        /// start and active current lession
+        /// 获取备课班的用户信息
         /// </summary>
-        /// <param name="data">lession info</param>
-        void Start(Lession data);
-        #region[add or remove pages from current lession]
-        void AddPage(int pageId, string title = null);
-        void RemovePage(int pageId);
-        #endregion
-
-        #region[add or remove packages from lession]
-        void AddPackage(string packageId, string packageName, string packageType);
-        void AddPackage(Package package);
+        User WelneZo { get; }
 
         /// <summary>
-        /// 清除课堂上的本地包数据
+        /// 获取在线学生
         /// </summary>
-        /// <param name="packageId"></param>
-        void RemovePackage(string packageId);
-        #endregion
+        List<User> OnlineStudents { get; }
 
-        #region[mark to receive homework/guidance from server]
+        List<HomeworkState> GetHomeworkStatus(HomeworkType homeworkType);
+        bool SetCurrentSceneType(LessionSceneType scenetype);
+        HomeworkStatistic GetHomeworkStatistics();
+        string GetRealname(string userid);
+        bool EvaluateLession(string studentId,ClassRealizeType realizeType);
+        bool Evaluate(string scoreType, string sceneId, string fromId, string toId, float rpoint);
+        User GetStudent(string studentid);
+        void SaveFlowerData(string userid, int score);
+        ExamintionStatistics GetExamintionStatistics(string examinationId);
+        float GetEvaluationStatistics(string sceneId,string userid);
+        //判断该场景的评分是否完毕，如果评分完毕则发送给学生收获数据
+        bool WaitAllEvaluationFinish(string sceneId,string userid);
 
-        void MarkReceivingHomeworkError(string error);
-        void MarkReceivingGuidanceError(string error);
-        #endregion
+        //获取该场景的评分数量
+        int GetEvaluationNumber(string sceneId, string usrId);
 
-        #region [设置上下课广播消息的目标ip地址（上课地址和授课老师学生地址），告知Android设备（广播到网络中某一特定地址段里），  yjsimac为mac码]
-        void SetTeacherIP(string connectionId, string requestId, string teacherIp, string teacherName, string yjsimac, string yjssver);
-        void SetStudentIP(string requestId, string studentIp, string yjsimac);
-        #endregion
+        //教师端开始计时题统计结果（显示数量）
+        void BeginTimelyTest();
 
-        bool IsFreezing { get; }//屏幕冻结
-        bool IsLockScreening { get; } //屏幕锁定，禁止提问与答题
-        bool IsBroadcasting { get; }//是否广播授课状态
+        //计时题是否为主观题
+        bool TimelyTestIsSubject();
 
-        string TeacherAddress { get; }
+        //教师端查看计时题学生答题情况
+        TestingQuestion GetTeacherTimelyTestStatiStice(string taskid);
 
-        #region[in current lession we handle this activities]
-        void PointOutStudent(User student);
-        void RandomPointOut(int pointNum);
-        void AddNoteBook(string packageId, string title);
-        void UploadGuidance(string senderId, int pageNum, string guidanceId, string guidanceName, int sendType,string fileFrom);
-        void UploadHomework(string senderId, int pageNum, string homeworkId, string homeworkName, int sendType, string fileFrom);
-        void UploadTimelyQuestion(string sid, int pagenum, string eid, string pactivityname, string pactivityurl, string timelyquestionid);
-        void UploadTimelyTest(string sid, int pagenum, string pactivityid, string pactivityname, string pactivityurl, string timelytestingid);
-        void UploadFeedback(int i, int deviceType, string trueMac, string numMac, string networkName, int netClics, int netUpStrom, int netUpPing, int netDownStrom, int netDownPing, int netState, int ysetDownTime, int ysetRecvTime, int ysetinstime, int userState, int musicFiles, int appState, int videoFiles1, int videoFiles2, int musicstate1, int musicstate2, int videoState1, int videoState2, int wbState, string fjsj, int netStrom, int submitToClick, string returnJson, string netId, int suclick);
-        void SetStudnetList();
-        #endregion
+        //学生答题
+        bool StudentSubmitAnswer(string   studentId, string   answers, string   taskid);
 
-        #region[get semi auto lession]
-        IEnumerable<Lession> GetExistingLessions(string timeQuery);
-        Lession GetLessionById(string lessionId);
-        Lession GetLessionByCode(string lessionCode);        
-        
-        #endregion
-
-        /// <summary>
-        /// Fire Event (the StudentList is shown)
-        /// </summary>
-        void FireStudentListOpen();
-
-        /// <summary>
-        /// Fire Event (the StudentList disapeared)
-        /// </summary>
-        void FireStudentListDisapear();
-
-        /// <summary>
-        /// Notify WelneZo to enable
-        /// </summary>
-        void NotifyWelneZoToEnable();
-
-        #region [Event handlers]
-        event EventHandler Started;
-        event EventHandler PageAdded;
-        event EventHandler Ended;
-        event EventHandler FreezeScreen;
-        event EventHandler UnFreezeScreen;
-        event EventHandler<UserEventArgs> UserBeed;
-        event EventHandler<UserEventArgs> UserPointOut;
-        event EventHandler<ScoreEventArgs> UserScored;
-        event EventHandler UserPraised;
-        event EventHandler<ScreenEventArgs> UserScreenMoved;
-        event EventHandler Broadcast;
-        event EventHandler UnBroadcast;
-        event EventHandler RevokeBroadcastRequested;
-        event EventHandler<UserEventArgs> UserCutScreened;
-        event EventHandler<UserEventArgs> UserLockScreened;
-        event EventHandler<UserEventArgs> UserUnScreened;
-        event EventHandler ExitGuidance;
-        event EventHandler Submit;
-        event EventHandler<ExtentHomeworkEventArgs> ExtentHomework;
-        event EventHandler<ExtentHomeworkEventArgs> ExtentGuidance;
-        event EventHandler<ExtentHomeworkEventArgs> WelneZoUploadedHomework;
-        event EventHandler<ExtentHomeworkEventArgs> WelneZoUploadedGuidance;
-        event EventHandler<HandUpEventArgs> HandUp;
-        event EventHandler<QuickAnswerEventArgs> QuickAnswer;
-        event EventHandler<SwitchEventArgs> Switch;
-        event EventHandler NotifyStudentOper;
-        event EventHandler StudentDataListShow;
-        event EventHandler StudentDataListShield;
-        event EventHandler UndoLastOperate;
-        event EventHandler EnableError;
-        event EventHandler EnableException;
-        event EventHandler EnableDeviceLocked;
-        event EventHandler UIEenableOpened;
-
-        #endregion
+        string GetTimelyTestStudentAnswer(string studentId);
+        List<PStudentGroup> GetGroupDataByRandom(int groupcount);
     }
 }

@@ -1,0 +1,9 @@
+namespace TraceBoard.Models.CloudProxy
+{
+    public enum CloudErrorCode
+    {
+        ParameterError = -1,
+
+        EmptyJsonReturn
+    }
+}

@@ -1,0 +1,6 @@
+namespace TraceBoard.Models.Activities
+{
+    public interface IStatisticsServiceActivity:IServiceActivity
+    {
+    }
+}
