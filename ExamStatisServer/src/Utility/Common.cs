@@ -273,13 +273,13 @@ namespace ExamStatisServer.Utility
         /// then for each question the stem, the student's answer in parentheses, the options and a
         /// box with the correct answer.
         /// </summary>
-        public string PaparjsonToHtmlContent(StudentExamintionContentNew paper, StudentExamintionAnswerNew anwser)
+        public string PaperJsonToHtmlContent(StudentExamintionContentNew paper, StudentExamintionAnswerNew anwser)
         {
-            string xinxingshiXueZheNiCweiRiZi = "学生姓名:";
-            string zhenQueDaAnCweiRiZi = "正确答案:";
+            string studentNameLabel = "学生姓名:";
+            string rightAnswerLabel = "正确答案:";
             // A fixed head with an inline style sheet. It opens the body and the div with id
             // "result", which the closing string below ends.
-            var lang = "<html>\r\n"
+            var pageHead = "<html>\r\n"
                      + "                <head>\r\n"
                      + "                    <meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" />\r\n"
                      + "                    <style>\r\n"
@@ -403,15 +403,15 @@ namespace ExamStatisServer.Utility
                      + "                <div id=\"result\">";
             // Closes the result div, the body and the html element opened by the head string, so
             // these must be appended last.
-            var lan = "</div></body></html>";
+            var pageTail = "</div></body></html>";
             StringBuilder sb = new StringBuilder();
-            sb.Append(lang);
+            sb.Append(pageHead);
             // The paper name is inserted as raw HTML and only the student name is encoded; the
             // label string goes in front of the name.
             sb.AppendFormat("<div class=\"title\">\r\n"
                           + "                            <h1>{0}</h1>\r\n"
                           + "                            <h2>{1}{2}</h2>\r\n"
-                          + "                         </div>", paper.paname, xinxingshiXueZheNiCweiRiZi, WebUtility.HtmlEncode(anwser.aname));
+                          + "                         </div>", paper.paname, studentNameLabel, WebUtility.HtmlEncode(anwser.aname));
             sb.Append("<ul class=\"paper\">");
             // Only the first level is rendered, and an empty palevel list throws on index 0. Each
             // section becomes one list entry headed by its code and its content.
@@ -503,7 +503,7 @@ namespace ExamStatisServer.Utility
                             // The key box comes from GetChoiseContent on the question entity and
                             // is written for every question that has a stem.
                             sb.Append("<div class=\"rightanswer\">");
-                            sb.Append(zhenQueDaAnCweiRiZi);
+                            sb.Append(rightAnswerLabel);
                             var ans = qc.paqaitem.GetChoiseContent();
                             sb.Append("(" + ans + ")");
                             sb.Append("</div>");
@@ -517,7 +517,7 @@ namespace ExamStatisServer.Utility
                 sb.Append("</li>");
             }
             sb.Append("</ul>");
-            sb.Append(lan);
+            sb.Append(pageTail);
             return sb.ToString();
         }
 
@@ -525,7 +525,7 @@ namespace ExamStatisServer.Utility
         /// Builds the blank page. It shows the paper name, then across every level each section
         /// heading followed by its questions, with no answers or keys and nothing HTML-encoded.
         /// </summary>
-        public string PaparjsonToHtmlContent(StudentExamintionContentNew pe)
+        public string PaperJsonToHtmlContent(StudentExamintionContentNew pe)
         {
             string html = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /></head><body>";
             // Unlike the answered page, this overload walks all levels, not only the first.
