@@ -31,8 +31,6 @@ namespace ExamStatisServer.StatisPage
         private string GetStatusChartData(string paperid, string lessionid)
         {
             Dictionary<string, double> chartData = new Dictionary<string, double>();
-            string str = string.Empty;
-            string str2 = string.Empty;
             using (DataContext context = new DataContext())
             {
                 List<ExamItemInfo> examItems = new List<ExamItemInfo>();
@@ -78,7 +76,7 @@ namespace ExamStatisServer.StatisPage
                     double accuracy = 0.0;
                     if (submitCount != 0)
                     {
-                        accuracy = Math.Round((double)(((double)rightCount) / ((double)submitCount)), 2);
+                        accuracy = Math.Round((double)rightCount / submitCount, 2);
                     }
                     chartData.Add(string.Format("{0}.{1}", ei.papermainnum, ei.paperquestionnum), accuracy * 100.0);
                 }
@@ -133,13 +131,13 @@ namespace ExamStatisServer.StatisPage
                     Config.Instance.CurrentLessionId).Count<Students>();
                 foreach (AnswerData answer in answers)
                 {
-                    TimeSpan span = exam == null ? TimeSpan.Zero : (TimeSpan)(DateTime.Parse(answer.time) - DateTime.Parse(exam.time));
+                    TimeSpan span = exam == null ? TimeSpan.Zero : DateTime.Parse(answer.time) - DateTime.Parse(exam.time);
                     html = html + string.Format("<font color=\"#0000FF\">{0}</font>" + this.string5 + "<br/>", HttpUtility.HtmlEncode(answer.stuname), span.ToString());
                 }
                 double submitRate = 0.0;
                 if (studentCount != 0)
                 {
-                    submitRate = Math.Round((double)(((double)answers.Count) / ((double)studentCount)), 2);
+                    submitRate = Math.Round((double)answers.Count / studentCount, 2);
                 }
                 html = html + string.Format("<br/>" + this.string6 + "<font color=\"#FF0000\">{0}%</font>", submitRate * 100.0);
             }
