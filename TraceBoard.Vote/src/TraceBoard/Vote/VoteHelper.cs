@@ -50,29 +50,29 @@ namespace TraceBoard.Vote
                 // Lock-free subscribe: combine with the snapshot and swap it in only if
                 // voteCallback still equals that snapshot. If another thread changed it meanwhile,
                 // CompareExchange returns the newer value and the loop retries with it.
-                VoteCallback tempEvent = voteCallback;
-                VoteCallback event2;
+                VoteCallback current = voteCallback;
+                VoteCallback snapshot;
                 do
                 {
-                    event2 = tempEvent;
-                    VoteCallback event3 = (VoteCallback)Delegate.Combine(event2, value);
-                    tempEvent = System.Threading.Interlocked.CompareExchange<VoteCallback>(ref voteCallback, event3, event2);
+                    snapshot = current;
+                    VoteCallback updated = (VoteCallback)Delegate.Combine(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<VoteCallback>(ref voteCallback, updated, snapshot);
                 }
-                while (tempEvent != event2);
+                while (current != snapshot);
             }
             remove
             {
-                VoteCallback tempEvent = voteCallback;
-                VoteCallback event2;
+                VoteCallback current = voteCallback;
+                VoteCallback snapshot;
                 do
                 {
-                    event2 = tempEvent;
+                    snapshot = current;
                     // Same retry loop as add, using Delegate.Remove; removing a handler that is
                     // not attached leaves the list unchanged.
-                    VoteCallback event3 = (VoteCallback)Delegate.Remove(event2, value);
-                    tempEvent = System.Threading.Interlocked.CompareExchange<VoteCallback>(ref voteCallback, event3, event2);
+                    VoteCallback updated = (VoteCallback)Delegate.Remove(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<VoteCallback>(ref voteCallback, updated, snapshot);
                 }
-                while (tempEvent != event2);
+                while (current != snapshot);
             }
         }
 
@@ -81,13 +81,13 @@ namespace TraceBoard.Vote
         {
             DeleFun = new AnswersCollection.CallbackDelegate(CallbackFun);
             AnswersCollection.TB_Init();
-            StringBuilder str = new StringBuilder(256);
-            int i = AnswersCollection.TB_EnumDevices(str);
+            StringBuilder namesBuffer = new StringBuilder(256);
+            int deviceCount = AnswersCollection.TB_EnumDevices(namesBuffer);
             // Zero or a negative count means no receivers, so nothing is opened or started.
-            if (i <= 0)
+            if (deviceCount <= 0)
                 return;
 
-            string names = str.ToString();
+            string names = namesBuffer.ToString();
             // Names come back separated by semicolons; "A;B;" gives "A", "B" and an empty entry,
             // which the trim check skips.
             string[] arrDeviceNames = names.Split(';');
@@ -113,8 +113,8 @@ namespace TraceBoard.Vote
                 // handle. If a start fails, the loop stops and _device keeps that handle, while
                 // later devices stay unstarted.
                 this._device = device;
-                int t = AnswersCollection.TB_Start(device);
-                if (t <= 0)
+                int started = AnswersCollection.TB_Start(device);
+                if (started <= 0)
                 {
                     return;
                 }

@@ -48,11 +48,11 @@ namespace TraceBoard.Vote
             // One 256-byte buffer is reused for each device-info query and afterwards for the
             // system-info query.
             byte[] byUsbInfo = new byte[256];
-            int iNum = 0;
+            int usbCount = 0;
             ushort i = 0;
 
-            iNum = SWHidApi.SWHid_GetUsbCount();
-            for (i = 0; i < iNum; i++)
+            usbCount = SWHidApi.SWHid_GetUsbCount();
+            for (i = 0; i < usbCount; i++)
             {
                 SWHidApi.SWHid_GetUsbInfo(i, byUsbInfo);
 
@@ -168,7 +168,7 @@ namespace TraceBoard.Vote
                 // Newtonsoft.Json matches property names case-insensitively by default, and absent
                 // keys leave DevSN or AnswerKey null. A null AnswerKey, an empty list or an ID
                 // that is not hexadecimal throws here; it is caught below, logged, and the press is dropped.
-                string num;
+                string cardId;
                 string key;
                 try
                 {
@@ -177,7 +177,7 @@ namespace TraceBoard.Vote
                     // written as a decimal padded with zeros to at least ten digits: ID "7A120" is
                     // 500000 and becomes "0000500000", while values above 9999999999 come out with
                     // eleven or more digits.
-                    num = long.Parse(vote.AnswerKey[0].ID, System.Globalization.NumberStyles.HexNumber).ToString("D10");
+                    cardId = long.Parse(vote.AnswerKey[0].ID, System.Globalization.NumberStyles.HexNumber).ToString("D10");
                     // The key text is passed on unchanged as the answer, or as null if the entry has
                     // no Key.
                     key = vote.AnswerKey[0].Key;
@@ -191,7 +191,7 @@ namespace TraceBoard.Vote
                 // Without a handler the parsed press is discarded.
                 if (VoteCallbackFun != null)
                 {
-                    VoteCallbackFun(num, key);
+                    VoteCallbackFun(cardId, key);
                 }
             }
         }

@@ -46,28 +46,28 @@ namespace TraceBoard.Vote.HSJC
             {
                 // Lock-free subscribe: the swap succeeds only if voteCallback is still the
                 // snapshot. Otherwise the loop retries with the value CompareExchange returned.
-                VoteCallback tempEvent = voteCallback;
-                VoteCallback event2;
+                VoteCallback current = voteCallback;
+                VoteCallback snapshot;
                 do
                 {
-                    event2 = tempEvent;
-                    VoteCallback event3 = (VoteCallback)Delegate.Combine(event2, value);
-                    tempEvent = System.Threading.Interlocked.CompareExchange<VoteCallback>(ref voteCallback, event3, event2);
+                    snapshot = current;
+                    VoteCallback updated = (VoteCallback)Delegate.Combine(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<VoteCallback>(ref voteCallback, updated, snapshot);
                 }
-                while (tempEvent != event2);
+                while (current != snapshot);
             }
             remove
             {
-                VoteCallback tempEvent = voteCallback;
-                VoteCallback event2;
+                VoteCallback current = voteCallback;
+                VoteCallback snapshot;
                 do
                 {
-                    event2 = tempEvent;
+                    snapshot = current;
                     // Same retry loop as add, using Delegate.Remove to take the handler out.
-                    VoteCallback event3 = (VoteCallback)Delegate.Remove(event2, value);
-                    tempEvent = System.Threading.Interlocked.CompareExchange<VoteCallback>(ref voteCallback, event3, event2);
+                    VoteCallback updated = (VoteCallback)Delegate.Remove(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<VoteCallback>(ref voteCallback, updated, snapshot);
                 }
-                while (tempEvent != event2);
+                while (current != snapshot);
             }
         }
 
@@ -76,14 +76,14 @@ namespace TraceBoard.Vote.HSJC
         {
             DeleFun = new AnswersCollection.CallbackDelegate(CallbackFun);
             AnswersCollection.TB_Init();
-            StringBuilder str = new StringBuilder(256);
-            int i = AnswersCollection.TB_EnumDevices(str);
+            StringBuilder namesBuffer = new StringBuilder(256);
+            int deviceCount = AnswersCollection.TB_EnumDevices(namesBuffer);
             // Zero or a negative count means no receivers, and the method then opens and starts
             // nothing.
-            if (i <= 0)
+            if (deviceCount <= 0)
                 return;
 
-            string names = str.ToString();
+            string names = namesBuffer.ToString();
             string[] arrDeviceNames = names.Split(';');
             bool opened = false;
             foreach (string name in arrDeviceNames)
