@@ -25,7 +25,7 @@ namespace ShortCutRun
                 {
                     try
                     {
-                        ((IDisposable)con).Dispose();
+                        con.Dispose();
                     }
                     catch
                     {

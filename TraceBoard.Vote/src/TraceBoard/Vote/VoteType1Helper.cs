@@ -93,8 +93,8 @@ namespace TraceBoard.Vote
                 return;
             }
 
-            byDevParam[1] = (byte)(0);//答题
-            byDevParam[6] = (byte)(1);//自动
+            byDevParam[1] = 0;//答题
+            byDevParam[6] = 1;//自动
 
             // If the write fails, the device keeps its previous mode and reading is never started.
             if (!(SWHidApi.SWHid_SetDeviceParam(m_bDevType, byDevParam, 32)))
