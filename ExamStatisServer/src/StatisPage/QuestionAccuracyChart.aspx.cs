@@ -179,10 +179,10 @@ namespace ExamStatisServer.StatisPage
                         var tempid = item.papermainnum + "." + item.paperquestionnum;
                         switch (itemtype)
                         {                         
-                            case 40:
-                            case 60:
-                            case 90:
-                            case 100:
+                            case (int)ExamType.EnumMultiChoiceTems:
+                            case (int)ExamType.EnumMultiPleaseChoiceItems:
+                            case (int)ExamType.EnumJudgeExam:
+                            case (int)ExamType.EnumMatchingItems:
                                 //just for select
                                 if (choose == string26) //Right
                                 {                                   
@@ -296,10 +296,10 @@ namespace ExamStatisServer.StatisPage
                 }
 
                 Dictionary<string, int> dic = new Dictionary<string, int>();
-                if (currentItem.type == 40 ||
-                    currentItem.type == 60 ||
-                    currentItem.type == 90 ||
-                    currentItem.type == 100)
+                if (currentItem.type == (int)ExamType.EnumMultiChoiceTems ||
+                    currentItem.type == (int)ExamType.EnumMultiPleaseChoiceItems ||
+                    currentItem.type == (int)ExamType.EnumJudgeExam ||
+                    currentItem.type == (int)ExamType.EnumMatchingItems)
                 {
                     int rightCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption == currentItem.qans);
                     dic.Add(string26, rightCount);

@@ -220,7 +220,7 @@ namespace ExamStatisServer.StatisPage
             }
             foreach (var item in Exams)
             {//判断题型，对错题型添加2列
-                if (item.type == 40 || item.type == 60 || item.type == 90 || item.type == 100)
+                if (item.type == (int)ExamType.EnumMultiChoiceTems || item.type == (int)ExamType.EnumMultiPleaseChoiceItems || item.type == (int)ExamType.EnumJudgeExam || item.type == (int)ExamType.EnumMatchingItems)
                 {
                     BoundField bf1 = new BoundField();
                     this.GridView1.Columns.Add(bf1);
@@ -269,10 +269,10 @@ namespace ExamStatisServer.StatisPage
                         foreach (var item in stuScores[i].rightItems)
                         {
 
-                            if ((item.type == 40 || item.type == 60 || item.type == 90 || item.type == 100) && item.itemNum == paperquestionnum)
+                            if ((item.type == (int)ExamType.EnumMultiChoiceTems || item.type == (int)ExamType.EnumMultiPleaseChoiceItems || item.type == (int)ExamType.EnumJudgeExam || item.type == (int)ExamType.EnumMatchingItems) && item.itemNum == paperquestionnum)
                             {//对错列题型
 
-                                if (item.type == 60)
+                                if (item.type == UQustionType.Mutualte)
                                 {//多项选择题
                                     if (itemnum == "√")
                                     {
@@ -426,7 +426,7 @@ namespace ExamStatisServer.StatisPage
                 int p = 2;
                 for (int m = 0; m < ExamItems.Count; m++)
                 {
-                    if (ExamItems[m].type == 40 || ExamItems[m].type == 60 || ExamItems[m].type == 90 || ExamItems[m].type == 100)
+                    if (ExamItems[m].type == (int)ExamType.EnumMultiChoiceTems || ExamItems[m].type == (int)ExamType.EnumMultiPleaseChoiceItems || ExamItems[m].type == (int)ExamType.EnumJudgeExam || ExamItems[m].type == (int)ExamType.EnumMatchingItems)
                     {//对错题型采用2列
                         Tcells.Add(new TableHeaderCell());
                         Tcells[p].ColumnSpan = 2;
@@ -456,7 +456,7 @@ namespace ExamStatisServer.StatisPage
                 //不单记对错的添加ABCD基选项答案
                 for (int m = 0; m < ExamItems.Count; m++)
                 {
-                    if (ExamItems[m].type == 40 || ExamItems[m].type == 60 || ExamItems[m].type == 90 || ExamItems[m].type == 100)
+                    if (ExamItems[m].type == (int)ExamType.EnumMultiChoiceTems || ExamItems[m].type == (int)ExamType.EnumMultiPleaseChoiceItems || ExamItems[m].type == (int)ExamType.EnumJudgeExam || ExamItems[m].type == (int)ExamType.EnumMatchingItems)
                     {
                         //添加 对勾 叉叉
                         Tcells.Add(new TableHeaderCell());
