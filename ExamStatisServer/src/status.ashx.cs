@@ -120,7 +120,7 @@ namespace ExamStatisServer
             {
                 foreach (var anmainItem in ans.anmainitem)
                 {
-                    if (anmainItem.anpaqamaintype == UQustionType.Mutualte)
+                    if (anmainItem.anpaqamaintype == UQustionType.MultipleChoice)
                     {
                         foreach (var item in anmainItem.anpaqamainitem)
                         {
@@ -277,7 +277,7 @@ namespace ExamStatisServer
                 }
             }
 
-            if (int_itemtype == UQustionType.Mutualte && !string.IsNullOrEmpty(student.paperoption) && student.paperoption.Substring(student.paperoption.Length - 1) == ";")
+            if (int_itemtype == UQustionType.MultipleChoice && !string.IsNullOrEmpty(student.paperoption) && student.paperoption.Substring(student.paperoption.Length - 1) == ";")
             {
                 student.paperoption = student.paperoption.Substring(0, student.paperoption.Length - 1);
             }

@@ -106,7 +106,7 @@ namespace ExamStatisServer.StatisPage
                 foreach (var ei in examItemList)
                 {
                     int optionCount = 0;
-                    if (ei.type != UQustionType.Mutualte)
+                    if (ei.type != UQustionType.MultipleChoice)
                     {
                         optionCount = stuItem.Where(item => item.paperquestionid == ei.paperquestionid && item.paperoption == ei.qans).Count();
                     }

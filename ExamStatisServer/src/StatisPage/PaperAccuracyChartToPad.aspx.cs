@@ -99,7 +99,7 @@ namespace ExamStatisServer.StatisPage
                 foreach (var ei in examItemInfoList)
                 {
                     int itemCounts = 0;
-                    if (ei.type != UQustionType.Mutualte)
+                    if (ei.type != UQustionType.MultipleChoice)
                         itemCounts = itemDatas.Where(item => item.paperquestionid == ei.paperquestionid && item.paperoption == ei.qans).Count();
                     else
                     {

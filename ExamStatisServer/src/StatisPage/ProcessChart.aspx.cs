@@ -135,7 +135,7 @@ namespace ExamStatisServer.StatisPage
                             le.time = minusvalue;
 
                             int itemtype = Common.Instance.GetItemType(stuHomeworkContent, itemvalues[il].paperquestionid);
-                            if (itemtype != UQustionType.Mutualte)
+                            if (itemtype != UQustionType.MultipleChoice)
                             {
                                 //客观题
                                 le.isright = Common.Instance.ItemIsRight(stuHomeworkContent, itemvalues[il].paperquestionid, itemvalues[il].paperoption);

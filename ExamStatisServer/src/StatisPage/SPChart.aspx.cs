@@ -272,7 +272,7 @@ namespace ExamStatisServer.StatisPage
                             if ((item.type == (int)ExamType.EnumMultiChoiceTems || item.type == (int)ExamType.EnumMultiPleaseChoiceItems || item.type == (int)ExamType.EnumJudgeExam || item.type == (int)ExamType.EnumMatchingItems) && item.itemNum == paperquestionnum)
                             {//对错列题型
 
-                                if (item.type == UQustionType.Mutualte)
+                                if (item.type == UQustionType.MultipleChoice)
                                 {//多项选择题
                                     if (itemnum == "√")
                                     {

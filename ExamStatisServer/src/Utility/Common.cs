@@ -140,7 +140,7 @@ namespace ExamStatisServer.Utility
                                 // dropped before the comparison, so "A;C;" is compared as "A;C". A
                                 // second semicolon at the end, as in "A;;", would still leave one
                                 // behind.
-                                if (qac.paqamaintype == UQustionType.Mutualte && an.Length > 0 && an.Substring(an.Length - 1) == ";")
+                                if (qac.paqamaintype == UQustionType.MultipleChoice && an.Length > 0 && an.Substring(an.Length - 1) == ";")
                                 {
                                     an = an.Substring(0, an.Length - 1);
                                 }
@@ -210,7 +210,7 @@ namespace ExamStatisServer.Utility
                             {
                                 // As in ItemIsRight, for a type 60 group a single trailing
                                 // semicolon is dropped, so "A;C;" is scored against a key of "A;C".
-                                if (qac.paqamaintype == UQustionType.Mutualte && an != null && an.Length > 0 && an.Substring(an.Length - 1) == ";")
+                                if (qac.paqamaintype == UQustionType.MultipleChoice && an != null && an.Length > 0 && an.Substring(an.Length - 1) == ";")
                                 {
                                     an = an.Substring(0, an.Length - 1);
                                 }

@@ -8,6 +8,6 @@ namespace ExamStatisServer.Objects.Model
         /// <summary>
         /// 多选，答案以 ; 隔开、不计顺序
         /// </summary>
-        public const int Mutualte = 60;
+        public const int MultipleChoice = 60;
     }
 }
