@@ -68,10 +68,10 @@ namespace ExamStatisServer.StatisPage
                     .FirstOrDefault();
                 if (exam != null)
                 {
-                    var exampath = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
-                    if (exampath != null)
+                    var paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                    if (paper != null)
                     {
-                        foreach (var palevelEntity in exampath.palevel)
+                        foreach (var palevelEntity in paper.palevel)
                         {
                             foreach (var paContentEntity in palevelEntity.pacont)
                             {
@@ -80,7 +80,7 @@ namespace ExamStatisServer.StatisPage
                                     foreach (var paQaMainContentEntity in paQaContentEntity.paqamaincont)
                                     {
                                         var ei = new ExamItemInfo();
-                                        ei.paperid = exampath.pauuid;
+                                        ei.paperid = paper.pauuid;
                                         ei.papermainnum = paQaContentEntity.paqamainnum;
                                         ei.paperquestionnum = paQaMainContentEntity.paqanum;
                                         ei.paperquestionid = paQaMainContentEntity.paqacloudnum;

@@ -95,7 +95,7 @@ namespace ExamStatisServer.StatisPage
                     }
                 }
                 var itemDatas = data.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId).ToList();
-                var students = data.Students.Where(s => s.paperid == Config.Instance.CurrentPaperId && s.lessonid == Config.Instance.CurrentLessionId).Count();
+                var studentCount = data.Students.Where(s => s.paperid == Config.Instance.CurrentPaperId && s.lessonid == Config.Instance.CurrentLessionId).Count();
                 foreach (var ei in examItemInfoList)
                 {
                     int itemCounts = 0;
@@ -127,30 +127,30 @@ namespace ExamStatisServer.StatisPage
                         }
                     }
                     double accuracy = 0;
-                    if (students != 0) accuracy = Math.Round(itemCounts / (double)students, 2);
+                    if (studentCount != 0) accuracy = Math.Round(itemCounts / (double)studentCount, 2);
                     if (accuracy <= 0) accuracy = -0.1;
                     dic.Add(string.Format("{0}.{1}", ei.papermainnum, ei.paperquestionnum), accuracy * 100);
                 }
 
-                StringBuilder str = new StringBuilder();
-                StringBuilder str1 = new StringBuilder();
-                str.Append("[");
-                str1.Append("[");
+                StringBuilder keys = new StringBuilder();
+                StringBuilder values = new StringBuilder();
+                keys.Append("[");
+                values.Append("[");
                 int i = 1;
-                foreach (var keys in dic)
+                foreach (var pair in dic)
                 {
-                    str.Append(keys.Key);
-                    str1.Append(keys.Value);
+                    keys.Append(pair.Key);
+                    values.Append(pair.Value);
                     if (i < dic.Count)
                     {
-                        str.Append(",");
-                        str1.Append(",");
+                        keys.Append(",");
+                        values.Append(",");
                     }
                     i++;
                 }
-                str.Append("]");
-                str1.Append("]");
-                returnstr = str.ToString() + ";" + str1.ToString();
+                keys.Append("]");
+                values.Append("]");
+                returnstr = keys.ToString() + ";" + values.ToString();
                 response.Write(returnstr);
                 response.End();
             }

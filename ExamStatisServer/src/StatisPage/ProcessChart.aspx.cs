@@ -109,9 +109,9 @@ namespace ExamStatisServer.StatisPage
                     {
                         foreach (var paqa in pa.paqacont)
                         {
-                            foreach (var pamian in paqa.paqamaincont)
+                            foreach (var main in paqa.paqamaincont)
                             {
-                                questions.Add(pamian.paqacloudnum);
+                                questions.Add(main.paqacloudnum);
                             }
                         }
                     }
@@ -145,24 +145,24 @@ namespace ExamStatisServer.StatisPage
                                 //主观题
                                 string[] stuanses = itemvalues[il].paperoption.Split(';');
                                 string[] rightanses = Common.Instance.GetItemAns(stuHomeworkContent, itemvalues[il].paperquestionid).Split(';');
-                                bool ba = true;
+                                bool allMatch = true;
                                 if (stuanses.Length == rightanses.Length)
                                 {
-                                    foreach (var tt in stuanses)
+                                    foreach (var stuans in stuanses)
                                     {
-                                        if (!rightanses.Contains(tt))
+                                        if (!rightanses.Contains(stuans))
                                         {
-                                            ba = false;
+                                            allMatch = false;
                                             break;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    ba = false;
+                                    allMatch = false;
                                 }
 
-                                le.isright = ba;
+                                le.isright = allMatch;
                             }
 
                             legends.Add(le);
@@ -217,14 +217,14 @@ namespace ExamStatisServer.StatisPage
                     if (l != null)
                     {
                         string curDiffColor = l.isright == true ? "green" : "firebrick";
-                        double isc = (l.time / 1000d) <= 0 ? 1 : (l.time / 1000d);
+                        double seconds = (l.time / 1000d) <= 0 ? 1 : (l.time / 1000d);
                         if (stucount < students.Count)
                         {
-                            dataString.Append(string.Format("'{0}-{1}',", (int)Math.Round(isc), curDiffColor));
+                            dataString.Append(string.Format("'{0}-{1}',", (int)Math.Round(seconds), curDiffColor));
                         }
                         else
                         {
-                            dataString.Append(string.Format("'{0}-{1}'", (int)Math.Round(isc), curDiffColor));
+                            dataString.Append(string.Format("'{0}-{1}'", (int)Math.Round(seconds), curDiffColor));
                         }
                     }
                     else

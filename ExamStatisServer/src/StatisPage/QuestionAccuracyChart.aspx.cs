@@ -149,32 +149,32 @@ namespace ExamStatisServer.StatisPage
             List<StudentInfo> stuinfos = new List<StudentInfo>();
             using (DataContext dc = new DataContext())
             {
-                var itemnum = dc.ItemData.Where(data => data.lessionid == Config.Instance.CurrentLessionId && data.paperid == Config.Instance.CurrentPaperId).ToList();
+                var answeredItems = dc.ItemData.Where(data => data.lessionid == Config.Instance.CurrentLessionId && data.paperid == Config.Instance.CurrentPaperId).ToList();
 
-                StudentExamintionContentNew stuobj = null;
+                StudentExamintionContentNew paper = null;
                 int itemtype = 0;
                 string cloudnum = string.Empty;
 
                 var examdata = dc.ExamData.OrderByDescending(ex => ex.time).FirstOrDefault(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId);
                 if (examdata != null)
                 {
-                    stuobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
-                    if (stuobj != null)
+                    paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
+                    if (paper != null)
                     {
-                        cloudnum = Common.Instance.GetQuestionidByItemnum(stuobj, id);
+                        cloudnum = Common.Instance.GetQuestionidByItemnum(paper, id);
                     }
                 }
 
                 if (choose != string11) // not in unanswer state
                 {
                     
-                    if (examdata != null && stuobj != null)
+                    if (examdata != null && paper != null)
                     {
-                        itemtype = Common.Instance.GetItemType(stuobj, cloudnum);
+                        itemtype = Common.Instance.GetItemType(paper, cloudnum);
                     }
 
                     List<ItemData> itemdata = new List<ItemData>();
-                    foreach (var item in itemnum)
+                    foreach (var item in answeredItems)
                     {
                         var tempid = item.papermainnum + "." + item.paperquestionnum;
                         switch (itemtype)
@@ -186,14 +186,14 @@ namespace ExamStatisServer.StatisPage
                                 //just for select
                                 if (choose == string26) //Right
                                 {                                   
-                                    if (tempid == id && Common.Instance.GetItemScore(stuobj, cloudnum, item.paperoption) > 0)
+                                    if (tempid == id && Common.Instance.GetItemScore(paper, cloudnum, item.paperoption) > 0)
                                     {
                                         itemdata.Add(item);
                                     }
                                 }
                                 else if (choose == string27) //Wrong
                                 {                                 
-                                    if (tempid == id && Common.Instance.GetItemScore(stuobj, cloudnum, item.paperoption) <= 0)
+                                    if (tempid == id && Common.Instance.GetItemScore(paper, cloudnum, item.paperoption) <= 0)
                                     {
                                         itemdata.Add(item);
                                     }
@@ -250,15 +250,15 @@ namespace ExamStatisServer.StatisPage
             try
             {
                 List<ExamItemInfo> model = new List<ExamItemInfo>();
-                StudentExamintionContentNew stobj = null;
+                StudentExamintionContentNew paper = null;
 
                 var examdata = df.ExamData.OrderByDescending(e => e.time).FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
                 if (examdata != null)
                 {
-                    stobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
-                    if (stobj != null)
+                    paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
+                    if (paper != null)
                     {
-                        foreach (var i1 in stobj.palevel)
+                        foreach (var i1 in paper.palevel)
                         {
                             foreach (var i2 in i1.pacont)
                             {
@@ -267,7 +267,7 @@ namespace ExamStatisServer.StatisPage
                                     foreach (var i4 in i3.paqamaincont)
                                     {
                                         var item = new ExamItemInfo();
-                                        item.paperid = stobj.pauuid;
+                                        item.paperid = paper.pauuid;
                                         item.papermainnum = i3.paqamainnum; //main id
                                         item.paperquestionnum = i4.paqanum;  //item num        
                                         item.paperquestionid = i4.paqacloudnum; //item cloudnum
@@ -348,7 +348,7 @@ namespace ExamStatisServer.StatisPage
                         currentItem.type == 20 ||
                         currentItem.type == 30)
                     {
-                        bool isContains = Common.Instance.ItemIsContains(stobj, currentItem.paperquestionid, item.Key);
+                        bool isContains = Common.Instance.ItemIsContains(paper, currentItem.paperquestionid, item.Key);
                         if (isContains && isShowAnswer==true)
                         {
                             color.Append(string.Format("'{0}-{1}'", item.Value, "green"));
@@ -392,7 +392,7 @@ namespace ExamStatisServer.StatisPage
 
         protected void btnShowAnswer_Click(object sender, EventArgs e)
         {
-            string Jda = string.Empty;
+            string answer = string.Empty;
             string id = QuestionAccuracyChart.ItemID;
             if (id == "0")
             {              
@@ -401,22 +401,22 @@ namespace ExamStatisServer.StatisPage
 
             using (DataContext dc = new DataContext())
             {
-                StudentExamintionContentNew stuinfo = null;
+                StudentExamintionContentNew paper = null;
                 //查找答案
               
                 var examdata = dc.ExamData.OrderByDescending(ex => ex.time).FirstOrDefault(ex => ex.lessonid == Config.Instance.CurrentLessionId && ex.paperid == Config.Instance.CurrentPaperId);
                 if (examdata != null)
                 {
-                    stuinfo = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
+                    paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
 
-                    if (stuinfo != null && QuestionAccuracyChart.ItemID != null)
+                    if (paper != null && QuestionAccuracyChart.ItemID != null)
                     {
-                        Jda = Common.Instance.GetItemAnswer(stuinfo, id);
+                        answer = Common.Instance.GetItemAnswer(paper, id);
                     }
                 }
             }
 
-            lblAnswer.Text = Jda;
+            lblAnswer.Text = answer;
             if (QuestionAccuracyChart.ItemID != null)
             {
                 QuestionAccuracyChart.isShowAnswer = true;

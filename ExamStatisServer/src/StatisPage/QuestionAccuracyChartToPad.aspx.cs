@@ -277,27 +277,27 @@ namespace ExamStatisServer.StatisPage
 
                 }
                 String jsonValue = String.Empty;
-                StringBuilder sb = new StringBuilder();
-                StringBuilder sb2 = new StringBuilder();
-                sb.Append("[");
-                sb2.Append("[");
-                int count2 = 1;
+                StringBuilder keys = new StringBuilder();
+                StringBuilder colors = new StringBuilder();
+                keys.Append("[");
+                colors.Append("[");
+                int index = 1;
                 foreach (KeyValuePair<string, int> valuePair in itemDic)
                 {
-                    sb.Append("'");
-                    sb.Append(valuePair.Key);
-                    sb.Append("'");
+                    keys.Append("'");
+                    keys.Append(valuePair.Key);
+                    keys.Append("'");
 
                     if (AnswerOptionTypes.Contains(currentItem.type))
                     {
                         bool isRightAnswer = Common.Instance.ItemIsContains(paper, currentItem.paperquestionid, valuePair.Key);
                         if (isRightAnswer == true && isShowAnswer != false)
                         {
-                            sb2.Append(string.Format("'{0}-{1}'", valuePair.Value, "green"));
+                            colors.Append(string.Format("'{0}-{1}'", valuePair.Value, "green"));
                         }
                         else
                         {
-                            sb2.Append(string.Format("'{0}-{1}'", valuePair.Value, "red"));
+                            colors.Append(string.Format("'{0}-{1}'", valuePair.Value, "red"));
                         }
 
                     }
@@ -305,23 +305,23 @@ namespace ExamStatisServer.StatisPage
                     {
                         if (valuePair.Key == string26 && isShowAnswer != false)
                         {
-                            sb2.Append(string.Format("'{0}-{1}'", valuePair.Value, "green"));
+                            colors.Append(string.Format("'{0}-{1}'", valuePair.Value, "green"));
                         }
                         else
                         {
-                            sb2.Append(string.Format("'{0}-{1}'", valuePair.Value, "red"));
+                            colors.Append(string.Format("'{0}-{1}'", valuePair.Value, "red"));
                         }
                     }
-                    if (count2 < itemDic.Count)
+                    if (index < itemDic.Count)
                     {
-                        sb.Append(",");
-                        sb2.Append(",");
+                        keys.Append(",");
+                        colors.Append(",");
                     }
-                    count2++;
+                    index++;
                 }
-                sb.Append("]");
-                sb2.Append("]");
-                jsonValue = sb.ToString() + ";" + sb2.ToString() + ";" + itemID;
+                keys.Append("]");
+                colors.Append("]");
+                jsonValue = keys.ToString() + ";" + colors.ToString() + ";" + itemID;
                 response.Write(jsonValue);
                 response.End();
             }

@@ -294,17 +294,17 @@ namespace ExamStatisServer.StatisPage
                                         string[] rightitem = itemcont.Split(';');
                                         if (selectitem.Length == rightitem.Length)
                                         {//不考虑多选题选项顺序
-                                            bool bflg = true;
+                                            bool allMatch = true;
                                             foreach (var sitem in selectitem)
                                             {
                                                 if (!rightitem.Contains(sitem))
                                                 {
                                                     isRightItem = false;
-                                                    bflg = false;
+                                                    allMatch = false;
                                                     break;
                                                 }
                                             }
-                                            if (bflg)
+                                            if (allMatch)
                                             {//如果没进入的话所有的答案一致
                                                 isRightItem = true;
                                             }

@@ -84,10 +84,10 @@ namespace ExamStatisServer.StatisPage
                 double sum = 0;
                 if (exam == null)
                     return;
-                var examobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
-                if (examobj == null)
+                var paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                if (paper == null)
                     return;
-                sum = double.Parse(examobj.palevel[0].pacont[0].pamainallscore);
+                sum = double.Parse(paper.palevel[0].pacont[0].pamainallscore);
                 var ans = hd.AnswerData.Where(an => an.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && an.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId).ToList();
                 foreach (var item in ans)
                 {
@@ -99,17 +99,17 @@ namespace ExamStatisServer.StatisPage
                     {
                         foreach (var subitem in mainitem.anpaqamainitem)
                         {
-                            var result = Common.Instance.GetItemScore(examobj, subitem.anpaqacloudnum, subitem.ancont);
-                            right += result;
+                            var itemScore = Common.Instance.GetItemScore(paper, subitem.anpaqacloudnum, subitem.ancont);
+                            right += itemScore;
                         }
                     }
-                    var ff = Math.Round(right / sum, 2);
+                    var ratio = Math.Round(right / sum, 2);
 
                     ltstu.Add(new StudentScore()
                     {
                         studentid = stuan.anstuid,
                         studentname = stuan.aname,
-                        right = (int)(ff * 100),
+                        right = (int)(ratio * 100),
                         score = right
                     });
 
@@ -126,33 +126,33 @@ namespace ExamStatisServer.StatisPage
                     List<ItemData> its = hd.ItemData.Where(i => i.studentid == stu.studentid).ToList();
                     foreach (var it in its)
                     {
-                        double reslt = Common.Instance.GetItemScore(examobj, it.paperquestionid, it.paperoption);
-                        right += reslt;
+                        double itemScore = Common.Instance.GetItemScore(paper, it.paperquestionid, it.paperoption);
+                        right += itemScore;
                     }
-                    var ff = Math.Round(right / sum, 2);
+                    var ratio = Math.Round(right / sum, 2);
 
-                    stusc.right = (int)(ff * 100);
+                    stusc.right = (int)(ratio * 100);
                     stusc.score = right;
 
                     ltstu.Add(stusc);
                 }
             }
-            List<StudentScore> result1 = new List<StudentScore>();
+            List<StudentScore> chosen = new List<StudentScore>();
             choose = choose.Substring(0, choose.IndexOf('('));
             if (choose == string17)
                
-                result1 = ltstu.Where(rs => rs.right >= 85).ToList();
+                chosen = ltstu.Where(rs => rs.right >= 85).ToList();
             else if (choose == string18)
            
-                result1 = ltstu.Where(rs => rs.right >= 70 && rs.right < 85).ToList();
+                chosen = ltstu.Where(rs => rs.right >= 70 && rs.right < 85).ToList();
             else if (choose == string19)
                
-                result1 = ltstu.Where(rs => rs.right >= 60 && rs.right < 70).ToList();
+                chosen = ltstu.Where(rs => rs.right >= 60 && rs.right < 70).ToList();
             else if (choose == string20)
                
-                result1 = ltstu.Where(rs => rs.right < 60).ToList();
+                chosen = ltstu.Where(rs => rs.right < 60).ToList();
 
-            response.Write(JsonConvert.SerializeObject(result1));
+            response.Write(JsonConvert.SerializeObject(chosen));
             response.End();
         }
         private void LoadData(HttpResponse response)
@@ -166,10 +166,10 @@ namespace ExamStatisServer.StatisPage
                 double sum = 0;
                 if (exam == null)
                     return;
-                var examobj = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
-                if (examobj == null)
+                var paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(exam.exampath);
+                if (paper == null)
                     return;
-                sum = double.Parse(examobj.palevel[0].pacont[0].pamainallscore);
+                sum = double.Parse(paper.palevel[0].pacont[0].pamainallscore);
                 var ans = hd.AnswerData.Where(an => an.lessonid == ExamStatisServer.Utility.Config.Instance.CurrentLessionId && an.paperid == ExamStatisServer.Utility.Config.Instance.CurrentPaperId).ToList();
                 foreach (var item in ans)
                 {
@@ -181,17 +181,17 @@ namespace ExamStatisServer.StatisPage
                     {
                         foreach (var subitem in mainitem.anpaqamainitem)
                         {
-                            var result1 = Common.Instance.GetItemScore(examobj, subitem.anpaqacloudnum, subitem.ancont);
-                            right += result1;
+                            var itemScore = Common.Instance.GetItemScore(paper, subitem.anpaqacloudnum, subitem.ancont);
+                            right += itemScore;
                         }
                     }
-                    var ff = Math.Round(right / sum, 2);
+                    var ratio = Math.Round(right / sum, 2);
 
                     ltstu.Add(new StudentScore()
                     {
                         studentid = stuan.anstuid,
                         studentname = stuan.aname,
-                        right = (int)(ff * 100)
+                        right = (int)(ratio * 100)
                     });
 
                 }
@@ -207,12 +207,12 @@ namespace ExamStatisServer.StatisPage
                     List<ItemData> its = hd.ItemData.Where(i => i.studentid == stu.studentid).ToList();
                     foreach (var it in its)
                     {
-                        double reslt = Common.Instance.GetItemScore(examobj, it.paperquestionid, it.paperoption);
-                        right += reslt;
+                        double itemScore = Common.Instance.GetItemScore(paper, it.paperquestionid, it.paperoption);
+                        right += itemScore;
                     }
-                    var ff = Math.Round(right / sum, 2);
+                    var ratio = Math.Round(right / sum, 2);
 
-                    stusc.right = (int)(ff * 100);
+                    stusc.right = (int)(ratio * 100);
                     stusc.score = right;
 
                     ltstu.Add(stusc);

@@ -97,13 +97,13 @@ namespace ExamStatisServer.StatisPage
                            select an).ToList();
                 foreach (var item in ans)
                 {
-                    var paper = Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
-                    if (paper == null)
+                    var answerSheet = Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    if (answerSheet == null)
                     {
                         continue;
                     }
                     double total = 0;
-                    foreach (var anmainitem in paper.ans[0].anmainitem)
+                    foreach (var anmainitem in answerSheet.ans[0].anmainitem)
                     {
                         foreach (var item2 in anmainitem.anpaqamainitem)
                         {
@@ -113,8 +113,8 @@ namespace ExamStatisServer.StatisPage
                     }
                     var r = Math.Round(total / score, 2);
                     rightScores.Add(new StudentScore (){
-                    studentid =paper.anstuid,
-                    studentname = paper.aname,
+                    studentid =answerSheet.anstuid,
+                    studentname = answerSheet.aname,
                     right = (int)(r * 100),
                         score = total
                     });
@@ -174,12 +174,12 @@ namespace ExamStatisServer.StatisPage
                 var ans = (from an in db.AnswerData where an.lessonid == Config.Instance.CurrentLessionId 
                                 && an.paperid == Config.Instance.CurrentPaperId select an).ToList();
                 foreach (var item in ans){
-                    var paper = Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
-                    if (paper == null){
+                    var answerSheet = Utility.Common.Instance.ParserTestingJsonObject<StudentExamintionAnswerNew>(item.answerpath);
+                    if (answerSheet == null){
                         continue;
                     }
                     double total = 0;
-                    foreach (var anmainitem in paper.ans[0].anmainitem){
+                    foreach (var anmainitem in answerSheet.ans[0].anmainitem){
                         foreach (var item2 in anmainitem.anpaqamainitem){
                             var itemscore = ExamStatisServer.Utility.Common.Instance.GetItemScore(exampaper, item2.anpaqacloudnum, item2.ancont);
                             total += itemscore;
@@ -187,8 +187,8 @@ namespace ExamStatisServer.StatisPage
                     }
                     var r = Math.Round(total / score,2);
                     rightScores.Add(new StudentScore (){
-                    studentid =paper.anstuid,
-                    studentname = paper.aname,
+                    studentid =answerSheet.anstuid,
+                    studentname = answerSheet.aname,
                     right = (int)(r * 100)
                     });
                 }
