@@ -30,10 +30,10 @@ namespace ExamStatisServer
 
             LogerHelper.WriteLog(string.Format("geturl接口调用,Get传值:lessonid={0},paperid={1},questionid={2}", lessionid, paperid, questionid));
 
-            string str = PostInput(context.Request);
+            string json = PostInput(context.Request);
 
-            LogerHelper.WriteLog(string.Format("geturl接口调用,Post传值:Json={0}", str));
-            var url_request = JsonConvert.DeserializeObject<StatisticsUrlRequest>(str);
+            LogerHelper.WriteLog(string.Format("geturl接口调用,Post传值:Json={0}", json));
+            var url_request = JsonConvert.DeserializeObject<StatisticsUrlRequest>(json);
             if (url_request == null)
                 return;
             string ipAddr = context.Request.ServerVariables.Get("Local_Addr").ToString();
@@ -105,16 +105,16 @@ namespace ExamStatisServer
         private string PostInput(HttpRequest request)
         {
             byte[] bytes;
-            int num;
+            int count;
             try
             {
                 Stream inputStream = request.InputStream;
-                num = 0;
+                count = 0;
                 bytes = new byte[inputStream.Length];
                 StringBuilder stringBuilder = new StringBuilder();
-                while ((num = inputStream.Read(bytes, 0, (int)inputStream.Length)) > 0)
+                while ((count = inputStream.Read(bytes, 0, (int)inputStream.Length)) > 0)
                 {
-                    stringBuilder.Append(System.Text.Encoding.UTF8.GetString(bytes, 0, num));
+                    stringBuilder.Append(System.Text.Encoding.UTF8.GetString(bytes, 0, count));
                 }
                 inputStream.Flush();
                 inputStream.Close();
