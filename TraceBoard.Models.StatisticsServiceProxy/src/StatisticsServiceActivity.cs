@@ -131,8 +131,7 @@ namespace TraceBoard.Models.StatisticsServiceProxy
         private string GetBaseUrl()
         {
             
-            var baseUrl=ClassConfig.Instance.StatisticsLocalUrl;
-            return baseUrl;
+            return ClassConfig.Instance.StatisticsLocalUrl;
         }
 
         #endregion

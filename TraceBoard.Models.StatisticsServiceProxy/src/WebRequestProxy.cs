@@ -44,8 +44,7 @@ namespace TraceBoard.Models.StatisticsServiceProxy
             catch (System.Exception ex)
             {
                 Logger.Instance.Error("随堂考统计RequestUrl exception: {0}", ex);
-                var ret = "";
-                return ret;
+                return "";
             }
         }
 
@@ -68,15 +67,13 @@ namespace TraceBoard.Models.StatisticsServiceProxy
                 using (var stream = response.GetResponseStream())
                 using (var reader = new StreamReader(stream))
                 {
-                    var ret = reader.ReadToEnd();
-                    return ret;
+                    return reader.ReadToEnd();
                 }
             }
             catch (System.Exception ex)
             {
                 Logger.Instance.Error("随堂考统计ResultUrl exception: {0}", ex);
-                var ret = "";
-                return ret;
+                return "";
             }
         }
 
@@ -107,8 +104,7 @@ namespace TraceBoard.Models.StatisticsServiceProxy
             }
             catch
             {
-                var ret = "";
-                return ret;
+                return "";
             }
         }
 
@@ -165,17 +161,15 @@ namespace TraceBoard.Models.StatisticsServiceProxy
                 {
                     var ret = reader.ReadToEnd();
                     Logger.Instance.Debug("随堂考统计return: {0}", ret);
-                    var result = JsonConvert.DeserializeObject<StatisticsServiceReturn>(ret);
-                    return result;
+                    return JsonConvert.DeserializeObject<StatisticsServiceReturn>(ret);
                 }
             }
             catch
             {
-                var ret = new StatisticsServiceReturn()
+                return new StatisticsServiceReturn()
                 {
                     status = 2
                 };
-                return ret;
             }
         }
 
