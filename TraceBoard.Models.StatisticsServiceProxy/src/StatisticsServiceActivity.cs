@@ -44,26 +44,26 @@ namespace TraceBoard.Models.StatisticsServiceProxy
         {
             var baseUrl = GetBaseUrl();
 
-            var obj = new StatisticsUrlRequest();
-            obj.platform = Platform.Windows;
+            var urlRequest = new StatisticsUrlRequest();
+            urlRequest.platform = Platform.Windows;
             if (pageType == StatisticsServicePageType.StudentHistoryDetail)
             {
-                obj.width = 1024;
-                obj.height = 768;
+                urlRequest.width = 1024;
+                urlRequest.height = 768;
             }
             else {
-                obj.width = 1024;
-                obj.height = 768;
+                urlRequest.width = 1024;
+                urlRequest.height = 768;
             }
          
 
-            obj.pagetype = pageType;
+            urlRequest.pagetype = pageType;
             return WebRequestProxy.RequestUrl(
                 baseUrl,
                 ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.LessonId),
                 paperId,
                 questionId,
-                JsonConvert.SerializeObject(obj));
+                JsonConvert.SerializeObject(urlRequest));
         }
 
         public void Clear()
