@@ -199,8 +199,7 @@ namespace ExamStatisServer.StatisPage
                 stream.Flush();
                 stream.Close();
                 stream.Dispose();
-                string obj = sb.ToString();
-                return obj;
+                return sb.ToString();
             }
             catch (Exception e)
             {

@@ -21,9 +21,7 @@ namespace ExamStatisServer.Utility
 
         public static string SerializeObject<T>(T value)
         {
-            string jsonStr = JsonConvert.SerializeObject(value);
-
-            return jsonStr;
+            return JsonConvert.SerializeObject(value);
 
         }
 
@@ -54,8 +52,7 @@ namespace ExamStatisServer.Utility
         }
         public static T DeserializeObject<T>(String value)
         {
-            T model = JsonConvert.DeserializeObject<T>(value);
-            return model;
+            return JsonConvert.DeserializeObject<T>(value);
         }
 
 
