@@ -34,8 +34,7 @@ namespace TraceBoard.File
             string json = string.Empty;
             string path = UploadSettings.GetQRCodePath();
             json = System.IO.File.ReadAllText(path);
-            ClassInfo c = JsonConvert.DeserializeObject<ClassInfo>(json);
-            return c;
+            return JsonConvert.DeserializeObject<ClassInfo>(json);
         }
 
         public Result Upload(string lessonId, string filetype, Stream stream)//图片上传
@@ -135,8 +134,7 @@ namespace TraceBoard.File
                             r.state = UploadState.ConvertImageError;
                             return r;
                         }
-                        var count = doc.Count;
-                        if (count <= 0)
+                        if (doc.Count <= 0)
                         {
                             r.state = UploadState.ConvertImageError;
                             return r;
@@ -315,8 +313,7 @@ namespace TraceBoard.File
                         return r;
 
                     }
-                    var count = doc.Count;
-                    if (count <= 0)
+                    if (doc.Count <= 0)
                     {
                         r.state = UploadState.ConvertImageError;
                         return r;
