@@ -89,26 +89,26 @@ namespace TraceBoard.File
             }
         }
 
-        private int IndexOf(byte[] searchWithin, byte[] serachFor, int startIndex)
+        private int IndexOf(byte[] searchWithin, byte[] searchFor, int startIndex)
         {
             int index = 0;
-            int startPos = Array.IndexOf(searchWithin, serachFor[0], startIndex);
+            int startPos = Array.IndexOf(searchWithin, searchFor[0], startIndex);
 
             if (startPos != -1)
             {
                 while ((startPos + index) < searchWithin.Length)
                 {
-                    if (searchWithin[startPos + index] == serachFor[index])
+                    if (searchWithin[startPos + index] == searchFor[index])
                     {
                         index++;
-                        if (index == serachFor.Length)
+                        if (index == searchFor.Length)
                         {
                             return startPos;
                         }
                     }
                     else
                     {
-                        startPos = Array.IndexOf<byte>(searchWithin, serachFor[0], startPos + index);
+                        startPos = Array.IndexOf<byte>(searchWithin, searchFor[0], startPos + index);
                         if (startPos == -1)
                         {
                             return -1;
