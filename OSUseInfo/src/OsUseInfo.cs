@@ -43,9 +43,7 @@ namespace OSUseInfo
         // Serialize OS info object to JSON using ProtocolWrap.
         public static string GetJson(OSUseInfoData osinfo)
         {
-            string jsonString = String.Empty;
-            jsonString = ProtocolWrap.Object2Json(osinfo);
-            return jsonString;
+            return ProtocolWrap.Object2Json(osinfo);
         }
         // Enumerate HKLM registry Uninstall keys to list installed app names (skips updates).
         private static List<string> getOSInfo()

@@ -164,7 +164,6 @@ namespace OSUseInfo
                 {
                     ret.AppendFormat("{0:X2}", b);
                 }
-                ret.ToString();
                 return ret.ToString();
             }
             catch
@@ -183,8 +182,7 @@ namespace OSUseInfo
                 byte[] bytIn = new byte[Source.Length / 2];
                 for (int x = 0; x < Source.Length / 2; x++)
                 {
-                    int i = (Convert.ToInt32(Source.Substring(x * 2, 2), 16));
-                    bytIn[x] = (byte)i;
+                    bytIn[x] = (byte)Convert.ToInt32(Source.Substring(x * 2, 2), 16);
                 }
                 int legalKeyLong = 0;
                 if (mobjCryptoService.GetType().FullName == "System.Security.Cryptography.RijndaelManaged")
@@ -205,8 +203,7 @@ namespace OSUseInfo
                     cs.Write(bytIn, 0, bytIn.Length);
                     cs.FlushFinalBlock();
                 }
-                string ret = System.Text.Encoding.Default.GetString(ms.ToArray());
-                return ret;
+                return System.Text.Encoding.Default.GetString(ms.ToArray());
             }
             catch (System.Exception)
             {
