@@ -51,7 +51,7 @@ namespace OSUseInfo
             List<String> list = new List<String>();
             String type = null;
             Object displayName = null;
-            Object unstr = null;
+            Object uninstallString = null;
             Object releaseType = null;
             RegistryKey regKey = null;
             int cnt = 0;
@@ -64,18 +64,18 @@ namespace OSUseInfo
                     {
                     regKey = rk.OpenSubKey(s);
                     displayName = regKey.GetValue("DisplayName");
-                    unstr = regKey.GetValue("UninstallString");
+                    uninstallString = regKey.GetValue("UninstallString");
                     releaseType = regKey.GetValue("ReleaseType");
-                    bool getf = false;
+                    bool isUpdate = false;
                     if (releaseType != null)
                     {
                         type = releaseType.ToString();
                         if (type == "Security Update" || type == "Update")
                         {
-                            getf = true;
+                            isUpdate = true;
                         }
                     }
-                    if (getf == false && displayName != null && unstr != null)
+                    if (isUpdate == false && displayName != null && uninstallString != null)
                     {
                         cnt++;
                         list.Add(displayName.ToString());
@@ -107,15 +107,15 @@ namespace OSUseInfo
             {
                 return null;
             }
-            List<String> rlist = new List<String>();
+            List<String> matches = new List<String>();
             foreach (String s in list)
             {
                 if (s.ToLower().IndexOf(value.ToLower()) == 0)
                 {
-                    rlist.Add(s);
+                    matches.Add(s);
                 }
             }
-            return rlist;
+            return matches;
         }
     }
 }

@@ -30,25 +30,25 @@ namespace OSUseInfo
             mobjCryptoService = ServiceProvider;
         }
         //Get Key
-        private byte[] GetLegalKey(object ampKey, int ampKeyLong)
+        private byte[] GetLegalKey(object keySource, int keyLength)
         {
-            if (ampKey.GetType().FullName == "System.Byte[]")
+            if (keySource.GetType().FullName == "System.Byte[]")
             {
-                byte[] key = ampKey as byte[];
-                return GetByteAry(key, ampKeyLong);
+                byte[] key = keySource as byte[];
+                return GetByteAry(key, keyLength);
             }
-            if (IsBit(ampKey.ToString()))
+            if (IsBit(keySource.ToString()))
             {
-                byte[] key = new byte[ampKeyLong];
+                byte[] key = new byte[keyLength];
                 string result = string.Empty;
                 try
                 {
-                    string source = ampKey.ToString();
+                    string source = keySource.ToString();
                     if (source.Substring(0, 2) == "0b" || source.Substring(0, 2) == "0B")
                     {
                         source = source.Substring(2);
                     }
-                    for (int i = 0; i < ampKeyLong; i++)
+                    for (int i = 0; i < keyLength; i++)
                     {
                         string sub = source.Substring(i * 8, 8);
                         int stoi = Convert.ToInt32(sub.ToString(), 2);
@@ -61,7 +61,7 @@ namespace OSUseInfo
                 }
                 return key;
             }
-            string keyString = ampKey as string;
+            string keyString = keySource as string;
             string sLegalKey;
             if (mobjCryptoService.LegalKeySizes.Length > 0)
             {
@@ -80,11 +80,11 @@ namespace OSUseInfo
             }
             //Convert your Key to byte array
             byte[] keyArray = System.Text.Encoding.ASCII.GetBytes(sLegalKey);
-            byte[] legalKey = new byte[ampKeyLong];
+            byte[] legalKey = new byte[keyLength];
             //CustomSize key byte codes
-            if (keyArray.Length > ampKeyLong)
+            if (keyArray.Length > keyLength)
             {
-                for (int i = 0; i < ampKeyLong; i++)
+                for (int i = 0; i < keyLength; i++)
                 {
                     legalKey[i] = keyArray[i];
                 }
@@ -99,57 +99,57 @@ namespace OSUseInfo
             return legalKey;
         }
         // Normalize/pad or truncate byte[] key to target length.
-        private byte[] GetByteAry(byte[] ampByte, int ampKeyLong)
+        private byte[] GetByteAry(byte[] keyBytes, int keyLength)
         {
-            byte[] key = new byte[ampKeyLong];
-            if (ampByte.Length > ampKeyLong)
+            byte[] key = new byte[keyLength];
+            if (keyBytes.Length > keyLength)
             {
-                for (int i = 0; i < ampKeyLong; i++)
+                for (int i = 0; i < keyLength; i++)
                 {
-                    key[i] = ampByte[i];
+                    key[i] = keyBytes[i];
                 }
             }
             else
             {
-                for (int i = 0; i < ampByte.Length; i++)
+                for (int i = 0; i < keyBytes.Length; i++)
                 {
-                    key[i] = ampByte[i];
+                    key[i] = keyBytes[i];
                 }
             }
             return key;
         }
         // Returns true if string contains only 0/1 characters (and b/B), i.e. a binary key.
-        private bool IsBit(string ampKey)
+        private bool IsBit(string text)
         {
-            bool f = true;
-            for (int i = 0, count = ampKey.Length; i < count; i++)
+            bool isBinary = true;
+            for (int i = 0, count = text.Length; i < count; i++)
             {
-                if (ampKey[i] == '0' || ampKey[i] == 'B' || ampKey[i] == 'b' || ampKey[i] == '1')
+                if (text[i] == '0' || text[i] == 'B' || text[i] == 'b' || text[i] == '1')
                 {
                 }
                 else
                 {
-                    f = false;
+                    isBinary = false;
                     break;
                 }
             }
-            return f;
+            return isBinary;
         }
         public string Encrypting(string Source, object Key)
         {
             try
             {
                 byte[] bytIn = Encoding.Default.GetBytes(Source);
-                int legalKeyLong = 0;
+                int legalKeyLength = 0;
                 if (mobjCryptoService.GetType().FullName == "System.Security.Cryptography.RijndaelManaged")
                 {
-                    legalKeyLong = 16;
+                    legalKeyLength = 16;
                 }
                 else
                 {
-                    legalKeyLong = 8;
+                    legalKeyLength = 8;
                 }
-                byte[] KeyArray = GetLegalKey(Key, legalKeyLong);
+                byte[] KeyArray = GetLegalKey(Key, legalKeyLength);
                 mobjCryptoService.Key = KeyArray;
                 mobjCryptoService.IV = KeyArray;
                 MemoryStream ms = new MemoryStream();
@@ -184,16 +184,16 @@ namespace OSUseInfo
                 {
                     bytIn[x] = (byte)Convert.ToInt32(Source.Substring(x * 2, 2), 16);
                 }
-                int legalKeyLong = 0;
+                int legalKeyLength = 0;
                 if (mobjCryptoService.GetType().FullName == "System.Security.Cryptography.RijndaelManaged")
                 {
-                    legalKeyLong = 16;
+                    legalKeyLength = 16;
                 }
                 else
                 {
-                    legalKeyLong = 8;
+                    legalKeyLength = 8;
                 }
-                byte[] KeyArray = GetLegalKey(Key, legalKeyLong);
+                byte[] KeyArray = GetLegalKey(Key, legalKeyLength);
                 mobjCryptoService.Key = KeyArray;
                 mobjCryptoService.IV = KeyArray;
                 MemoryStream ms = new MemoryStream();
@@ -211,8 +211,8 @@ namespace OSUseInfo
                 {
                     return Source;
                 }
-                bool IsAdd = IsAddCry(Source);
-                if (IsAdd)
+                bool isEncrypted = IsEncrypted(Source);
+                if (isEncrypted)
                 {
                     return "******";
                 }
@@ -224,25 +224,25 @@ namespace OSUseInfo
             }
         }
         // Checks whether the text after the first 32 characters consists only of uppercase letters and digits.
-        private bool IsAddCry(string value)
+        private bool IsEncrypted(string value)
         {
-            bool IsAdd = true;
+            bool isEncrypted = true;
             if (string.IsNullOrEmpty(value) || value.Length < 32)
             {
-                IsAdd = false;
-                return IsAdd;
+                isEncrypted = false;
+                return isEncrypted;
             }
             value = value.Substring(32);
-            string strs = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+            string allowed = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
             foreach (char c in value)
             {
-                if (!strs.Contains(c.ToString()))
+                if (!allowed.Contains(c.ToString()))
                 {
-                    IsAdd = false;
+                    isEncrypted = false;
                     break;
                 }
             }
-            return IsAdd;
+            return isEncrypted;
         }
     }
     public class Crypto
