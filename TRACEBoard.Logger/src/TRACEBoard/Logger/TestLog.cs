@@ -36,8 +36,7 @@ namespace TRACEBoard.Logger
         /// <returns></returns>
         public static string WriteLog(string text, string name)
         {
-            bool isself = IsTestLogExe();
-            if (!isself) return string.Empty;
+            if (!IsTestLogExe()) return string.Empty;
             return WriteLog(string.Empty, text, name, string.Empty);
         }
         /// <summary>
@@ -49,8 +48,7 @@ namespace TRACEBoard.Logger
         /// <returns></returns>
         public static string WriteLog(string path, string text, string name)
         {
-            bool isself = IsTestLogExe();
-            if (!isself) return string.Empty;
+            if (!IsTestLogExe()) return string.Empty;
             return WriteLog(path, text, name, string.Empty);
         }
         /// <summary>
@@ -66,8 +64,7 @@ namespace TRACEBoard.Logger
             {
                 if (!isEXE)
                 {
-                    bool isself = IsTestLogExe();
-                    if (!isself) return string.Empty;
+                    if (!IsTestLogExe()) return string.Empty;
                 }
                 return WriteLog(string.Empty, text, name, row, isEXE, isMyDocument);
             }
@@ -89,8 +86,7 @@ namespace TRACEBoard.Logger
         {
             if (!isEXE)
             {
-                bool isself = IsTestLogExe();
-                if (!isself) return string.Empty;
+                if (!IsTestLogExe()) return string.Empty;
             }
             string logerr = bool.TrueString;
             try
@@ -197,8 +193,7 @@ namespace TRACEBoard.Logger
         /// <returns></returns>
         public static string WriteLog(string path, DataTable table, string name)
         {
-            bool isself = IsTestLogExe();
-            if (!isself) return string.Empty;
+            if (!IsTestLogExe()) return string.Empty;
             return WriteLogEXE(path, table, name);
         }
         /// <summary>
@@ -210,8 +205,7 @@ namespace TRACEBoard.Logger
         /// <returns></returns>
         public static string WriteLog(string path, DataSet dataset, string name)
         {
-            bool isself = IsTestLogExe();
-            if (!isself) return string.Empty;
+            if (!IsTestLogExe()) return string.Empty;
             string alllog = bool.TrueString;
             if (dataset == null || (dataset.Tables.Count == 0)) return "Source data is empty";
             for (int i = 0; i < dataset.Tables.Count; i++)
