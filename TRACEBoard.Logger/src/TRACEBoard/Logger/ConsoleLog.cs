@@ -19,25 +19,25 @@ namespace TRACEBoard.Logger
         /// <returns></returns>
         public static bool SetConsoleLogExe()
         {
-            bool isself = true;
+            bool succeeded = true;
             try
             {
                 string consolelog = ConfigurationManager.AppSettings["consolelog"];
                 if (string.IsNullOrEmpty(consolelog) || (!bool.Parse(consolelog)))
                 {
-                    isself = FreeConsole();
+                    succeeded = FreeConsole();
                 }
                 else
                 {
-                    isself = AllocConsole();
+                    succeeded = AllocConsole();
                 }
             }
             catch (Exception ex)
             {
-                isself = false;
+                succeeded = false;
                 TestLog.WriteLogAndRow(ex.Message + ex.Source + ex.StackTrace, "public static bool SetConsoleLogExe()", "54");
             }
-            return isself;
+            return succeeded;
         }
     }
 }

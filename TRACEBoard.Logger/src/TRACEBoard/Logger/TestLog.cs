@@ -91,16 +91,16 @@ namespace TRACEBoard.Logger
             string logerr = bool.TrueString;
             try
             {
-                string path2 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
-                if (!Directory.Exists(path2))
+                string logDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
+                if (!Directory.Exists(logDir))
                 {
-                    path2 = GetCurDir();
+                    logDir = GetCurDir();
                 }
-                path2 = string.Format(@"{0}\WelneZo\TestLog", path2);
-                if (!Directory.Exists(path2)) Directory.CreateDirectory(path2);
+                logDir = string.Format(@"{0}\WelneZo\TestLog", logDir);
+                if (!Directory.Exists(logDir)) Directory.CreateDirectory(logDir);
 
                 if (string.IsNullOrEmpty(path) && (!isMyDocument))
-                    path = Path.Combine(path2, getFileName("-Text.txt"));
+                    path = Path.Combine(logDir, getFileName("-Text.txt"));
                 else
                 {
                     if (isMyDocument)
@@ -219,10 +219,10 @@ namespace TRACEBoard.Logger
             string logerr = bool.TrueString;
             try
             {
-                string path2 = string.Format(@"{0}\WelneZo\TestLog", Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData));
-                if (!Directory.Exists(path2)) Directory.CreateDirectory(path2);
+                string logDir = string.Format(@"{0}\WelneZo\TestLog", Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData));
+                if (!Directory.Exists(logDir)) Directory.CreateDirectory(logDir);
                 if (string.IsNullOrEmpty(path))
-                    path = Path.Combine(path2, getFileName("-Table.txt"));
+                    path = Path.Combine(logDir, getFileName("-Table.txt"));
                 if (!File.Exists(path))
                 {
                     var lines = new[] { @"Table开始" };
