@@ -24,8 +24,7 @@ namespace TraceBoard.ServiceCheck
             string disk = Environment.SystemDirectory.Length >= 3 ? Environment.SystemDirectory.Substring(0, 3) : Path.DirectorySeparatorChar.ToString();
             string sqliteFilePath = @"Program Files\Microsoft SQL Server Compact Edition\v4.0\Desktop\System.Data.SqlServerCe.dll";
             var path = Path.Combine(disk, sqliteFilePath);
-            var isExit = File.Exists(path);
-            if (!isExit)
+            if (!File.Exists(path))
             {
                 retMsg.Status = 1;
                 retMsg.ErrorCode.Add(ServiceCheck.ErrorCode.NotFoundSQLite);
