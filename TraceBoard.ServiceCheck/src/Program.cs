@@ -22,8 +22,8 @@ namespace TraceBoard.ServiceCheck
             }
             //判断sqlce是否安装
             string disk = Environment.SystemDirectory.Length >= 3 ? Environment.SystemDirectory.Substring(0, 3) : Path.DirectorySeparatorChar.ToString();
-            string sqliteFilePath = @"Program Files\Microsoft SQL Server Compact Edition\v4.0\Desktop\System.Data.SqlServerCe.dll";
-            var path = Path.Combine(disk, sqliteFilePath);
+            string sqlCeDllPath = @"Program Files\Microsoft SQL Server Compact Edition\v4.0\Desktop\System.Data.SqlServerCe.dll";
+            var path = Path.Combine(disk, sqlCeDllPath);
             if (!File.Exists(path))
             {
                 retMsg.Status = 1;
