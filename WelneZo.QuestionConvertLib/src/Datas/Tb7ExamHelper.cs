@@ -28,19 +28,19 @@ namespace WelneZo.Datas
             sb.Append("<div>");
             if (question.qamain != null)
             {
-                var quesMarin = "&nbsp;&nbsp;&nbsp;";
+                var stem = "&nbsp;&nbsp;&nbsp;";
                 foreach (var richContentEntity in question.qamain)
                 {
                     if (richContentEntity.qaflag == 1)
                     {
-                        quesMarin += richContentEntity.qamaincont;
+                        stem += richContentEntity.qamaincont;
                     }
                     else if (richContentEntity.qaflag == 2)
                     {
                         sb.Append(string.Format("<img src=\"{0}\" alt=\"图片\" />", richContentEntity.qamaincont));
                     }
                 }
-                sb.Append(quesMarin);
+                sb.Append(stem);
             }
             sb.Append("</div>");
             if (question.qaitemlist != null)
@@ -129,9 +129,9 @@ namespace WelneZo.Datas
             }
             sb.Append("</div>");
             sb.Append("</div>");
-            string strTemplage = Resource.ExamViewTemplate1;
-            strTemplage = strTemplage.Replace("<!--QuesViewContent-->", sb.ToString());
-            return strTemplage;
+            string template = Resource.ExamViewTemplate1;
+            template = template.Replace("<!--QuesViewContent-->", sb.ToString());
+            return template;
         }
 
         /// <summary>
@@ -200,9 +200,9 @@ namespace WelneZo.Datas
             catch
             {
             }
-            string strTemplage = Resource.ExamViewTemplate1;
-            strTemplage = strTemplage.Replace("<!--QuesViewContent-->", sb.ToString());
-            return strTemplage;
+            string template = Resource.ExamViewTemplate1;
+            template = template.Replace("<!--QuesViewContent-->", sb.ToString());
+            return template;
         }
 
         /// <summary>
@@ -231,19 +231,19 @@ namespace WelneZo.Datas
             sb.Append("<div>");
             if (paQuestionEntity.paqaitem.qamain != null)
             {
-                var quesMarin = paqacont.paqamainnum + "." + paQuestionEntity.paqanum + "&nbsp;&nbsp;&nbsp;";
+                var stem = paqacont.paqamainnum + "." + paQuestionEntity.paqanum + "&nbsp;&nbsp;&nbsp;";
                 foreach (var richContentEntity in paQuestionEntity.paqaitem.qamain)
                 {
                     if (richContentEntity.qaflag == 1)
                     {
-                        quesMarin += richContentEntity.qamaincont;
+                        stem += richContentEntity.qamaincont;
                     }
                     else if (richContentEntity.qaflag == 2)
                     {
                         sb.Append(string.Format("<img src=\"{0}\" alt=\"图片\" />", richContentEntity.qamaincont));
                     }
                 }
-                sb.Append(quesMarin);
+                sb.Append(stem);
             }
             sb.Append("</div>");
             if (paQuestionEntity.paqaitem.qaitemlist != null)
@@ -388,10 +388,10 @@ namespace WelneZo.Datas
             {
             }
 
-            string strTemplage = Resource.ExamViewTemplate;
-            strTemplage = strTemplage.Replace("<!--QuesViewContent-->", sb.ToString());
-            strTemplage = strTemplage.Replace("<!--examname-->", tb7Exam != null ? tb7Exam.paname : string.Empty);
-            return strTemplage;
+            string template = Resource.ExamViewTemplate;
+            template = template.Replace("<!--QuesViewContent-->", sb.ToString());
+            template = template.Replace("<!--examname-->", tb7Exam != null ? tb7Exam.paname : string.Empty);
+            return template;
         }
 
 
@@ -451,10 +451,10 @@ namespace WelneZo.Datas
                 throw;
             }
 
-            string strTemplage = Resource.ExamViewTemplate;
-            strTemplage = strTemplage.Replace("<!--QuesViewContent-->", sb.ToString());
-            strTemplage = strTemplage.Replace("<!--examname-->", tb7Exam != null ? tb7Exam.paname : string.Empty);
-            return strTemplage;
+            string template = Resource.ExamViewTemplate;
+            template = template.Replace("<!--QuesViewContent-->", sb.ToString());
+            template = template.Replace("<!--examname-->", tb7Exam != null ? tb7Exam.paname : string.Empty);
+            return template;
         }
 
         /// <summary>
@@ -482,19 +482,19 @@ namespace WelneZo.Datas
             sb.Append("<div class=\"subjecttitle\">");
             if (paQuestionEntity.paqaitem.qamain != null)
             {
-                var quesMarin = paqacont.paqamainnum + "." + paQuestionEntity.paqanum + "&nbsp;&nbsp;&nbsp;";
+                var stem = paqacont.paqamainnum + "." + paQuestionEntity.paqanum + "&nbsp;&nbsp;&nbsp;";
                 foreach (var richContentEntity in paQuestionEntity.paqaitem.qamain)
                 {
                     if (richContentEntity.qaflag == 1)
                     {
-                        quesMarin += richContentEntity.qamaincont;
+                        stem += richContentEntity.qamaincont;
                     }
                     else if (richContentEntity.qaflag == 2)
                     {
                         sb.Append(string.Format("<img src=\"{0}\" alt=\"图片\" />", richContentEntity.qamaincont));
                     }
                 }
-                sb.Append(quesMarin);
+                sb.Append(stem);
             }
             if (paQuestionEntity.paqaitem.qaitemlist != null)
             {
@@ -632,9 +632,9 @@ namespace WelneZo.Datas
             if (quesType == QuestionType.Comprehensive)
             {
                 sb.Append(string.Format("<div>{0}</div>", paGroupQuestionsEntity.paqamaintitle));
-                foreach (var paqacloudnum in paGroupQuestionsEntity.paqamaincont)
+                foreach (var question in paGroupQuestionsEntity.paqamaincont)
                 {
-                    sb.Append(GetQuesHtml(paqacloudnum, (QuestionType)Enum.Parse(typeof(QuestionType), paqacloudnum.paqaitem.qatype.ToString()), paGroupQuestionsEntity, isShowBorder));
+                    sb.Append(GetQuesHtml(question, (QuestionType)Enum.Parse(typeof(QuestionType), question.paqaitem.qatype.ToString()), paGroupQuestionsEntity, isShowBorder));
                 }
             }
             else if (paGroupQuestionsEntity.paqamaincont != null && paGroupQuestionsEntity.paqamaincont.Count == 1)
@@ -698,10 +698,10 @@ namespace WelneZo.Datas
             {
             }
 
-            string strTemplage = Resource.ExamPreviewTemplate;
-            strTemplage = strTemplage.Replace("<!--QuesViewContent-->", sb.ToString());
-            strTemplage = strTemplage.Replace("<!--examname-->", tb7Exam != null ? tb7Exam.paname : string.Empty);
-            return strTemplage;
+            string template = Resource.ExamPreviewTemplate;
+            template = template.Replace("<!--QuesViewContent-->", sb.ToString());
+            template = template.Replace("<!--examname-->", tb7Exam != null ? tb7Exam.paname : string.Empty);
+            return template;
         }
 
         /// <summary>
@@ -729,19 +729,19 @@ namespace WelneZo.Datas
             sb.Append("<div class=\"subjecttitle\">");
             if (paQuestionEntity.paqaitem.qamain != null)
             {
-                var quesMarin = paqacont.paqamainnum + "." + paQuestionEntity.paqanum + "&nbsp;&nbsp;&nbsp;";
+                var stem = paqacont.paqamainnum + "." + paQuestionEntity.paqanum + "&nbsp;&nbsp;&nbsp;";
                 foreach (var richContentEntity in paQuestionEntity.paqaitem.qamain)
                 {
                     if (richContentEntity.qaflag == 1)
                     {
-                        quesMarin += richContentEntity.qamaincont;
+                        stem += richContentEntity.qamaincont;
                     }
                     else if (richContentEntity.qaflag == 2)
                     {
                         sb.Append(string.Format("<img src=\"{0}\" alt=\"图片\" />", richContentEntity.qamaincont));
                     }
                 }
-                sb.Append(quesMarin);
+                sb.Append(stem);
             }
             if (paQuestionEntity.paqaitem.qaitemlist != null)
             {
