@@ -4,14 +4,14 @@
 <html>
 <head id="Head1" runat="server">
 <meta charset="utf-8" />
-<title><%= string7 %></title>
+<title><%= paperAccuracyText %></title>
 <link rel="stylesheet" href="../Scripts/StatisPage.css" />
 <script src="../Scripts/chartist.min.js"></script>
 <script src="../Scripts/StatisPage.js"></script>
 </head>
 <body>
-<h3><%= string7 %></h3>
-<div><%= string3 %> / <%= string2 %>(%)</div>
+<h3><%= paperAccuracyText %></h3>
+<div><%= questionNumberText %> / <%= accuracyText %>(%)</div>
 <div id="chart"></div>
 <script>
 statisGet('oper=loaddata', function (text) {

@@ -4,14 +4,14 @@
 <html>
 <head>
 <meta charset="utf-8" />
-<title><%= string21 %></title>
+<title><%= answerProcessText %></title>
 <link rel="stylesheet" href="../Scripts/StatisPage.css" />
 <script src="../Scripts/chartist.min.js"></script>
 <script src="../Scripts/StatisPage.js"></script>
 </head>
 <body>
-<h3><%= string21 %></h3>
-<div><%= string28 %></div>
+<h3><%= answerProcessText %></h3>
+<div><%= studentText %></div>
 <div id="chart" class="chartscroll"></div>
 <script>
 statisGet('oper=loaddata', function (text) {

@@ -4,7 +4,7 @@
 <html>
 <head>
 <meta charset="utf-8" />
-<title><%= string25 %></title>
+<title><%= answerStatisticsText %></title>
 <link rel="stylesheet" href="../Scripts/StatisPage.css" />
 <script src="../Scripts/chartist.min.js"></script>
 <script src="../Scripts/StatisPage.js"></script>
@@ -12,7 +12,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ImageButton ID="ImageButton1" runat="server" ImageUrl="../Images/back.svg" AlternateText="&lt;&lt;" OnClick="ImageButton1_Click" />
-<h3><%= string25 %> <%= Server.HtmlEncode(Request["id"]) %></h3>
+<h3><%= answerStatisticsText %> <%= Server.HtmlEncode(Request["id"]) %></h3>
 <div id="divsubject" runat="server"></div>
 <asp:Button ID="btnShowAnswer" runat="server" OnClick="btnShowAnswer_Click" />
 <asp:Label ID="lblAnswer" runat="server" />

@@ -4,13 +4,13 @@
 <html>
 <head id="Head1" runat="server">
 <meta charset="utf-8" />
-<title><%= string16 %></title>
+<title><%= scoreDistributionText %></title>
 <link rel="stylesheet" href="../Scripts/StatisPage.css" />
 <script src="../Scripts/chartist.min.js"></script>
 <script src="../Scripts/StatisPage.js"></script>
 </head>
 <body>
-<h3><%= string16 %></h3>
+<h3><%= scoreDistributionText %></h3>
 <div id="chart"></div>
 <div id="students" class="list"></div>
 <script>
@@ -18,7 +18,7 @@ var bandColors = ['green', 'turquoise', 'orange', 'firebrick'];
 statisGet('oper=loaddata', function (text) {
     var bands = JSON.parse(text).map(function (band, index) { band.color = band.color || bandColors[index]; return band; })
         .filter(function (band) { return band.count > 0; });
-    statisPie('#chart', bands.map(function (band) { return band.name + ' ' + band.count + ' <%= string22 %>'; }), bands.map(function (band) { return band.count; }),
+    statisPie('#chart', bands.map(function (band) { return band.name + ' ' + band.count + ' <%= peopleText %>'; }), bands.map(function (band) { return band.count; }),
         bands.map(function (band) { return band.color; }),
         function (index) {
             statisGet('oper=getstulist&choose=' + encodeURIComponent(bands[index].name), function (list) {

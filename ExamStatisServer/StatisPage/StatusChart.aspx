@@ -4,16 +4,16 @@
 <html>
 <head>
 <meta charset="utf-8" />
-<title><%= string1 %></title>
+<title><%= completionText %></title>
 <link rel="stylesheet" href="../Scripts/StatisPage.css" />
 <script src="../Scripts/chartist.min.js"></script>
 <script src="../Scripts/StatisPage.js"></script>
 </head>
 <body>
-<h3><%= string1 %></h3>
-<div><%= string3 %> / <%= string2 %>(%)</div>
+<h3><%= completionText %></h3>
+<div><%= questionNumberText %> / <%= accuracyText %>(%)</div>
 <div id="chart"></div>
-<div><%= string4 %>: <span id="submitCount"></span></div>
+<div><%= handedInCountText %>: <span id="submitCount"></span></div>
 <div id="submitStatis" runat="server"></div>
 <script>
 var chart = null;

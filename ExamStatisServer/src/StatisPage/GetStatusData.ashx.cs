@@ -13,14 +13,14 @@ namespace ExamStatisServer.StatisPage
 
     public class GetStatusData : IHttpHandler
     {
-        public string string5 = string.Empty;
-        public string string6 = string.Empty;
+        public string handedInTimeText = string.Empty;
+        public string completionRateText = string.Empty;
 
         public void ProcessRequest(HttpContext context)
         {
             context.Response.ContentType = "text/plain";
-            this.string5 = Resources.Resource.String5;
-            this.string6 = Resources.Resource.String6;
+            this.handedInTimeText = Resources.Resource.String5;
+            this.completionRateText = Resources.Resource.String6;
             string paperid = context.Request["paperid"];
             string lessionid = context.Request["lessionid"];
             string data = this.GetStatusChartData(paperid, lessionid) +
@@ -132,14 +132,14 @@ namespace ExamStatisServer.StatisPage
                 foreach (AnswerData answer in answers)
                 {
                     TimeSpan span = exam == null ? TimeSpan.Zero : DateTime.Parse(answer.time) - DateTime.Parse(exam.time);
-                    html = html + string.Format("<font color=\"#0000FF\">{0}</font>" + this.string5 + "<br/>", HttpUtility.HtmlEncode(answer.stuname), span.ToString());
+                    html = html + string.Format("<font color=\"#0000FF\">{0}</font>" + this.handedInTimeText + "<br/>", HttpUtility.HtmlEncode(answer.stuname), span.ToString());
                 }
                 double submitRate = 0.0;
                 if (studentCount != 0)
                 {
                     submitRate = Math.Round((double)answers.Count / studentCount, 2);
                 }
-                html = html + string.Format("<br/>" + this.string6 + "<font color=\"#FF0000\">{0}%</font>", submitRate * 100.0);
+                html = html + string.Format("<br/>" + this.completionRateText + "<font color=\"#FF0000\">{0}%</font>", submitRate * 100.0);
             }
             return html;
         }

@@ -12,19 +12,19 @@ namespace ExamStatisServer.StatisPage
 {
     public partial class PaperAccuracyChart : System.Web.UI.Page
     {
-        public string string7 = string.Empty;
-        public string string3 = string.Empty;
-        public string string2 = string.Empty;
-        public string string29 = string.Empty;
-        public string string30 = string.Empty;
+        public string paperAccuracyText = string.Empty;
+        public string questionNumberText = string.Empty;
+        public string accuracyText = string.Empty;
+        public string expandAnswerText = string.Empty;
+        public string collapseAnswerText = string.Empty;
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string7  = Resources.Resource.String7 ;
-            string3  = Resources.Resource.String3 ;
-            string2  = Resources.Resource.String2 ;
-            string29 = Resources.Resource.String29;
-            string30 = Resources.Resource.String30;
+            paperAccuracyText  = Resources.Resource.String7 ;
+            questionNumberText  = Resources.Resource.String3 ;
+            accuracyText  = Resources.Resource.String2 ;
+            expandAnswerText = Resources.Resource.String29;
+            collapseAnswerText = Resources.Resource.String30;
         }
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -21,16 +21,16 @@ namespace ExamStatisServer.StatisPage
     public class PaperAccuracyChartToPad : System.Web.UI.Page
     {
         protected System.Web.UI.HtmlControls.HtmlHead Head1;
-        public string string7 = string.Empty;
-        public string string3 = string.Empty;
-        public string string2 = string.Empty;
+        public string paperAccuracyText = string.Empty;
+        public string questionNumberText = string.Empty;
+        public string accuracyText = string.Empty;
 
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string7 = global::Resources.Resource.String7;
-            string3 = global::Resources.Resource.String3;
-            string2 = global::Resources.Resource.String2;
+            paperAccuracyText = global::Resources.Resource.String7;
+            questionNumberText = global::Resources.Resource.String3;
+            accuracyText = global::Resources.Resource.String2;
         }
 
         protected void Page_Load(object sender, EventArgs e)

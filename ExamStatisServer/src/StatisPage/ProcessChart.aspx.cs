@@ -20,20 +20,20 @@ namespace ExamStatisServer.StatisPage
         protected System.Web.UI.WebControls.Label Label1;
         protected System.Web.UI.WebControls.Label Label2;
 
-        public string string21 = string.Empty;
-        public string string12 = string.Empty;
-        public string string28 = string.Empty;
-        public string string29 = string.Empty;
-        public string string30 = string.Empty;
+        public string answerProcessText = string.Empty;
+        public string noAnswerText = string.Empty;
+        public string studentText = string.Empty;
+        public string expandAnswerText = string.Empty;
+        public string collapseAnswerText = string.Empty;
         //初始化语言
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string21 = Resources.Resource.String21;
-            string12 = Resources.Resource.String12;
-            string28 = Resources.Resource.String28;
-            string29 = Resources.Resource.String29;
-            string30 = Resources.Resource.String30;
+            answerProcessText = Resources.Resource.String21;
+            noAnswerText = Resources.Resource.String12;
+            studentText = Resources.Resource.String28;
+            expandAnswerText = Resources.Resource.String29;
+            collapseAnswerText = Resources.Resource.String30;
         }
 
         /// <summary>

@@ -21,9 +21,9 @@ namespace ExamStatisServer.StatisPage
     {
         protected HtmlHead Head1;
 
-        public string string21 = string.Empty;
-        public string string12 = string.Empty;
-        public string string28 = string.Empty;
+        public string answerProcessText = string.Empty;
+        public string noAnswerText = string.Empty;
+        public string studentText = string.Empty;
         //数据区域
         public string dataZoomShow = "false";
         public int dataZoomStar = 0;
@@ -32,9 +32,9 @@ namespace ExamStatisServer.StatisPage
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string21 = Resources.Resource.String21;//学生答题情况
-            string12 = Resources.Resource.String12;//成绩分析
-            string28 = Resources.Resource.String28;//学生
+            answerProcessText = Resources.Resource.String21;//学生答题情况
+            noAnswerText = Resources.Resource.String12;//成绩分析
+            studentText = Resources.Resource.String28;//学生
         }
 
         protected void Page_Load(object sender, EventArgs e)

@@ -21,34 +21,34 @@ namespace ExamStatisServer.StatisPage
     {
         private static string ItemID = string.Empty;
         private static bool isShowAnswer = false;
-        public string string8 = string.Empty;//No this lesson        
-        public string string10 = string.Empty;//No this paper        
-        public string string9 = string.Empty;// No question content        
-        public string string12 = string.Empty;//No answer        
-        public string string25 = string.Empty;//A        
-        public string string26 = string.Empty;//Right        
-        public string string27 = string.Empty;//Wrong
-        public string string11 = string.Empty; //Unanswer
-        public string string29 = string.Empty;//Deploy answer
-        public string string30 = string.Empty;//Packup answer
-        public string string31 = string.Empty;//Deploy analyse
-        public string string32 = string.Empty;//Show answer
+        public string noLessonDataText = string.Empty;//No this lesson        
+        public string noPaperDataText = string.Empty;//No this paper        
+        public string noQuestionContentText = string.Empty;// No question content        
+        public string noAnswerText = string.Empty;//No answer        
+        public string answerStatisticsText = string.Empty;//A        
+        public string rightText = string.Empty;//Right        
+        public string wrongText = string.Empty;//Wrong
+        public string unansweredText = string.Empty; //Unanswer
+        public string expandAnswerText = string.Empty;//Deploy answer
+        public string collapseAnswerText = string.Empty;//Packup answer
+        public string analysisText = string.Empty;//Deploy analyse
+        public string showAnswerText = string.Empty;//Show answer
 
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string8 = Resources.Resource.String8;
-            string10 = Resources.Resource.String10;
-            string9 = Resources.Resource.String9;
-            string12 = Resources.Resource.String12;
-            string25 = Resources.Resource.String25;
-            string26 = Resources.Resource.String26;
-            string27 = Resources.Resource.String27;
-            string11 = Resources.Resource.String11; 
-            string29 = Resources.Resource.String29;
-            string30 = Resources.Resource.String30;          
-            string31 = Resources.Resource.String31;
-            string32 = Resources.Resource.String32;         
+            noLessonDataText = Resources.Resource.String8;
+            noPaperDataText = Resources.Resource.String10;
+            noQuestionContentText = Resources.Resource.String9;
+            noAnswerText = Resources.Resource.String12;
+            answerStatisticsText = Resources.Resource.String25;
+            rightText = Resources.Resource.String26;
+            wrongText = Resources.Resource.String27;
+            unansweredText = Resources.Resource.String11; 
+            expandAnswerText = Resources.Resource.String29;
+            collapseAnswerText = Resources.Resource.String30;          
+            analysisText = Resources.Resource.String31;
+            showAnswerText = Resources.Resource.String32;         
            
         }
         protected void Page_Load(object sender, EventArgs e)
@@ -96,7 +96,7 @@ namespace ExamStatisServer.StatisPage
 
                 }
 
-                btnShowAnswer.Text = string32;
+                btnShowAnswer.Text = showAnswerText;
 
             }
             catch (System.Threading.ThreadAbortException)
@@ -165,7 +165,7 @@ namespace ExamStatisServer.StatisPage
                     }
                 }
 
-                if (choose != string11) // not in unanswer state
+                if (choose != unansweredText) // not in unanswer state
                 {
                     
                     if (examdata != null && paper != null)
@@ -184,14 +184,14 @@ namespace ExamStatisServer.StatisPage
                             case (int)ExamType.EnumJudgeExam:
                             case (int)ExamType.EnumMatchingItems:
                                 //just for select
-                                if (choose == string26) //Right
+                                if (choose == rightText) //Right
                                 {                                   
                                     if (tempid == id && Common.Instance.GetItemScore(paper, cloudnum, item.paperoption) > 0)
                                     {
                                         itemdata.Add(item);
                                     }
                                 }
-                                else if (choose == string27) //Wrong
+                                else if (choose == wrongText) //Wrong
                                 {                                 
                                     if (tempid == id && Common.Instance.GetItemScore(paper, cloudnum, item.paperoption) <= 0)
                                     {
@@ -302,16 +302,16 @@ namespace ExamStatisServer.StatisPage
                     currentItem.type == (int)ExamType.EnumMatchingItems)
                 {
                     int rightCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption == currentItem.qans);
-                    dic.Add(string26, rightCount);
+                    dic.Add(rightText, rightCount);
 
                     int errorCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption != currentItem.qans);
-                    dic.Add(string27, errorCount);
+                    dic.Add(wrongText, errorCount);
 
                     var itemstu = df.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid).ToList();//此题已经选择的人 
 
                     var allstu = df.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
                     allstu = allstu.Where(stu => !itemstu.Any(item => stu.studentid == item.studentid)).ToList();// Students in the class who have not answered this question          
-                    dic.Add(string11, allstu.Count);
+                    dic.Add(unansweredText, allstu.Count);
                 }
                 else //Fill in the blank
                 {
@@ -326,7 +326,7 @@ namespace ExamStatisServer.StatisPage
 
                     var allstu = df.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
                     allstu = allstu.Where(stu => !itemstu.Any(item => stu.studentid == item.studentid)).ToList();//Students who have not answered this question     
-                    dic.Add(string11, allstu.Count);
+                    dic.Add(unansweredText, allstu.Count);
                 }
 
                 //Chart
@@ -360,7 +360,7 @@ namespace ExamStatisServer.StatisPage
                     }
                     else //For select question
                     {
-                        if (item.Key == string26 && isShowAnswer == true)
+                        if (item.Key == rightText && isShowAnswer == true)
                         {
                             color.Append(string.Format("'{0}-{1}'", item.Value, "green"));
                         }

@@ -22,14 +22,14 @@ namespace ExamStatisServer.StatisPage
     public partial class QuestionAccuracyChartToPad : System.Web.UI.Page
     {
         #region 全局变量
-        public String string8 = String.Empty;
-        public String string10 = String.Empty;
-        public String string9 = String.Empty;
-        public String string12 = String.Empty;
-        public String string25 = String.Empty;
-        public String string26 = String.Empty;
-        public String string27 = String.Empty;
-        public String string11 = String.Empty;
+        public String noLessonDataText = String.Empty;
+        public String noPaperDataText = String.Empty;
+        public String noQuestionContentText = String.Empty;
+        public String noAnswerText = String.Empty;
+        public String answerStatisticsText = String.Empty;
+        public String rightText = String.Empty;
+        public String wrongText = String.Empty;
+        public String unansweredText = String.Empty;
         private static string ItemID
         {
             get { object v = HttpContext.Current.Session["QuestionAccuracyChartToPad.ItemID"]; return v == null ? string.Empty : (string)v; }
@@ -46,14 +46,14 @@ namespace ExamStatisServer.StatisPage
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string8 = Resources.Resource.String8;   //服务器错误
-            string10 = Resources.Resource.String10; //做题错误
-            string9 = Resources.Resource.String9;   //未做题
-            string12 = Resources.Resource.String12; //显示答案
-            string25 = Resources.Resource.String25; //准确率统计
-            string26 = Resources.Resource.String26; //正确
-            string27 = Resources.Resource.String27; //错误
-            string11 = Resources.Resource.String11; //完成作答
+            noLessonDataText = Resources.Resource.String8;   //服务器错误
+            noPaperDataText = Resources.Resource.String10; //做题错误
+            noQuestionContentText = Resources.Resource.String9;   //未做题
+            noAnswerText = Resources.Resource.String12; //显示答案
+            answerStatisticsText = Resources.Resource.String25; //准确率统计
+            rightText = Resources.Resource.String26; //正确
+            wrongText = Resources.Resource.String27; //错误
+            unansweredText = Resources.Resource.String11; //完成作答
         }
         #endregion
         #region 页面加载事件
@@ -135,7 +135,7 @@ namespace ExamStatisServer.StatisPage
                         cloudnum = Common.Instance.GetQuestionidByItemnum(paper, id);
                     }
                 }
-                if (choose != string11)
+                if (choose != unansweredText)
                 {
                     if (exam != null && paper != null)
                     {
@@ -148,14 +148,14 @@ namespace ExamStatisServer.StatisPage
                         //iType为多选题——判断选项字符是否有包含的情况
                         if (iType == (int)ExamType.EnumMultiChoiceTems || iType == (int)ExamType.EnumMultiPleaseChoiceItems || iType == (int)ExamType.EnumJudgeExam ||iType == (int)ExamType.EnumMatchingItems )
                         {
-                            if (choose == string26)
+                            if (choose == rightText)
                             {//如果选择完成统计————正确的统计进来，错误排除
                                 if (itemnum == id && Common.Instance.GetItemScore(paper, cloudnum, data.paperoption) > 0)
                                 {
                                     chooseList.Add(data);
                                 }
                             }
-                            else if (choose == string27)
+                            else if (choose == wrongText)
                             {//如果选择完成统计————错误的统计进来，正确排除
                                 if (itemnum == id && Common.Instance.GetItemScore(paper, cloudnum, data.paperoption) <= 0)
                                 {
@@ -245,9 +245,9 @@ namespace ExamStatisServer.StatisPage
                     || currentItem.type == (int)ExamType.EnumJudgeExam || currentItem.type == (int)ExamType.EnumMatchingItems))
                 {
                     int nRightCount = context.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption == currentItem.qans).Count();
-                    itemDic.Add(string26, nRightCount);
+                    itemDic.Add(rightText, nRightCount);
                     int nErrorCount = context.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption != currentItem.qans).Count();
-                    itemDic.Add(string27, nErrorCount);
+                    itemDic.Add(wrongText, nErrorCount);
                     List<ItemData> itemstu = context.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid).ToList();
                     List<Students> studentList = context.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
                     List<Students> unAnswerStuList = (from stu in studentList
@@ -256,7 +256,7 @@ namespace ExamStatisServer.StatisPage
                                                            select item
                                                    where d.Any() == false
                                                    select stu).ToList();
-                    itemDic.Add(string11, unAnswerStuList.Count);
+                    itemDic.Add(unansweredText, unAnswerStuList.Count);
                 }
                 else
                 {
@@ -273,7 +273,7 @@ namespace ExamStatisServer.StatisPage
                                                            select item
                                                    where d.Any() == false
                                                    select stu).ToList();
-                    itemDic.Add(string11, unAnswerStuList.Count);
+                    itemDic.Add(unansweredText, unAnswerStuList.Count);
 
                 }
                 String jsonValue = String.Empty;
@@ -303,7 +303,7 @@ namespace ExamStatisServer.StatisPage
                     }
                     else
                     {
-                        if (valuePair.Key == string26 && isShowAnswer != false)
+                        if (valuePair.Key == rightText && isShowAnswer != false)
                         {
                             colors.Append(string.Format("'{0}-{1}'", valuePair.Value, "green"));
                         }

@@ -19,12 +19,12 @@ namespace ExamStatisServer.StatisPage
     /// </summary>
     public partial class SPChart : System.Web.UI.Page
     {
-        public string string23 = string.Empty;
-        public string string24 = string.Empty;
-        public string string2 = string.Empty;
-        public string string15 = string.Empty;
-        public string string29 = string.Empty;
-        public string string30 = string.Empty;
+        public string reportCardText = string.Empty;
+        public string clickNameHintText = string.Empty;
+        public string accuracyText = string.Empty;
+        public string nameText = string.Empty;
+        public string expandAnswerText = string.Empty;
+        public string collapseAnswerText = string.Empty;
 
         /// <summary>
         /// 题型集合
@@ -37,12 +37,12 @@ namespace ExamStatisServer.StatisPage
 
             base.InitializeCulture();
 
-            this.string23 = Resources.Resource.String23;
-            this.string24 = Resources.Resource.String24;
-            this.string2 = Resources.Resource.String2;
-            this.string15 = Resources.Resource.String15;
-            this.string29 = Resources.Resource.String29;
-            this.string30 = Resources.Resource.String30;
+            this.reportCardText = Resources.Resource.String23;
+            this.clickNameHintText = Resources.Resource.String24;
+            this.accuracyText = Resources.Resource.String2;
+            this.nameText = Resources.Resource.String15;
+            this.expandAnswerText = Resources.Resource.String29;
+            this.collapseAnswerText = Resources.Resource.String30;
 
         }
 
@@ -413,13 +413,13 @@ namespace ExamStatisServer.StatisPage
                 Tcells.Add(new TableHeaderCell());
                 Tcells[0].RowSpan = 2;
                 Tcells[0].Width = 180;
-                Tcells[0].Text = this.string15;
+                Tcells[0].Text = this.nameText;
                 Tcells[0].Height = 8;
 
                 Tcells.Add(new TableHeaderCell());
                 Tcells[1].RowSpan = 2;
                 Tcells[1].Width = 180;
-                Tcells[1].Text = this.string2+"(%)";
+                Tcells[1].Text = this.accuracyText+"(%)";
                 Tcells[1].Height = 8;
 
                 //动态添加题目列

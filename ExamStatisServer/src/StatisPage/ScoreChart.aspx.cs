@@ -22,14 +22,14 @@ namespace ExamStatisServer.StatisPage
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string16 = Resources.Resource.String16;
-            string17 = Resources.Resource.String17;
-            string18 = Resources.Resource.String18;
-            string19 = Resources.Resource.String19;
-            string20 = Resources.Resource.String20;
-            string22 = Resources.Resource.String22;
-            string25 = Resources.Resource.String25;
-            string31 = Resources.Resource.String31;
+            scoreDistributionText = Resources.Resource.String16;
+            excellentText = Resources.Resource.String17;
+            goodText = Resources.Resource.String18;
+            passText = Resources.Resource.String19;
+            failText = Resources.Resource.String20;
+            peopleText = Resources.Resource.String22;
+            answerStatisticsText = Resources.Resource.String25;
+            analysisText = Resources.Resource.String31;
         }
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -66,14 +66,14 @@ namespace ExamStatisServer.StatisPage
                 Response.End();
             }
         }
-        public string string16 = string.Empty;
-        public string string17 = string.Empty;
-        public string string18 = string.Empty;
-        public string string19 = string.Empty;
-        public string string20 = string.Empty;
-        public string string22 = string.Empty;
-        public string string25 = string.Empty;
-        public string string31 = string.Empty;
+        public string scoreDistributionText = string.Empty;
+        public string excellentText = string.Empty;
+        public string goodText = string.Empty;
+        public string passText = string.Empty;
+        public string failText = string.Empty;
+        public string peopleText = string.Empty;
+        public string answerStatisticsText = string.Empty;
+        public string analysisText = string.Empty;
         private void GetStuList(HttpResponse response,string choose, string id)
         {
             List<StudentScore> ltstu = new List<StudentScore>();
@@ -139,16 +139,16 @@ namespace ExamStatisServer.StatisPage
             }
             List<StudentScore> chosen = new List<StudentScore>();
             choose = choose.Substring(0, choose.IndexOf('('));
-            if (choose == string17)
+            if (choose == excellentText)
                
                 chosen = ltstu.Where(rs => rs.right >= 85).ToList();
-            else if (choose == string18)
+            else if (choose == goodText)
            
                 chosen = ltstu.Where(rs => rs.right >= 70 && rs.right < 85).ToList();
-            else if (choose == string19)
+            else if (choose == passText)
                
                 chosen = ltstu.Where(rs => rs.right >= 60 && rs.right < 70).ToList();
-            else if (choose == string20)
+            else if (choose == failText)
                
                 chosen = ltstu.Where(rs => rs.right < 60).ToList();
 
@@ -228,19 +228,19 @@ namespace ExamStatisServer.StatisPage
                 if (lv1 > 0)
                     result.Add(new ScoreLevelInfo()
 
-{ name = string20 + "(" + Math.Round(lv1 / (double)ltstu.Count, 4) * 100 + "%)", count = lv1, color = "firebrick" });
+{ name = failText + "(" + Math.Round(lv1 / (double)ltstu.Count, 4) * 100 + "%)", count = lv1, color = "firebrick" });
                 if (lv2 > 0)
                     result.Add(new ScoreLevelInfo()
 
-{ name = string19 + "(" + Math.Round(lv2 / (double)ltstu.Count, 4) * 100 + "%)", count = lv2, color = "orange" });
+{ name = passText + "(" + Math.Round(lv2 / (double)ltstu.Count, 4) * 100 + "%)", count = lv2, color = "orange" });
                 if (lv3 > 0)
                     result.Add(new ScoreLevelInfo()
 
-{ name = string18 + "(" + Math.Round(lv3 / (double)ltstu.Count, 4) * 100 + "%)", count = lv3, color = "turquoise" });
+{ name = goodText + "(" + Math.Round(lv3 / (double)ltstu.Count, 4) * 100 + "%)", count = lv3, color = "turquoise" });
                 if (lv4 > 0)
                     result.Add(new ScoreLevelInfo()
 
-{ name = string17 + "(" + Math.Round(lv4 / (double)ltstu.Count, 4) * 100 + "%)", count = lv4, color = "green" });
+{ name = excellentText + "(" + Math.Round(lv4 / (double)ltstu.Count, 4) * 100 + "%)", count = lv4, color = "green" });
                 response.Write(JsonConvert.SerializeObject(result));
                 response.End();
             }

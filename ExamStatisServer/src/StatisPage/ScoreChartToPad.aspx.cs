@@ -17,26 +17,26 @@ namespace ExamStatisServer.StatisPage
     /// </summary>
     public class ScoreChartToPad : System.Web.UI.Page
     {
-        public string string16 = string.Empty;
-        public string string17 = string.Empty;       
-        public string string18 = string.Empty;
-        public string string19 = string.Empty;
-        public string string20 = string.Empty;
+        public string scoreDistributionText = string.Empty;
+        public string excellentText = string.Empty;       
+        public string goodText = string.Empty;
+        public string passText = string.Empty;
+        public string failText = string.Empty;
         
-        public string string22 = string.Empty;
-        public string string25 = string.Empty;
+        public string peopleText = string.Empty;
+        public string answerStatisticsText = string.Empty;
         protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
 
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string16 = Resources.Resource.String16;
-            string17 = Resources.Resource.String17;
-            string18 = Resources.Resource.String18;
-            string19 = Resources.Resource.String19;
-            string20 = Resources.Resource.String20;
-            string22 = Resources.Resource.String22;
-            string25 = Resources.Resource.String25;
+            scoreDistributionText = Resources.Resource.String16;
+            excellentText = Resources.Resource.String17;
+            goodText = Resources.Resource.String18;
+            passText = Resources.Resource.String19;
+            failText = Resources.Resource.String20;
+            peopleText = Resources.Resource.String22;
+            answerStatisticsText = Resources.Resource.String25;
         }
 
         protected void Page_Load(object sender, EventArgs e)
@@ -130,19 +130,19 @@ namespace ExamStatisServer.StatisPage
                 }));               
             }
             List<StudentScore> result = new List<StudentScore>();
-            if (choose==string17)
+            if (choose==excellentText)
             {
                result= rightScores.Where(rs=>rs.right>=85).ToList();
             }
-            else if (choose == string18)
+            else if (choose == goodText)
             {
                 result = rightScores.Where(rs => rs.right >= 70 && rs.right < 85).ToList();
             }
-            else if (choose == string19)
+            else if (choose == passText)
             {
                 result = rightScores.Where(rs => rs.right >= 60 && rs.right < 70).ToList();
             }
-            else if (choose == string20)
+            else if (choose == failText)
             {
                 result = rightScores.Where(rs => rs.right < 60).ToList();
             }
@@ -201,10 +201,10 @@ namespace ExamStatisServer.StatisPage
                 right = 0
                 }));               
             }
-            statis.Add(new ScoreLevelInfo(){ name = string17, count = rightScores.Where(r => r.right >= 85).Count() });
-            statis.Add(new ScoreLevelInfo(){ name = string18, count = rightScores.Where(r => r.right >= 70 && r.right < 85).Count() });
-            statis.Add(new ScoreLevelInfo(){ name = string19, count = rightScores.Where(r => r.right >= 60 && r.right < 70).Count() });
-            statis.Add(new ScoreLevelInfo(){ name = string20, count = rightScores.Where(r => r.right < 60).Count() });
+            statis.Add(new ScoreLevelInfo(){ name = excellentText, count = rightScores.Where(r => r.right >= 85).Count() });
+            statis.Add(new ScoreLevelInfo(){ name = goodText, count = rightScores.Where(r => r.right >= 70 && r.right < 85).Count() });
+            statis.Add(new ScoreLevelInfo(){ name = passText, count = rightScores.Where(r => r.right >= 60 && r.right < 70).Count() });
+            statis.Add(new ScoreLevelInfo(){ name = failText, count = rightScores.Where(r => r.right < 60).Count() });
             response.Write(JsonConvert.SerializeObject(statis));
             response.End();
         }

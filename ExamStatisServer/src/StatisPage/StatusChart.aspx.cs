@@ -20,12 +20,12 @@ namespace ExamStatisServer.StatisPage
     {
         protected global::System.Web.UI.HtmlControls.HtmlGenericControl submitStatis;
 
-        public string string1 = string.Empty;
-        public string string2 = string.Empty;
-        public string string3 = string.Empty;
-        public string string4 = string.Empty;
-        public string string5 = string.Empty;
-        public string string6 = string.Empty;
+        public string completionText = string.Empty;
+        public string accuracyText = string.Empty;
+        public string questionNumberText = string.Empty;
+        public string handedInCountText = string.Empty;
+        public string handedInTimeText = string.Empty;
+        public string completionRateText = string.Empty;
         private System.Timers.Timer timer = new System.Timers.Timer(5000);
 
 
@@ -33,12 +33,12 @@ namespace ExamStatisServer.StatisPage
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            string1 = Resource.String1;
-            string2 = Resource.String2;
-            string3 = Resource.String3;
-            string4 = Resource.String4;
-            string5 = Resource.String5;
-            string6 = Resource.String6;
+            completionText = Resource.String1;
+            accuracyText = Resource.String2;
+            questionNumberText = Resource.String3;
+            handedInCountText = Resource.String4;
+            handedInTimeText = Resource.String5;
+            completionRateText = Resource.String6;
             timer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
             timer.AutoReset = true;
             timer.Enabled = true;
@@ -91,10 +91,10 @@ namespace ExamStatisServer.StatisPage
                 foreach (AnswerData answerData in answers)
                 {
                     TimeSpan span = DateTime.Parse(answerData.time) - DateTime.Parse(exam.time);
-                    submitStatis.InnerHtml += string.Format("<font color=\"#0000FF\">{0}</font>" + string5 + "<br/>", answerData.stuname, span.ToString());
+                    submitStatis.InnerHtml += string.Format("<font color=\"#0000FF\">{0}</font>" + handedInTimeText + "<br/>", answerData.stuname, span.ToString());
                 }
                 double percent = Math.Round((double)answers.Count / (double)totalCount, 2);
-                submitStatis.InnerHtml += string.Format("<br/>" + string6 + "<font color=\"#FF0000\">{0}%</font>", percent * 100);
+                submitStatis.InnerHtml += string.Format("<br/>" + completionRateText + "<font color=\"#FF0000\">{0}%</font>", percent * 100);
             }
         }
 
