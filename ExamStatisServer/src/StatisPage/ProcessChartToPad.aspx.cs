@@ -123,25 +123,25 @@ namespace ExamStatisServer.StatisPage
                             }
                             else
                             {
-                                string[] datain = info[i].paperoption.Split(';');
-                                string[] dataou = Common.Instance.GetItemAns(paper, info[i].paperquestionid).Split(';');
-                                bool istrue = true;
-                                if (datain.Length == dataou.Length)
+                                string[] stuAnswers = info[i].paperoption.Split(';');
+                                string[] rightAnswers = Common.Instance.GetItemAns(paper, info[i].paperquestionid).Split(';');
+                                bool allMatch = true;
+                                if (stuAnswers.Length == rightAnswers.Length)
                                 {
-                                    foreach (var move in datain)
+                                    foreach (var answer in stuAnswers)
                                     {
-                                        if (!dataou.Contains(move))
+                                        if (!rightAnswers.Contains(answer))
                                         {
-                                            istrue = false;
+                                            allMatch = false;
                                             break;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    istrue = false;
+                                    allMatch = false;
                                 }
-                                legends.isright = istrue;
+                                legends.isright = allMatch;
                             }
                             origin.Add(legends);
                         }
@@ -195,11 +195,11 @@ namespace ExamStatisServer.StatisPage
                     if (find != null)
                     {
                         string pcolor = find.isright == true ? "green" : "red"; 
-                        double rt = (find.time / 1000.0) <= 0 ? 1 : (find.time / 1000.0);
+                        double seconds = (find.time / 1000.0) <= 0 ? 1 : (find.time / 1000.0);
                         if(index<students.Count)
-                            sb_data.Append(string.Format("'{0}-{1}',", (int)Math.Round(rt),pcolor));
+                            sb_data.Append(string.Format("'{0}-{1}',", (int)Math.Round(seconds),pcolor));
                         else
-                            sb_data.Append(string.Format("'{0}-{1}'", (int)Math.Round(rt), pcolor));
+                            sb_data.Append(string.Format("'{0}-{1}'", (int)Math.Round(seconds), pcolor));
                     }
                     else
                     {
