@@ -246,35 +246,35 @@ namespace ExamStatisServer.StatisPage
         /// <param name="itemID"></param>
         private void LoadData(HttpResponse response,string itemID,bool isShowAnswer=false)
         {
-            var df = new DataContext();
+            var db = new DataContext();
             try
             {
                 List<ExamItemInfo> model = new List<ExamItemInfo>();
                 StudentExamintionContentNew paper = null;
 
-                var examdata = df.ExamData.OrderByDescending(e => e.time).FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
+                var examdata = db.ExamData.OrderByDescending(e => e.time).FirstOrDefault(e => e.lessonid == Config.Instance.CurrentLessionId && e.paperid == Config.Instance.CurrentPaperId);
                 if (examdata != null)
                 {
                     paper = Common.Instance.ParserTestingJsonObject<StudentExamintionContentNew>(examdata.exampath);
                     if (paper != null)
                     {
-                        foreach (var i1 in paper.palevel)
+                        foreach (var level in paper.palevel)
                         {
-                            foreach (var i2 in i1.pacont)
+                            foreach (var pacont in level.pacont)
                             {
-                                foreach (var i3 in i2.paqacont)
+                                foreach (var paqa in pacont.paqacont)
                                 {
-                                    foreach (var i4 in i3.paqamaincont)
+                                    foreach (var main in paqa.paqamaincont)
                                     {
                                         var item = new ExamItemInfo();
                                         item.paperid = paper.pauuid;
-                                        item.papermainnum = i3.paqamainnum; //main id
-                                        item.paperquestionnum = i4.paqanum;  //item num        
-                                        item.paperquestionid = i4.paqacloudnum; //item cloudnum
-                                        item.qans = i4.paqaitem.qans[0].qaitemcont; //item answer
-                                        item.type = i3.paqamaintype; //item type
+                                        item.papermainnum = paqa.paqamainnum; //main id
+                                        item.paperquestionnum = main.paqanum;  //item num        
+                                        item.paperquestionid = main.paqacloudnum; //item cloudnum
+                                        item.qans = main.paqaitem.qans[0].qaitemcont; //item answer
+                                        item.type = paqa.paqamaintype; //item type
                                         item.qaitemlist = new List<OptionsEntity>();
-                                        item.qaitemlist = i4.paqaitem.qaitemlist;
+                                        item.qaitemlist = main.paqaitem.qaitemlist;
                                         model.Add(item);
                                     }
                                 }
@@ -301,15 +301,15 @@ namespace ExamStatisServer.StatisPage
                     currentItem.type == (int)ExamType.EnumJudgeExam ||
                     currentItem.type == (int)ExamType.EnumMatchingItems)
                 {
-                    int rightCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption == currentItem.qans);
+                    int rightCount = db.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption == currentItem.qans);
                     dic.Add(rightText, rightCount);
 
-                    int errorCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption != currentItem.qans);
+                    int errorCount = db.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption != currentItem.qans);
                     dic.Add(wrongText, errorCount);
 
-                    var itemstu = df.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid).ToList();//此题已经选择的人 
+                    var itemstu = db.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid).ToList();//此题已经选择的人 
 
-                    var allstu = df.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
+                    var allstu = db.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
                     allstu = allstu.Where(stu => !itemstu.Any(item => stu.studentid == item.studentid)).ToList();// Students in the class who have not answered this question          
                     dic.Add(unansweredText, allstu.Count);
                 }
@@ -318,13 +318,13 @@ namespace ExamStatisServer.StatisPage
                     //Right
                     foreach (var j in currentItem.qaitemlist)
                     {
-                        int rightCount = df.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption.Contains(j.qachoose));
+                        int rightCount = db.ItemData.Count(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid && d.paperoption.Contains(j.qachoose));
                         dic.Add(j.qachoose, rightCount);
                     }
 
-                    var itemstu = df.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid).ToList();//All people have selected   
+                    var itemstu = db.ItemData.Where(d => d.paperid == Config.Instance.CurrentPaperId && d.lessionid == Config.Instance.CurrentLessionId && d.paperquestionid == currentItem.paperquestionid).ToList();//All people have selected   
 
-                    var allstu = df.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
+                    var allstu = db.Students.Where(s => s.lessonid == Config.Instance.CurrentLessionId && s.paperid == Config.Instance.CurrentPaperId).ToList();
                     allstu = allstu.Where(stu => !itemstu.Any(item => stu.studentid == item.studentid)).ToList();//Students who have not answered this question     
                     dic.Add(unansweredText, allstu.Count);
                 }
@@ -386,7 +386,7 @@ namespace ExamStatisServer.StatisPage
             }
             finally
             {
-                df?.Dispose();
+                db?.Dispose();
             }
         }       
 

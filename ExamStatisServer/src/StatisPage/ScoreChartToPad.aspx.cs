@@ -105,9 +105,9 @@ namespace ExamStatisServer.StatisPage
                     double total = 0;
                     foreach (var anmainitem in answerSheet.ans[0].anmainitem)
                     {
-                        foreach (var item2 in anmainitem.anpaqamainitem)
+                        foreach (var subitem in anmainitem.anpaqamainitem)
                         {
-                            var itemscore = ExamStatisServer.Utility.Common.Instance.GetItemScore(exampaper, item2.anpaqacloudnum, item2.ancont);
+                            var itemscore = ExamStatisServer.Utility.Common.Instance.GetItemScore(exampaper, subitem.anpaqacloudnum, subitem.ancont);
                             total += itemscore;
                         }
                     }
@@ -180,8 +180,8 @@ namespace ExamStatisServer.StatisPage
                     }
                     double total = 0;
                     foreach (var anmainitem in answerSheet.ans[0].anmainitem){
-                        foreach (var item2 in anmainitem.anpaqamainitem){
-                            var itemscore = ExamStatisServer.Utility.Common.Instance.GetItemScore(exampaper, item2.anpaqacloudnum, item2.ancont);
+                        foreach (var subitem in anmainitem.anpaqamainitem){
+                            var itemscore = ExamStatisServer.Utility.Common.Instance.GetItemScore(exampaper, subitem.anpaqacloudnum, subitem.ancont);
                             total += itemscore;
                         }
                     }
