@@ -9,7 +9,7 @@ namespace TRACEBoard.Logger
 
     public class Logger : ILogger
     {
-        private TextWriterTraceListener _listerner;
+        private TextWriterTraceListener _listener;
         private string _logDir;
         public static ILogger Instance
         {
@@ -29,8 +29,8 @@ namespace TRACEBoard.Logger
 
             string logFilePath = Path.Combine(_logDir, _currentLogFileDate.ToString("yyyy-MM-dd") + ".txt");
             FileStream stream = File.Open(logFilePath, FileMode.Append, FileAccess.Write);
-            this._listerner = new TextWriterTraceListener(stream);
-            Trace.Listeners.Add(this._listerner);
+            this._listener = new TextWriterTraceListener(stream);
+            Trace.Listeners.Add(this._listener);
             Trace.AutoFlush = true;
         }
 
@@ -57,10 +57,10 @@ namespace TRACEBoard.Logger
         {
             BuildLogFile(); 
 
-            StringBuilder sbFormartedMessage = new StringBuilder(); 
-            sbFormartedMessage.AppendFormat("{0}:[{1}]:", DateTime.Now, level.ToString().ToUpper());           
-            sbFormartedMessage.Append(param != null && param.Length > 0 ? string.Format( message, param) : message);
-            Trace.WriteLine(sbFormartedMessage.ToString()); 
+            StringBuilder formattedMessage = new StringBuilder(); 
+            formattedMessage.AppendFormat("{0}:[{1}]:", DateTime.Now, level.ToString().ToUpper());           
+            formattedMessage.Append(param != null && param.Length > 0 ? string.Format( message, param) : message);
+            Trace.WriteLine(formattedMessage.ToString()); 
         }
 
         private void BuildLogFile()
@@ -69,22 +69,22 @@ namespace TRACEBoard.Logger
             {                
                 this._currentLogFileDate = DateTime.Now.Date;
                 Trace.Flush();
-                if (this._listerner != null)
+                if (this._listener != null)
                 {
-                    Trace.Listeners.Remove(this._listerner);
-                    this._listerner.Close();
+                    Trace.Listeners.Remove(this._listener);
+                    this._listener.Close();
                 }
 
                 string file = Path.Combine(_logDir, _currentLogFileDate.ToString("yyyy-MM-dd") + ".txt");
                 FileStream stream = File.Create(file);
-                this._listerner = new TextWriterTraceListener(stream);
-                Trace.Listeners.Add(this._listerner);
+                this._listener = new TextWriterTraceListener(stream);
+                Trace.Listeners.Add(this._listener);
             }
         }
 
         public void Close()
         {
-              this._listerner.Close();        
+              this._listener.Close();        
         }
     }
 
