@@ -208,14 +208,14 @@ namespace SocketDll
         {
             // Makes the same reversed copy as SocketClient's version, so 01 02 becomes 02 01, and
             // buf is left unchanged.
-            byte[] tb = new byte[buf.Length];
+            byte[] reversed = new byte[buf.Length];
 
             for (int i = 0; i < buf.Length; i++)
             {
-                tb[i] = buf[buf.Length - i - 1];
+                reversed[i] = buf[buf.Length - i - 1];
             }
 
-            return tb;
+            return reversed;
         }
     }
 }

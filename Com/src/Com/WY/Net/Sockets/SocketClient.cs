@@ -532,53 +532,53 @@ namespace Com.WY.Net.Sockets
 
         /***
          * 数据转换,int是4位，这里是在java程序的对方字节变成int的字节数组
-         * @param num 转换的数值
+         * @param value 转换的数值
          * @param dataType 数值类型
          * @return
          */
-        private static byte[] int2Bytes(int num, int dataType)
+        private static byte[] int2Bytes(int value, int dataType)
         {
-            // Keeps the low dataType bytes of num, most significant first, by shifting byte i
-            // right by 8*(dataType-i-1). For num 300 and dataType 2 that gives 300>>8 = 1 and
+            // Keeps the low dataType bytes of value, most significant first, by shifting byte i
+            // right by 8*(dataType-i-1). For value 300 and dataType 2 that gives 300>>8 = 1 and
             // (byte)300 = 0x2C, so the result is 01 2C.
             byte[] result = new byte[dataType];
             for (int i = 0; i < dataType; ++i)
             {
-                result[i] = (byte)(num >> (8 * (dataType - i - 1)));
+                result[i] = (byte)(value >> (8 * (dataType - i - 1)));
             }
             return result;
         }
 
         /***
          * 书转换，short占2位
-         * @param num 转换的数值
+         * @param value 转换的数值
          * @param dataType 数值类型
          * @return
          */
-        private static byte[] short2Bytes(short num, int dataType)
+        private static byte[] short2Bytes(short value, int dataType)
         {
             byte[] result = new byte[dataType];
             for (int i = 0; i < dataType; ++i)
             {
-                result[i] = (byte)(num >> (8 * (dataType - i - 1)));
+                result[i] = (byte)(value >> (8 * (dataType - i - 1)));
             }
             return result;
         }
 
         /***
          * 数据转换,long是8位，这里是在java程序的对方字节变成long的字节数组
-         * @param num 转换的数值
+         * @param value 转换的数值
          * @param dataType 数值类型
          * @return
          */
-        private static byte[] long2Bytes(long num, int dataType)
+        private static byte[] long2Bytes(long value, int dataType)
         {
             // With dataType 8 every byte of the long is kept, and the first one holds bits 56 to
             // 63.
             byte[] result = new byte[dataType];
             for (int i = 0; i < dataType; ++i)
             {
-                result[i] = (byte)(num >> (8 * (dataType - i - 1)));
+                result[i] = (byte)(value >> (8 * (dataType - i - 1)));
             }
             return result;
         }
@@ -593,14 +593,14 @@ namespace Com.WY.Net.Sockets
             // Returns a new reversed copy and leaves buf as it was, so 01 02 03 04 becomes 04 03
             // 02 01. An empty array gives an empty array, and a null one throws
             // NullReferenceException.
-            byte[] tb = new byte[buf.Length];
+            byte[] reversed = new byte[buf.Length];
 
             for (int i = 0; i < buf.Length; i++)
             {
-                tb[i] = buf[buf.Length - i - 1];
+                reversed[i] = buf[buf.Length - i - 1];
             }
 
-            return tb;
+            return reversed;
         }
     }
 }
