@@ -462,25 +462,25 @@ namespace TraceBoard.Controllers
                     ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(ClassroomFacade.Instance.Lession.GetStudentGuidanceHomework(rstudentid));
                     break;
                 case LessionPreviewType.ClassCheck:
-                    var kctask = ClassroomFacade.Instance.Lession.GetResources(rstudentid,packageid);
-                    if (kctask.Count() == 0)
+                    var resources = ClassroomFacade.Instance.Lession.GetResources(rstudentid,packageid);
+                    if (resources.Count() == 0)
                         throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("controller_lession_message_002"), student.UserName));
-                    var html = kctask.First().Path.Replace(".json",".html");
+                    var html = resources.First().Path.Replace(".json",".html");
                     ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Open(html);
                     break;
                 case LessionPreviewType.TimelyTesting:
-                    var tstgf = ClassroomFacade.Instance.Lession.GetTimelyTestSubjectFileName(rstudentid);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(tstgf);
+                    var subjectFileName = ClassroomFacade.Instance.Lession.GetTimelyTestSubjectFileName(rstudentid);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(subjectFileName);
                     break;
                 case LessionPreviewType.SelfPromotion:
-                    var scf1 = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.ActivityId);
-                    var scurl1 = ClassroomFacade.Instance.Lession.GetProbeFileUrl(scf1, rstudentid, ProbeType.SelfCheck);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(scurl1);
+                    var activityId = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.ActivityId);
+                    var selfCheckFileUrl = ClassroomFacade.Instance.Lession.GetProbeFileUrl(activityId, rstudentid, ProbeType.SelfCheck);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(selfCheckFileUrl);
                     break;
                 case LessionPreviewType.InsideActivity:
-                    var scf2 = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.ActivityId);
-                    var scurl2 = ClassroomFacade.Instance.Lession.GetProbeFileUrl(scf2, rstudentid, ProbeType.SelfPromotion);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(scurl2);
+                    var insideActivityId = ClassroomFacade.Instance.Lession.GetCurrentLessonStatusValue<string>(LessonStatusValues.ActivityId);
+                    var selfPromotionFileUrl = ClassroomFacade.Instance.Lession.GetProbeFileUrl(insideActivityId, rstudentid, ProbeType.SelfPromotion);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(selfPromotionFileUrl);
                     break;
                 case LessionPreviewType.T2SStreet:
                     break;
@@ -704,23 +704,23 @@ namespace TraceBoard.Controllers
                     ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(ClassroomFacade.Instance.Lession.GetStudentGuidanceHomework(rstudentid));
                     break;
                 case LessionPreviewType.ClassCheck:
-                    var kctask = ClassroomFacade.Instance.Lession.GetResources(rstudentid, rpackid);
-                    if (kctask.Count() == 0)
+                    var resources = ClassroomFacade.Instance.Lession.GetResources(rstudentid, rpackid);
+                    if (resources.Count() == 0)
                         throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("controller_lession_message_002"), student.UserName));
-                    var html = kctask.First().Path.Replace(".json", ".html");
+                    var html = resources.First().Path.Replace(".json", ".html");
                     ClassroomFacade.Instance.Preview.GetPage(PreviewType.WebPage, -1, true).Open(html);
                     break;
                 case LessionPreviewType.TimelyTesting:
-                    var tstgf = ClassroomFacade.Instance.Lession.GetTimelyTestSubjectFileName(rstudentid);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(tstgf);
+                    var subjectFileName = ClassroomFacade.Instance.Lession.GetTimelyTestSubjectFileName(rstudentid);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(subjectFileName);
                     break;
                 case LessionPreviewType.SelfPromotion:
-                    var scf1 = ClassroomFacade.Instance.Lession.GetProbeFileUrl(rpackid, rstudentid, ProbeType.SelfCheck);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(scf1);
+                    var selfCheckFileUrl = ClassroomFacade.Instance.Lession.GetProbeFileUrl(rpackid, rstudentid, ProbeType.SelfCheck);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(selfCheckFileUrl);
                     break;
                 case LessionPreviewType.InsideActivity:
-                    var scf2 = ClassroomFacade.Instance.Lession.GetProbeFileUrl(rpackid, rstudentid, ProbeType.SelfPromotion);
-                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(scf2);
+                    var selfPromotionFileUrl = ClassroomFacade.Instance.Lession.GetProbeFileUrl(rpackid, rstudentid, ProbeType.SelfPromotion);
+                    ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, -1, true).Open(selfPromotionFileUrl);
                     break;
                 case LessionPreviewType.T2SStreet:
                     break;
@@ -973,8 +973,8 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => {
                 Task.Factory.StartNew(() =>
                 {
-                    var bqiushou = ClassroomFacade.Instance.Lession.HasStudentResult(previewType, rtaskid, s.UserId);
-                    if (bqiushou)
+                    var hasResult = ClassroomFacade.Instance.Lession.HasStudentResult(previewType, rtaskid, s.UserId);
+                    if (hasResult)
                     {
                         Response.PushDataTo(s.ConnectionId, JProtocol.MSG_STUDENTCOMMIT, new { ptasktype = rtype, ppackageid = rtaskid });
                     }
@@ -1510,16 +1510,16 @@ namespace TraceBoard.Controllers
         /// <param name="rtype">通知类型0-申请锁屏解锁</param>
         public ActionResult StudentSetOperating(string rstudentid, string rstudentname, int rtype)
         {
-            var laststate = string.Empty;
-            var latltype = 0;
+            var lastTaskId = string.Empty;
+            var lastTaskType = 0;
             var taskinfo = LessionState.Instance.LastTask;
             if (taskinfo != null)
             {
-                laststate = taskinfo.taskid;
-                latltype = (int)taskinfo.type;
+                lastTaskId = taskinfo.taskid;
+                lastTaskType = (int)taskinfo.type;
             }
             Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, JProtocol.StudentOperating,
-                new { ruserid = rstudentid, ptype = rtype, pname = rstudentname, rstatus = laststate, rtype = latltype });
+                new { ruserid = rstudentid, ptype = rtype, pname = rstudentname, rstatus = lastTaskId, rtype = lastTaskType });
             return new BooleanJsonResult(true);
         }
 

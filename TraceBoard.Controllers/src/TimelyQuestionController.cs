@@ -64,12 +64,12 @@ namespace TraceBoard.Controllers
             {
                 throw new InvalidInputParameterException(string.Format(ResourceCulture.Instance.GetString("common_message_003"), "rmark "));
             }
-            bool flag = TimelyQuestionState.Instance.SetScoreOnStudent(rstudentid, rmarkstudentid, rmark);
+            bool scored = TimelyQuestionState.Instance.SetScoreOnStudent(rstudentid, rmarkstudentid, rmark);
             //更改总分并保存总分
             int average = TimelyQuestionState.Instance.StatisticsAverageScore();
 
             ClassroomFacade.Instance.Lession.SaveTimelyScore(rmarkstudentid, TimelyQuestionState.Instance.TimelyQuestionID, average.ToString());
-            if (flag)
+            if (scored)
             {
                 StudentLessionState received = new StudentLessionState();
                 received.pstudentid = rstudentid;
@@ -248,9 +248,9 @@ namespace TraceBoard.Controllers
             }
             ClassroomFacade.Instance.Lession.SaveTimelyQuestionUser(rstudentid, TimelyQuestionState.Instance.TimelyQuestionID,"","");
             //如果抢答成功，则关闭不再继续抢答
-            bool flag = TimelyQuestionState.Instance.SetPreemptiveAnswerStudent(rstudentid);
+            bool firstToAnswer = TimelyQuestionState.Instance.SetPreemptiveAnswerStudent(rstudentid);
            
-            if (flag&&string.IsNullOrEmpty(TimelyQuestionState.Instance.RemarkedStudentId))
+            if (firstToAnswer&&string.IsNullOrEmpty(TimelyQuestionState.Instance.RemarkedStudentId))
             {
                 ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(rstudentid, QuestionAnswerType.PreemptiveAnswer);
                 TimelyQuestionState.Instance.SetRemarkedStudent(rstudentid);              
@@ -275,7 +275,7 @@ namespace TraceBoard.Controllers
             }
 
 
-            return new BooleanJsonResult(flag);
+            return new BooleanJsonResult(firstToAnswer);
         }
         /// <summary>
         /// 学生举手抽派

@@ -154,8 +154,8 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call<string>("Submit", rstudentid);
 
 
-            bool flage = ClassroomFacade.Instance.ClassRoom.StudentSubmitAnswer(rstudentid, ranswer, TimelyQuestionState.Instance.TimelyQuestionID);
-            if (flage)
+            bool haveAnswer = ClassroomFacade.Instance.ClassRoom.StudentSubmitAnswer(rstudentid, ranswer, TimelyQuestionState.Instance.TimelyQuestionID);
+            if (haveAnswer)
             {
                 StudentLessionState stulession = new StudentLessionState();
                 stulession.pstudentid = rstudentid;
@@ -166,7 +166,7 @@ namespace TraceBoard.Controllers
                 Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110003, stulession);
 
             }
-            return new BooleanJsonResult(flage);
+            return new BooleanJsonResult(haveAnswer);
 
         }
         /// <summary>

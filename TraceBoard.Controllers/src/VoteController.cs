@@ -75,11 +75,11 @@ namespace TraceBoard.Controllers
             // win.
             ClassroomFacade.Instance.Lession.SaveTimelyQuestionUser(studentid, TimelyQuestionState.Instance.TimelyQuestionID, "", "");
 
-            var b = TimelyQuestionState.Instance.SetPreemptiveAnswerStudent(studentid);
+            var firstToAnswer = TimelyQuestionState.Instance.SetPreemptiveAnswerStudent(studentid);
             // A student is credited only when SetPreemptiveAnswerStudent accepts them and no
             // student has been marked yet. SetRemarkedStudent then fills that slot, so later
             // presses are only logged.
-            if (b && string.IsNullOrEmpty(TimelyQuestionState.Instance.RemarkedStudentId))
+            if (firstToAnswer && string.IsNullOrEmpty(TimelyQuestionState.Instance.RemarkedStudentId))
             {
                 ClassroomFacade.Instance.Lession.IncreaseTimelyQuestionData(studentid, Models.Enums.QuestionAnswerType.PreemptiveAnswer);
                 TimelyQuestionState.Instance.SetRemarkedStudent(studentid);
