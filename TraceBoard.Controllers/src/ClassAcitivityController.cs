@@ -60,7 +60,7 @@ namespace TraceBoard.Controllers
             var bSendContent = ClassroomFacade.Instance.Lession.CheckActivityDataLength(ractivityid);
             if (bSendContent)
             {
-                students.ForEach(s => this.Response.PushDataTo(s.ConnectionId, 210120, info));
+                students.ForEach(s => this.Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.SendClassAcitivity, info));
             }
             else
             {
@@ -70,7 +70,7 @@ namespace TraceBoard.Controllers
                     {
                         Thread.Sleep(3000);
                     }
-                    this.Response.PushDataTo(students[i].ConnectionId, 210120, info);
+                    this.Response.PushDataTo(students[i].ConnectionId, (int)ResponseCommandType.SendClassAcitivity, info);
                 }
             }
 
@@ -98,7 +98,7 @@ namespace TraceBoard.Controllers
 
             // 发送通知消息给所有学生端，告诉学生端，课堂活动已经结束，不能再提交了。
             var students = ClassroomFacade.Instance.ClassRoom.AllStudents;
-            students.ForEach(s => this.Response.PushDataTo(s.ConnectionId, 210121));
+            students.ForEach(s => this.Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.ReceiveActivityResult));
 
             // 设置发出的学习包完成。
             ClassroomFacade.Instance.Lession.SetSentPackageAsCompleted();
@@ -131,7 +131,7 @@ namespace TraceBoard.Controllers
 
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call("Submit", rstudentid);
             ClassroomFacade.Instance.Lession.UploadActivityResult(rstudentid, rfiletype, rtaskid, rfilepath, sendTimeTicks);
-            this.Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110003, new { pstudentid = rstudentid, ptype = 6, ptaskid = rtaskid });
+            this.Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, new { pstudentid = rstudentid, ptype = 6, ptaskid = rtaskid });
             return new BooleanJsonResult(true);
         }
 
@@ -155,7 +155,7 @@ namespace TraceBoard.Controllers
             var students = ClassroomFacade.Instance.ClassRoom.AllStudents;
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Open(students);
             //发送给所有学生端， 210120：开始课堂活动
-            students.ForEach(s => this.Response.PushDataTo(s.ConnectionId, 210120, info));
+            students.ForEach(s => this.Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.SendClassAcitivity, info));
             return new ObjectJsonResult(info);
         }
     }

@@ -46,7 +46,7 @@ namespace TraceBoard.Controllers
 
             ClassroomFacade.Instance.Lession.SetCurrentLessonStatusValue(LessonStatusValues.ExaminationId, rtestid);
 
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => this.Response.PushDataTo(s.ConnectionId, 210020, new { TestId = rtestid, Title = examContent == null ? string.Empty : examContent.paname, Url = examUrl }));
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => this.Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.LessionExamination, new { TestId = rtestid, Title = examContent == null ? string.Empty : examContent.paname, Url = examUrl }));
 
             string info = ResourceCulture.Instance.GetString("controller_examination_message_001");
 
@@ -91,7 +91,7 @@ namespace TraceBoard.Controllers
         public ActionResult ClosingPapers()
         {
 
-            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => this.Response.PushDataTo(s.ConnectionId, 210021));
+            ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s => this.Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.LessionExamination_Close));
 
             string info = ResourceCulture.Instance.GetString("controller_examination_message_002");
 
@@ -140,7 +140,7 @@ namespace TraceBoard.Controllers
                 state.pstudentid = anstuid;
                 state.ptype = 3;//type =3 （考试下发）
                 state.ptaskid = anuuid;
-                this.Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110003, state);
+                this.Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, state);
             }
             catch (System.Exception ex)
             {

@@ -83,7 +83,7 @@ namespace TraceBoard.Controllers
             #endregion
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach((s) =>
             {
-                Response.PushDataTo(s.ConnectionId, 210015, testinfo);
+                Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TimelyTesting, testinfo);
             });
             if (testinfo.ptype == 2)
             {
@@ -132,7 +132,7 @@ namespace TraceBoard.Controllers
 
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach((s) =>
             {
-                Response.PushDataTo(s.ConnectionId, 210016);
+                Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TimelyTesting_Close);
             });
 
             return new BooleanJsonResult(true);
@@ -163,7 +163,7 @@ namespace TraceBoard.Controllers
                 stulession.ptaskid = TimelyQuestionState.Instance.TimelyQuestionID;
                
 
-                Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110003, stulession);
+                Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, stulession);
 
             }
             return new BooleanJsonResult(haveAnswer);
@@ -198,7 +198,7 @@ namespace TraceBoard.Controllers
             stulession.ptaskid = TimelyQuestionState.Instance.TimelyQuestionID;
             
 
-            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110003, stulession);
+            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, stulession);
 
             return new BooleanJsonResult(true);
         }
@@ -294,7 +294,7 @@ namespace TraceBoard.Controllers
             if (!string.IsNullOrEmpty(ranswer) && (string.IsNullOrEmpty(rpath)))
                 stu.pdata = question.panswer;
             //返回前端 标识作用
-            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110003, stu);
+            Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, stu);
 
             return new BooleanJsonResult(true);
         }

@@ -91,13 +91,13 @@ namespace TraceBoard.Controllers
                 q.ptype = 1;
                 ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.PreemptiveAnswer, -1, true).Call("SetStuName", realname);
 
-                JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110002, q);
+                JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)Models.Enums.ResponseCommandType.PreemptiveAnswerAndHandUpState, q);
 
                 //设置抢答成功
                 q.psuccess = 1;
                 // The same q object was sent to the teacher before psuccess was set. Setting the
                 // flag any earlier would also send it to the teacher.
-                JApplication.Current.JServer.SendTo(user.ConnectionId, 210010, q);
+                JApplication.Current.JServer.SendTo(user.ConnectionId, (int)Models.Enums.ResponseCommandType.TimelyQuestion, q);
 
                 // Closing the device ends the round after the first credited press.
                 this.PreemptiveAnswerStop();
@@ -154,7 +154,7 @@ namespace TraceBoard.Controllers
                 state.ptype = 2;
                 state.ptaskid = TimelyQuestionState.Instance.TimelyQuestionID;
 
-                JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 110003, state);
+                JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)Models.Enums.ResponseCommandType.StudentFeedback, state);
             }
 
         }
