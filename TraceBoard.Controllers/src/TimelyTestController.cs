@@ -36,23 +36,23 @@ namespace TraceBoard.Controllers
             testinfo.ptaskid = rtaskid;
 
             #region 设置试题名称
-            if (testinfo.ptype == 1)
+            if (testinfo.ptype == (int)BatchExaminationType.SingleSelect)
             {
                 testinfo.ptaskname = "单选题";
             }
-            else if (testinfo.ptype == 2)
+            else if (testinfo.ptype == (int)BatchExaminationType.MultipleSelect)
             {
                 testinfo.ptaskname = "多选题";
             }
-            else if (testinfo.ptype == 3)
+            else if (testinfo.ptype == (int)BatchExaminationType.TrueOrFalse)
             {
                 testinfo.ptaskname = "判断题";
             }
-            else if (testinfo.ptype == 6)
+            else if (testinfo.ptype == (int)BatchExaminationType.PhotoRecord)
             {
                 testinfo.ptaskname = "拍照题";
             }
-            else if (testinfo.ptype == 7)
+            else if (testinfo.ptype == (int)BatchExaminationType.AudioRecord)
             {
                 testinfo.ptaskname = "录音题";
             }
@@ -85,7 +85,7 @@ namespace TraceBoard.Controllers
             {
                 Response.PushDataTo(s.ConnectionId, (int)ResponseCommandType.TimelyTesting, testinfo);
             });
-            if (testinfo.ptype == 2)
+            if (testinfo.ptype == (int)BatchExaminationType.MultipleSelect)
             {
                 VoteController.Instance.ChooseStart();
             }
@@ -94,17 +94,17 @@ namespace TraceBoard.Controllers
             log.AppName = "20";//教学活动互动
             log.OnlineValue = "00";//根据不同动作请见业务代码
             log.UIType = "04";//此出理为课堂应用-通用，不变
-            if (testinfo.ptype == 2)
+            if (testinfo.ptype == (int)BatchExaminationType.MultipleSelect)
             {
                 log.Fun3 = "03";//反馈-选择
                 log.Description = "智动课堂,通用,反馈,选择";
             }
-            else if (testinfo.ptype == 6)
+            else if (testinfo.ptype == (int)BatchExaminationType.PhotoRecord)
             {
                 log.Fun3 = "01";//反馈-拍照
                 log.Description = "智动课堂,通用,反馈,拍照";
             }
-            else if (testinfo.ptype == 7)
+            else if (testinfo.ptype == (int)BatchExaminationType.AudioRecord)
             {
                 log.Fun3 = "02";//反馈-录音
                 log.Description = "智动课堂,通用,反馈,录音";

@@ -88,7 +88,7 @@ namespace TraceBoard.Controllers
                 string realname = ClassroomFacade.Instance.ClassRoom.GetRealname(studentid);
                 TimelyQuestion q = new TimelyQuestion();
                 q.pstudentid = studentid;
-                q.ptype = 1;
+                q.ptype = (int)Models.Enums.QuestionAnswerType.PreemptiveAnswer;
                 ClassroomFacade.Instance.PreviewWPF.GetPage(PreviewType.PreemptiveAnswer, -1, true).Call("SetStuName", realname);
 
                 JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)Models.Enums.ResponseCommandType.PreemptiveAnswerAndHandUpState, q);
