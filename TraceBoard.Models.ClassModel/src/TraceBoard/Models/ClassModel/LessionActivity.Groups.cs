@@ -30,24 +30,24 @@ namespace TraceBoard.Models.ClassModel
         {
             TRACEBoard.Logger.Logger.Instance.Debug("LessionActivity::GetLeaderboardData");
 
-            LeaderboardData ld = new LeaderboardData();
-            ld.psubmit = new List<submit>();
-            ld.preview = new List<review>();
+            LeaderboardData leaderboard = new LeaderboardData();
+            leaderboard.psubmit = new List<submit>();
+            leaderboard.preview = new List<review>();
 
             using (var dbcontext = new ClassModel.Data.DataContext())
             {
                 //提交内容个数
-                var rl = dbcontext.Resources.Where(r => r.PackageId == rtaskid && r.CreateUtcTime > 0).OrderBy(r => r.ElapsedTime).ToList();
+                var submissions = dbcontext.Resources.Where(r => r.PackageId == rtaskid && r.CreateUtcTime > 0).OrderBy(r => r.ElapsedTime).ToList();
 
-                if (rl != null && rl.Count() > 0)
+                if (submissions != null && submissions.Count() > 0)
                 {
                     int count = 1;
-                    foreach (var r in rl)
+                    foreach (var r in submissions)
                     {
                         var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.UserId);
                         if (user.UserType != 1)
                         {
-                            ld.psubmit.Add(new submit(){order = count,username = user.UserName,userid = user.UserId,elapsedtime =  new DateTime(r.ElapsedTime).ToString("HH:mm:ss") });
+                            leaderboard.psubmit.Add(new submit(){order = count,username = user.UserName,userid = user.UserId,elapsedtime =  new DateTime(r.ElapsedTime).ToString("HH:mm:ss") });
                             count++;
                         }
                     }
@@ -56,18 +56,18 @@ namespace TraceBoard.Models.ClassModel
                 else
                 {
                     //是否签到
-                    var tq = dbcontext.TimelyQuestionRecord.FirstOrDefault(tqr => tqr.TimelyQuestionRecordID == rtaskid);
-                    if (tq != null)
+                    var record = dbcontext.TimelyQuestionRecord.FirstOrDefault(tqr => tqr.TimelyQuestionRecordID == rtaskid);
+                    if (record != null)
                     {
-                        var rlsign = dbcontext.TimelyQuestionUser.Where(tqu => tqu.TimelyQuestionRecordID == rtaskid).ToList();
+                        var answers = dbcontext.TimelyQuestionUser.Where(tqu => tqu.TimelyQuestionRecordID == rtaskid).ToList();
 
                         int count = 1;
-                        foreach (var r in rlsign)
+                        foreach (var r in answers)
                         {
                             var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.UserID);
                             if (user.UserType != 1)
                             {
-                                ld.psubmit.Add(new submit() { order = count, username = user.UserName, userid = user.UserId, elapsedtime = new DateTime(r.EndTime - tq.StartTime).ToString("HH:mm:ss") });
+                                leaderboard.psubmit.Add(new submit() { order = count, username = user.UserName, userid = user.UserId, elapsedtime = new DateTime(r.EndTime - record.StartTime).ToString("HH:mm:ss") });
                                 count++;
                             }
                         }
@@ -77,27 +77,27 @@ namespace TraceBoard.Models.ClassModel
                 }
 
                 //预览
-               var pp = dbcontext.Packages.FirstOrDefault(p => p.PackageId == rtaskid);
-               if (pp != null)
+               var package = dbcontext.Packages.FirstOrDefault(p => p.PackageId == rtaskid);
+               if (package != null)
                {
-                   if (pp.PackageType == "examination")//考试题目 
+                   if (package.PackageType == "examination")//考试题目 
                    {
-                       if (rl != null)
+                       if (submissions != null)
                        {
                            int count = 1;
-                           foreach (var r in rl)
+                           foreach (var r in submissions)
                            {
-                               TraceBoard.Models.Objects.NewExamAnswerFormat.StudentExamintionAnswerNew sen = Common.GetNewAnswer(r.Path);
+                               TraceBoard.Models.Objects.NewExamAnswerFormat.StudentExamintionAnswerNew answer = Common.GetNewAnswer(r.Path);
                                var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.UserId);
                                if (user.UserType != 1)
                                {
-                                   ld.preview.Add(new review() { order = count, username = user.UserName, userid = user.UserId, score = sen.angetscore });
+                                   leaderboard.preview.Add(new review() { order = count, username = user.UserName, userid = user.UserId, score = answer.angetscore });
                                    count++;
                                }
                            }
 
                            //按照分数排序
-                           ld.preview = ld.preview.OrderByDescending(dp =>
+                           leaderboard.preview = leaderboard.preview.OrderByDescending(dp =>
                            {
                                double value;
                                return double.TryParse(dp.score, out value) ? value : double.MinValue;
@@ -107,16 +107,16 @@ namespace TraceBoard.Models.ClassModel
                    else 
                     {
                         //做教师评分
-                        var rrl1 = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score).ToList();
-                        if (rrl1 != null)
+                        var teacherScores = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score).ToList();
+                        if (teacherScores != null)
                         {
                             int count = 1;
-                            foreach (var r in rrl1)
+                            foreach (var r in teacherScores)
                             {
                                 var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.ToUserId);
                                 if (user.UserType != 1)
                                 {
-                                    ld.preview.Add(new review() { order = count, userid = user.UserId, username = user.UserName, score = r.Score.ToString() });
+                                    leaderboard.preview.Add(new review() { order = count, userid = user.UserId, username = user.UserName, score = r.Score.ToString() });
                                     count++;
                                 }
                             }
@@ -128,16 +128,16 @@ namespace TraceBoard.Models.ClassModel
                 else
                {
                    //做教师评分
-                   var rrl = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score).ToList();
-                   if (rrl != null)
+                   var teacherScores = dbcontext.ScoreCard.Where(s => s.SceneId == rtaskid && s.FromUserId == Global.Instance.Teacher.UserId).OrderByDescending(s => s.Score).ToList();
+                   if (teacherScores != null)
                    {
                        int count = 1;
-                       foreach (var r in rrl)
+                       foreach (var r in teacherScores)
                        {
                            var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.ToUserId);
                            if (user.UserType != 1)
                            {
-                               ld.preview.Add(new review() { order = count, userid = user.UserId, username = user.UserName, score = r.Score.ToString() });
+                               leaderboard.preview.Add(new review() { order = count, userid = user.UserId, username = user.UserName, score = r.Score.ToString() });
                                count++;
                            }
                        }
@@ -150,7 +150,7 @@ namespace TraceBoard.Models.ClassModel
             }
 
 
-            return ld;
+            return leaderboard;
         }
 
         /// <summary>
@@ -188,22 +188,22 @@ namespace TraceBoard.Models.ClassModel
         /// <returns></returns>
         public string GetShareResultListUrl(string rgroupid, string rtaskid)
         {
-            List<GroupShareResult> gsrl = new List<GroupShareResult>();
+            List<GroupShareResult> shareResults = new List<GroupShareResult>();
 
 
             if (ClassroomFacade.Instance.ClassRoom.GroupShareResultList!=null)
             {
-                gsrl = ClassroomFacade.Instance.ClassRoom.GroupShareResultList.Where(g => g.groupid == rgroupid && g.taskid == rtaskid).ToList();      
+                shareResults = ClassroomFacade.Instance.ClassRoom.GroupShareResultList.Where(g => g.groupid == rgroupid && g.taskid == rtaskid).ToList();      
             }
       
             //通过小组组号 和 任务id 查找
-            string lp = string.Empty;
-            for (int i = 0; i < gsrl.Count; i++)
+            string urls = string.Empty;
+            for (int i = 0; i < shareResults.Count; i++)
             {
-                lp += gsrl[i].pathurl;
-                if (i!=gsrl.Count-1)
+                urls += shareResults[i].pathurl;
+                if (i!=shareResults.Count-1)
                 {
-                    lp += ",";
+                    urls += ",";
                 }
             }
 
@@ -216,7 +216,7 @@ namespace TraceBoard.Models.ClassModel
 
             string path = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".txt");
 
-            File.WriteAllText(path,lp,Encoding.UTF8);
+            File.WriteAllText(path,urls,Encoding.UTF8);
 
             return GlobalExtension.GetUrl(path);
         }
