@@ -56,33 +56,33 @@ namespace TraceBoard.Models.ClassModel
                             foreach (var user in studenttable)
                             {
                                 usergrade = 0;
-                                var tempgrade = from s in db.ScoreCard
+                                var praiseScores = from s in db.ScoreCard
                                                 where s.FromUserId == this.Current.TeacherId
                                                 && s.ToUserId == user.UserId
                                                 && s.ScoreType == "Praising"
                                                 select s.Score;
-                                if (tempgrade.Count() != 0)
+                                if (praiseScores.Count() != 0)
                                 {
-                                    usergrade = (int)tempgrade.Average();
+                                    usergrade = (int)praiseScores.Average();
                                 }
-                                var tempScore = from ta in db.TeacherAskQuestionContent
+                                var askedQuestions = from ta in db.TeacherAskQuestionContent
                                                 where ta.StudentId == user.UserId
                                                 && ta.PraiseScore == -1
                                                 select ta;
-                                int sumgradeNum = tempScore.Count();
+                                int sumgradeNum = askedQuestions.Count();
 
                                 ClassroomFacade.Instance.Cloud.PraiseStudent(this._cloudSid, this.Current.LessionId, user.UserId, user.UserName,
-                                    usergrade, tempgrade.Count(), user.flowernum, user.bricknum, sumgradeNum);
+                                    usergrade, praiseScores.Count(), user.flowernum, user.bricknum, sumgradeNum);
                                 Logger.Instance.Info("下课中::发送学生评分数据开始");
 
-                                var tempgradebetweenstudents = from s in db.ScoreCard
+                                var peerScores = from s in db.ScoreCard
                                                                where s.FromUserId != this.Current.TeacherId
                                                                && s.ToUserId == user.UserId
                                                                && s.ScoreType == "ScoreBetweenStudents"
                                                                select s.Score;
-                                if (tempgradebetweenstudents.Count() != 0)
+                                if (peerScores.Count() != 0)
                                 {
-                                    usergrade = (int)tempgradebetweenstudents.Average();
+                                    usergrade = (int)peerScores.Average();
                                     ClassroomFacade.Instance.Cloud.GradeStudent(this._cloudSid, this.Current.LessionId, user.UserId, user.UserName,
                                         usergrade, DateTime.UtcNow.Ticks);
                                 }
@@ -91,11 +91,11 @@ namespace TraceBoard.Models.ClassModel
                             }
 
                             Logger.Instance.Error("下课中::发送即时反馈数据开始");
-                            var tu1 = from tu in db.TimelyQuestionUser
+                            var timelyAnswers = from tu in db.TimelyQuestionUser
                                       join tr in db.TimelyQuestionRecord on tu.TimelyQuestionRecordID equals tr.TimelyQuestionRecordID
                                       select new { tu.RecordID, tu.UserID, tu.TimelyQuestionRecordID, tu.EndTime, tu.HaveSucess,tu.rpbk1,tu.rpbk2, tr.RecordType, tr.StartTime };
                             ////01上传用户记录
-                            foreach (var rd in tu1)
+                            foreach (var rd in timelyAnswers)
                             {
                                 string userName = GetUser(rd.UserID).UserName;
                                 TimeSpan ts = new DateTime(rd.EndTime) - new DateTime(rd.StartTime);
@@ -103,8 +103,8 @@ namespace TraceBoard.Models.ClassModel
                                     rd.TimelyQuestionRecordID, rd.UserID, userName, rd.RecordType, (int)ts.TotalMilliseconds, rd.HaveSucess, rd.rpbk1,"1");
                             }
                             ////02上传未答题集合
-                            IEnumerable<IGrouping<string, dynamic>> temp1 = tu1.GroupBy(s => s.TimelyQuestionRecordID);
-                            foreach (var q in temp1)
+                            IEnumerable<IGrouping<string, dynamic>> answersByQuestion = timelyAnswers.GroupBy(s => s.TimelyQuestionRecordID);
+                            foreach (var q in answersByQuestion)
                             {
                                 List<dynamic> norecourdusers = q.ToList();
                                 string timelyQuestionRecordID = norecourdusers[0].TimelyQuestionRecordID;
@@ -118,7 +118,7 @@ namespace TraceBoard.Models.ClassModel
                             var temp4 = db.TimelyQuestionRecord.Count(t => t.RecordType == "c");
                             var temp5 = db.TimelyQuestionRecord.Count(t => t.RecordType == "d");
                             var temp6 = db.TimelyQuestionRecord.Count(t => t.RecordType == "e");
-                            UserTimelyQuestionDataFreq say = new UserTimelyQuestionDataFreq()
+                            UserTimelyQuestionDataFreq recordTypeCounts = new UserTimelyQuestionDataFreq()
                             {
                                 a = temp2,
                                 b = temp3,
@@ -128,7 +128,7 @@ namespace TraceBoard.Models.ClassModel
                             };
 
                             ClassroomFacade.Instance.Cloud.UploadTeacherTimelyQuestionRecord(this._cloudSid,
-                                Current.LessionId, say, this.Current.CourseId,
+                                Current.LessionId, recordTypeCounts, this.Current.CourseId,
                                 this._currentLessionOnlineUserCount,
                                 this.Current.StartTime, this.Current.EndTime);
 
