@@ -33,9 +33,9 @@ namespace TraceBoard.Models.ClassModel
             teacherinfo.Body.T05 = Current.IiNum;
             try
             {
-                var JsonFilePath = LogCollMessage.GetPathName(LogCollType.teacherinfo);
-                Directory.CreateDirectory(Path.GetDirectoryName(JsonFilePath));
-                using (FileStream jsonstream = new FileStream(JsonFilePath, FileMode.Create))
+                var jsonFilePath = LogCollMessage.GetPathName(LogCollType.teacherinfo);
+                Directory.CreateDirectory(Path.GetDirectoryName(jsonFilePath));
+                using (FileStream jsonstream = new FileStream(jsonFilePath, FileMode.Create))
                 {
                     StreamWriter jsonwriter = new StreamWriter(jsonstream, Encoding.UTF8);
                     jsonwriter.WriteLine(new JavaScriptSerializer().Serialize(teacherinfo));
@@ -60,19 +60,19 @@ namespace TraceBoard.Models.ClassModel
             lesson.Head.H02 = "10";
             lesson.Head.H03 = "30";
             #region 课堂实际运行的数据
-            using (DataContext d = new DataContext())
+            using (DataContext db = new DataContext())
             {
                 #region 课前/课后自主学习
-                var task1 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 0 && p.tasktype == 4 select p;
-                if (task1.Count() > 0)
+                var selfStudyTasks = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 0 && p.tasktype == 4 select p;
+                if (selfStudyTasks.Count() > 0)
                 {
                     foreach (var user in AllStudents)
                     {
                         StuData stu = new StuData();
                         stu.StuID = user.UserId;
-                        int all = task1.Count();
+                        int all = selfStudyTasks.Count();
                         int final = 0;
-                        foreach (var task in task1)
+                        foreach (var task in selfStudyTasks)
                         {
                             string guid = task.ptaskid;
                             StudentExamintionContentNew newExamData = task.data as StudentExamintionContentNew;
@@ -80,11 +80,11 @@ namespace TraceBoard.Models.ClassModel
                             {
                                 guid = newExamData.pauuid;
                             }
-                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.examid == guid).ToList();
-                            if (list.Count > 0)
+                            var sentExams = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.examid == guid).ToList();
+                            if (sentExams.Count > 0)
                             {
-                                var li = list.First().students;
-                                if (li.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
+                                var examStudents = sentExams.First().students;
+                                if (examStudents.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
                                 {
                                     final += 1;
                                 }
@@ -95,16 +95,16 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 课外预习
-                var task2 = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 1 && p.tasktype == 4 select p;
-                if (task2.Count() > 0)
+                var previewTasks = from p in ClassroomFacade.Instance.ClassRoom.TeacherTasks where p.taskfrom == 1 && p.tasktype == 4 select p;
+                if (previewTasks.Count() > 0)
                 {
                     foreach (var user in AllStudents)
                     {
                         StuData stu = new StuData();
                         stu.StuID = user.UserId;
-                        int all = task2.Count();
+                        int all = previewTasks.Count();
                         int final = 0;
-                        foreach (var task in task2)
+                        foreach (var task in previewTasks)
                         {
                             string guid = task.ptaskid;
                             StudentExamintionContentNew newExamData = task.data as StudentExamintionContentNew;
@@ -112,11 +112,11 @@ namespace TraceBoard.Models.ClassModel
                             {
                                 guid = newExamData.pauuid;
                             }
-                            var list = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.examid == guid).ToList();
-                            if (list.Count > 0)
+                            var sentExams = ClassroomFacade.Instance.ClassRoom.AlerdySendTeacherExam.Where(s => s.examid == guid).ToList();
+                            if (sentExams.Count > 0)
                             {
-                                var li = list.First().students;
-                                if (li.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
+                                var examStudents = sentExams.First().students;
+                                if (examStudents.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
                                 {
                                     final += 1;
                                 }
@@ -127,7 +127,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 练习
-                var packages = d.Packages.Where(p => p.IsBuiltIn == true && (p.Status == "Sent" || p.Status == "Completed")).ToList();
+                var packages = db.Packages.Where(p => p.IsBuiltIn == true && (p.Status == "Sent" || p.Status == "Completed")).ToList();
                 var exercise = packages.Where(p => p.PackageType == "activity");
                 #region 未提交作业
                 foreach (var user in AllStudents)
@@ -138,12 +138,12 @@ namespace TraceBoard.Models.ClassModel
                     int final = 0;
                     foreach (var activity in exercise)
                     {
-                        var rootfile = d.Resources.Where(r => r.PackageId == activity.PackageId && r.UserId == user.UserId).ToList();
-                        int count = rootfile.Count();
+                        var results = db.Resources.Where(r => r.PackageId == activity.PackageId && r.UserId == user.UserId).ToList();
+                        int count = results.Count();
                         final += count;
                         if (count > 0)
                         {
-                            var path = rootfile[0].Path;
+                            var path = results[0].Path;
                             if (System.IO.File.Exists(path))
                             {
                                 stu.FileData.Add(new WindowsFileModel() { FileSize = (new FileInfo(path)).Length });
@@ -165,12 +165,12 @@ namespace TraceBoard.Models.ClassModel
                     int final = 0;
                     foreach (var probe in selfTest)
                     {
-                        var rootfile = d.Resources.Where(r => r.PackageId == probe.PackageId && r.UserId == user.UserId).ToList();
-                        int count = rootfile.Count();
+                        var results = db.Resources.Where(r => r.PackageId == probe.PackageId && r.UserId == user.UserId).ToList();
+                        int count = results.Count();
                         final += count;
                         if (count > 0)
                         {
-                            var path = rootfile[0].Path;
+                            var path = results[0].Path;
                             if (System.IO.File.Exists(path))
                             {
                                 stu.FileData.Add(new WindowsFileModel() { FileSize = (new FileInfo(path)).Length });
@@ -192,12 +192,12 @@ namespace TraceBoard.Models.ClassModel
                     int final = 0;
                     foreach (var exam in examination)
                     {
-                        var rootfile = d.Resources.Where(r => r.PackageId == exam.PackageId && r.UserId == user.UserId).ToList();
-                        int count = rootfile.Count();
+                        var results = db.Resources.Where(r => r.PackageId == exam.PackageId && r.UserId == user.UserId).ToList();
+                        int count = results.Count();
                         final += count;
                         if (count > 0)
                         {
-                            var path = rootfile[0].Path;
+                            var path = results[0].Path;
                             if (System.IO.File.Exists(path))
                             {
                                 stu.FileData.Add(new WindowsFileModel() { FileSize = (new FileInfo(path)).Length });
@@ -210,8 +210,8 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 拍照
-                var tqr = d.TimelyQuestionRecord.Select(tq => tq).ToList();
-                var photo = tqr.Where(t => t.SubType == 6);
+                var timelyRecords = db.TimelyQuestionRecord.Select(tq => tq).ToList();
+                var photo = timelyRecords.Where(t => t.SubType == 6);
                 foreach (var user in AllStudents)
                 {
                     StuData stu = new StuData();
@@ -220,12 +220,12 @@ namespace TraceBoard.Models.ClassModel
                     int final = 0;
                     foreach (var p in photo)
                     {
-                        var rootfile = d.TimelyQuestionUser.Where(r => r.TimelyQuestionRecordID == p.TimelyQuestionRecordID && r.UserID == user.UserId).ToList();
-                        int count = rootfile.Count();
+                        var answers = db.TimelyQuestionUser.Where(r => r.TimelyQuestionRecordID == p.TimelyQuestionRecordID && r.UserID == user.UserId).ToList();
+                        int count = answers.Count();
                         final += count;
                         if (count > 0)
                         {
-                            var path = rootfile[0].rpbk3;
+                            var path = answers[0].rpbk3;
                             if (System.IO.File.Exists(path))
                             {
                                 stu.FileData.Add(new WindowsFileModel() { FileSize = (new FileInfo(path)).Length });
@@ -239,7 +239,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 录音
-                var voice = tqr.Where(t => t.SubType == 7);
+                var voice = timelyRecords.Where(t => t.SubType == 7);
                 foreach (var user in AllStudents)
                 {
                     StuData stu = new StuData();
@@ -248,12 +248,12 @@ namespace TraceBoard.Models.ClassModel
                     int final = 0;
                     foreach (var p in voice)
                     {
-                        var rootfile = d.TimelyQuestionUser.Where(r => r.TimelyQuestionRecordID == p.TimelyQuestionRecordID && r.UserID == user.UserId).ToList();
-                        int count = rootfile.Count();
+                        var answers = db.TimelyQuestionUser.Where(r => r.TimelyQuestionRecordID == p.TimelyQuestionRecordID && r.UserID == user.UserId).ToList();
+                        int count = answers.Count();
                         final += count;
                         if (count > 0)
                         {
-                            var path = rootfile[0].rpbk3;
+                            var path = answers[0].rpbk3;
                             if (System.IO.File.Exists(path))
                             {
                                 WindowsMediaPlayerClass wmp = new WindowsMediaPlayerClass();
@@ -278,17 +278,17 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 选择
-                var choose = tqr.Where(t => t.SubType == 2);
+                var choose = timelyRecords.Where(t => t.SubType == 2);
                 foreach (var user in AllStudents)
                 {
                     StuData stu = new StuData();
                     stu.StuID = user.UserId;
                     int all = choose.Count();
                     int final = 0;
-                    foreach (var chooes in choose)
+                    foreach (var question in choose)
                     {
-                        var rootfile = d.TimelyQuestionUser.Where(r => r.TimelyQuestionRecordID == chooes.TimelyQuestionRecordID && r.UserID == user.UserId).ToList();
-                        int count = rootfile.Count();
+                        var answers = db.TimelyQuestionUser.Where(r => r.TimelyQuestionRecordID == question.TimelyQuestionRecordID && r.UserID == user.UserId).ToList();
+                        int count = answers.Count();
                         final += count;
                     }
                     stu.ShouldNum = all;
@@ -312,9 +312,9 @@ namespace TraceBoard.Models.ClassModel
             #endregion
             try
             {
-                var JsonFilePath = LogCollMessage.GetPathName(LogCollType.lessondataanalysis);
-                Directory.CreateDirectory(Path.GetDirectoryName(JsonFilePath));
-                using (FileStream jsonstream = new FileStream(JsonFilePath, FileMode.Create))
+                var jsonFilePath = LogCollMessage.GetPathName(LogCollType.lessondataanalysis);
+                Directory.CreateDirectory(Path.GetDirectoryName(jsonFilePath));
+                using (FileStream jsonstream = new FileStream(jsonFilePath, FileMode.Create))
                 {
                     StreamWriter jsonwriter = new StreamWriter(jsonstream, Encoding.UTF8);
                     jsonwriter.WriteLine(new JavaScriptSerializer().Serialize(lesson));
