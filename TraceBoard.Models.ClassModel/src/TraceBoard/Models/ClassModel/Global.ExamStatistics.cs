@@ -79,42 +79,42 @@ namespace TraceBoard.Models.ClassModel
                 int users_total = 0;
                 foreach (var user in AllStudents)
                 {
-                    var AllStudentAnswer = (
+                    var studentAnswers = (
                             from r in coursewares
                             where r.UserId == user.UserId
                             select r
                             );
 
-                    if (AllStudentAnswer.Count() != 0)
+                    if (studentAnswers.Count() != 0)
                     {
                         users_total++;
                         string studentId = user.UserId;
                         string studentName = user.UserName;
                         int studentGender = user.Gender;
-                        Objects.NewExamAnswerFormat.StudentExamintionAnswerNew answer = Common.GetNewAnswer(AllStudentAnswer.First().Path);
+                        Objects.NewExamAnswerFormat.StudentExamintionAnswerNew answer = Common.GetNewAnswer(studentAnswers.First().Path);
 
                         List<string> ids = new List<string>();
-                        foreach (var i in answer.ans)
+                        foreach (var questionAnswer in answer.ans)
                         {
-                            if (i.anmainitem != null)
+                            if (questionAnswer.anmainitem != null)
                             {
-                                foreach (var item in i.anmainitem)
+                                foreach (var item in questionAnswer.anmainitem)
                                 {
                                     //取出item裡面的anpaqamainitem (item.anpaqamainitem)
-                                    foreach (var i2 in item.anpaqamainitem)
+                                    foreach (var mainItem in item.anpaqamainitem)
                                     {
-                                        if (!string.IsNullOrEmpty(i2.anpaqacloudnum))
+                                        if (!string.IsNullOrEmpty(mainItem.anpaqacloudnum))
                                         {
                                             dynamic ans = new System.Dynamic.ExpandoObject();
-                                            ans.questionId = i2.anpaqacloudnum;
-                                            ans.answerContent = i2.ancont;
+                                            ans.questionId = mainItem.anpaqacloudnum;
+                                            ans.answerContent = mainItem.ancont;
                                             ans.studentId = studentId;
-                                            ans.answer = i2.ancont;
+                                            ans.answer = mainItem.ancont;
                                             ans.studentName = studentName;
                                             ans.studentGender = studentGender;
 
                                             answerList.Add(ans);
-                                            ids.Add(i2.anpaqacloudnum);
+                                            ids.Add(mainItem.anpaqacloudnum);
                                         }
                                     }
                                 }
@@ -172,51 +172,51 @@ namespace TraceBoard.Models.ClassModel
                     {
                         qContent = qContent.Substring(0, 15) + "...";
                     }
-                    Objects.ExaminationQuestion eq = new Objects.ExaminationQuestion();
-                    eq.pquestionid = item.id;
-                    eq.pquestion = qContent;
-                    eq.panswer = new List<Objects.ExaminationAnswer>();
+                    Objects.ExaminationQuestion examQuestion = new Objects.ExaminationQuestion();
+                    examQuestion.pquestionid = item.id;
+                    examQuestion.pquestion = qContent;
+                    examQuestion.panswer = new List<Objects.ExaminationAnswer>();
 
-                    eq.prightscale = (float)item.right;
+                    examQuestion.prightscale = (float)item.right;
 
-                    eq.prightanswer = questions[item.id].GetChoiseContent();
+                    examQuestion.prightanswer = questions[item.id].GetChoiseContent();
 
                     var ans = from s in (IEnumerable<dynamic>)item.ans
                               orderby s.cont
                               select s;
 
-                    foreach (var a1 in ans)
+                    foreach (var answerGroup in ans)
                     {
-                        Objects.ExaminationAnswer eq2 = new Objects.ExaminationAnswer();
+                        Objects.ExaminationAnswer examAnswer = new Objects.ExaminationAnswer();
 
-                        eq2.pscale = (float)a1.right;
+                        examAnswer.pscale = (float)answerGroup.right;
 
-                        if (!string.IsNullOrWhiteSpace(a1.cont))
+                        if (!string.IsNullOrWhiteSpace(answerGroup.cont))
                         {
-                            eq2.pcontent = a1.cont;
-                            eq2.pcontent_text = questions[item.id].GetChoiseContent(eq2.pcontent);
+                            examAnswer.pcontent = answerGroup.cont;
+                            examAnswer.pcontent_text = questions[item.id].GetChoiseContent(examAnswer.pcontent);
                         }
                         else
                         {
-                            eq2.pcontent = ResourceCulture.Instance.GetString("classmodel_message_036");
-                            eq2.pcontent_text = ResourceCulture.Instance.GetString("classmodel_message_036");
+                            examAnswer.pcontent = ResourceCulture.Instance.GetString("classmodel_message_036");
+                            examAnswer.pcontent_text = ResourceCulture.Instance.GetString("classmodel_message_036");
                         }
 
-                        eq2.pstudent = new List<Objects.Student>();
-                        foreach (var s in a1.students)
+                        examAnswer.pstudent = new List<Objects.Student>();
+                        foreach (var s in answerGroup.students)
                         {
-                            Objects.Student ss = new Objects.Student();
+                            Objects.Student student = new Objects.Student();
 
-                            ss.pstudentid = s.studentId;
-                            ss.pstudentname = s.studentName;
-                            ss.pstudentgender = s.studentGender;
+                            student.pstudentid = s.studentId;
+                            student.pstudentname = s.studentName;
+                            student.pstudentgender = s.studentGender;
 
-                            eq2.pstudent.Add(ss);
+                            examAnswer.pstudent.Add(student);
                         }
 
-                        eq.panswer.Add(eq2);
+                        examQuestion.panswer.Add(examAnswer);
                     }
-                    stat.phomework.Add(eq);
+                    stat.phomework.Add(examQuestion);
                 }
 
                 return stat;
