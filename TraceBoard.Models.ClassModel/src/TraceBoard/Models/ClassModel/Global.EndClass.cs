@@ -51,7 +51,7 @@ namespace TraceBoard.Models.ClassModel
                             int usergrade = 0;
                             var studenttable = (from u in db.Users
                                                where u.LessionId == this.Current.LessionId
-                                               && u.UserType == 0
+                                               && u.UserType == (int)UserType.Student
                                                select u).ToList();
                             foreach (var user in studenttable)
                             {

@@ -60,7 +60,7 @@ namespace TraceBoard.Models.ClassModel
 
                 repinfo.pstudents = new List<OfflineStudentState>();
                 #region 已经登录的学生信息
-                var dbResults = dbContext.Users.Where(s => s.UserType == 0).ToList();
+                var dbResults = dbContext.Users.Where(s => s.UserType == (int)UserType.Student).ToList();
                 foreach (var student in dbResults)
                 {
                     OfflineStudentState offstudentState = new OfflineStudentState();
@@ -162,7 +162,7 @@ namespace TraceBoard.Models.ClassModel
                     repinfo.pgroupcount = 0;
                 }
 
-                var dbResults = dbContext.Users.Where(s => s.UserType == 0);
+                var dbResults = dbContext.Users.Where(s => s.UserType == (int)UserType.Student);
                 foreach (User student in dbResults)
                 {
                     OfflineStudentState offstudentState = new OfflineStudentState();
@@ -280,7 +280,7 @@ namespace TraceBoard.Models.ClassModel
 
                 repinfo.pstudents = new List<OnlineStudentState>();
                 #region 已经登录的学生信息
-                var dbResults = dbContext.Users.Where(s => s.UserType == 0);
+                var dbResults = dbContext.Users.Where(s => s.UserType == (int)UserType.Student);
                 Dictionary<string, StudentGroup> groups = dbContext.GetLessonStudentGroup(Current.LessionId);
                 if (groups.Count <= 0)
                 {
@@ -373,7 +373,7 @@ namespace TraceBoard.Models.ClassModel
                 repinfo.plargepage = Common.GetCoursewareImageLarge(Current.LessionId);
                 repinfo.pstudents = new List<OnlineStudentState>();
                 #region 已经登录的学生信息
-                var dbResults = dbContext.Users.Where(s => s.UserType == 0);
+                var dbResults = dbContext.Users.Where(s => s.UserType == (int)UserType.Student);
                 Dictionary<string, StudentGroup> groups = dbContext.GetLessonStudentGroup(Current.LessionId);
                 if (groups.Count <= 0)
                 {

@@ -88,7 +88,7 @@ namespace TraceBoard.Models.ClassModel
                 esend.plargepage = Common.GetCoursewareImageLarge(this.Current.LessionId);
                 esend.pstudents = new List<OnlineStudentState>();
 
-                var students = dc.Users.Where(s => s.UserType == 0);
+                var students = dc.Users.Where(s => s.UserType == (int)UserType.Student);
                 Dictionary<string, StudentGroup> groupInfo = dc.GetLessonStudentGroup(Current.LessionId);
 
                 if (groupInfo.Count <= 0)

@@ -86,7 +86,7 @@ namespace TraceBoard.Models.ClassModel
                     {
                         if (string.IsNullOrEmpty(_teacherid))
                         {
-                            _teacher = dbContext.Users.FirstOrDefault(u => u.UserType == 1 && u.LessionId == Current.LessionId);
+                            _teacher = dbContext.Users.FirstOrDefault(u => u.UserType == (int)UserType.Teacher && u.LessionId == Current.LessionId);
                             if (_teacher != null)
                             {
                                 _teacherid = _teacher.UserId;
@@ -151,7 +151,7 @@ namespace TraceBoard.Models.ClassModel
                 {
                     try
                     {
-                        return dbContext.Users.AsNoTracking().Where(u => (u.UserType == 0 || u.UserType == 1) && u.IpAddress != null).ToList();
+                        return dbContext.Users.AsNoTracking().Where(u => (u.UserType == (int)UserType.Student || u.UserType == (int)UserType.Teacher) && u.IpAddress != null).ToList();
                     }
                     catch (Exception ex)
                     {
@@ -171,7 +171,7 @@ namespace TraceBoard.Models.ClassModel
                     try
                     {
                         //包括离线状态的学生
-                        return dbContext.Users.Where(u => u.UserType == 0 || u.UserType == 4).AsNoTracking().ToList();
+                        return dbContext.Users.Where(u => u.UserType == (int)UserType.Student || u.UserType == (int)UserType.Vote).AsNoTracking().ToList();
                     }
                     catch (Exception ex)
                     {
@@ -194,7 +194,7 @@ namespace TraceBoard.Models.ClassModel
                     try
                     {
                         //包括离线状态的学生
-                        return dbContext.Users.AsNoTracking().Where(u => u.UserType == 0 && u.IpAddress != null).ToList();
+                        return dbContext.Users.AsNoTracking().Where(u => u.UserType == (int)UserType.Student && u.IpAddress != null).ToList();
                     }
                     catch (Exception ex)
                     {
@@ -216,7 +216,7 @@ namespace TraceBoard.Models.ClassModel
                 {
                     try
                     {
-                        return dbContext.Users.AsNoTracking().Where(u => u.UserType == 0 && u.IpAddress != null && u.IsOnline).ToList();
+                        return dbContext.Users.AsNoTracking().Where(u => u.UserType == (int)UserType.Student && u.IpAddress != null && u.IsOnline).ToList();
                     }
                     catch (Exception ex)
                     {
@@ -236,7 +236,7 @@ namespace TraceBoard.Models.ClassModel
             {
                 using (var dbContext = new DataContext())
                 {
-                    return dbContext.Users.FirstOrDefault(u => u.UserType == 3);
+                    return dbContext.Users.FirstOrDefault(u => u.UserType == (int)UserType.WelneZo);
                 }
             }
         }

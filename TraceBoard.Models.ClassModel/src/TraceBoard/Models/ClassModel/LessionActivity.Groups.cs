@@ -45,7 +45,7 @@ namespace TraceBoard.Models.ClassModel
                     foreach (var r in submissions)
                     {
                         var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.UserId);
-                        if (user.UserType != 1)
+                        if (user.UserType != (int)UserType.Teacher)
                         {
                             leaderboard.psubmit.Add(new submit(){order = count,username = user.UserName,userid = user.UserId,elapsedtime =  new DateTime(r.ElapsedTime).ToString("HH:mm:ss") });
                             count++;
@@ -65,7 +65,7 @@ namespace TraceBoard.Models.ClassModel
                         foreach (var r in answers)
                         {
                             var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.UserID);
-                            if (user.UserType != 1)
+                            if (user.UserType != (int)UserType.Teacher)
                             {
                                 leaderboard.psubmit.Add(new submit() { order = count, username = user.UserName, userid = user.UserId, elapsedtime = new DateTime(r.EndTime - record.StartTime).ToString("HH:mm:ss") });
                                 count++;
@@ -89,7 +89,7 @@ namespace TraceBoard.Models.ClassModel
                            {
                                TraceBoard.Models.Objects.NewExamAnswerFormat.StudentExamintionAnswerNew answer = Common.GetNewAnswer(r.Path);
                                var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.UserId);
-                               if (user.UserType != 1)
+                               if (user.UserType != (int)UserType.Teacher)
                                {
                                    leaderboard.preview.Add(new review() { order = count, username = user.UserName, userid = user.UserId, score = answer.angetscore });
                                    count++;
@@ -114,7 +114,7 @@ namespace TraceBoard.Models.ClassModel
                             foreach (var r in teacherScores)
                             {
                                 var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.ToUserId);
-                                if (user.UserType != 1)
+                                if (user.UserType != (int)UserType.Teacher)
                                 {
                                     leaderboard.preview.Add(new review() { order = count, userid = user.UserId, username = user.UserName, score = r.Score.ToString() });
                                     count++;
@@ -135,7 +135,7 @@ namespace TraceBoard.Models.ClassModel
                        foreach (var r in teacherScores)
                        {
                            var user = dbcontext.Users.FirstOrDefault(u => u.UserId == r.ToUserId);
-                           if (user.UserType != 1)
+                           if (user.UserType != (int)UserType.Teacher)
                            {
                                leaderboard.preview.Add(new review() { order = count, userid = user.UserId, username = user.UserName, score = r.Score.ToString() });
                                count++;

@@ -293,7 +293,7 @@ namespace TraceBoard.Models.ClassModel
                 {
                     try
                     {
-                        users = db.Users.Where(u => u.UserType == 0).AsNoTracking().ToList();
+                        users = db.Users.Where(u => u.UserType == (int)Objects.UserType.Student).AsNoTracking().ToList();
                     }
                     catch (Exception ex)
                     {

@@ -71,7 +71,7 @@ namespace TraceBoard.Models.ClassModel.Utility
         {
             using (var dataContext = new DataContext())
             {
-                var user = dataContext.Users.Where(u => u.UserType == 0 && u.piinum.Length >= 0 && u.ppwdmd5.Length >= 0).FirstOrDefault();
+                var user = dataContext.Users.Where(u => u.UserType == (int)UserType.Student && u.piinum.Length >= 0 && u.ppwdmd5.Length >= 0).FirstOrDefault();
                 if (user == null)
                 {
                     bool isNew = false;
