@@ -180,27 +180,27 @@ namespace TraceBoard.Models.CloudProxy
 
         public HomeworkAnwseringStates GetPreviousHomeworkResult(string rsid, string userId, string classId,string courseId, string lessionId)
         {
-            var requestData1 = new CloudRequestData()
+            var serverRequest = new CloudRequestData()
             {
                 rkey = RequestData.KEY,
                 rsid = rsid,
                 rpid = CloudRequestCommandType.GetCloudServer
             };
-            var url = CloudProxyUtility.Instance.QueryData<UrlResult>(requestData1).presult;
-            var reuqestData2 = new CloudRequestData<HomeworkParam>()
+            var url = CloudProxyUtility.Instance.QueryData<UrlResult>(serverRequest).presult;
+            var answeringRequest = new CloudRequestData<HomeworkParam>()
             {
                 rkey = RequestData.KEY,
                 rsid = rsid,
                 rpid = CloudRequestCommandType.StudentHomeworkAnswering
             };
-            reuqestData2.rparams = new HomeworkParam()
+            answeringRequest.rparams = new HomeworkParam()
             {
                 rclassid = classId,
                 rcourseid = courseId,
                 rlessonid = lessionId,
                 range = 1//0：获取所有作答记录（如果有多次作答，则获取最新一次）  1：获取最新一次作答记录
             };
-            var res = CloudProxyUtility.Instance.QueryData<HomeworkAnwseringStates>(reuqestData2);
+            var res = CloudProxyUtility.Instance.QueryData<HomeworkAnwseringStates>(answeringRequest);
             if (string.IsNullOrWhiteSpace(res.paid))
             {
                 throw new CloudProxyException("Lession has no publish record.");

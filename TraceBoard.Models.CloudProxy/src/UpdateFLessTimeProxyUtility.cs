@@ -19,7 +19,7 @@ namespace TraceBoard.Models.CloudProxy
         /// <returns>是否更新成功</returns>
         public static bool UpdateFLessTime(string lessonId, int spanTime)
         {
-            bool bFlag = false;
+            bool updated = false;
 
             try
             {
@@ -39,20 +39,20 @@ namespace TraceBoard.Models.CloudProxy
 
                 #region 调用服务器
 
-                string Url = WelneZo.AppConfigAgent.UpdateFLessTimeUrl;
+                string serverUrl = WelneZo.AppConfigAgent.UpdateFLessTimeUrl;
 
                 //请求服务器
-                var m_CloudInvoker = new CloudInvoker(Url, "UpdateFLessTime");
+                var invoker = new CloudInvoker(serverUrl, "UpdateFLessTime");
 
                 string returnResult = null;
 
-                TestLog.WriteLogAndRow("资源上传服务器时间更新，请求服务器的地址如下：" + Url, "RequestUpdateFLessTime", "Call", false, false);
+                TestLog.WriteLogAndRow("资源上传服务器时间更新，请求服务器的地址如下：" + serverUrl, "RequestUpdateFLessTime", "Call", false, false);
 
                 try
                 {
-                    m_CloudInvoker.SendRequest(url, "&type=Postlogin&cookiesrvattr=&cookiesrvcst=&cookiesrvcheck=");
+                    invoker.SendRequest(url, "&type=Postlogin&cookiesrvattr=&cookiesrvcst=&cookiesrvcheck=");
 
-                    returnResult = m_CloudInvoker.GetResponse();
+                    returnResult = invoker.GetResponse();
                 }
                 catch (CloudProxyException ex)
                 {
@@ -81,11 +81,11 @@ namespace TraceBoard.Models.CloudProxy
 
                 #endregion
 
-                Object JSON = JsonConvert.DeserializeObject<Object>(returnResult);
+                Object parsed = JsonConvert.DeserializeObject<Object>(returnResult);
 
                 #region 返回信息处理
 
-                if (JSON != null)
+                if (parsed != null)
                 {
                     JObject jsonMsg = JObject.Parse(returnResult);
 
@@ -93,7 +93,7 @@ namespace TraceBoard.Models.CloudProxy
                     {
                         if ((jsonMsg["pret"]).ToString() == "1")
                         {
-                            bFlag = true;
+                            updated = true;
                         }
                     }
                 }
@@ -105,7 +105,7 @@ namespace TraceBoard.Models.CloudProxy
                 TestLog.WriteLogAndRow(ex.ToString(), "RequestUpdateFLessTime", "Call", false, false);
             }
 
-            return bFlag;
+            return updated;
         }
     }
 }

@@ -17,26 +17,26 @@ namespace TraceBoard.Models.CloudProxy.Objects
         public static byte[] ToBytes<T>(T v)
         {
             TypeCode typeCode = Type.GetTypeCode(typeof (T));
-            int num = 0;
-            dynamic temp = v;
+            int byteCount = 0;
+            dynamic value = v;
             switch (typeCode)
             {
                 case TypeCode.Int16:
-                    num = 2;
+                    byteCount = 2;
                     break;
                 case TypeCode.Int32:
-                    num = 4;
+                    byteCount = 4;
                     break;
                 case TypeCode.Int64:
-                    num = 8;
+                    byteCount = 8;
                     break;
                 default:
                     throw new InvalidOperationException("Unsupported423：You could .Expand this Method");
             }
-            var arr = new byte[num];
-            for (int i = 0; i < num; i++)
+            var arr = new byte[byteCount];
+            for (int i = 0; i < byteCount; i++)
             {
-                arr[i] = (byte) (temp >> ((num - i - 1)*8));
+                arr[i] = (byte) (value >> ((byteCount - i - 1)*8));
             }
             return arr;
         }
