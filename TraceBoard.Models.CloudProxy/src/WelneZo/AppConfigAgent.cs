@@ -69,10 +69,10 @@ namespace WelneZo
                 int number = 0;
                 try
                 {
-                    object objPlatfromNo = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.PLATFORM_NO_REGISTRY_NAME, string.Empty);
-                    if (objPlatfromNo != null)
+                    object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.PLATFORM_NO_REGISTRY_NAME, string.Empty);
+                    if (registryValue != null)
                     {
-                        number = (int)objPlatfromNo;
+                        number = (int)registryValue;
                     }
                 }
                 catch (Exception ex)
@@ -115,10 +115,10 @@ namespace WelneZo
                     string name = string.Empty;
                     try
                     {
-                        object objPlatfromName = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.PLATFORM_NAME_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromName != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.PLATFORM_NAME_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            name = objPlatfromName.ToString();
+                            name = registryValue.ToString();
                         }
                     }
                     catch (Exception ex)
@@ -162,10 +162,10 @@ namespace WelneZo
                     string name = string.Empty;
                     try
                     {
-                        object objPlatfromName = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.INTERFACE_URL_NAME, string.Empty);
-                        if (objPlatfromName != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.INTERFACE_URL_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            name = objPlatfromName.ToString();
+                            name = registryValue.ToString();
                         }
                     }
                     catch (Exception ex)
@@ -209,10 +209,10 @@ namespace WelneZo
                     string name = string.Empty;
                     try
                     {
-                        object objPlatfromName = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_SERVER_IP_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromName != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_SERVER_IP_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            name = objPlatfromName.ToString();
+                            name = registryValue.ToString();
                         }
                     }
                     catch (Exception ex)
@@ -256,10 +256,10 @@ namespace WelneZo
                     string name = string.Empty;
                     try
                     {
-                        object objPlatfromName = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_RES_DOWNLOAD_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromName != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_RES_DOWNLOAD_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            name = objPlatfromName.ToString();
+                            name = registryValue.ToString();
                         }
                     }
                     catch (Exception ex)
@@ -302,10 +302,10 @@ namespace WelneZo
                     int cloudPort = 0;
                     try
                     {
-                        object objPlatfromNo = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_HTTP_PORT_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromNo != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_HTTP_PORT_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            int.TryParse(objPlatfromNo.ToString(), out cloudPort);
+                            int.TryParse(registryValue.ToString(), out cloudPort);
                         }
                     }
                     catch (Exception ex)
@@ -348,10 +348,10 @@ namespace WelneZo
                     int number = 0;
                     try
                     {
-                        object objPlatfromNo = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_SOCKET_PORT_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromNo != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_SOCKET_PORT_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            int.TryParse(objPlatfromNo.ToString(), out number);
+                            int.TryParse(registryValue.ToString(), out number);
                         }
                     }
                     catch (Exception ex)
@@ -394,10 +394,10 @@ namespace WelneZo
                     string name = string.Empty;
                     try
                     {
-                        object objPlatfromName = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_RESOURCEBASEURL_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromName != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_RESOURCEBASEURL_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            name = objPlatfromName.ToString();
+                            name = registryValue.ToString();
                         }
                     }
                     catch (Exception ex)
@@ -507,10 +507,10 @@ namespace WelneZo
                     string name = string.Empty;
                     try
                     {
-                        object objPlatfromName = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_CACHE_SERVER_IP_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromName != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_CACHE_SERVER_IP_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            name = objPlatfromName.ToString();
+                            name = registryValue.ToString();
                         }
                     }
                     catch (Exception ex)
@@ -553,10 +553,10 @@ namespace WelneZo
                     int cloudPort = 0;
                     try
                     {
-                        object objPlatfromNo = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_CACHE_HTTP_PORT_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromNo != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_CACHE_HTTP_PORT_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            int.TryParse(objPlatfromNo.ToString(), out cloudPort);
+                            int.TryParse(registryValue.ToString(), out cloudPort);
                         }
                     }
                     catch (Exception ex)
@@ -599,10 +599,10 @@ namespace WelneZo
                     int number = 0;
                     try
                     {
-                        object objPlatfromNo = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_CACHE_SOCKET_PORT_REGISTRY_NAME, string.Empty);
-                        if (objPlatfromNo != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_CACHE_SOCKET_PORT_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            int.TryParse(objPlatfromNo.ToString(), out number);
+                            int.TryParse(registryValue.ToString(), out number);
                         }
                     }
                     catch (Exception ex)
@@ -690,10 +690,10 @@ namespace WelneZo
                     bool result = false;
                     try
                     {
-                        object objP = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_CACHE_ENBLE_REGISTRY_NAME, string.Empty);
-                        if (objP != null)
+                        object registryValue = Registry.GetValue(Core.FENMENOSERVER_REGISTRY_SUBKEY, Core.CLOUD_CACHE_ENBLE_REGISTRY_NAME, string.Empty);
+                        if (registryValue != null)
                         {
-                            result = Convert.ToBoolean(objP);
+                            result = Convert.ToBoolean(registryValue);
                         }
                     }
                     catch (Exception ex)
