@@ -231,7 +231,7 @@ namespace TraceBoard.Models.ClassModel
         public string GetActivityResult(string packageId, string studentid)
         {
             TRACEBoard.Logger.Logger.Instance.Debug("Global::UploadActivityResult(packageId={0}, studentid={1})",packageId, studentid);
-            string sres = string.Empty;
+            string path = string.Empty;
             using (var dc = new Data.DataContext())
             {
                 var res = from r in dc.Resources
@@ -243,9 +243,9 @@ namespace TraceBoard.Models.ClassModel
                           select r;
                 if (res.Count() > 0)
                 {                    
-                    sres = res.First().Path;
+                    path = res.First().Path;
                 }
-                return sres;
+                return path;
             }
 
         }

@@ -57,20 +57,20 @@ namespace TraceBoard.Models.ClassModel
             {
                 #region OnlineLogOnLessionInitEventHandler
 
-                OnlineStudentResponseInfo esend = new OnlineStudentResponseInfo();
-                esend.plessionid = this.Current.LessionId;
-                esend.pcode = this.Current.Code;
-                esend.pstudentname = student.UserName;
-                esend.pstudentid = student.UserId;
-                esend.ppointname = this.Current.PointName;
-                esend.pclassname = this.Current.ClassName;
-                esend.pcoursename = this.Current.CourseName;
-                esend.pgender = student.Gender;
-                esend.pteacherislogin = _global.Teacher == null ? 0 : 1;
-                esend.pstuoperatingenable = LessionState.Instance.StuOperatingEnable;
+                OnlineStudentResponseInfo logOnInfo = new OnlineStudentResponseInfo();
+                logOnInfo.plessionid = this.Current.LessionId;
+                logOnInfo.pcode = this.Current.Code;
+                logOnInfo.pstudentname = student.UserName;
+                logOnInfo.pstudentid = student.UserId;
+                logOnInfo.ppointname = this.Current.PointName;
+                logOnInfo.pclassname = this.Current.ClassName;
+                logOnInfo.pcoursename = this.Current.CourseName;
+                logOnInfo.pgender = student.Gender;
+                logOnInfo.pteacherislogin = _global.Teacher == null ? 0 : 1;
+                logOnInfo.pstuoperatingenable = LessionState.Instance.StuOperatingEnable;
 
-                esend.pservice = new List<LessionServiceInfo>();
-                esend.pservice.Add(new LessionServiceInfo() { serviceid = 1, url = this.Config.StatisticsLocalUrl });
+                logOnInfo.pservice = new List<LessionServiceInfo>();
+                logOnInfo.pservice.Add(new LessionServiceInfo() { serviceid = 1, url = this.Config.StatisticsLocalUrl });
 
                 Resource preHomework = dc.Resources.Where(r => r.PackageId == "27B7581D4B4E44A3B781D711E0637011").FirstOrDefault();
                 if (preHomework == null || string.IsNullOrEmpty(preHomework.Path))
@@ -82,34 +82,34 @@ namespace TraceBoard.Models.ClassModel
                 {
                     Directory.CreateDirectory(dir);
                 }
-                esend.ppageurl = dir.GetUrl();
-                esend.ppagecount = Directory.GetFiles(dir, "*.jpg").Count();
-                esend.pstudentsurl = Common.GetStudentPhotoDir().GetUrl();
-                esend.plargepage = Common.GetCoursewareImageLarge(this.Current.LessionId);
-                esend.pstudents = new List<OnlineStudentState>();
+                logOnInfo.ppageurl = dir.GetUrl();
+                logOnInfo.ppagecount = Directory.GetFiles(dir, "*.jpg").Count();
+                logOnInfo.pstudentsurl = Common.GetStudentPhotoDir().GetUrl();
+                logOnInfo.plargepage = Common.GetCoursewareImageLarge(this.Current.LessionId);
+                logOnInfo.pstudents = new List<OnlineStudentState>();
 
                 var students = dc.Users.Where(s => s.UserType == (int)UserType.Student);
                 Dictionary<string, StudentGroup> groupInfo = dc.GetLessonStudentGroup(Current.LessionId);
 
                 if (groupInfo.Count <= 0)
                 {
-                    esend.pisgroup = 0;
-                    esend.pgroupcount = 0;
-                    esend.pgroupid = 0;
+                    logOnInfo.pisgroup = 0;
+                    logOnInfo.pgroupcount = 0;
+                    logOnInfo.pgroupid = 0;
                 }
                 else
                 {
                     if (groupInfo.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState == 1)
                     {
-                        esend.pisgroup = 1;
-                        esend.pgroupcount = dc.GetGroupCount(this.Current.LessionId);
+                        logOnInfo.pisgroup = 1;
+                        logOnInfo.pgroupcount = dc.GetGroupCount(this.Current.LessionId);
 
                         int studentGroup = 0;
                         if (groupInfo != null && groupInfo.ContainsKey(student.UserId))
                         {
                             int.TryParse(groupInfo[student.UserId].rgroupid, out studentGroup);
                         }
-                        esend.pgroupid = studentGroup;
+                        logOnInfo.pgroupid = studentGroup;
 
                         foreach (var user in students)
                         {
@@ -134,18 +134,18 @@ namespace TraceBoard.Models.ClassModel
 
                             if (singleStu.pgroup == studentGroup.ToString())
                             {
-                                esend.pstudents.Add(singleStu);
+                                logOnInfo.pstudents.Add(singleStu);
                             }
                         }
                     }
                     else
                     {
-                        esend.pisgroup = 0;
-                        esend.pgroupcount = 0;
-                        esend.pgroupid = 0;
+                        logOnInfo.pisgroup = 0;
+                        logOnInfo.pgroupcount = 0;
+                        logOnInfo.pgroupid = 0;
                     }
                 }
-                return esend;
+                return logOnInfo;
 
                 #endregion
             }

@@ -331,7 +331,7 @@ namespace TraceBoard.Models.ClassModel
         /// </summary>
         public T ParserTestingJsonObject<T>(string fileUrl)
         {
-            T obj = default(T);
+            T parsed = default(T);
 
             Logger.Instance.Debug("Global::ParserTestingJsonObject(file={0})", fileUrl);
 
@@ -348,7 +348,7 @@ namespace TraceBoard.Models.ClassModel
                             //反序列化Json为对象
                             reader.Close();
                             fileStream.Close();
-                            obj = JsonConvert.DeserializeObject<T>(jsonString);
+                            parsed = JsonConvert.DeserializeObject<T>(jsonString);
                         }
                     }
                 }
@@ -361,7 +361,7 @@ namespace TraceBoard.Models.ClassModel
 
                 throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_031"));
             }
-            return obj;
+            return parsed;
         }
         #endregion
 
@@ -565,7 +565,7 @@ namespace TraceBoard.Models.ClassModel
                 XmlElement element = doc.CreateElement("HistoryClass");
                 doc.AppendChild(element);
 
-                XmlElement lone = doc.CreateElement("Lession");
+                XmlElement lessionElement = doc.CreateElement("Lession");
 
                 XmlAttribute attrCode = doc.CreateAttribute("lessioncode");
                 attrCode.Value = Global.Instance.Current.Code;
@@ -598,23 +598,23 @@ namespace TraceBoard.Models.ClassModel
                 XmlAttribute attrTime = doc.CreateAttribute("lessiontime");
                 attrTime.Value = Global.Instance.Config.ClassTime;
 
-                lone.Attributes.Append(attrCode);
-                lone.Attributes.Append(attrName);
-                lone.Attributes.Append(attrDate);
-                lone.Attributes.Append(attrTime);
+                lessionElement.Attributes.Append(attrCode);
+                lessionElement.Attributes.Append(attrName);
+                lessionElement.Attributes.Append(attrDate);
+                lessionElement.Attributes.Append(attrTime);
 
-                element.AppendChild(lone);
+                element.AppendChild(lessionElement);
                 doc.Save(path);
             }
             else
             {
                 XDocument xdoc = XDocument.Load(path);
-                XElement lone = (from t in xdoc.Descendants("Lession")
+                XElement lessionElement = (from t in xdoc.Descendants("Lession")
                                  where t.Attribute("lessioncode").Value == Global.Instance.Current.Code
                                  select t).FirstOrDefault();
-                if (lone != null)
+                if (lessionElement != null)
                 {
-                    lone.Remove();
+                    lessionElement.Remove();
                     xdoc.Save(path);
                 }
 

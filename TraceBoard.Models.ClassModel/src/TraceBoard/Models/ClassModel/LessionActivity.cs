@@ -268,13 +268,13 @@ namespace TraceBoard.Models.ClassModel
 
             using (DataContext context = new DataContext())
             {
-                User tem = context.Users.Find(userId);
-                if (tem == null)
+                User user = context.Users.Find(userId);
+                if (user == null)
                 {
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_007"));
                 }
 
-                return tem;
+                return user;
             }
         }
 

@@ -189,10 +189,10 @@ namespace TraceBoard.Models.ClassModel
                     UserId = e.StudentId
                 });
 
-                var uu = context.Users.Find(e.StudentId);
-                if (uu != null)
+                var student = context.Users.Find(e.StudentId);
+                if (student != null)
                 {
-                    uu.HasHomeworkResult = true;
+                    student.HasHomeworkResult = true;
                 }
 
                 context.SaveChanges();
@@ -212,8 +212,8 @@ namespace TraceBoard.Models.ClassModel
                     var examanswer = Common.GetNewAnswer(e.Path);
 
                     Logger.Logger.Instance.Debug("Global::Event-PreviousHomeworkResult: Statistics(Studnet-HomeworkResult):{0}, file: {1}", examanswer.anuuid, e.StudentId);
-                    var result1 = ClassroomFacade.Instance.StatisticsService.SendStatus(examanswer.anuuid, anstatus, DateTime.Now, examanswer);
-                    if (!result1)
+                    var sent = ClassroomFacade.Instance.StatisticsService.SendStatus(examanswer.anuuid, anstatus, DateTime.Now, examanswer);
+                    if (!sent)
                     {
                         Logger.Logger.Instance.Error("Global::Instance_PreviousHomeworkResultDownloaded, 作业答案上传学情返回失败，anuuid={0}, studentid={1}", examanswer.anuuid, examanswer.anstuid);
                     }
