@@ -816,7 +816,6 @@ namespace TraceBoard.Controllers
             int usercount = ClassroomFacade.Instance.ClassRoom.AllStudents.Count();
 
             string userName = ResourceCulture.Instance.GetString("controller_lession_message_004");
-            double dScore = Convert.ToDouble(averagescore);
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.ScorePage, -1, true).Open(userName,(int)averagescore);
 
             Observable.Start(delegate

@@ -113,18 +113,13 @@ namespace TraceBoard.Models.ClassModel
                                 _currentLessionOnlineUsers.ForEach(u => norecourdusers.Add(u.UserId));
                             }
                             ////03上传老师记录
-                            var temp2 = db.TimelyQuestionRecord.Count(t => t.RecordType == "a");
-                            var temp3 = db.TimelyQuestionRecord.Count(t => t.RecordType == "b");
-                            var temp4 = db.TimelyQuestionRecord.Count(t => t.RecordType == "c");
-                            var temp5 = db.TimelyQuestionRecord.Count(t => t.RecordType == "d");
-                            var temp6 = db.TimelyQuestionRecord.Count(t => t.RecordType == "e");
                             UserTimelyQuestionDataFreq recordTypeCounts = new UserTimelyQuestionDataFreq()
                             {
-                                a = temp2,
-                                b = temp3,
-                                c = temp4,
-                                d = temp5,
-                                e = temp6,
+                                a = db.TimelyQuestionRecord.Count(t => t.RecordType == "a"),
+                                b = db.TimelyQuestionRecord.Count(t => t.RecordType == "b"),
+                                c = db.TimelyQuestionRecord.Count(t => t.RecordType == "c"),
+                                d = db.TimelyQuestionRecord.Count(t => t.RecordType == "d"),
+                                e = db.TimelyQuestionRecord.Count(t => t.RecordType == "e"),
                             };
 
                             ClassroomFacade.Instance.Cloud.UploadTeacherTimelyQuestionRecord(this._cloudSid,

@@ -160,11 +160,7 @@ namespace TraceBoard.Models.ClassModel
         /// <returns></returns>
         public List<User> GetGroupStudents(string groupid)
         {
-            List<User> users = new List<User>();
-
-            users = Global.Instance.GetGroupStudents(groupid);
-
-            return users;
+            return Global.Instance.GetGroupStudents(groupid);
         }
 
 

@@ -210,8 +210,7 @@ namespace TraceBoard.Models.ConstData.Utility
 
                 using (Bitmap bit = new Bitmap(image))
                 {
-                    Bitmap cutElephant = bit.Clone(cutArea, bit.PixelFormat);
-                    return cutElephant;
+                    return bit.Clone(cutArea, bit.PixelFormat);
                 }
             }
             catch
