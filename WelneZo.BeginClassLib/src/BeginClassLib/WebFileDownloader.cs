@@ -204,7 +204,7 @@ namespace WelneZo.BeginClassLib
             this.DisposeThreadResourse();
 
 
-            try { if (this.DownloadFileCompleted != null) { this.DownloadFileCompleted(this, new AsyncCompletedEventArgs(null, true, (object)(
+            try { if (this.DownloadFileCompleted != null) { this.DownloadFileCompleted(this, new AsyncCompletedEventArgs(null, true, (
                 this.DownStatus == BeginClassLib.DownloadStatus.Completed ? 200 : (int)this.DownStatus
                 ))); } } catch { }
 

@@ -39,7 +39,7 @@ namespace TraceBoard.Models.ClassModel
                 repinfo.ppointname = Current.PointName;
                 repinfo.pteacherid = userInfo.puserid;
                 repinfo.pservertime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-                repinfo.pclassmode = _global.ClassModeType == Enums.BeginClassMode.Preclass ? Convert.ToInt32(Enums.BeginClassMode.Preclass) : Convert.ToInt32(Enums.BeginClassMode.Class);
+                repinfo.pclassmode = _global.ClassModeType == Enums.BeginClassMode.Preclass ? (int)Enums.BeginClassMode.Preclass : (int)Enums.BeginClassMode.Class;
 
                 #region 分组
                 Dictionary<string, StudentGroup> group = dbContext.GetLessonStudentGroup(Current.LessionId);
@@ -102,7 +102,7 @@ namespace TraceBoard.Models.ClassModel
                 repinfo.ppointname = Current.PointName;
                 repinfo.pteacherid = userInfo.puserid;
                 repinfo.pservertime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-                repinfo.pclassmode = _global.ClassModeType == Enums.BeginClassMode.Preclass ? Convert.ToInt32(Enums.BeginClassMode.Preclass) : Convert.ToInt32(Enums.BeginClassMode.Class);
+                repinfo.pclassmode = _global.ClassModeType == Enums.BeginClassMode.Preclass ? (int)Enums.BeginClassMode.Preclass : (int)Enums.BeginClassMode.Class;
                 repinfo.pauthorizever = Common.GetLicense();
                 repinfo.pnetworktype = Common.GetNetworkType();
                 repinfo.ppage = Common.GetCoursewareImageScale(Current.LessionId);

@@ -250,7 +250,7 @@ namespace TraceBoard.Models.ClassModel
                 var trecord = context.TimelyQuestionRecord.Where(t => t.TimelyQuestionRecordID == rpackid).FirstOrDefault();
                 if (trecord != null)
                 {
-                    subtype = Convert.ToInt32(trecord.SubType);
+                    subtype = trecord.SubType;
                 }
             }
             return subtype;

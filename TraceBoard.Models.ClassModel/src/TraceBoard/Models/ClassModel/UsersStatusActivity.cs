@@ -119,7 +119,7 @@ namespace TraceBoard.Models.ClassModel
             Logger.Instance.Debug("用户状态重置,清除用户的锁屏和切屏状态记录。");
             using (var db = new DataContext())
             {
-                var users = db.Users.Where(u => (int)u.UserType == (int)type);
+                var users = db.Users.Where(u => u.UserType == (int)type);
                 foreach (var user in users)
                 {
                     user.IsCutScreen = false;
