@@ -15,7 +15,7 @@ namespace WelneZo.LogNumAttribute
         /// Generated once when the type is first used, so all files from one process share it; the
         /// "N" format gives 32 hex digits with no hyphens.
         /// </summary>
-        public static string fileNameGuit = Guid.NewGuid().ToString("N");
+        public static string fileNameGuid = Guid.NewGuid().ToString("N");
 
         public string name = string.Empty;
 
@@ -30,13 +30,13 @@ namespace WelneZo.LogNumAttribute
 
         private static string numsName = "_nums.txt";
 
-        private static string tbpNams = "_tbp.json";
+        private static string tbpName = "_tbp.json";
 
-        private static string sysNams = "_sys.json";
+        private static string sysName = "_sys.json";
 
-        private static string lessonNams = "_lesson.json";
+        private static string lessonName = "_lesson.json";
 
-        private static string tesNams = "_tes.json";
+        private static string tesName = "_tes.json";
 
         public static string GetPathName(LogCollType logt, string filename = "")
         {
@@ -46,23 +46,23 @@ namespace WelneZo.LogNumAttribute
             if (string.IsNullOrEmpty(filename))
             {
                 // Default: any type not matched below keeps the nums suffix.
-                path = Path.Combine(dir, fileNameGuit + numsName);
+                path = Path.Combine(dir, fileNameGuid + numsName);
 
                 if (logt == LogCollType.sys)
                 {
-                    path = Path.Combine(dir, fileNameGuit + sysNams);
+                    path = Path.Combine(dir, fileNameGuid + sysName);
                 }
                 else if (logt == LogCollType.tbp)
                 {
-                    path = Path.Combine(dir, fileNameGuit + tbpNams);
+                    path = Path.Combine(dir, fileNameGuid + tbpName);
                 }
                 else if (logt == LogCollType.lesson)
                 {
-                    path = Path.Combine(dir + fileNameGuit + lessonNams);
+                    path = Path.Combine(dir + fileNameGuid + lessonName);
                 }
                 else if (logt == LogCollType.tes)
                 {
-                    path = Path.Combine(dir + fileNameGuit + tesNams);
+                    path = Path.Combine(dir + fileNameGuid + tesName);
                 }
             }
             else

@@ -13,8 +13,8 @@ namespace TraceBoard.Tests.Tools
             string lesson = LogCollMessage.GetPathName(LogCollType.lesson);
             string named = LogCollMessage.GetPathName(LogCollType.tbp, "own.json");
 
-            Assert.EndsWith(LogCollMessage.fileNameGuit + "_sys.json", sys);
-            Assert.EndsWith(LogCollMessage.fileNameGuit + "_lesson.json", lesson);
+            Assert.EndsWith(LogCollMessage.fileNameGuid + "_sys.json", sys);
+            Assert.EndsWith(LogCollMessage.fileNameGuid + "_lesson.json", lesson);
             Assert.EndsWith("own.json", named);
             File.WriteAllText(lesson, "{\"n\":1}");
             try

@@ -334,14 +334,14 @@ namespace TraceBoard.Models.ClassModel
             }
             #endregion
             #region 保存idxp
-            var idxpPath = Path.Combine(Path.GetDirectoryName(LogCollMessage.GetPathName(LogCollType.teacherinfo)), LogCollMessage.fileNameGuit + ".idxp");
+            var idxpPath = Path.Combine(Path.GetDirectoryName(LogCollMessage.GetPathName(LogCollType.teacherinfo)), LogCollMessage.fileNameGuid + ".idxp");
                 try
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(idxpPath));
                     using (FileStream jsonstream = new FileStream(idxpPath, FileMode.Create))
                     {
                         StreamWriter jsonwriter = new StreamWriter(jsonstream, Encoding.UTF8);
-                        jsonwriter.WriteLine(new JavaScriptSerializer().Serialize(LogCollMessage.fileNameGuit));
+                        jsonwriter.WriteLine(new JavaScriptSerializer().Serialize(LogCollMessage.fileNameGuid));
                         jsonwriter.Flush();
                         try
                         {
