@@ -371,7 +371,7 @@ namespace WelneZo.TbpOpenSelector
                         this._Bcfc.FailServer += new FailServerEventHandler(Bcfc_FailServer);
 
                         // Gives the controller this hidden form's window handle, the same window
-                        // whose WndProc reacts to message 36912.
+                        // whose WndProc reacts to message ClassServerWinMsgCmds.EXITNOINFO.
                         this._Bcfc.Handle = this.Handle;
 
                         TryCloseHToolsWaitWindow();
@@ -622,7 +622,7 @@ namespace WelneZo.TbpOpenSelector
 
             // This custom message closes the begin-class window first, which ends its ShowDialog,
             // then closes this form, and skips base processing.
-            if (m.Msg == 36912)
+            if (m.Msg == ClassServerWinMsgCmds.EXITNOINFO)
             {
                 try
                 { 
