@@ -56,7 +56,7 @@ namespace WelneZo
         /// </summary>
         public Tb5CourseInfo Clone()
         {
-            Tb5CourseInfo rtb5ci = new Tb5CourseInfo()
+            Tb5CourseInfo copy = new Tb5CourseInfo()
             {
                 pTeachingPlanName = this.pTeachingPlanName,
                 IsOpenPlan = this.IsOpenPlan,
@@ -79,7 +79,7 @@ namespace WelneZo
                 pbk2 = this.pbk2,
                 isHaveTbp = this.isHaveTbp
             };
-            return rtb5ci;
+            return copy;
         }
 
         /// <summary>
@@ -88,29 +88,29 @@ namespace WelneZo
         /// and empty do not. pbk2 and isHaveTbp take no part, e.g. objects that differ only in
         /// isHaveTbp compare equal.
         /// </summary>
-        public bool ComparePropertysValueEqual(Tb5CourseInfo cpTb5Ci)
+        public bool ComparePropertysValueEqual(Tb5CourseInfo other)
         {
             bool isequal = false;
-            if (cpTb5Ci == null) return isequal;
+            if (other == null) return isequal;
             isequal = true;
-            isequal = isequal && (this.IsOpenPlan == cpTb5Ci.IsOpenPlan);
-            isequal = isequal && (this.pclassid == cpTb5Ci.pclassid);
-            isequal = isequal && (this.pclassname == cpTb5Ci.pclassname);
-            isequal = isequal && (this.pcourseid == cpTb5Ci.pcourseid);
-            isequal = isequal && (this.pcoursename == cpTb5Ci.pcoursename);
-            isequal = isequal && (this.pcurrentpage == cpTb5Ci.pcurrentpage);
-            isequal = isequal && (this.pendtime == cpTb5Ci.pendtime);
-            isequal = isequal && (this.pgradeid == cpTb5Ci.pgradeid);
-            isequal = isequal && (this.pgradename == cpTb5Ci.pgradename);
-            isequal = isequal && (this.plessionid == cpTb5Ci.plessionid);
-            isequal = isequal && (this.plessionpagecount == cpTb5Ci.plessionpagecount);
-            isequal = isequal && (this.pointid == cpTb5Ci.pointid);
-            isequal = isequal && (this.pointname == cpTb5Ci.pointname);
-            isequal = isequal && (this.pstarttime == cpTb5Ci.pstarttime);
-            isequal = isequal && (this.pTeachingPlanName == cpTb5Ci.pTeachingPlanName);
-            isequal = isequal && (this.pterm == cpTb5Ci.pterm);
-            isequal = isequal && (this.pverid == cpTb5Ci.pverid);
-            isequal = isequal && (this.pvername == cpTb5Ci.pvername);
+            isequal = isequal && (this.IsOpenPlan == other.IsOpenPlan);
+            isequal = isequal && (this.pclassid == other.pclassid);
+            isequal = isequal && (this.pclassname == other.pclassname);
+            isequal = isequal && (this.pcourseid == other.pcourseid);
+            isequal = isequal && (this.pcoursename == other.pcoursename);
+            isequal = isequal && (this.pcurrentpage == other.pcurrentpage);
+            isequal = isequal && (this.pendtime == other.pendtime);
+            isequal = isequal && (this.pgradeid == other.pgradeid);
+            isequal = isequal && (this.pgradename == other.pgradename);
+            isequal = isequal && (this.plessionid == other.plessionid);
+            isequal = isequal && (this.plessionpagecount == other.plessionpagecount);
+            isequal = isequal && (this.pointid == other.pointid);
+            isequal = isequal && (this.pointname == other.pointname);
+            isequal = isequal && (this.pstarttime == other.pstarttime);
+            isequal = isequal && (this.pTeachingPlanName == other.pTeachingPlanName);
+            isequal = isequal && (this.pterm == other.pterm);
+            isequal = isequal && (this.pverid == other.pverid);
+            isequal = isequal && (this.pvername == other.pvername);
             return isequal;
         }
 

@@ -68,12 +68,12 @@ namespace WelneZo.TbpOpenSelector
             // without a window.
             Thread thrd = new Thread(new ThreadStart(() =>
             {
-                MethodInvoker lsMth = null;
+                MethodInvoker flowInvoker = null;
 
                 try
                 {
-                    if (lsMth == null)
-                        lsMth = new MethodInvoker(() =>
+                    if (flowInvoker == null)
+                        flowInvoker = new MethodInvoker(() =>
                         {
                             try
                             {
@@ -87,7 +87,7 @@ namespace WelneZo.TbpOpenSelector
                             }
                         });
 
-                    this.Invoke(lsMth);
+                    this.Invoke(flowInvoker);
                 }
                 catch { }
             }));
@@ -602,14 +602,14 @@ namespace WelneZo.TbpOpenSelector
             {
                 // The request is sent only when that tools process is running; the response is
                 // never read.
-                Process[] prcs = Process.GetProcessesByName("WelneZo.HSTools");
-                if (prcs != null && prcs.Length > 0)
+                Process[] processes = Process.GetProcessesByName("WelneZo.HSTools");
+                if (processes != null && processes.Length > 0)
                 {
-                    WebClient wclt = new WebClient();
+                    WebClient client = new WebClient();
                     // Clearing the proxy sends the local request directly instead of through any
                     // system proxy.
-                    wclt.Proxy = null;
-                    wclt.DownloadStringAsync(new Uri("http://localhost:9006/showmsgwin.acx?wt=waitw&et=-1"));
+                    client.Proxy = null;
+                    client.DownloadStringAsync(new Uri("http://localhost:9006/showmsgwin.acx?wt=waitw&et=-1"));
                 }
             }
             catch { }

@@ -658,45 +658,45 @@ namespace WelneZo.BeginClassLib
 
                     if (this.SltOpenParams.PLInfo.userlgnjson != null)
                     {
-                        PLUserLgnInfo pllgninfo = this.SltOpenParams.PLInfo.userlgnjson;
-                        datas.Add("teacherid", pllgninfo.puserid);          //老师id
-                        datas.Add("teachername", pllgninfo.prealname);      //老师名字
-                        datas.Add("piinum", pllgninfo.piinum);
-                        datas.Add("ppwdmd5", pllgninfo.ppwdmd5);            //老师密码
+                        PLUserLgnInfo logOnInfo = this.SltOpenParams.PLInfo.userlgnjson;
+                        datas.Add("teacherid", logOnInfo.puserid);          //老师id
+                        datas.Add("teachername", logOnInfo.prealname);      //老师名字
+                        datas.Add("piinum", logOnInfo.piinum);
+                        datas.Add("ppwdmd5", logOnInfo.ppwdmd5);            //老师密码
 
-                        datas.Add("schoolname", pllgninfo.pschoolname);     //学校名
+                        datas.Add("schoolname", logOnInfo.pschoolname);     //学校名
 
-                        datas.Add("schoolid", pllgninfo.pschoolid);         //学校id
+                        datas.Add("schoolid", logOnInfo.pschoolid);         //学校id
 
-                        datas.Add("areaid", pllgninfo.pareaid);             //区域id
+                        datas.Add("areaid", logOnInfo.pareaid);             //区域id
 
-                        datas.Add("areaname", pllgninfo.pareaname);         //区域
+                        datas.Add("areaname", logOnInfo.pareaname);         //区域
 
-                        datas.Add("cityid", pllgninfo.pcityid);             //城市id
+                        datas.Add("cityid", logOnInfo.pcityid);             //城市id
 
-                        datas.Add("cityname", pllgninfo.pcityname);         //城市名
+                        datas.Add("cityname", logOnInfo.pcityname);         //城市名
 
                         if (this.SltOpenParams.PLInfo.userlgnjson.parraywait != null && this.SltOpenParams.PLInfo.userlgnjson.parraywait.Count > 0)
                         {
-                            Tb5CourseInfo pwaiclass = this.SltOpenParams.PLInfo.userlgnjson.parraywait.First();
+                            Tb5CourseInfo waitingClass = this.SltOpenParams.PLInfo.userlgnjson.parraywait.First();
 
-                            datas.Add("vername", pwaiclass.pvername);           //版本名（课本）
+                            datas.Add("vername", waitingClass.pvername);           //版本名（课本）
 
-                            datas.Add("verid", pwaiclass.pverid);               //版本id
+                            datas.Add("verid", waitingClass.pverid);               //版本id
  
-                            datas.Add("classid", pwaiclass.pclassid);           //班级id
+                            datas.Add("classid", waitingClass.pclassid);           //班级id
 
-                            datas.Add("classname", pwaiclass.pclassname);       //班级
+                            datas.Add("classname", waitingClass.pclassname);       //班级
 
-                            datas.Add("pterm", pwaiclass.pterm);                //学期
+                            datas.Add("pterm", waitingClass.pterm);                //学期
 
-                            datas.Add("gradename", pwaiclass.pgradename);       //年级
+                            datas.Add("gradename", waitingClass.pgradename);       //年级
 
-                            datas.Add("gradeid", pwaiclass.pgradeid);           //年级id
+                            datas.Add("gradeid", waitingClass.pgradeid);           //年级id
 
-                            datas.Add("coursename", pwaiclass.pcoursename);     //课程名
+                            datas.Add("coursename", waitingClass.pcoursename);     //课程名
 
-                            datas.Add("courseid", pwaiclass.pcourseid);         //课程id
+                            datas.Add("courseid", waitingClass.pcourseid);         //课程id
                         }
                     }
 
