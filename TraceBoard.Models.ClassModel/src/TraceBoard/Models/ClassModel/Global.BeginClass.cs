@@ -340,7 +340,7 @@ namespace TraceBoard.Models.ClassModel
                 context.Packages.Add(new Package
                 {
                     LessionId = welneZoInfo.LessionId,
-                    PackageId = "150F790F6848457C9B84B06B010E56B9",
+                    PackageId = PackageIds.NoteDefaultPackageId,
                     PackageType = "note",
                     PackageName = "Note",
                     PageNumber = -1,
@@ -349,7 +349,7 @@ namespace TraceBoard.Models.ClassModel
                 context.Packages.Add(new Package
                 {
                     LessionId = welneZoInfo.LessionId,
-                    PackageId = "C815D922375E43CFB0DA5C216DB3F9AB",
+                    PackageId = PackageIds.PreGuidanceDefaultPackageId,
                     PackageType = "preguidance",
                     PackageName = "PreGuidance",
                     PageNumber = -1,

@@ -362,7 +362,7 @@ namespace TraceBoard.Models.ClassModel
                 repinfo.pstuoperatingenable = ConstData.Utility.LessionState.Instance.StuOperatingEnable;
 
 
-                Resource resource = dbContext.Resources.Where(r => r.PackageId == "27B7581D4B4E44A3B781D711E0637011").FirstOrDefault();
+                Resource resource = dbContext.Resources.Where(r => r.PackageId == PackageIds.LessionDefaultPackageId).FirstOrDefault();
                 if (resource == null || string.IsNullOrEmpty(resource.Path))
                     throw new ClassModelException(ResourceCulture.Instance.GetString("classmodel_message_006"));
                 string coursewarePath = Path.Combine(Directory.GetParent(Path.GetDirectoryName(resource.Path)).FullName, "img");

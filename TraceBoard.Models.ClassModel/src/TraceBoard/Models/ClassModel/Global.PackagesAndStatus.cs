@@ -128,7 +128,7 @@ namespace TraceBoard.Models.ClassModel
                 ctx.Packages.Add(new Package()
                 {
                     LessionId = lessionId,
-                    PackageId = "150F790F6848457C9B84B06B010E56B9",
+                    PackageId = PackageIds.NoteDefaultPackageId,
                     PackageType = "note",
                     PackageName = "Note",
                     PageNumber = -1,
@@ -139,7 +139,7 @@ namespace TraceBoard.Models.ClassModel
                 ctx.Packages.Add(new Package()
                 {
                     LessionId = lessionId,
-                    PackageId = "C815D922375E43CFB0DA5C216DB3F9AB",
+                    PackageId = PackageIds.PreGuidanceDefaultPackageId,
                     PackageType = "preguidance",
                     PackageName = "PreGuidance",
                     PageNumber = -1,
@@ -280,7 +280,7 @@ namespace TraceBoard.Models.ClassModel
             using (var ctx = new DataContext())
             {
                 //默认显示课程普通白板
-                const string packageId = "27B7581D4B4E44A3B781D711E0637011";
+                const string packageId = PackageIds.LessionDefaultPackageId;
                 // 第一个拿出来的object
                 var r = ctx.Resources.Where(o => o.PackageId == packageId).FirstOrDefault();
                 if (r == null)

@@ -72,7 +72,7 @@ namespace TraceBoard.Models.ClassModel
                 logOnInfo.pservice = new List<LessionServiceInfo>();
                 logOnInfo.pservice.Add(new LessionServiceInfo() { serviceid = 1, url = this.Config.StatisticsLocalUrl });
 
-                Resource preHomework = dc.Resources.Where(r => r.PackageId == "27B7581D4B4E44A3B781D711E0637011").FirstOrDefault();
+                Resource preHomework = dc.Resources.Where(r => r.PackageId == PackageIds.LessionDefaultPackageId).FirstOrDefault();
                 if (preHomework == null || string.IsNullOrEmpty(preHomework.Path))
                 {
                     throw new ClassModelException(Internationality.ResourceCulture.Instance.GetString("classmodel_message_006"));

@@ -253,7 +253,7 @@ namespace TraceBoard.Models.ClassModel
 
                 classroomInstance.InitClassData();
 
-                Resource res = ctx.Resources.FirstOrDefault(r => r.PackageId == "27B7581D4B4E44A3B781D711E0637011");
+                Resource res = ctx.Resources.FirstOrDefault(r => r.PackageId == PackageIds.LessionDefaultPackageId);
 
                 if (res == null || string.IsNullOrEmpty(res.Path))
                 {
@@ -675,7 +675,7 @@ namespace TraceBoard.Models.ClassModel
         {
             using (DataContext dataContext = new DataContext())
             {
-                Resource resource = dataContext.Resources.FirstOrDefault(r => r.PackageId == "27B7581D4B4E44A3B781D711E0637011");
+                Resource resource = dataContext.Resources.FirstOrDefault(r => r.PackageId == PackageIds.LessionDefaultPackageId);
                 if (resource == null)
                 {
                     return string.Empty;

@@ -295,7 +295,7 @@ namespace TraceBoard.Models.ClassModel
                 context.Resources.Add(new Models.Data.Resource
                 {
                     ResourceId = Guid.NewGuid().ToString("N"),
-                    PackageId = "150F790F6848457C9B84B06B010E56B9",
+                    PackageId = TraceBoard.Models.Data.PackageIds.NoteDefaultPackageId,
                     ContentType = 101,
                     UserId = rstudentid,
                     Path = filePath

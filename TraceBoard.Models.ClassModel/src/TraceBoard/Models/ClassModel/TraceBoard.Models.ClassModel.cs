@@ -79,7 +79,7 @@ namespace TraceBoard.Models.ClassModel
                 {
                     context.Resources.Add(new TraceBoard.Models.Data.Resource
                     {
-                        PackageId = "E715189C58144519AC70D831E98CA057",
+                        PackageId = PackageIds.ExcerciseDefaultPackageId,
                         Path = p,
                         ResourceId = Guid.NewGuid().ToString("N"),
                         UserId = studentid
@@ -105,7 +105,7 @@ namespace TraceBoard.Models.ClassModel
 
 			using (var context = new DataContext())
 			{
-				var result = context.Resources.Where(r => r.PackageId == "E715189C58144519AC70D831E98CA057" && r.UserId == studentid);
+				var result = context.Resources.Where(r => r.PackageId == PackageIds.ExcerciseDefaultPackageId && r.UserId == studentid);
 
 				if (result.Count() <= 0)
 				{
