@@ -1026,8 +1026,8 @@ namespace TraceBoard.Controllers
                                 {
                                     screenPreviews[i] = new RStudent() { rstudentid = arrSc[i].rstudentid, rstudentname = arrSc[i].rstudentname };
                                 }
-                                var tempscreenstudentinfo = lastscreenstudents.Where(s => s.ScreenIndex == arrSc[0].rscreenindex).FirstOrDefault();
-                                if (tempscreenstudentinfo == null || tempscreenstudentinfo.StudentId != arrSc[0].rstudentid)
+                                var lastScreenStudent = lastscreenstudents.Where(s => s.ScreenIndex == arrSc[0].rscreenindex).FirstOrDefault();
+                                if (lastScreenStudent == null || lastScreenStudent.StudentId != arrSc[0].rstudentid)
                                 {
                                     CloseingCutScreenWithScreenIndex(screen.Key);
                                 }
@@ -1045,8 +1045,8 @@ namespace TraceBoard.Controllers
                                 {
                                     screenPreviews[i] = new RStudent() { rstudentid = arrSc[i].rstudentid, rstudentname = arrSc[i].rstudentname };
                                 }
-                                var tempscreenstudentinfo = lastscreenstudents.Where(s => s.ScreenIndex == arrSc[0].rscreenindex).FirstOrDefault();
-                                if (tempscreenstudentinfo != null && tempscreenstudentinfo.StudentId == arrSc[0].rstudentid)
+                                var lastScreenStudent = lastscreenstudents.Where(s => s.ScreenIndex == arrSc[0].rscreenindex).FirstOrDefault();
+                                if (lastScreenStudent != null && lastScreenStudent.StudentId == arrSc[0].rstudentid)
                                 {
                                     bufscreenstudents.Add(new ScreenStudent() { ScreenIndex = screen.Key, StudentId = screenPreviews[0].rstudentid });
                                 }

@@ -445,19 +445,19 @@ namespace TraceBoard.Core
 
         private static int Bytes2Int(byte[] buf, int offset)
         {
-            int mybuf = 0;
-            mybuf = ((buf[offset] & 0x80) != 0 ? 0x80 : 0) +
+            int value = 0;
+            value = ((buf[offset] & 0x80) != 0 ? 0x80 : 0) +
               (buf[offset] & 0x7F);
-            int mybuf1 = ((buf[offset + 1] & 0x80) != 0 ? 0x80 : 0) +
+            int nextByte = ((buf[offset + 1] & 0x80) != 0 ? 0x80 : 0) +
               (buf[offset + 1] & 0x7F);
-            mybuf = mybuf + (mybuf1 << 8);
-            mybuf1 = ((buf[offset + 2] & 0x80) != 0 ? 0x80 : 0) +
+            value = value + (nextByte << 8);
+            nextByte = ((buf[offset + 2] & 0x80) != 0 ? 0x80 : 0) +
               (buf[offset + 2] & 0x7F);
-            mybuf = mybuf + (mybuf1 << 16);
-            mybuf1 = ((buf[offset + 3] & 0x80) != 0 ? 0x80 : 0) +
+            value = value + (nextByte << 16);
+            nextByte = ((buf[offset + 3] & 0x80) != 0 ? 0x80 : 0) +
               (buf[offset + 3] & 0x7F);
-            mybuf = mybuf + (mybuf1 << 24);
-            return mybuf;
+            value = value + (nextByte << 24);
+            return value;
         }
 
         private static byte[] Int2Bytes(int val)

@@ -64,25 +64,25 @@ namespace TraceBoard.Models.CloudProxy.Objects
 
             if (value is SharedResourceItem)
             {
-                var temp = value as SharedResourceItem;
+                var item = value as SharedResourceItem;
 
-                if (string.IsNullOrEmpty(temp.pbk2))
-                    name = string.Format("{0}{1}", System.IO.Path.GetFileNameWithoutExtension(temp.porgname), System.IO.Path.GetExtension(temp.presname));
+                if (string.IsNullOrEmpty(item.pbk2))
+                    name = string.Format("{0}{1}", System.IO.Path.GetFileNameWithoutExtension(item.porgname), System.IO.Path.GetExtension(item.presname));
                 else
-                    name = string.Format("{0}{1}", System.IO.Path.GetFileNameWithoutExtension(temp.pbk2), System.IO.Path.GetExtension(temp.presname));
+                    name = string.Format("{0}{1}", System.IO.Path.GetFileNameWithoutExtension(item.pbk2), System.IO.Path.GetExtension(item.presname));
 
-                if (temp.prestype >= 10)
+                if (item.prestype >= 10)
                 {
-                    if (string.IsNullOrEmpty(temp.ptbpdesc) || string.IsNullOrEmpty(temp.pdesc))
+                    if (string.IsNullOrEmpty(item.ptbpdesc) || string.IsNullOrEmpty(item.pdesc))
                     {
-                        if (string.IsNullOrEmpty(temp.pbk2))
-                            name = string.Format("{0}{1}", System.IO.Path.GetFileNameWithoutExtension(temp.porgname), System.IO.Path.GetExtension(temp.presname));
+                        if (string.IsNullOrEmpty(item.pbk2))
+                            name = string.Format("{0}{1}", System.IO.Path.GetFileNameWithoutExtension(item.porgname), System.IO.Path.GetExtension(item.presname));
                         else
-                            name = string.Format("{0}{1}", System.IO.Path.GetFileNameWithoutExtension(temp.pbk2), System.IO.Path.GetExtension(temp.presname));
+                            name = string.Format("{0}{1}", System.IO.Path.GetFileNameWithoutExtension(item.pbk2), System.IO.Path.GetExtension(item.presname));
                     }
                     else
                     {
-                        name = string.Format("{0}[{1}][{2}]", temp.ptbpdesc, temp.pdesc, System.IO.Path.GetExtension(temp.presname));
+                        name = string.Format("{0}[{1}][{2}]", item.ptbpdesc, item.pdesc, System.IO.Path.GetExtension(item.presname));
 
                         name = name.TrimEnd('.');
                     }
@@ -90,21 +90,21 @@ namespace TraceBoard.Models.CloudProxy.Objects
             }
             else if (value is SharedResourceItemNew)
             {
-                var nv = value as SharedResourceItemNew;
+                var itemNew = value as SharedResourceItemNew;
 
-                if (string.IsNullOrEmpty(nv.ptbpdesc) || string.IsNullOrEmpty(nv.pdesc))
+                if (string.IsNullOrEmpty(itemNew.ptbpdesc) || string.IsNullOrEmpty(itemNew.pdesc))
                 {
-                    if (string.IsNullOrEmpty(nv.pbk2))
-                        name = string.Format("{0}-{1}-{2}-{3}", nv.psubjectname, nv.pgradename, nv.pclassname, nv.pointname);
+                    if (string.IsNullOrEmpty(itemNew.pbk2))
+                        name = string.Format("{0}-{1}-{2}-{3}", itemNew.psubjectname, itemNew.pgradename, itemNew.pclassname, itemNew.pointname);
                     else
-                        name = nv.pbk2;
+                        name = itemNew.pbk2;
                 }
                 else
                 {
-                    if (nv.prestype == 1)
-                        name = string.Format("{0}[{1}]", nv.ptbpdesc, nv.presnamesuffix);
+                    if (itemNew.prestype == 1)
+                        name = string.Format("{0}[{1}]", itemNew.ptbpdesc, itemNew.presnamesuffix);
                     else
-                        name = string.Format("{0}[{1}][{2}]", nv.ptbpdesc, nv.pdesc, nv.presnamesuffix);
+                        name = string.Format("{0}[{1}][{2}]", itemNew.ptbpdesc, itemNew.pdesc, itemNew.presnamesuffix);
 
                     /*通知的展示名称不需要扩展名*/
                     name = name.TrimEnd('.');

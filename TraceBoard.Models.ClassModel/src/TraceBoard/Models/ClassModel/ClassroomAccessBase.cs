@@ -188,11 +188,11 @@ namespace TraceBoard.Models.ClassModel
                 }
             }
 
-            String[] Dirs = Directory.GetDirectories(srcDir);
-            for (int i = 0; i < Dirs.Length; i++)
+            String[] dirs = Directory.GetDirectories(srcDir);
+            for (int i = 0; i < dirs.Length; i++)
             {
-                String temp = Path.GetFileName(Dirs[i]);
-                CopyDir(Dirs[i], Path.Combine(destDir, temp));
+                String dirName = Path.GetFileName(dirs[i]);
+                CopyDir(dirs[i], Path.Combine(destDir, dirName));
             }
         }
     }

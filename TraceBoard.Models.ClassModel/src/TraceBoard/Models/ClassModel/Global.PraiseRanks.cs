@@ -90,8 +90,8 @@ namespace TraceBoard.Models.ClassModel
 
                     foreach (User u in g.Students)
                     {
-                        int c = dc.ScoreCard.Where(sc => sc.ScoreType == "Praising" && sc.ToUserId == u.UserId).ToList().Count;
-                        count = count + c;
+                        int praiseCount = dc.ScoreCard.Where(sc => sc.ScoreType == "Praising" && sc.ToUserId == u.UserId).ToList().Count;
+                        count = count + praiseCount;
                     }
                     result.Add(g.GroupName, count);
                 }
@@ -116,8 +116,8 @@ namespace TraceBoard.Models.ClassModel
                     int count = 0;
                     foreach (User u in g.Students)
                     {
-                        int c = dc.ScoreCard.Where(sc => sc.ScoreType == "Praising" && sc.ToUserId == u.UserId).ToList().Count;
-                        count = count + c;
+                        int praiseCount = dc.ScoreCard.Where(sc => sc.ScoreType == "Praising" && sc.ToUserId == u.UserId).ToList().Count;
+                        count = count + praiseCount;
                     }
                     rankData.GroupID = g.GroupId;
                     rankData.GroupName = g.GroupName;

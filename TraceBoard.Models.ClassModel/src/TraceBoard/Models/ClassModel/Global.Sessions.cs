@@ -72,12 +72,12 @@ namespace TraceBoard.Models.ClassModel
                 logOnInfo.pservice = new List<LessionServiceInfo>();
                 logOnInfo.pservice.Add(new LessionServiceInfo() { serviceid = 1, url = this.Config.StatisticsLocalUrl });
 
-                Resource preHomework = dc.Resources.Where(r => r.PackageId == PackageIds.LessionDefaultPackageId).FirstOrDefault();
-                if (preHomework == null || string.IsNullOrEmpty(preHomework.Path))
+                Resource courseware = dc.Resources.Where(r => r.PackageId == PackageIds.LessionDefaultPackageId).FirstOrDefault();
+                if (courseware == null || string.IsNullOrEmpty(courseware.Path))
                 {
                     throw new ClassModelException(Internationality.ResourceCulture.Instance.GetString("classmodel_message_006"));
                 }
-                string dir = Path.Combine(Directory.GetParent(Path.GetDirectoryName(preHomework.Path)).FullName, "img");
+                string dir = Path.Combine(Directory.GetParent(Path.GetDirectoryName(courseware.Path)).FullName, "img");
                 if (!Directory.Exists(dir))
                 {
                     Directory.CreateDirectory(dir);

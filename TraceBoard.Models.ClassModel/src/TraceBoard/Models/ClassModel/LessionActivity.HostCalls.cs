@@ -86,18 +86,18 @@ namespace TraceBoard.Models.ClassModel
                     for (int j = 0; j < list.Count; j++)
                     {
                         Image filePic = list[j];
-                        int maxWidth1 = 800; //想要的最大宽度
-                        Bitmap btm = new Bitmap(filePic, new Size(maxWidth1, (int)((double)Screen.PrimaryScreen.Bounds.Height / ((double)Screen.PrimaryScreen.Bounds.Width / maxWidth1))));
+                        int maxWidth = 800; //想要的最大宽度
+                        Bitmap thumbnail = new Bitmap(filePic, new Size(maxWidth, (int)((double)Screen.PrimaryScreen.Bounds.Height / ((double)Screen.PrimaryScreen.Bounds.Width / maxWidth))));
                         string filePicName = Path.Combine(clearPath, (j + 1) + ".jpg");
-                        btm.Save(filePicName, System.Drawing.Imaging.ImageFormat.Jpeg);
-                        btm.Dispose();
+                        thumbnail.Save(filePicName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        thumbnail.Dispose();
                         list[j].Dispose();
                         string sessionHtml = string.Empty;
                         sessionHtml = sessionHtml + string.Format("<img style=\"width: 100%;height:80%\" class=\"img\" src='{0}'>", (j + 1) + ".jpg");
-                        string tempText = Resource1.ReviewTemplate;
-                        tempText = tempText.Replace("<!--QuesViewContent-->", sessionHtml);
+                        string html = Resource1.ReviewTemplate;
+                        html = html.Replace("<!--QuesViewContent-->", sessionHtml);
                         string contentPath = Path.Combine(clearPath, Guid.NewGuid().ToString("N") + ".html");
-                        File.WriteAllText(contentPath, tempText);
+                        File.WriteAllText(contentPath, html);
                         filePics.Add(contentPath);
                     }
 
