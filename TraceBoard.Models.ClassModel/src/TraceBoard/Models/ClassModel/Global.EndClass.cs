@@ -141,7 +141,7 @@ namespace TraceBoard.Models.ClassModel
 
                             Logger.Instance.Error("下课中::发送下课状态开始");
 
-                            if (Current.ClassMode == 1 || (Current.ClassMode == 2 && ClassConfig.Instance.AutoUploadCloudData))
+                            if (Current.ClassMode == (int)ClassMode.Online || (Current.ClassMode == (int)ClassMode.OffOnline && ClassConfig.Instance.AutoUploadCloudData))
                             {
                                 Task.Factory.StartNew(() =>
                                 {

@@ -151,7 +151,7 @@ namespace TraceBoard.Models.ClassModel
                     repinfo.pgroupcount = 0;
                     ClassroomFacade.Instance.ClassRoom.GroupState = 0;
                 }
-                else if (groups.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState == 1)
+                else if (groups.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState == (int)GroupState.Grouped)
                 {
                     repinfo.pisgroup = 1;
                     repinfo.pgroupcount = dbContext.GetGroupCount(Current.LessionId);
@@ -289,7 +289,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 else
                 {
-                    if (groups.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState== 1)
+                    if (groups.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState== (int)GroupState.Grouped)
                     {
                         repinfo.pisgroup = 1;
                         repinfo.pgroupcount = dbContext.GetGroupCount(Current.LessionId);
@@ -383,7 +383,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 else
                 {
-                    if (groups.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState== 1)
+                    if (groups.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState== (int)GroupState.Grouped)
                     {
                         repinfo.pisgroup = 1;
                         repinfo.pgroupcount = dbContext.GetGroupCount(Current.LessionId);

@@ -99,7 +99,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 else
                 {
-                    if (groupInfo.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState == 1)
+                    if (groupInfo.Count > 0 && ClassroomFacade.Instance.ClassRoom.GroupState == (int)GroupState.Grouped)
                     {
                         logOnInfo.pisgroup = 1;
                         logOnInfo.pgroupcount = dc.GetGroupCount(this.Current.LessionId);
