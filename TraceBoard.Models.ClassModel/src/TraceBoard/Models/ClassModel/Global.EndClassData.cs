@@ -239,7 +239,7 @@ namespace TraceBoard.Models.ClassModel
                 }
                 #endregion
                 #region 录音
-                var voice = timelyRecords.Where(t => t.SubType == 7);
+                var voice = timelyRecords.Where(t => t.SubType == (int)EnumTimelyQuestionSubType.Speak);
                 foreach (var user in AllStudents)
                 {
                     StuData stu = new StuData();

@@ -65,7 +65,7 @@ namespace TraceBoard.Models.ClassModel
                 //统一转换为mp3格式
                 if (!string.IsNullOrEmpty(path) && File.Exists(path))
                 {
-                    if (subtype == 7)
+                    if (subtype == (int)EnumTimelyQuestionSubType.Speak)
                     {
                         this.ToMp3(path);
                         var mp3Path = path.Substring(0, path.LastIndexOf('.')) + ".mp3";
