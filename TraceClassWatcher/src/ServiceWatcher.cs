@@ -54,8 +54,8 @@ namespace FenmeNo.TraceClassWatcher
         {
             if (e.Status == Status.OK)
             {
-                JObject jo = JObject.Parse(e.Data);
-                if ((int)jo["pret"] == 1)
+                JObject reply = JObject.Parse(e.Data);
+                if ((int)reply["pret"] == 1)
                 {
                     Interlocked.Exchange(ref responseTimeInMillionSeconds, 0);
                 }
@@ -77,9 +77,9 @@ namespace FenmeNo.TraceClassWatcher
             cts.Cancel();
         }
 
-        void WatchProc(object obj)
+        void WatchProc(object state)
         {
-            CancellationToken ct = (CancellationToken)obj;
+            CancellationToken ct = (CancellationToken)state;
 
             while (true)
             {

@@ -122,9 +122,9 @@ namespace TRACEboard_CloudProxy
                         if (arrlines.Length < 4)
                             continue;
                         var lessionId = arrlines[0];
-                        var LessionName = arrlines[1]+arrlines[2];
+                        var lessionName = arrlines[1]+arrlines[2];
                         var startTime = arrlines[3];
-                        AddItem(LessionName, lessionId, "complete");
+                        AddItem(lessionName, lessionId, "complete");
                     }
                     //预处理的目录
                     string processfile = Path.Combine(item, Config.Instance.LessionFileP);
@@ -136,7 +136,7 @@ namespace TRACEboard_CloudProxy
                         if (arrlines.Length >= 4)
                         {
                             var lessionId = arrlines[0];
-                            var LessionName = arrlines[1] + arrlines[2];
+                            var lessionName = arrlines[1] + arrlines[2];
                             var startTime = arrlines[3];
                             // LessionDir is the directory path, so the worker reads the lesson
                             // files from there. OSData comes from the OSInfoFile in the same
@@ -144,13 +144,13 @@ namespace TRACEboard_CloudProxy
                             Config.Instance.LessionDataDir.Enqueue(new LessionData()
                             {
                                 LessionID = lessionId,
-                                LessionName = LessionName,
+                                LessionName = lessionName,
                                 LessionDir = item,
                                 OSData = Config.Instance.ReadOSData(Path.Combine(item, Config.Instance.OSInfoFile))
                             });
                             //告诉工作线程来处理数据
                             ClassroomFacade.Instance.Cloud.executingSync.Set();
-                            AddItem(LessionName, lessionId, "process");
+                            AddItem(lessionName, lessionId, "process");
                         }
                     }
                 }
@@ -217,7 +217,7 @@ namespace TRACEboard_CloudProxy
                                 if (arrlines.Length >= 4)
                                 {
                                     var lessionId = arrlines[0];
-                                    var LessionName = arrlines[1] + arrlines[2];
+                                    var lessionName = arrlines[1] + arrlines[2];
                                     var startTime = arrlines[3];
 
                                     try
@@ -246,13 +246,13 @@ namespace TRACEboard_CloudProxy
                                     Config.Instance.LessionDataDir.Enqueue(new LessionData()
                                     {
                                         LessionID = lessionId,
-                                        LessionName = LessionName,
+                                        LessionName = lessionName,
                                         LessionDir = item,
                                         OSData = Config.Instance.ReadOSData(Path.Combine(item, Config.Instance.OSInfoFile))
                                     });
                                     //告诉工作线程来处理数据
                                     ClassroomFacade.Instance.Cloud.executingSync.Set();
-                                    AddItem(LessionName, lessionId, "process");
+                                    AddItem(lessionName, lessionId, "process");
                                 }
                             }
                         }

@@ -172,13 +172,13 @@ namespace TraceBoard.Models.Objects
             byte[] md5text = myMd5.ComputeHash(texts);
 
             myMd5.Clear();
-            string ReText = "";
+            string hex = "";
 
             for (int i = 0; i < md5text.Length; i++)
             {
-                ReText += md5text[i].ToString("x").PadLeft(2, '0');
+                hex += md5text[i].ToString("x").PadLeft(2, '0');
             }
-            return ReText;
+            return hex;
         }
     }
 
