@@ -25,11 +25,11 @@ namespace TraceBoard.Models.ClassModel.Data
 
         private class LikeParameters : DbCommandInterceptor
         {
-            public override void ReaderExecuting(DbCommand command, DbCommandInterceptionContext<DbDataReader> interceptionContext) { Mend(command); }
-            public override void ScalarExecuting(DbCommand command, DbCommandInterceptionContext<object> interceptionContext) { Mend(command); }
-            public override void NonQueryExecuting(DbCommand command, DbCommandInterceptionContext<int> interceptionContext) { Mend(command); }
+            public override void ReaderExecuting(DbCommand command, DbCommandInterceptionContext<DbDataReader> interceptionContext) { UseParameterValueInLike(command); }
+            public override void ScalarExecuting(DbCommand command, DbCommandInterceptionContext<object> interceptionContext) { UseParameterValueInLike(command); }
+            public override void NonQueryExecuting(DbCommand command, DbCommandInterceptionContext<int> interceptionContext) { UseParameterValueInLike(command); }
 
-            private static void Mend(DbCommand command)
+            private static void UseParameterValueInLike(DbCommand command)
             {
                 command.CommandText = Regex.Replace(command.CommandText, @"LIKE '(%?)(p__linq__\d+)(%?)'", "LIKE CONCAT('$1', @$2, '$3')");
             }
