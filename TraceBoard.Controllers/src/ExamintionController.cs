@@ -205,22 +205,22 @@ namespace TraceBoard.Controllers
             nLog.OnlineValue = "00";
             nLog.UIType = "07";
 
-            if (rtype == 2)
+            if (rtype == (int)StatisticsServicePageType.PaperAccuracyChart)
             {
                 nLog.Fun3 = "01";
                 nLog.Description = "智动课堂,通用,学情分析,题目正确率";
             }
-            else if (rtype == 1)
+            else if (rtype == (int)StatisticsServicePageType.SPChart)
             {
                 nLog.Fun3 = "02";
                 nLog.Description = "智动课堂,通用,学情分析,实时分析";
             }
-            else if (rtype == 5)
+            else if (rtype == (int)StatisticsServicePageType.ScoreChart)
             {
                 nLog.Fun3 = "03";
                 nLog.Description = "智动课堂,通用,学情分析,成绩分析";
             }
-            else if (rtype == 4)
+            else if (rtype == (int)StatisticsServicePageType.ProcessChart)
             {
                 nLog.Fun3 = "04";
                 nLog.Description = "智动课堂,通用,学情分析,过程分析";

@@ -47,7 +47,7 @@ namespace TraceBoard.Models.ClassModel
                     {
                         ResourceId = Guid.NewGuid().ToString("N"),
                         PackageId = packageId,
-                        ContentType = 101,
+                        ContentType = (int)ContentType.Tbk,
                         UserId = rstudentid,
                         Path = filePath,
                         CreateUtcTime = DateTime.UtcNow.Ticks,

@@ -296,7 +296,7 @@ namespace TraceBoard.Models.ClassModel
                 {
                     ResourceId = Guid.NewGuid().ToString("N"),
                     PackageId = TraceBoard.Models.Data.PackageIds.NoteDefaultPackageId,
-                    ContentType = 101,
+                    ContentType = (int)Enums.ContentType.Tbk,
                     UserId = rstudentid,
                     Path = filePath
                 });
