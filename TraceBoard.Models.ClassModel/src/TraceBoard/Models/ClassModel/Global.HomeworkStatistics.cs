@@ -101,7 +101,7 @@ namespace TraceBoard.Models.ClassModel
                         }
 
                         NewExamAnswerFormat.StudentExamintionAnswerNew studentanswer = Utility.Common.GetNewAnswer(answer.Path);
-                        List<string> list = new List<string>();
+                        List<string> answeredIds = new List<string>();
 
                         foreach (NewExamAnswerFormat.Answer ans in studentanswer.ans)
                         {
@@ -121,7 +121,7 @@ namespace TraceBoard.Models.ClassModel
                                             record.studentName = user.UserName;
                                             record.studentGender = user.Gender;
                                             answerContent.Add(record);
-                                            list.Add(item.anpaqacloudnum);
+                                            answeredIds.Add(item.anpaqacloudnum);
                                         }
                                     }
                                 }
@@ -131,7 +131,7 @@ namespace TraceBoard.Models.ClassModel
                         foreach (KeyValuePair<string, NewExamFormat.QuestionEntity> question in questions)
                         {
                             dynamic record = new System.Dynamic.ExpandoObject();
-                            if (!list.Contains(question.Key))
+                            if (!answeredIds.Contains(question.Key))
                             {
                                 record.questionId = question.Key;
                                 record.answerContent = question.Value.GetContent();
@@ -147,7 +147,7 @@ namespace TraceBoard.Models.ClassModel
                     int usersTotal = students.Count();
 
 
-                    var ansList = from q1 in answerContent
+                    var questionGroups = from q1 in answerContent
                                   group q1 by q1.questionId into g
                                   select new
                                   {
@@ -172,7 +172,7 @@ namespace TraceBoard.Models.ClassModel
                     HomeworkStatistic statistics = new HomeworkStatistic();
                     statistics.phomework = new List<Question>();
 
-                    foreach (dynamic item in ansList)
+                    foreach (dynamic item in questionGroups)
                     {
                         string question = questions[item.id].GetContent();
                         if (question.Length > 15)
