@@ -60,17 +60,17 @@ namespace SVGLib
         public override string GetModifiableAttributes()
         {
             string str = this.Transform;
-            string str2 = str + ":";
-            str2 = str2 + this.X1 + " ";
-            str2 = str2 + this.Y1 + " ";
-            str2 = str2 + this.X2 + " ";
-            str2 = str2 + this.Y2 + " ";
-            str2 = str2 + this.CX + " ";
-            str2 = str2 + this.CY + " ";
-            str2 = str2 + this.RX + " ";
-            str2 = str2 + this.RY + " ";
-            str2 = str2 + this.Stroke.ToArgb().ToString() + " ";
-            return (str2 + this.StrokeWidth);
+            string attrs = str + ":";
+            attrs = attrs + this.X1 + " ";
+            attrs = attrs + this.Y1 + " ";
+            attrs = attrs + this.X2 + " ";
+            attrs = attrs + this.Y2 + " ";
+            attrs = attrs + this.CX + " ";
+            attrs = attrs + this.CY + " ";
+            attrs = attrs + this.RX + " ";
+            attrs = attrs + this.RY + " ";
+            attrs = attrs + this.Stroke.ToArgb().ToString() + " ";
+            return (attrs + this.StrokeWidth);
         }
 
         public override SvgOperation GetOperation(SvgOperation.OperationType type)
@@ -181,7 +181,7 @@ namespace SVGLib
             {
                 g.ScaleTransform(1f, -1f, MatrixOrder.Prepend);
             }
-            float num5 = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
+            float dxTimesDy = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
             if ((this.LineStyle == SvgAttribute.SvgLineStyle.solid) || (this.LineStyle == SvgAttribute.SvgLineStyle.dot))
             {
                 if (this.LineStyle == SvgAttribute.SvgLineStyle.dot)
@@ -192,7 +192,7 @@ namespace SVGLib
                 {
                     WidthScale = 1.5f
                 };
-                if (num5 >= 0f)
+                if (dxTimesDy >= 0f)
                 {
                     if (this.nX20 > this.nX10)
                     {
@@ -247,19 +247,19 @@ namespace SVGLib
             }
             else if (this.LineStyle == SvgAttribute.SvgLineStyle.arrow)
             {
-                AdjustableArrowCap cap2 = new AdjustableArrowCap(2f, 4f, true)
+                AdjustableArrowCap arrowCap = new AdjustableArrowCap(2f, 4f, true)
                 {
                     WidthScale = 1.5f
                 };
                 if (this.nX2 > this.nX1)
                 {
-                    pen.CustomEndCap = cap2;
+                    pen.CustomEndCap = arrowCap;
                 }
                 else
                 {
-                    pen.CustomStartCap = cap2;
+                    pen.CustomStartCap = arrowCap;
                 }
-                if (num5 > 0f)
+                if (dxTimesDy > 0f)
                 {
                     g.DrawLine(pen, -this.nWidth / 2f, -this.nHeight / 2f, this.nWidth / 2f, this.nHeight / 2f);
                 }
@@ -271,7 +271,7 @@ namespace SVGLib
             else
             {
                 GraphicsPath path = new GraphicsPath();
-                if (num5 >= 0f)
+                if (dxTimesDy >= 0f)
                 {
                     path.AddLine(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth / 2f, this.nHeight / 2f);
                 }
@@ -334,16 +334,16 @@ namespace SVGLib
             this.ParseTransformData(this.Transform);
             if (this.m_doc.GetSvgRoot().m_bConvert)
             {
-                float num = this.m_doc.GetSvgRoot().m_nXRatio;
-                float num2 = this.m_doc.GetSvgRoot().m_nYRatio;
-                this.m_nXCenter = (this.m_nXCenter * num) + ((SvgElement.m_nXDiff * num) - SvgElement.m_nXDiff);
-                this.m_nYCenter *= num2;
-                this.m_nXRotateCenter = (this.m_nXRotateCenter * num) + ((SvgElement.m_nXDiff * num) - SvgElement.m_nXDiff);
-                this.m_nYRotateCenter *= num2;
-                this.nX1 = (this.nX1 * num) + ((SvgElement.m_nXDiff * num) - SvgElement.m_nXDiff);
-                this.nY1 *= num2;
-                this.nX2 = (this.nX2 * num) + ((SvgElement.m_nXDiff * num) - SvgElement.m_nXDiff);
-                this.nY2 *= num2;
+                float xRatio = this.m_doc.GetSvgRoot().m_nXRatio;
+                float yRatio = this.m_doc.GetSvgRoot().m_nYRatio;
+                this.m_nXCenter = (this.m_nXCenter * xRatio) + ((SvgElement.m_nXDiff * xRatio) - SvgElement.m_nXDiff);
+                this.m_nYCenter *= yRatio;
+                this.m_nXRotateCenter = (this.m_nXRotateCenter * xRatio) + ((SvgElement.m_nXDiff * xRatio) - SvgElement.m_nXDiff);
+                this.m_nYRotateCenter *= yRatio;
+                this.nX1 = (this.nX1 * xRatio) + ((SvgElement.m_nXDiff * xRatio) - SvgElement.m_nXDiff);
+                this.nY1 *= yRatio;
+                this.nX2 = (this.nX2 * xRatio) + ((SvgElement.m_nXDiff * xRatio) - SvgElement.m_nXDiff);
+                this.nY2 *= yRatio;
                 this.X1 = this.nX1.ToString("f2", SvgElement.localFormatProvider);
                 this.Y1 = this.nY1.ToString("f2", SvgElement.localFormatProvider);
                 this.X2 = this.nX2.ToString("f2", SvgElement.localFormatProvider);
@@ -416,21 +416,21 @@ namespace SVGLib
             {
                 return base.SearchPoint(point);
             }
-            PointF ef = this.TranslatePointToCenter(point);
-            RectangleF empty = RectangleF.Empty;
-            empty = new RectangleF(this.m_rectBounding.X - 5f, this.m_rectBounding.Y - 5f, this.m_rectBounding.Width + 10f, this.m_rectBounding.Height + 10f);
-            if (empty.Contains(ef))
+            PointF pt = this.TranslatePointToCenter(point);
+            RectangleF hitRect = RectangleF.Empty;
+            hitRect = new RectangleF(this.m_rectBounding.X - 5f, this.m_rectBounding.Y - 5f, this.m_rectBounding.Width + 10f, this.m_rectBounding.Height + 10f);
+            if (hitRect.Contains(pt))
             {
                 if (this.Fill != Color.Transparent)
                 {
                     return SvgElement.PointPosition.ppSelect;
                 }
-                float num5 = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
-                if (num5 == 0f)
+                float dxTimesDy = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
+                if (dxTimesDy == 0f)
                 {
                     if (this.nX20 == this.nX10)
                     {
-                        if (Math.Abs(ef.X) < 5f)
+                        if (Math.Abs(pt.X) < 5f)
                         {
                             return SvgElement.PointPosition.ppSelect;
                         }
@@ -438,7 +438,7 @@ namespace SVGLib
                     }
                     if (this.nY20 == this.nY10)
                     {
-                        if (Math.Abs(ef.Y) < 5f)
+                        if (Math.Abs(pt.Y) < 5f)
                         {
                             return SvgElement.PointPosition.ppSelect;
                         }
@@ -446,21 +446,21 @@ namespace SVGLib
                     }
                     return SvgElement.PointPosition.ppUndefined;
                 }
-                if ((Math.Abs(ef.X) < 5f) || (Math.Abs(ef.Y) < 5f))
+                if ((Math.Abs(pt.X) < 5f) || (Math.Abs(pt.Y) < 5f))
                 {
                     return SvgElement.PointPosition.ppSelect;
                 }
-                if (num5 > 0f)
+                if (dxTimesDy > 0f)
                 {
-                    double num4 = (ef.X - ((ef.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan((double) (this.nHeight / this.nWidth)));
-                    if (Math.Abs(num4) < 4.0)
+                    double fallingLineDistance = (pt.X - ((pt.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan((double) (this.nHeight / this.nWidth)));
+                    if (Math.Abs(fallingLineDistance) < 4.0)
                     {
                         return SvgElement.PointPosition.ppSelect;
                     }
                     return SvgElement.PointPosition.ppUndefined;
                 }
-                double num3 = (ef.X + ((ef.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan((double) (this.nHeight / this.nWidth)));
-                if (Math.Abs(num3) < 4.0)
+                double risingLineDistance = (pt.X + ((pt.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan((double) (this.nHeight / this.nWidth)));
+                if (Math.Abs(risingLineDistance) < 4.0)
                 {
                     return SvgElement.PointPosition.ppSelect;
                 }
@@ -472,24 +472,24 @@ namespace SVGLib
         public override void SetModifiableAttributes(string attr)
         {
             char[] separator = new char[] { ':' };
-            string[] strArray = attr.Split(separator);
-            if (strArray.Length == 2)
+            string[] parts = attr.Split(separator);
+            if (parts.Length == 2)
             {
-                this.ParseTransformData(strArray[0]);
-                this.Transform = strArray[0];
-                string[] strArray2 = strArray[1].Split(new char[] { ' ' });
-                if (strArray2.Length >= 10)
+                this.ParseTransformData(parts[0]);
+                this.Transform = parts[0];
+                string[] values = parts[1].Split(new char[] { ' ' });
+                if (values.Length >= 10)
                 {
-                    this.X1 = strArray2[0];
-                    this.Y1 = strArray2[1];
-                    this.X2 = strArray2[2];
-                    this.Y2 = strArray2[3];
-                    this.CX = strArray2[4];
-                    this.CY = strArray2[5];
-                    this.RX = strArray2[6];
-                    this.RY = strArray2[7];
-                    this.Stroke = Color.FromArgb(int.Parse(strArray2[8]));
-                    this.StrokeWidth = SvgDoc.ParseFloat(strArray2[9], SvgElement.localFormatProvider);
+                    this.X1 = values[0];
+                    this.Y1 = values[1];
+                    this.X2 = values[2];
+                    this.Y2 = values[3];
+                    this.CX = values[4];
+                    this.CY = values[5];
+                    this.RX = values[6];
+                    this.RY = values[7];
+                    this.Stroke = Color.FromArgb(int.Parse(values[8]));
+                    this.StrokeWidth = SvgDoc.ParseFloat(values[9], SvgElement.localFormatProvider);
                     this.FinishEleAttr();
                 }
             }
@@ -504,8 +504,8 @@ namespace SVGLib
             this.m_nRotateAngle0 = this.m_nRotateAngle;
             this.nWidth0 = this.nWidth;
             this.nHeight0 = this.nHeight;
-            float num = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
-            if (num >= 0f)
+            float dxTimesDy = (this.nX20 - this.nX10) * (this.nY20 - this.nY10);
+            if (dxTimesDy >= 0f)
             {
                 this.nX1 = this.m_nXCenter - (this.nWidth / 2f);
                 this.nY1 = this.m_nYCenter - (this.nHeight / 2f);
@@ -556,45 +556,45 @@ namespace SVGLib
             {
                 this.ResetRotateCenter();
             }
-            PointF ef = this.TranslatePointToCenterRaw(point);
-            float num = ef.X - (this.nWidth0 / 2f);
-            float num2 = ef.Y - (this.nHeight0 / 2f);
-            float num3 = this.nWidth0 + num;
-            float num4 = this.nHeight0 + num2;
-            if ((ef.X < ((-this.nWidth0 / 2f) + 1f)) || (ef.Y < ((-this.nHeight0 / 2f) + 1f)))
+            PointF pt = this.TranslatePointToCenterRaw(point);
+            float dx = pt.X - (this.nWidth0 / 2f);
+            float dy = pt.Y - (this.nHeight0 / 2f);
+            float newWidth = this.nWidth0 + dx;
+            float newHeight = this.nHeight0 + dy;
+            if ((pt.X < ((-this.nWidth0 / 2f) + 1f)) || (pt.Y < ((-this.nHeight0 / 2f) + 1f)))
             {
                 return false;
             }
-            float num5 = 0f;
-            float num6 = 0f;
+            float centerDx = 0f;
+            float centerDy = 0f;
             if (this.m_bRotated)
             {
-                double num7 = (num * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) - (num2 * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0));
-                double num8 = (num2 * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) + (num * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0));
-                num5 = (float) num7;
-                num6 = (float) num8;
+                double num7 = (dx * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) - (dy * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0));
+                double num8 = (dy * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) + (dx * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0));
+                centerDx = (float) num7;
+                centerDy = (float) num8;
             }
             else
             {
-                num5 = num;
-                num6 = num2;
+                centerDx = dx;
+                centerDy = dy;
             }
-            this.m_nXCenter = this.m_nXCenter0 + (num5 / 2f);
-            this.m_nYCenter = this.m_nYCenter0 + (num6 / 2f);
-            this.m_nXRotateCenter = this.m_nXRotateCenter0 + (num5 / 2f);
-            this.m_nYRotateCenter = this.m_nYRotateCenter0 + (num6 / 2f);
-            this.nWidth = num3;
-            this.nHeight = num4;
+            this.m_nXCenter = this.m_nXCenter0 + (centerDx / 2f);
+            this.m_nYCenter = this.m_nYCenter0 + (centerDy / 2f);
+            this.m_nXRotateCenter = this.m_nXRotateCenter0 + (centerDx / 2f);
+            this.m_nYRotateCenter = this.m_nYRotateCenter0 + (centerDy / 2f);
+            this.nWidth = newWidth;
+            this.nHeight = newHeight;
             this.m_rectBounding = new RectangleF(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth, this.nHeight);
-            float num9 = -this.m_nRotateCircleRadius;
-            float num10 = (-this.m_nRotateCircleHeight - (2f * this.m_nRotateCircleRadius)) - (this.nHeight / 2f);
-            this.m_rectMidtop = new RectangleF(num9, num10, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
-            num9 = this.nWidth / 2f;
-            num10 = this.nHeight / 2f;
-            this.m_rectRightbottom = new RectangleF(num9, num10, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
-            num9 = -this.nWidth / 2f;
-            num10 = this.nHeight / 2f;
-            this.m_rectLink = new RectangleF(num9, num10 - this.m_nLinkRectangleLen, this.m_nLinkRectangleLen, this.m_nLinkRectangleLen);
+            float x = -this.m_nRotateCircleRadius;
+            float y = (-this.m_nRotateCircleHeight - (2f * this.m_nRotateCircleRadius)) - (this.nHeight / 2f);
+            this.m_rectMidtop = new RectangleF(x, y, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            x = this.nWidth / 2f;
+            y = this.nHeight / 2f;
+            this.m_rectRightbottom = new RectangleF(x, y, 2f * this.m_nRotateCircleRadius, 2f * this.m_nRotateCircleRadius);
+            x = -this.nWidth / 2f;
+            y = this.nHeight / 2f;
+            this.m_rectLink = new RectangleF(x, y - this.m_nLinkRectangleLen, this.m_nLinkRectangleLen, this.m_nLinkRectangleLen);
             return true;
         }
 
@@ -623,9 +623,9 @@ namespace SVGLib
         {
             this.m_ptInitStretchCurrent = point;
             PointF ef = point;
-            float num = Math.Abs((float) (ef.X - this.m_nInitXPos));
-            float num2 = Math.Abs((float) (ef.Y - this.m_nInitYPos));
-            if ((Math.Abs(num) < 1f) && (Math.Abs(num2) < 1f))
+            float dx = Math.Abs((float) (ef.X - this.m_nInitXPos));
+            float dy = Math.Abs((float) (ef.Y - this.m_nInitYPos));
+            if ((Math.Abs(dx) < 1f) && (Math.Abs(dy) < 1f))
             {
                 return false;
             }
