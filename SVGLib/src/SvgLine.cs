@@ -59,8 +59,7 @@ namespace SVGLib
 
         public override string GetModifiableAttributes()
         {
-            string str = this.Transform;
-            string attrs = str + ":";
+            string attrs = this.Transform + ":";
             attrs = attrs + this.X1 + " ";
             attrs = attrs + this.Y1 + " ";
             attrs = attrs + this.X2 + " ";
@@ -167,11 +166,6 @@ namespace SVGLib
             this.m_nYRealCenter = points[0].Y;
             this.Stroke = Color.FromArgb(this.m_nStrokeOpacity, this.Stroke);
             Pen pen = new Pen(this.Stroke, this.m_nStrokeWidth);
-            float dblX = this.nWidth / 40f;
-            float dblY = this.nHeight / 40f;
-            double d = Convert.ToDouble(dblX);
-            double num3 = Convert.ToDouble(dblY);
-            double num4 = Math.Sqrt((d * d) + (num3 * num3));
             new Font("Times New Roman", 15f, FontStyle.Regular);
             if (this.m_bHorizFlipped)
             {
@@ -417,8 +411,7 @@ namespace SVGLib
                 return base.SearchPoint(point);
             }
             PointF pt = this.TranslatePointToCenter(point);
-            RectangleF hitRect = RectangleF.Empty;
-            hitRect = new RectangleF(this.m_rectBounding.X - 5f, this.m_rectBounding.Y - 5f, this.m_rectBounding.Width + 10f, this.m_rectBounding.Height + 10f);
+            RectangleF hitRect = new RectangleF(this.m_rectBounding.X - 5f, this.m_rectBounding.Y - 5f, this.m_rectBounding.Width + 10f, this.m_rectBounding.Height + 10f);
             if (hitRect.Contains(pt))
             {
                 if (this.Fill != Color.Transparent)
@@ -569,10 +562,8 @@ namespace SVGLib
             float centerDy = 0f;
             if (this.m_bRotated)
             {
-                double num7 = (dx * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) - (dy * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0));
-                double num8 = (dy * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) + (dx * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0));
-                centerDx = (float) num7;
-                centerDy = (float) num8;
+                centerDx = (float) ((dx * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) - (dy * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)));
+                centerDy = (float) ((dy * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) + (dx * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)));
             }
             else
             {
@@ -622,17 +613,16 @@ namespace SVGLib
         public override bool SvgStretchInit(PointF point)
         {
             this.m_ptInitStretchCurrent = point;
-            PointF ef = point;
-            float dx = Math.Abs((float) (ef.X - this.m_nInitXPos));
-            float dy = Math.Abs((float) (ef.Y - this.m_nInitYPos));
+            float dx = Math.Abs((float) (point.X - this.m_nInitXPos));
+            float dy = Math.Abs((float) (point.Y - this.m_nInitYPos));
             if ((Math.Abs(dx) < 1f) && (Math.Abs(dy) < 1f))
             {
                 return false;
             }
             this.nX1 = this.m_nInitXPos;
             this.nY1 = this.m_nInitYPos;
-            this.nX2 = ef.X;
-            this.nY2 = ef.Y;
+            this.nX2 = point.X;
+            this.nY2 = point.Y;
             this.nX10 = this.nX1;
             this.nY10 = this.nY1;
             this.nX20 = this.nX2;
