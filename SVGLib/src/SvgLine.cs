@@ -373,10 +373,10 @@ namespace SVGLib
                 this.m_nXCenter0 = this.m_nXCenter;
                 this.m_nYCenter0 = this.m_nYCenter;
             }
-            this.nWidth = Math.Abs((float) (this.nX2 - this.nX1));
-            this.nHeight = Math.Abs((float) (this.nY2 - this.nY1));
-            this.nWidth = Math.Abs((float) (this.nX2 - this.nX1));
-            this.nHeight = Math.Abs((float) (this.nY2 - this.nY1));
+            this.nWidth = Math.Abs(this.nX2 - this.nX1);
+            this.nHeight = Math.Abs(this.nY2 - this.nY1);
+            this.nWidth = Math.Abs(this.nX2 - this.nX1);
+            this.nHeight = Math.Abs(this.nY2 - this.nY1);
             this.nWidth0 = this.nWidth;
             this.nHeight0 = this.nHeight;
             this.m_rectBounding = new RectangleF(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth, this.nHeight);
@@ -445,14 +445,14 @@ namespace SVGLib
                 }
                 if (dxTimesDy > 0f)
                 {
-                    double fallingLineDistance = (pt.X - ((pt.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan((double) (this.nHeight / this.nWidth)));
+                    double fallingLineDistance = (pt.X - ((pt.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan(this.nHeight / this.nWidth));
                     if (Math.Abs(fallingLineDistance) < 4.0)
                     {
                         return SvgElement.PointPosition.ppSelect;
                     }
                     return SvgElement.PointPosition.ppUndefined;
                 }
-                double risingLineDistance = (pt.X + ((pt.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan((double) (this.nHeight / this.nWidth)));
+                double risingLineDistance = (pt.X + ((pt.Y * this.nWidth) / this.nHeight)) * Math.Sin(Math.Atan(this.nHeight / this.nWidth));
                 if (Math.Abs(risingLineDistance) < 4.0)
                 {
                     return SvgElement.PointPosition.ppSelect;
@@ -613,8 +613,8 @@ namespace SVGLib
         public override bool SvgStretchInit(PointF point)
         {
             this.m_ptInitStretchCurrent = point;
-            float dx = Math.Abs((float) (point.X - this.m_nInitXPos));
-            float dy = Math.Abs((float) (point.Y - this.m_nInitYPos));
+            float dx = Math.Abs(point.X - this.m_nInitXPos);
+            float dy = Math.Abs(point.Y - this.m_nInitYPos);
             if ((Math.Abs(dx) < 1f) && (Math.Abs(dy) < 1f))
             {
                 return false;
@@ -633,8 +633,8 @@ namespace SVGLib
             this.m_nYCenter0 = this.m_nYCenter;
             this.m_nXRotateCenter = this.m_nXCenter;
             this.m_nYRotateCenter = this.m_nYCenter;
-            this.nWidth = Math.Abs((float) (this.nX2 - this.nX1));
-            this.nHeight = Math.Abs((float) (this.nY2 - this.nY1));
+            this.nWidth = Math.Abs(this.nX2 - this.nX1);
+            this.nHeight = Math.Abs(this.nY2 - this.nY1);
             this.nWidth0 = this.nWidth;
             this.nHeight0 = this.nHeight;
             this.m_rectBounding = new RectangleF(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth, this.nHeight);
