@@ -562,8 +562,8 @@ namespace SVGLib
             float centerDy = 0f;
             if (this.m_bRotated)
             {
-                centerDx = (float) ((dx * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) - (dy * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)));
-                centerDy = (float) ((dy * Math.Cos((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)) + (dx * Math.Sin((this.m_nRotateAngle0 * 3.1415926535897931) / 180.0)));
+                centerDx = (float) ((dx * Math.Cos((this.m_nRotateAngle0 * Math.PI) / 180.0)) - (dy * Math.Sin((this.m_nRotateAngle0 * Math.PI) / 180.0)));
+                centerDy = (float) ((dy * Math.Cos((this.m_nRotateAngle0 * Math.PI) / 180.0)) + (dx * Math.Sin((this.m_nRotateAngle0 * Math.PI) / 180.0)));
             }
             else
             {
