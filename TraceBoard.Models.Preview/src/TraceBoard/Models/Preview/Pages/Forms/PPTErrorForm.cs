@@ -78,23 +78,23 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             this.images.Clear();
             // Both working folders sit beside the file's own folder: for root/ppt/deck.pptx they
             // are root/imagescale and root/img.
-            string text = System.IO.Path.Combine(System.IO.Directory.GetParent(System.IO.Path.GetDirectoryName(file)).FullName, "imagescale");
-            bool flag = !System.IO.Directory.Exists(text);
+            string imageScaleDir = System.IO.Path.Combine(System.IO.Directory.GetParent(System.IO.Path.GetDirectoryName(file)).FullName, "imagescale");
+            bool flag = !System.IO.Directory.Exists(imageScaleDir);
             if (flag)
             {
-                System.IO.Directory.CreateDirectory(text);
+                System.IO.Directory.CreateDirectory(imageScaleDir);
             }
-            string text2 = System.IO.Path.Combine(System.IO.Directory.GetParent(System.IO.Path.GetDirectoryName(file)).FullName, "img");
-            bool flag2 = !System.IO.Directory.Exists(text2);
+            string imgDir = System.IO.Path.Combine(System.IO.Directory.GetParent(System.IO.Path.GetDirectoryName(file)).FullName, "img");
+            bool flag2 = !System.IO.Directory.Exists(imgDir);
             if (flag2)
             {
-                System.IO.Directory.CreateDirectory(text2);
+                System.IO.Directory.CreateDirectory(imgDir);
             }
-            string fileName = System.IO.Path.Combine(text, "001.jpg");
-            string text3 = System.IO.Path.Combine(text2, "1.jpg");
+            string fileName = System.IO.Path.Combine(imageScaleDir, "001.jpg");
+            string firstPageImage = System.IO.Path.Combine(imgDir, "1.jpg");
             // Rendered images count as present only when both imagescale/001.jpg and img/1.jpg
             // exist. Otherwise every page falls back to the placeholder.
-            bool flag3 = !System.IO.File.Exists(fileName) || !System.IO.File.Exists(text3);
+            bool flag3 = !System.IO.File.Exists(fileName) || !System.IO.File.Exists(firstPageImage);
             if (flag3)
             {
                 // Writes the placeholder as img/1.jpg through img/N.jpg and then zips the whole
@@ -103,12 +103,12 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 {
                     System.Drawing.Bitmap defaultpage = global::TraceBoard.Models.Preview.PreviewResource.defaultpage1;
                     this.images.Add(defaultpage);
-                    defaultpage.Save(System.IO.Path.Combine(text2, string.Format("{0}.jpg", i)), System.Drawing.Imaging.ImageFormat.Jpeg);
+                    defaultpage.Save(System.IO.Path.Combine(imgDir, string.Format("{0}.jpg", i)), System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
                 using (Ionic.Zip.ZipFile zipFile = new Ionic.Zip.ZipFile())
                 {
-                    zipFile.AddDirectory(text2, "");
-                    zipFile.Save(System.IO.Path.Combine(text2, "0.zip"));
+                    zipFile.AddDirectory(imgDir, "");
+                    zipFile.Save(System.IO.Path.Combine(imgDir, "0.zip"));
                 }
             }
             else
@@ -117,7 +117,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 // any page file is missing.
                 for (int j = 1; j <= this.pageCount; j++)
                 {
-                    string filename = System.IO.Path.Combine(text2, string.Format("{0}.jpg", j));
+                    string filename = System.IO.Path.Combine(imgDir, string.Format("{0}.jpg", j));
                     this.images.Add(System.Drawing.Image.FromFile(filename));
                 }
             }
@@ -129,7 +129,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 this.lblCount.Text = string.Format("{0}/{1}", 1, this.images.Count);
                 this.picShow.Image = this.images[0];
                 this.currentPage = 1;
-                string text4 = string.Empty;
+                string mediaUrl = string.Empty;
                 // Only the first task found for a slide is used. A task with null data, such as a
                 // question whose JSON file was missing, gets no media.
                 TraceBoard.Models.Objects.TeacherTaskEntity teacherTaskEntity = ClassroomFacade.Instance.ClassRoom.TeacherTasks.Where(
@@ -142,9 +142,9 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     bool flag6 = teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3;
                     if (flag6)
                     {
-                        text4 = teacherTaskEntity.data.ToString();
-                        text4 = text4.Replace("file://", "");
-                        this.axWindowsMediaPlayer1.URL = text4;
+                        mediaUrl = teacherTaskEntity.data.ToString();
+                        mediaUrl = mediaUrl.Replace("file://", "");
+                        this.axWindowsMediaPlayer1.URL = mediaUrl;
                     }
                 }
             }
@@ -172,7 +172,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     // new slide.
                     this.panVideo.Visible = false;
                     this.axWindowsMediaPlayer1.Ctlcontrols.stop();
-                    string text4 = string.Empty;
+                    string mediaUrl = string.Empty;
                     TraceBoard.Models.Objects.TeacherTaskEntity teacherTaskEntity = ClassroomFacade.Instance.ClassRoom.TeacherTasks.Where(
                         (TraceBoard.Models.Objects.TeacherTaskEntity task) => {
                                 return task.ppage == this.currentPage - 1; 
@@ -183,9 +183,9 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         bool flag3 = teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3;
                         if (flag3)
                         {
-                            text4 = teacherTaskEntity.data.ToString();
-                            text4 = text4.Replace("file://", "");
-                            this.axWindowsMediaPlayer1.URL = text4;
+                            mediaUrl = teacherTaskEntity.data.ToString();
+                            mediaUrl = mediaUrl.Replace("file://", "");
+                            this.axWindowsMediaPlayer1.URL = mediaUrl;
                         }
                     }
                 }));
@@ -323,7 +323,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 this.picShow.Image = this.images[this.currentPage - 1];
                 this.panVideo.Visible = false;
                 this.axWindowsMediaPlayer1.Ctlcontrols.stop();
-                string text = string.Empty;
+                string mediaUrl = string.Empty;
                 TraceBoard.Models.Objects.TeacherTaskEntity teacherTaskEntity = ClassroomFacade.Instance.ClassRoom.TeacherTasks.Where(
                     (TraceBoard.Models.Objects.TeacherTaskEntity task) => {
                             return task.ppage == this.currentPage - 1; 
@@ -334,9 +334,9 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     bool flag3 = teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3;
                     if (flag3)
                     {
-                        text = teacherTaskEntity.data.ToString();
-                        text = text.Replace("file://", "");
-                        this.axWindowsMediaPlayer1.URL = text;
+                        mediaUrl = teacherTaskEntity.data.ToString();
+                        mediaUrl = mediaUrl.Replace("file://", "");
+                        this.axWindowsMediaPlayer1.URL = mediaUrl;
                     }
                 }
                 bool flag4 = ClassroomFacade.Instance.ClassRoom.Teacher != null;
