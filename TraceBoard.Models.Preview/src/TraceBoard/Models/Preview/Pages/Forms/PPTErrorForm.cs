@@ -79,14 +79,12 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             // Both working folders sit beside the file's own folder: for root/ppt/deck.pptx they
             // are root/imagescale and root/img.
             string imageScaleDir = System.IO.Path.Combine(System.IO.Directory.GetParent(System.IO.Path.GetDirectoryName(file)).FullName, "imagescale");
-            bool flag = !System.IO.Directory.Exists(imageScaleDir);
-            if (flag)
+            if (!System.IO.Directory.Exists(imageScaleDir))
             {
                 System.IO.Directory.CreateDirectory(imageScaleDir);
             }
             string imgDir = System.IO.Path.Combine(System.IO.Directory.GetParent(System.IO.Path.GetDirectoryName(file)).FullName, "img");
-            bool flag2 = !System.IO.Directory.Exists(imgDir);
-            if (flag2)
+            if (!System.IO.Directory.Exists(imgDir))
             {
                 System.IO.Directory.CreateDirectory(imgDir);
             }
@@ -94,8 +92,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             string firstPageImage = System.IO.Path.Combine(imgDir, "1.jpg");
             // Rendered images count as present only when both imagescale/001.jpg and img/1.jpg
             // exist. Otherwise every page falls back to the placeholder.
-            bool flag3 = !System.IO.File.Exists(fileName) || !System.IO.File.Exists(firstPageImage);
-            if (flag3)
+            if (!System.IO.File.Exists(fileName) || !System.IO.File.Exists(firstPageImage))
             {
                 // Writes the placeholder as img/1.jpg through img/N.jpg and then zips the whole
                 // img folder into img/0.zip.
@@ -123,8 +120,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             }
             // With zero pages the list stays empty and the picture stays cleared, while the counter
             // and page number keep their previous values.
-            bool flag4 = this.images.Count > 0;
-            if (flag4)
+            if (this.images.Count > 0)
             {
                 this.lblCount.Text = string.Format("{0}/{1}", 1, this.images.Count);
                 this.picShow.Image = this.images[0];
@@ -136,11 +132,9 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     (TraceBoard.Models.Objects.TeacherTaskEntity task) => {
                         return task.ppage == this.currentPage - 1; 
                     }).FirstOrDefault<TraceBoard.Models.Objects.TeacherTaskEntity>();
-                bool flag5 = teacherTaskEntity != null && teacherTaskEntity.data != null;
-                if (flag5)
+                if (teacherTaskEntity != null && teacherTaskEntity.data != null)
                 {
-                    bool flag6 = teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3;
-                    if (flag6)
+                    if (teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3)
                     {
                         mediaUrl = teacherTaskEntity.data.ToString();
                         mediaUrl = mediaUrl.Replace("file://", "");
@@ -160,8 +154,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             // Unlike the click path, it neither wraps nor notifies any device.
             base.BeginInvoke(
                 new global::System.Windows.Forms.MethodInvoker(() => {
-                    bool flag = index > this.images.Count;
-                    if (flag)
+                    if (index > this.images.Count)
                     {
                         return;
                     }
@@ -177,11 +170,9 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         (TraceBoard.Models.Objects.TeacherTaskEntity task) => {
                                 return task.ppage == this.currentPage - 1; 
                             }).FirstOrDefault<TraceBoard.Models.Objects.TeacherTaskEntity>();
-                    bool flag2 = teacherTaskEntity != null && teacherTaskEntity.data != null;
-                    if (flag2)
+                    if (teacherTaskEntity != null && teacherTaskEntity.data != null)
                     {
-                        bool flag3 = teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3;
-                        if (flag3)
+                        if (teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3)
                         {
                             mediaUrl = teacherTaskEntity.data.ToString();
                             mediaUrl = mediaUrl.Replace("file://", "");
@@ -208,8 +199,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 foreach (WelneZo.PPTDocumentViewEventExtends.TBShapeResourceEntity tBShapeResourceEntity in tBSlideEntity.Resources)
                 {
                     object resourceData = tBShapeResourceEntity.GetResourceData();
-                    bool flag2 = resourceData == null;
-                    if (!flag2)
+                    if (resourceData != null)
                     {
                         TraceBoard.Models.Objects.TeacherTaskEntity item = new TraceBoard.Models.Objects.TeacherTaskEntity
                         {
@@ -222,12 +212,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         // For questions, the resource data is a path to a UTF-8 JSON file. If the
                         // file exists, it is deserialized and its pauuid replaces the random task
                         // id. If the file is missing, data stays null.
-                        bool flag3 = tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Question;
-                        if (flag3)
+                        if (tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Question)
                         {
                             string path = resourceData.ToString().Replace("file://", "");
-                            bool flag4 = System.IO.File.Exists(path);
-                            if (flag4)
+                            if (System.IO.File.Exists(path))
                             {
                                 TraceBoard.Models.Objects.NewExamFormat.StudentExamintionContentNew studentExamintionContentNew = null;
                                 string json = System.IO.File.ReadAllText(path, System.Text.Encoding.UTF8);
@@ -239,8 +227,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         {
                             // Kmind and Video resources store GetMediaUrl() as data. Every other
                             // type keeps its raw resource data.
-                            bool flag5 = tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Kmind || tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Video;
-                            if (flag5)
+                            if (tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Kmind || tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Video)
                             {
                                 item.data = tBShapeResourceEntity.GetMediaUrl();
                             }
@@ -263,8 +250,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
         protected override void Dispose(bool disposing)
         {
-            bool flag = disposing && this.components != null;
-            if (flag)
+            if (disposing && this.components != null)
             {
                 this.components.Dispose();
             }
@@ -314,8 +300,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 this.currentPage++;
                 // With zero images, currentPage wraps to 1. images[0] then throws, and the catch
                 // below logs the error.
-                bool flag = this.currentPage > this.images.Count;
-                if (flag)
+                if (this.currentPage > this.images.Count)
                 {
                     this.currentPage = 1;
                 }
@@ -328,19 +313,16 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     (TraceBoard.Models.Objects.TeacherTaskEntity task) => {
                             return task.ppage == this.currentPage - 1; 
                         }).FirstOrDefault<TraceBoard.Models.Objects.TeacherTaskEntity>();
-                bool flag2 = teacherTaskEntity != null && teacherTaskEntity.data != null;
-                if (flag2)
+                if (teacherTaskEntity != null && teacherTaskEntity.data != null)
                 {
-                    bool flag3 = teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3;
-                    if (flag3)
+                    if (teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3)
                     {
                         mediaUrl = teacherTaskEntity.data.ToString();
                         mediaUrl = mediaUrl.Replace("file://", "");
                         this.axWindowsMediaPlayer1.URL = mediaUrl;
                     }
                 }
-                bool flag4 = ClassroomFacade.Instance.ClassRoom.Teacher != null;
-                if (flag4)
+                if (ClassroomFacade.Instance.ClassRoom.Teacher != null)
                 {
                     // The teacher, when present, is sent message 310108 with the zero-based page.
                     // For example, showing page 2 sends 1.
@@ -364,8 +346,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         /// </summary>
         private void picShow_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            bool flag = e.Button == System.Windows.Forms.MouseButtons.Left;
-            if (flag)
+            if (e.Button == System.Windows.Forms.MouseButtons.Left)
             {
                 this.NextPage();
             }
@@ -375,8 +356,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         {
             // The window is handed to UniteShowWindow only when there is a single screen, or when
             // this form's screen is the configured primary one.
-            bool flag = System.Windows.Forms.Screen.AllScreens.Count<System.Windows.Forms.Screen>() == 1 || base.ScreenIndex == ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex;
-            if (flag)
+            if (System.Windows.Forms.Screen.AllScreens.Count<System.Windows.Forms.Screen>() == 1 || base.ScreenIndex == ClassroomFacade.Instance.Preview.DefaultPrimaryScreenIndex)
             {
                 TraceBoard.Models.Preview.Native.Win32API.UniteShowWindow(base.Handle);
             }
