@@ -43,7 +43,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             this.InitializeComponent();
             // A transparent label paints its parent's background, so parenting it to picShow lets
             // the slide image show behind the counter text.
-            this.lblCount.Parent = (System.Windows.Forms.Control)this.picShow;
+            this.lblCount.Parent = this.picShow;
             base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.btnClose.Visible = false;
         }
@@ -362,7 +362,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             }
             // Centres the counter horizontally at 95% of the form height. At 1145x682 with a
             // 141-wide label, it sits at (502, 647).
-            this.lblCount.Location = new System.Drawing.Point((base.Width - this.lblCount.Width) / 2, (int)((double)base.Height * 0.95));
+            this.lblCount.Location = new System.Drawing.Point((base.Width - this.lblCount.Width) / 2, (int)(base.Height * 0.95));
             this.panVideo.Visible = false;
             // Centres the 550x360 video panel. At 1145x682 it sits at (297, 161).
             this.panVideo.Location = new System.Drawing.Point((base.Width - this.panVideo.Width) / 2, (base.Height - this.panVideo.Height) / 2);
