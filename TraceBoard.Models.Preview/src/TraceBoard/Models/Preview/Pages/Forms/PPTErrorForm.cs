@@ -134,7 +134,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     }).FirstOrDefault<TraceBoard.Models.Objects.TeacherTaskEntity>();
                 if (teacherTaskEntity != null && teacherTaskEntity.data != null)
                 {
-                    if (teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3)
+                    if (teacherTaskEntity.ptasktype == (int)WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Movie || teacherTaskEntity.ptasktype == (int)WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Sound)
                     {
                         mediaUrl = teacherTaskEntity.data.ToString();
                         mediaUrl = mediaUrl.Replace("file://", "");
@@ -172,7 +172,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                             }).FirstOrDefault<TraceBoard.Models.Objects.TeacherTaskEntity>();
                     if (teacherTaskEntity != null && teacherTaskEntity.data != null)
                     {
-                        if (teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3)
+                        if (teacherTaskEntity.ptasktype == (int)WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Movie || teacherTaskEntity.ptasktype == (int)WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Sound)
                         {
                             mediaUrl = teacherTaskEntity.data.ToString();
                             mediaUrl = mediaUrl.Replace("file://", "");
@@ -315,7 +315,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         }).FirstOrDefault<TraceBoard.Models.Objects.TeacherTaskEntity>();
                 if (teacherTaskEntity != null && teacherTaskEntity.data != null)
                 {
-                    if (teacherTaskEntity.ptasktype == 4 || teacherTaskEntity.ptasktype == 3)
+                    if (teacherTaskEntity.ptasktype == (int)WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Movie || teacherTaskEntity.ptasktype == (int)WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Sound)
                     {
                         mediaUrl = teacherTaskEntity.data.ToString();
                         mediaUrl = mediaUrl.Replace("file://", "");
@@ -326,13 +326,13 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 {
                     // The teacher, when present, is sent message 310108 with the zero-based page.
                     // For example, showing page 2 sends 1.
-                    TraceBoard.Core.JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 310108, new { ppage = this.currentPage - 1 });
+                    TraceBoard.Core.JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)TraceBoard.Models.Enums.ResponseCommandType.WelneZoTurnPage, new { ppage = this.currentPage - 1 });
                 }
                 // Every student gets the same message. An exception from any send skips the
                 // remaining sends and is logged.
                 ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(delegate(TraceBoard.Models.Data.User s)
                 {
-                    TraceBoard.Core.JApplication.Current.JServer.SendTo(s.ConnectionId, 310108, new { ppage = this.currentPage - 1 });
+                    TraceBoard.Core.JApplication.Current.JServer.SendTo(s.ConnectionId, (int)TraceBoard.Models.Enums.ResponseCommandType.WelneZoTurnPage, new { ppage = this.currentPage - 1 });
                 });
             }
             catch (System.Exception ex)

@@ -240,14 +240,14 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             {
                 // The teacher and each student get code 310109 with the zero-based ppage and the
                 // URL that GlobalExtension.GetUrl builds from the local path.
-                JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 310109, new { ppage = currentPage, purl = TraceBoard.Models.ClassModel.Utility.GlobalExtension.GetUrl(imagePath) });
+                JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)TraceBoard.Models.Enums.ResponseCommandType.PptSlideAnimation, new { ppage = currentPage, purl = TraceBoard.Models.ClassModel.Utility.GlobalExtension.GetUrl(imagePath) });
             }
 
             // There is no catch here: an exception from one SendTo stops the sends to the students
             // that follow it.
             ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
             {
-                JApplication.Current.JServer.SendTo(s.ConnectionId, 310109, new { ppage = currentPage, purl = TraceBoard.Models.ClassModel.Utility.GlobalExtension.GetUrl(imagePath) });
+                JApplication.Current.JServer.SendTo(s.ConnectionId, (int)TraceBoard.Models.Enums.ResponseCommandType.PptSlideAnimation, new { ppage = currentPage, purl = TraceBoard.Models.ClassModel.Utility.GlobalExtension.GetUrl(imagePath) });
             });
 
 
@@ -511,13 +511,13 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 if (ClassroomFacade.Instance.ClassRoom.Teacher != null)
                 {
                     // Code 310108 carries only the page and no snapshot URL.
-                    JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, 310108, new { ppage = currentPage });
+                    JApplication.Current.JServer.SendTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)TraceBoard.Models.Enums.ResponseCommandType.WelneZoTurnPage, new { ppage = currentPage });
                 }
 
                 ClassroomFacade.Instance.ClassRoom.AllStudents.ForEach(s =>
                 {
 
-                    JApplication.Current.JServer.SendTo(s.ConnectionId, 310108, new { ppage = currentPage });
+                    JApplication.Current.JServer.SendTo(s.ConnectionId, (int)TraceBoard.Models.Enums.ResponseCommandType.WelneZoTurnPage, new { ppage = currentPage });
 
                 });
 
