@@ -647,7 +647,7 @@ namespace SVGLib
 				}
 
 				//ready to re-build tspans using text in RichTextBox
-				string text1, text2, text3 = "", text4, text5;
+				string curChar, prevChar, spanText = "", fontName, fontSize;
 
 				int nPos1 = -1;
 				int nPos2 = -1;
@@ -668,19 +668,19 @@ namespace SVGLib
 				}
 
 				tb.Select(0,1);
-				text1 = tb.SelectedText;
+				curChar = tb.SelectedText;
 				f1 = tb.SelectionFont;
 				c1 = tb.SelectionColor;
 
 				f2 = f1;
 				c2 = c1;
-				text2 = text1;
+				prevChar = curChar;
 				nPos2 = f1.Height;
 
 				if(nTextLength == 1)
 				{
-					text4 = f2.FontFamily.Name;
-					text5 = f2.Size.ToString(localFormatProvider);
+					fontName = f2.FontFamily.Name;
+					fontSize = f2.Size.ToString(localFormatProvider);
 
 					SvgTSpan ele_1 = m_doc.AddTSpan(this);
 
@@ -689,8 +689,8 @@ namespace SVGLib
 						ele_1.X = xnow.ToString(localFormatProvider);
 						ele_1.Y = (ynow+nPos2).ToString(localFormatProvider);
 						ele_1.Fill = c2;
-						ele_1.FontFamily = text4;
-						ele_1.FontSize = text5;
+						ele_1.FontFamily = fontName;
+						ele_1.FontSize = fontSize;
 
 						if(f2.Italic)
 						{
@@ -726,11 +726,11 @@ namespace SVGLib
 							ele_1.Strikeout = SvgFontStrikeout.normal;
 						}
 
-						ele_1.Value = text1;
+						ele_1.Value = curChar;
 						ele_1.FinishEleAttr();
 
 						//v4.3n fix the bug of 'greatest widest'
-						nMaxWidth = GetTextLength(text1, ele_1.tspanFont, g);
+						nMaxWidth = GetTextLength(curChar, ele_1.tspanFont, g);
 					}
 				}
 				else if(nTextLength > 1)
@@ -743,25 +743,25 @@ namespace SVGLib
 					{
 						tb.Select(i, 1);
 
-						text1 = tb.SelectedText;
+						curChar = tb.SelectedText;
 						f1 = tb.SelectionFont;
 						c1 = tb.SelectionColor;
 
-						bool flag = false;
+						bool newLine = false;
 						SizeF sell = g.MeasureString(tb.Text.Substring(nPos1, i - nPos1), f2);
 
-						if(text1 == "\n" || this.nWidth < xnow + sell.Width)
+						if(curChar == "\n" || this.nWidth < xnow + sell.Width)
 						{
-							flag = true;
+							newLine = true;
 						}
 
-						if(flag || !f1.Equals(f2) || c1 != c2 || i == nTextLength - 1)
+						if(newLine || !f1.Equals(f2) || c1 != c2 || i == nTextLength - 1)
 						{
 							if(i == nTextLength - 1)
 							{
-								if(text1 != "\n" && (flag || !f1.Equals(f2) || !c1.Equals(c2)))
+								if(curChar != "\n" && (newLine || !f1.Equals(f2) || !c1.Equals(c2)))
 								{
-									if(!flag)
+									if(!newLine)
 									{
 										if(!f2.Equals(f1))
 										{
@@ -779,10 +779,10 @@ namespace SVGLib
 										}
 									}
 								
-									text3 = tb.Text.Substring(nPos1, i - nPos1);
-									text3 = text3.Replace('\t', ' ');
-									text4 = f2.FontFamily.Name;
-									text5 = f2.Size.ToString(localFormatProvider);
+									spanText = tb.Text.Substring(nPos1, i - nPos1);
+									spanText = spanText.Replace('\t', ' ');
+									fontName = f2.FontFamily.Name;
+									fontSize = f2.Size.ToString(localFormatProvider);
 
 									SvgTSpan ele_1 = m_doc.AddTSpan(this);
 
@@ -791,8 +791,8 @@ namespace SVGLib
 										ele_1.X = xnow.ToString(localFormatProvider);
 										ele_1.Y = (ynow+nPos2).ToString(localFormatProvider);
 										ele_1.Fill = c2;
-										ele_1.FontFamily = text4;
-										ele_1.FontSize = text5;
+										ele_1.FontFamily = fontName;
+										ele_1.FontSize = fontSize;
 
 										if(f2.Italic)
 										{
@@ -828,11 +828,11 @@ namespace SVGLib
 											ele_1.Strikeout = SvgFontStrikeout.normal;
 										}
 
-										ele_1.Value = text3;
+										ele_1.Value = spanText;
 										ele_1.FinishEleAttr();
 									}
 
-									if(flag)
+									if(newLine)
 									{
 										xnow = 0.0f;
 
@@ -841,17 +841,17 @@ namespace SVGLib
 									}
 									else
 									{
-										xnow += GetTextLength(text3, f2, g);
+										xnow += GetTextLength(spanText, f2, g);
 
 										string lastChar = tb.Text.Substring(i, 1);
 										if(xnow + GetTextLength(lastChar, f1, g) > nMaxWidth)
 											nMaxWidth = xnow + GetTextLength(lastChar, f1, g);
 									}
 
-									text3 = tb.Text.Substring(i, 1);
-									text3 = text3.Replace('\t', ' ');
-									text4 = f1.FontFamily.Name;
-									text5 = f1.Size.ToString(localFormatProvider);
+									spanText = tb.Text.Substring(i, 1);
+									spanText = spanText.Replace('\t', ' ');
+									fontName = f1.FontFamily.Name;
+									fontSize = f1.Size.ToString(localFormatProvider);
 
 									SvgTSpan ele_2 = m_doc.AddTSpan(this);
 
@@ -860,8 +860,8 @@ namespace SVGLib
 										ele_2.X = xnow.ToString(localFormatProvider);
 										ele_2.Y = (ynow+nPos2).ToString(localFormatProvider);
 										ele_2.Fill = c1;
-										ele_2.FontFamily = text4;
-										ele_2.FontSize = text5;
+										ele_2.FontFamily = fontName;
+										ele_2.FontSize = fontSize;
 
 										if(f1.Italic)
 										{
@@ -897,17 +897,17 @@ namespace SVGLib
 											ele_2.Strikeout = SvgFontStrikeout.normal;
 										}
 
-										ele_2.Value = text3;
+										ele_2.Value = spanText;
 										ele_2.FinishEleAttr();
 									}
 
 									break;
 								}
 
-								text3 = tb.Text.Substring(nPos1, i - nPos1 + 1);
-								text3 = text3.Replace('\t', ' ');
-								text4 = f2.FontFamily.Name;
-								text5 = f2.Size.ToString(localFormatProvider);
+								spanText = tb.Text.Substring(nPos1, i - nPos1 + 1);
+								spanText = spanText.Replace('\t', ' ');
+								fontName = f2.FontFamily.Name;
+								fontSize = f2.Size.ToString(localFormatProvider);
 
 								SvgTSpan ele_3 = m_doc.AddTSpan(this);
 
@@ -916,8 +916,8 @@ namespace SVGLib
 									ele_3.X = xnow.ToString(localFormatProvider);
 									ele_3.Y = (ynow+nPos2).ToString(localFormatProvider);
 									ele_3.Fill = c2;
-									ele_3.FontFamily = text4;
-									ele_3.FontSize = text5;
+									ele_3.FontFamily = fontName;
+									ele_3.FontSize = fontSize;
 
 									if(f2.Italic)
 									{
@@ -953,22 +953,22 @@ namespace SVGLib
 										ele_3.Strikeout = SvgFontStrikeout.normal;
 									}
 
-									ele_3.Value = text3;
+									ele_3.Value = spanText;
 									ele_3.FinishEleAttr();
 								}
 
 								break;
 							}
 
-							if(text1 == "\n")
+							if(curChar == "\n")
 							{
-								text3 = tb.Text.Substring(nPos1, i - nPos1 + 1);
+								spanText = tb.Text.Substring(nPos1, i - nPos1 + 1);
 							}
 							else
-								text3 = tb.Text.Substring(nPos1, i - nPos1);
-							text3 = text3.Replace('\t', ' ');
-							text4 = f2.FontFamily.Name;
-							text5 = f2.Size.ToString(localFormatProvider);
+								spanText = tb.Text.Substring(nPos1, i - nPos1);
+							spanText = spanText.Replace('\t', ' ');
+							fontName = f2.FontFamily.Name;
+							fontSize = f2.Size.ToString(localFormatProvider);
 
 							SvgTSpan ele = m_doc.AddTSpan(this);
 
@@ -977,8 +977,8 @@ namespace SVGLib
 								ele.X = xnow.ToString(localFormatProvider);
 								ele.Y = (ynow+nPos2).ToString(localFormatProvider);
 								ele.Fill = c2;
-								ele.FontFamily = text4;
-								ele.FontSize = text5;
+								ele.FontFamily = fontName;
+								ele.FontSize = fontSize;
 
 								if(f2.Italic)
 								{
@@ -1014,7 +1014,7 @@ namespace SVGLib
 									ele.Strikeout = SvgFontStrikeout.normal;
 								}
 
-								ele.Value = text3;
+								ele.Value = spanText;
 								ele.FinishEleAttr();
 
 								if(firstTspanInNewLine == null)
@@ -1022,10 +1022,10 @@ namespace SVGLib
 							}
 
 
-							if(flag)
+							if(newLine)
 							{
-								if(xnow + GetTextLength(text3, f2, g) > nMaxWidth)
-									nMaxWidth = xnow + GetTextLength(text3, f2, g);
+								if(xnow + GetTextLength(spanText, f2, g) > nMaxWidth)
+									nMaxWidth = xnow + GetTextLength(spanText, f2, g);
 
 								xnow = 0.0f;
 
@@ -1035,7 +1035,7 @@ namespace SVGLib
 							}
 							else
 							{
-								xnow += GetTextLength(text3, f2, g);
+								xnow += GetTextLength(spanText, f2, g);
 
 								if(!f2.Equals(f1))
 								{
@@ -1054,7 +1054,7 @@ namespace SVGLib
 								}
 							}
 
-							if(text1 == "\n")
+							if(curChar == "\n")
 								nPos1 = i + 1;
 							else
 								nPos1 = i;
@@ -1062,7 +1062,7 @@ namespace SVGLib
 
 						f2 = f1;
 						c2 = c1;
-						text2 = text1;
+						prevChar = curChar;
 					}
 				}
 
@@ -1415,57 +1415,57 @@ namespace SVGLib
 
 		public override void SetModifiableAttributes(string attr)
 		{
-			string[] str1, str2;
+			string[] parts, values;
 
-			str1 = attr.Split(':');
-			if(str1.Length != 2)
+			parts = attr.Split(':');
+			if(parts.Length != 2)
 				return;
 
-			Transform = str1[0];
-			string temp = str1[1];
+			Transform = parts[0];
+			string temp = parts[1];
 
-			str2 = temp.Split('@');
+			values = temp.Split('@');
 			//v4.3 reverse for updating font
-			if(str2.Length < 11)
+			if(values.Length < 11)
 				return;
 
-			Width = str2[0];
-			Height = str2[1];
+			Width = values[0];
+			Height = values[1];
 
-			X = str2[2];
-			Y = str2[3];
-			RX = str2[4];
-			RY = str2[5];
+			X = values[2];
+			Y = values[3];
+			RX = values[4];
+			RY = values[5];
 			FinishEleAttr();
 
-			if(str2[6].StartsWith("null"))
+			if(values[6].StartsWith("null"))
 				Fill = Color.Transparent;
 			else
-				Fill = Color.FromArgb(Int32.Parse(str2[6]));
+				Fill = Color.FromArgb(Int32.Parse(values[6]));
 
 			//v4.3n
-			if(str2[7].StartsWith("null"))
+			if(values[7].StartsWith("null"))
 				FontFamily = null;
 			else
-				FontFamily = str2[7];
+				FontFamily = values[7];
 
 			float fFontSize = -1;
-			if(str2[8].StartsWith("null"))
+			if(values[8].StartsWith("null"))
 				FontSize = null;
 			else
 			{
-				FontSize = str2[8];
+				FontSize = values[8];
 				fFontSize = SvgDoc.ParseFloat(FontSize, localFormatProvider);
 			}
 
 			int italic, bold, underline, strikeout;
 			italic = bold = underline = strikeout = -1;
 
-			if(str2[9].StartsWith("null"))
+			if(values[9].StartsWith("null"))
 			{
 				FontStyle = SvgFontStyle.attribute_not_set;
 			}
-			else if(str2[9].StartsWith("Italic"))
+			else if(values[9].StartsWith("Italic"))
 			{
 				italic = 1;
 				FontStyle = SvgFontStyle.italic;
@@ -1476,11 +1476,11 @@ namespace SVGLib
 				FontStyle = SvgFontStyle.normal;
 			}
 
-			if(str2[10].StartsWith("null"))
+			if(values[10].StartsWith("null"))
 			{
 				FontWeight = SvgFontWeight.attribute_not_set;
 			}
-			else if(str2[10].StartsWith("Bold"))
+			else if(values[10].StartsWith("Bold"))
 			{
 				bold = 1;
 				FontWeight = SvgFontWeight.bold;
