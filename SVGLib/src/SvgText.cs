@@ -647,7 +647,7 @@ namespace SVGLib
 				}
 
 				//ready to re-build tspans using text in RichTextBox
-				string curChar, prevChar, spanText = "", fontName, fontSize;
+				string curChar, spanText = "", fontName, fontSize;
 
 				int nPos1 = -1;
 				int nPos2 = -1;
@@ -674,7 +674,6 @@ namespace SVGLib
 
 				f2 = f1;
 				c2 = c1;
-				prevChar = curChar;
 				nPos2 = f1.Height;
 
 				if(nTextLength == 1)
@@ -1062,7 +1061,6 @@ namespace SVGLib
 
 						f2 = f1;
 						c2 = c1;
-						prevChar = curChar;
 					}
 				}
 
