@@ -345,13 +345,13 @@ namespace TraceBoard.UI.ExamControlNew
             Regex reg = new Regex("#GAP#");
             // For example, "a#GAP#b#GAP#c" has two markers, giving 3 text boxes numbered from
             // Common.GetSeq(1) to GetSeq(3).
-            int num = reg.Matches(gap).Count + 1;
+            int blankCount = reg.Matches(gap).Count + 1;
 
             TextBox first = null;
 
             // Each blank is a panel holding a number label docked left and a text box that fills
             // the rest.
-            for (int i = 1; i <= num; i++)
+            for (int i = 1; i <= blankCount; i++)
             {
                 Panel p = new Panel();
                 p.Size = new Size(315, 45);

@@ -194,25 +194,25 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             // pageCount comes from the reader itself, not from the number of slides that have
             // resources.
             this.pageCount = this.lsPPTDocRvem.GetPageCount();
-            foreach (WelneZo.PPTDocumentViewEventExtends.TBSlideEntity tBSlideEntity in slideResources)
+            foreach (WelneZo.PPTDocumentViewEventExtends.TBSlideEntity slide in slideResources)
             {
-                foreach (WelneZo.PPTDocumentViewEventExtends.TBShapeResourceEntity tBShapeResourceEntity in tBSlideEntity.Resources)
+                foreach (WelneZo.PPTDocumentViewEventExtends.TBShapeResourceEntity resource in slide.Resources)
                 {
-                    object resourceData = tBShapeResourceEntity.GetResourceData();
+                    object resourceData = resource.GetResourceData();
                     if (resourceData != null)
                     {
                         TraceBoard.Models.Objects.TeacherTaskEntity item = new TraceBoard.Models.Objects.TeacherTaskEntity
                         {
-                            ppage = tBSlideEntity.PPTSlideCR.SlideIndex - 1,
+                            ppage = slide.PPTSlideCR.SlideIndex - 1,
                             ptaskid = System.Guid.NewGuid().ToString("N"),
-                            ptaskname = tBShapeResourceEntity.ResourceName,
-                            ptasktype = (int)tBShapeResourceEntity.ResourceType,
-                            PPTShape = tBShapeResourceEntity
+                            ptaskname = resource.ResourceName,
+                            ptasktype = (int)resource.ResourceType,
+                            PPTShape = resource
                         };
                         // For questions, the resource data is a path to a UTF-8 JSON file. If the
                         // file exists, it is deserialized and its pauuid replaces the random task
                         // id. If the file is missing, data stays null.
-                        if (tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Question)
+                        if (resource.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Question)
                         {
                             string path = resourceData.ToString().Replace("file://", "");
                             if (System.IO.File.Exists(path))
@@ -227,9 +227,9 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         {
                             // Kmind and Video resources store GetMediaUrl() as data. Every other
                             // type keeps its raw resource data.
-                            if (tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Kmind || tBShapeResourceEntity.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Video)
+                            if (resource.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Kmind || resource.ResourceType == WelneZo.PPTDocumentViewEventExtends.ShapeResourceTypes.Video)
                             {
-                                item.data = tBShapeResourceEntity.GetMediaUrl();
+                                item.data = resource.GetMediaUrl();
                             }
                             else
                             {

@@ -159,21 +159,21 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
 
         private void ShowIconScore(int score)
         {
-            double num = ((double)score) / 20.0;
-            int num2 = (int)num;
-            double num3 = num - num2;
-            if (num2 > 5)
+            double stars = ((double)score) / 20.0;
+            int fullStars = (int)stars;
+            double fraction = stars - fullStars;
+            if (fullStars > 5)
             {
-                num2 = 5;
-                num3 = 0.0;
+                fullStars = 5;
+                fraction = 0.0;
             }
-            this.ShowRequestWithImage(num2);
+            this.ShowRequestWithImage(fullStars);
             Image image = null;
-            if ((num3 != 0.0) && (num3 <= 0.5))
+            if ((fraction != 0.0) && (fraction <= 0.5))
             {
                 image = this.score_half;
             }
-            else if ((num3 != 0.0) && (num3 > 0.5))
+            else if ((fraction != 0.0) && (fraction > 0.5))
             {
                 image = this.score_full;
             }
@@ -181,7 +181,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
             {
                 image = this.score_grey;
             }
-            switch (++num2)
+            switch (++fullStars)
             {
                 case 1:
                     this.pictureBox1.Image = image;
