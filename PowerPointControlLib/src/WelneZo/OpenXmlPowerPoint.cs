@@ -78,31 +78,31 @@ namespace WelneZo
             Dictionary<string, string> dicRPaths = new Dictionary<string, string>();
             foreach (string key in dicPath.Keys)
             {
-                string val = dicPath[key];
-                if (val.IndexOf("file:///") == 0) //正规化路径
+                string linkedFile = dicPath[key];
+                if (linkedFile.IndexOf("file:///") == 0) //正规化路径
                 {
-                    val = val.Substring("file:///".Length);
-                    val = WebUtilityEx.UrlDecode(val);
-                    if (!File.Exists(val))
+                    linkedFile = linkedFile.Substring("file:///".Length);
+                    linkedFile = WebUtilityEx.UrlDecode(linkedFile);
+                    if (!File.Exists(linkedFile))
                     {
-                        val = string.Format("{0}\\{1}", Path.GetDirectoryName(sourcePath), Path.GetFileName(val));
+                        linkedFile = string.Format("{0}\\{1}", Path.GetDirectoryName(sourcePath), Path.GetFileName(linkedFile));
                     }
-                    if (File.Exists(val))
+                    if (File.Exists(linkedFile))
                     {
                         try
                         {
-                            string tempDir = string.Empty;
+                            string copyPath = string.Empty;
                             if (isLinkFileUseSName)
                             {
-                                tempDir = string.Format("{0}\\{1}{2}", absoluteDir, Guid.NewGuid().ToString("N"), Path.GetExtension(val).ToLower());
+                                copyPath = string.Format("{0}\\{1}{2}", absoluteDir, Guid.NewGuid().ToString("N"), Path.GetExtension(linkedFile).ToLower());
                             }
                             else
                             {
-                                tempDir = string.Format("{0}\\{1}.{2}", absoluteDir, (i + 1).ToString().PadLeft(2, '0'), Path.GetFileName(val));
+                                copyPath = string.Format("{0}\\{1}.{2}", absoluteDir, (i + 1).ToString().PadLeft(2, '0'), Path.GetFileName(linkedFile));
                             }
-                            Directory.CreateDirectory(Path.GetDirectoryName(tempDir));
-                            File.Copy(val, tempDir, true);
-                            dicRPaths.Add(key, GetRelativePath(tempDir, targetPath));
+                            Directory.CreateDirectory(Path.GetDirectoryName(copyPath));
+                            File.Copy(linkedFile, copyPath, true);
+                            dicRPaths.Add(key, GetRelativePath(copyPath, targetPath));
                             i++;
                         }
                         catch (Exception ex)
@@ -174,7 +174,7 @@ namespace WelneZo
                     }
                 }
             }
-            bool flag = PackagePptx(targetPath, xDir, (errorNums.Count > 0)); //确保保存最终的文件
+            bool packed = PackagePptx(targetPath, xDir, (errorNums.Count > 0)); //确保保存最终的文件
             try
             {
                 File.Delete(curTempPptPath);
@@ -187,7 +187,7 @@ namespace WelneZo
             }
             catch
             { ;}
-            return flag;
+            return packed;
         }
         /// <summary>
         /// 复制并替换对演示文稿中的资源超链接引用的演示文稿文件,注意前两个参数相同时不会复制文件资源
@@ -255,28 +255,28 @@ namespace WelneZo
             Dictionary<string, string> dicRPaths = new Dictionary<string, string>();
             foreach (string key in dicPath.Keys)
             {
-                string val = dicPath[key];
-                if (val.IndexOf("file:///") == 0) //正规化路径
+                string linkedFile = dicPath[key];
+                if (linkedFile.IndexOf("file:///") == 0) //正规化路径
                 {
-                    val = val.Substring("file:///".Length);
-                    val = WebUtilityEx.UrlDecode(val);
-                    if (!File.Exists(val))
+                    linkedFile = linkedFile.Substring("file:///".Length);
+                    linkedFile = WebUtilityEx.UrlDecode(linkedFile);
+                    if (!File.Exists(linkedFile))
                     {
-                        val = string.Format("{0}\\{1}", Path.GetDirectoryName(citationPath), Path.GetFileName(val));
+                        linkedFile = string.Format("{0}\\{1}", Path.GetDirectoryName(citationPath), Path.GetFileName(linkedFile));
                     }
-                    if (!File.Exists(val))
+                    if (!File.Exists(linkedFile))
                     {
-                        val = string.Format("{0}\\{1}\\{2}", Path.GetDirectoryName(citationPath), referPath, Path.GetFileName(val));
+                        linkedFile = string.Format("{0}\\{1}\\{2}", Path.GetDirectoryName(citationPath), referPath, Path.GetFileName(linkedFile));
                     }
-                    if (File.Exists(val))
+                    if (File.Exists(linkedFile))
                     {
                         try
                         {
-                            string lsFileName = Path.GetFileName(val);
-                            string tempDir = string.Empty;
+                            string lsFileName = Path.GetFileName(linkedFile);
+                            string copyPath = string.Empty;
                             if (isLinkFileUseSName)
                             {
-                                tempDir = string.Format("{0}\\{1}{2}", absoluteDir, Guid.NewGuid().ToString("N"), Path.GetExtension(lsFileName).ToLower());
+                                copyPath = string.Format("{0}\\{1}{2}", absoluteDir, Guid.NewGuid().ToString("N"), Path.GetExtension(lsFileName).ToLower());
                             }
                             else
                             {
@@ -309,22 +309,22 @@ namespace WelneZo
                                     }
                                 }
 
-                                tempDir = string.Format("{0}\\{1}.{2}", absoluteDir, (i + 1).ToString().PadLeft(2, '0'), lsFileName);
+                                copyPath = string.Format("{0}\\{1}.{2}", absoluteDir, (i + 1).ToString().PadLeft(2, '0'), lsFileName);
                             }
-                            Directory.CreateDirectory(Path.GetDirectoryName(tempDir));
-                            File.Copy(val, tempDir, true);
+                            Directory.CreateDirectory(Path.GetDirectoryName(copyPath));
+                            File.Copy(linkedFile, copyPath, true);
                             //这是一个关键提示，需要复制到独立的目录中，使得所有课件都只需要取目击目录下面的绝对路径即可，问题是考虑到是否比较容易看到资源文件，
                             //是否能够直接查看呢，如果直接复制到了预定好的目录，则所有点击得到的都应该是绝对路径，这样我们可以使用#的办法来对关联链接自动的去确定文件的名字，源文件名字还是s前缀，课件则是连续数字和.分割加上源文件名字还是保留真实文件名，绝对路径给出之后会自动去跳转固定目录的文件达到一致效果
                             if (isUseAbsolutePath)
                             {
                                 Directory.CreateDirectory(absoluteDir2);
-                                string tempDir2 = string.Format("{0}\\{1}", absoluteDir2, Path.GetFileName(tempDir));
-                                File.Copy(tempDir, tempDir2, true);
-                                dicRPaths.Add(key, GetAbsolutePath(Path.GetFileName(tempDir2), tempDir2));
+                                string absoluteCopyPath = string.Format("{0}\\{1}", absoluteDir2, Path.GetFileName(copyPath));
+                                File.Copy(copyPath, absoluteCopyPath, true);
+                                dicRPaths.Add(key, GetAbsolutePath(Path.GetFileName(absoluteCopyPath), absoluteCopyPath));
                             }
                             else
                             {
-                                dicRPaths.Add(key, GetRelativePath(tempDir, targetPath));
+                                dicRPaths.Add(key, GetRelativePath(copyPath, targetPath));
                             }
 
                             i++;
@@ -398,7 +398,7 @@ namespace WelneZo
                     }
                 }
             }
-            bool flag = PackagePptx(targetPath, xDir, (errorNums.Count > 0)); //确保保存最终的文件
+            bool packed = PackagePptx(targetPath, xDir, (errorNums.Count > 0)); //确保保存最终的文件
             try
             {
                 File.Delete(curTempPptPath);
@@ -411,7 +411,7 @@ namespace WelneZo
             }
             catch
             { ;}
-            return flag;
+            return packed;
             #endregion
         }
         /// <summary>
@@ -515,11 +515,11 @@ namespace WelneZo
             string temp = filePath.Trim('\\');
             string[] arrs = temp.Split('\\');
             StringBuilder sb = new StringBuilder();
-            foreach (string val in arrs)
+            foreach (string part in arrs)
             {
-                if (!string.IsNullOrEmpty(val.Trim()))
+                if (!string.IsNullOrEmpty(part.Trim()))
                 {
-                    sb.Append(string.Format("{0}\\", val));
+                    sb.Append(string.Format("{0}\\", part));
                 }
             }
             return sb.ToString().Trim('\\');
