@@ -1001,8 +1001,7 @@ namespace WelneZo
             for (int i = 0; i < 3; i++)
             {
                 PowerPointControlLib.PowerPointPrintHelper pprinter = PowerPointControlLib.PowerPointPrintHelper.GetShareInstance();
-                bool flag = pprinter.PrintOut(pptPath, pageNo, pageNo);
-                if (flag)
+                if (pprinter.PrintOut(pptPath, pageNo, pageNo))
                 {
                     for (int j = 0; j < 200; j++)
                     {
@@ -1076,8 +1075,7 @@ namespace WelneZo
                 for (int i = 0; i < 3; i++)
                 {
                     PowerPointControlLib.PowerPointPrintHelper pprinter = PowerPointControlLib.PowerPointPrintHelper.GetShareInstance();
-                    bool flag = pprinter.PrintOut(pptPath, 1, 1);
-                    if (flag)
+                    if (pprinter.PrintOut(pptPath, 1, 1))
                     {
                         for (int j = 0; j < 200; j++)
                         {
@@ -1503,8 +1501,7 @@ namespace WelneZo
                     catch
                     { ;}
                 }
-                bool flag = UnPackagePptx(pptxFile, uzDir);
-                if (flag)
+                if (UnPackagePptx(pptxFile, uzDir))
                 {
                     //解压后的目录
                     //config dirs of slides---------------config dirs of slides---------------config dirs of slides-------------//
