@@ -304,14 +304,12 @@ namespace SVGLib
 
             // True right after an exponent marker, so the following + or - sets the exponent sign
             // instead of starting a new number; the first exponent digit clears it.
-            bool sign = false;
+            bool expSignNext = false;
 
-            // p1 is the mantissa sign, p2 the exponent digits, p3 the exponent sign and p4 the
-            // weight of the next fraction digit.
-            int p1 = 0;
-            int p2 = 0;
-            int p3 = 0;
-            float p4 = 0;
+            int mantissaSign = 0;
+            int expDigits = 0;
+            int expSign = 0;
+            float fracWeight = 0;
 
             // Runs one step past the end so that the '\0' sentinel flushes the final number.
             for (x = 0; x <= cc.Length; x++)
@@ -326,19 +324,19 @@ namespace SVGLib
                     {
                         if (in_exp)
                         {
-                            p2 = p2 * 10 + c - '0';
-                            sign = false;
+                            expDigits = expDigits * 10 + c - '0';
+                            expSignNext = false;
                         }
                         else if (in_frac)
                         {
-                            // p4 shrinks tenfold per digit: for '1.25', 0.2 and then 0.05 are
+                            // fracWeight shrinks tenfold per digit: for '1.25', 0.2 and then 0.05 are
                             // added.
-                            num += (p4 = p4 * 0.1f) * (c - '0');
+                            num += (fracWeight = fracWeight * 0.1f) * (c - '0');
                         }
                         else
                         {
                             // After a leading sign, in_num is already set with num at 0, so the
-                            // digits build here while p1 keeps the sign.
+                            // digits build here while mantissaSign keeps the sign.
                             num = num * 10 + c - '0';
                         }
                     }
@@ -346,12 +344,12 @@ namespace SVGLib
                     {
                         in_num = true;
 
-                        p2 = 0;
-                        p3 = 1;
-                        sign = false;
+                        expDigits = 0;
+                        expSign = 1;
+                        expSignNext = false;
 
                         num = (c - '0');
-                        p1 = 1;
+                        mantissaSign = 1;
                     }
 
                     continue;
@@ -363,16 +361,16 @@ namespace SVGLib
                     {
                         in_num = true;
 
-                        p2 = 0;
-                        p3 = 1;
-                        sign = false;
+                        expDigits = 0;
+                        expSign = 1;
+                        expSignNext = false;
 
                         num = 0;
-                        p1 = 1;
+                        mantissaSign = 1;
                     }
 
                     in_frac = true;
-                    p4 = 1;
+                    fracWeight = 1;
 
                     continue;
                 }
@@ -382,25 +380,25 @@ namespace SVGLib
                 if ((c == 'E' || c == 'e') && in_num)
                 {
                     in_exp = true;
-                    sign = true;
+                    expSignNext = true;
 
-                    p2 = 0;
-                    p3 = 1;
+                    expDigits = 0;
+                    expSign = 1;
 
                     continue;
                 }
 
-                // Inside an exponent a sign only sets p3. Otherwise any non-digit closes an open
+                // Inside an exponent a sign only sets expSign. Otherwise any non-digit closes an open
                 // number, so '10-5' stores 10 and the '-' below starts -5.
-                if ((c == '+' || c == '-') && in_exp && sign)
+                if ((c == '+' || c == '-') && in_exp && expSignNext)
                 {
-                    p3 = (c == '+' ? 1 : -1);
+                    expSign = (c == '+' ? 1 : -1);
                 }
                 else if (in_num)
                 {
                     // Applies sign and exponent: '1.5e2' gives 1.5 * 1 * 10^2 = 150, and '1e-2'
                     // gives 0.01.
-                    num *= p1 * (float)Math.Pow(10, p3 * p2);
+                    num *= mantissaSign * (float)Math.Pow(10, expSign * expDigits);
 
                     // Relative numbers are made absolute here, using the current point left by the
                     // last completed command; for 'l5 5' after a move to (10,20), parameters 0 and
@@ -467,11 +465,11 @@ namespace SVGLib
                         num = 0;
                         in_frac = true;
                         in_exp = false;
-                        p4 = 1;
-                        p1 = 1;
-                        p2 = 0;
-                        p3 = 1;
-                        sign = false;
+                        fracWeight = 1;
+                        mantissaSign = 1;
+                        expDigits = 0;
+                        expSign = 1;
+                        expSignNext = false;
                     }
                     else
                     {
@@ -488,11 +486,11 @@ namespace SVGLib
                     break;
                 }
 
-                // A sign outside an exponent starts a new number with value 0 and p1 holding the
+                // A sign outside an exponent starts a new number with value 0 and mantissaSign holding the
                 // sign.
-                if ((c == '+' || c == '-') && !sign)
+                if ((c == '+' || c == '-') && !expSignNext)
                 {
-                    p1 = (c == '+' ? 1 : -1);
+                    mantissaSign = (c == '+' ? 1 : -1);
 
                     num = 0;
                     in_num = true;
@@ -500,9 +498,9 @@ namespace SVGLib
                     in_exp = false;
 
                     /* exponent */
-                    p2 = 0;
-                    p3 = 1;
-                    sign = false;
+                    expDigits = 0;
+                    expSign = 1;
+                    expSignNext = false;
 
                     continue;
                 }
