@@ -115,7 +115,7 @@ namespace WelneZo.OfficeInterface
                 }
             }
             // Runs after the loop whatever the outcome, even if all three attempts failed.
-            PowerPointControlLib.GetWindows.User32API.SetForegroundWindow(((IntPtr)powerPointEditorPanel.PowerPointIntPtr).ToInt32());
+            PowerPointControlLib.GetWindows.User32API.SetForegroundWindow(powerPointEditorPanel.PowerPointIntPtr.ToInt32());
         }
         public string PowerPointVersion
         {
