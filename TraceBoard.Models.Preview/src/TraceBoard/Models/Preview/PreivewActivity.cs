@@ -910,7 +910,7 @@ namespace TraceBoard.Models.Preview
             var mPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.MultiResultsView, ClassroomFacade.Instance.Preview.PrimaryScreenIndex, true);
             if (!(mPage is MultiPreviewPage))
                 return;
-            var page1 = (mPage as MultiPreviewPage).PageForm as MultiPreviewExForm;
+            var page1 = (mPage as MultiPreviewPage).PageForm;
             if (page1 != null)
             {
                 //同步左侧的子每个屏的子窗体的学生

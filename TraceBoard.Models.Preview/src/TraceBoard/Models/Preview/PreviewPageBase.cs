@@ -220,7 +220,7 @@ namespace TraceBoard.Models.Preview
 
             if (!(multiPreview is Pages.MultiPreviewPage)) return;
 
-            var multiPreviewPage = (multiPreview as Pages.MultiPreviewPage).PageForm as Pages.Forms.MultiPreviewExForm;
+            var multiPreviewPage = (multiPreview as Pages.MultiPreviewPage).PageForm;
             if (multiPreviewPage == null) return;
             //先清空正在预览此屏幕的多屏预览框
             foreach (Control control in multiPreviewPage.layoutPanelScreens.Controls)

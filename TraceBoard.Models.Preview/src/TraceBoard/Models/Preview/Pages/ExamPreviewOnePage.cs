@@ -59,7 +59,7 @@ namespace TraceBoard.Models.Preview.Pages
             {
                 return;
             }
-            ((IHost)Activity).Host.Invoke(new MethodInvoker(() =>
+            Activity.Host.Invoke(new MethodInvoker(() =>
             {
                 if (tipWindow != null)
                 {
@@ -116,7 +116,7 @@ namespace TraceBoard.Models.Preview.Pages
                 base.OpenAs(exclusive, args);
                 this.Page.Active();
             };
-            ((IHost)Activity).Host.BeginInvoke(action, null);
+            Activity.Host.BeginInvoke(action, null);
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace TraceBoard.Models.Preview.Pages
 
         private void Page_FormClosed(object sender, FormClosedEventArgs e)
         {
-            ((IHost)Activity).Host.Invoke(new MethodInvoker(() =>
+            Activity.Host.Invoke(new MethodInvoker(() =>
             {
                 if (tipWindow != null)
                 {
@@ -163,7 +163,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             if (this.Page != null && !this.Page.Visible)
             {
-                ((IHost)Activity).Host.Invoke(new MethodInvoker(() =>
+                Activity.Host.Invoke(new MethodInvoker(() =>
                 {
                     if (tipWindow != null)
                     {
@@ -225,7 +225,7 @@ namespace TraceBoard.Models.Preview.Pages
             }
             else
             {
-                ((IHost)Activity).Host.Invoke(new MethodInvoker(() =>
+                Activity.Host.Invoke(new MethodInvoker(() =>
                 {
                     if (tipWindow != null)
                     {

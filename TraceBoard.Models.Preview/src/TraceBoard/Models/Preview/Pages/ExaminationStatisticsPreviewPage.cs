@@ -56,11 +56,11 @@ namespace TraceBoard.Models.Preview.Pages
             // shown.
             if (args[0] == null)
             {
-                ((IHost)this.Activity).Host.ShowMessage(ResourceCulture.Instance.GetString("preview_message_003"), ToolTipIcon.Info);
+                this.Activity.Host.ShowMessage(ResourceCulture.Instance.GetString("preview_message_003"), ToolTipIcon.Info);
                 return;
             }
 
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {
@@ -94,7 +94,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// <param name="data"></param>
         public override void Next(int rpage, object data)
         {
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {
@@ -115,7 +115,7 @@ namespace TraceBoard.Models.Preview.Pages
                         if (data == null)
                         {
                             Close(false);
-                            ((IHost)this.Activity).Host.ShowMessage(ResourceCulture.Instance.GetString("preview_message_001"), ToolTipIcon.Info);
+                            this.Activity.Host.ShowMessage(ResourceCulture.Instance.GetString("preview_message_001"), ToolTipIcon.Info);
                             return;
                         }
                         Page.ShowSingleQuentionStatistics((string)data);
@@ -129,7 +129,7 @@ namespace TraceBoard.Models.Preview.Pages
                         if (!Page.IsExamValidForNext())
                         {
                             Close(false);
-                            ((IHost)this.Activity).Host.ShowMessage(ResourceCulture.Instance.GetString("preview_message_001"), ToolTipIcon.Info);
+                            this.Activity.Host.ShowMessage(ResourceCulture.Instance.GetString("preview_message_001"), ToolTipIcon.Info);
                             return;
                         }
                         Page.ShowStudentTable((string)data);

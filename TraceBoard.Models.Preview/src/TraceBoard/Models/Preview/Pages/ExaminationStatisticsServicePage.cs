@@ -82,7 +82,7 @@ namespace TraceBoard.Models.Preview.Pages
                     }
                     else
                     {
-                        ((IHost)this.Activity).Host.ShowMessage(((string)(ResourceCulture.Instance.GetString("preview_message_004"))), ToolTipIcon.Info);
+                        this.Activity.Host.ShowMessage(ResourceCulture.Instance.GetString("preview_message_004"), ToolTipIcon.Info);
                         return;
                     }
 
@@ -137,7 +137,7 @@ namespace TraceBoard.Models.Preview.Pages
 
         private void LoadPageAction(bool exclusive, string url, string paperId, StatisticsServicePageType pageType)
         {
-            ((IHost)Activity).Host.BeginInvoke(new MethodInvoker(() =>
+            Activity.Host.BeginInvoke(new MethodInvoker(() =>
             {
                 lock (sync)
                 {

@@ -99,7 +99,7 @@ namespace TraceBoard.Models.Preview.Pages
             {
                 return;
             }
-            ((IHost)Activity).Host.Invoke(new MethodInvoker(() =>
+            Activity.Host.Invoke(new MethodInvoker(() =>
             {
                 if (tipWindow != null)
                 {
@@ -165,7 +165,7 @@ namespace TraceBoard.Models.Preview.Pages
             }
             if (const_tbkfile == fileType)
             {
-                ((IHost)Activity).Host.BeginInvoke(new MethodInvoker(() =>
+                Activity.Host.BeginInvoke(new MethodInvoker(() =>
                 {
                     this.tipWindow.StuName = this.StuName;
                     this.tipWindow.ScreenIndex = this.ScreenIndex;
@@ -177,7 +177,7 @@ namespace TraceBoard.Models.Preview.Pages
         private void _process_Exited(object sender, EventArgs e)
         {
             
-            ((IHost)Activity).Host.Invoke(new MethodInvoker(() =>
+            Activity.Host.Invoke(new MethodInvoker(() =>
             {
                 if (tipWindow != null)
                 {

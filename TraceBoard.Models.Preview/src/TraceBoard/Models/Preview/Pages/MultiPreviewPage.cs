@@ -98,7 +98,7 @@ namespace TraceBoard.Models.Preview.Pages
 
         private void Show(Dictionary<string, object> results, bool exclusive, object[] args)
         {
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(() =>
             {
                 // A new task type gets a new grid, so its tiles are of the kind that type shows.

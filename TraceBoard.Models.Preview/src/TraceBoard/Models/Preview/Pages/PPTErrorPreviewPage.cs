@@ -72,7 +72,7 @@ namespace TraceBoard.Models.Preview.Pages
             // The host is used as an ISynchronizeInvoke so all form access runs on its thread.
             // BeginInvoke returns at once, so OpenAs finishes before the form appears, and
             // exceptions inside the lambda never reach the caller.
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {

@@ -91,7 +91,7 @@ namespace TraceBoard.Models.Preview.Pages
             }
             // All form work is queued to the host's UI thread and OpenAs returns at once, so
             // exceptions inside the lambda do not reach the caller.
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {

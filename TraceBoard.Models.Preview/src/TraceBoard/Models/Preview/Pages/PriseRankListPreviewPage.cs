@@ -39,7 +39,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// <param name="args">List\PriseRankListData></param>
         public override void OpenAs(bool exclusive, params object[] args)
         {
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {                    

@@ -64,7 +64,7 @@ namespace TraceBoard.Models.Preview.Pages
                            Page = null;
                        }
                    };
-                object host = ((IHost)Activity).Host;
+                object host = Activity.Host;
                 ((ISynchronizeInvoke)host).BeginInvoke(invoker, null);
             }
         }
@@ -77,7 +77,7 @@ namespace TraceBoard.Models.Preview.Pages
         public override void OpenAs(bool exclusive, params object[] args)
         {
 
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {

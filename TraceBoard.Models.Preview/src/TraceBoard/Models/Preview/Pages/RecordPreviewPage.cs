@@ -44,7 +44,7 @@ namespace TraceBoard.Models.Preview.Pages
         /// <param name="args"></param>
         public override void OpenAs(bool exclusive, params object[] args)
         {
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                () =>
                {

@@ -45,7 +45,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             Observable.Start(() =>
             {
-                object host = ((IHost)Activity).Host;
+                object host = Activity.Host;
                 ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                        () =>
                        {

@@ -215,7 +215,7 @@ namespace TraceBoard.Models.Preview.Pages
             }
                 
 
-            object host = ((IHost)base.Activity).Host;
+            object host = base.Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {
@@ -275,7 +275,7 @@ namespace TraceBoard.Models.Preview.Pages
                 // The refresh time is updated on the caller's thread. The image is drawn only if
                 // ShowPage has already created the form; otherwise it is dropped.
                 _lastRereshTime = DateTime.Now;
-                object host = ((IHost)Activity).Host;
+                object host = Activity.Host;
                 ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                     () =>
                     {

@@ -51,7 +51,7 @@ namespace TraceBoard.Models.Preview.Pages
             User student = (User)args[1];
             string taskid = (string)args[2];
 
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {

@@ -50,7 +50,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             Observable.Start(() =>
             {
-                object host = ((IHost)Activity).Host;
+                object host = Activity.Host;
                 ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                     () =>
                     {
@@ -86,7 +86,7 @@ namespace TraceBoard.Models.Preview.Pages
         {
             Observable.Start(() =>
             {
-                object host = ((IHost)Activity).Host;
+                object host = Activity.Host;
                 ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                     () =>
                     {

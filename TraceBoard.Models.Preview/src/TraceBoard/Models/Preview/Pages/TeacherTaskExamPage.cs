@@ -53,7 +53,7 @@ namespace TraceBoard.Models.Preview.Pages
             // string, and a bad cast throws to the caller before anything is queued.
             StudentExamintionContentNew content = args[0] as StudentExamintionContentNew;
             string questionid = (string)args[1];
-            object host = ((IHost)Activity).Host;
+            object host = Activity.Host;
             ((ISynchronizeInvoke)host).BeginInvoke(new MethodInvoker(
                 () =>
                 {

@@ -182,7 +182,7 @@ namespace TraceBoard.Models.Preview.Pages
                                 // becomes "12.jpg".
                                 Bitmap imgs = new Bitmap(ssimg[i], new Size(80, 60));
                                 imgs.Save(Path.Combine(destinationPath_thumbscale, (i + 1).ToString().PadLeft(3, '0') + ".jpg"));
-                                Bitmap img = new Bitmap(ssimg[i], new Size(800, (int)((double)Screen.PrimaryScreen.Bounds.Height / ((double)Screen.PrimaryScreen.Bounds.Width / (double)800))));
+                                Bitmap img = new Bitmap(ssimg[i], new Size(800, (int)(Screen.PrimaryScreen.Bounds.Height / ((double)Screen.PrimaryScreen.Bounds.Width / 800))));
                                 img.Save(Path.Combine(destinationPath_thumb, (i + 1).ToString() + ".jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
                                 // The source thumbnail is disposed only after both scaled copies
                                 // have been made from it.
@@ -507,7 +507,7 @@ namespace TraceBoard.Models.Preview.Pages
 
             IPreviewPage submitPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage);
             //确保老师提交按钮点击之后不会激活老师端。
-            ((IHost)this.Activity).Host.BeginInvoke(new MethodInvoker(() =>
+            this.Activity.Host.BeginInvoke(new MethodInvoker(() =>
                 {
                     if (submitPage.Visiable)
                     {

@@ -353,7 +353,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         // Each student is sent message 210005 on their connection, and a praise of
                         // 100 is recorded. If a later student fails, the students already handled
                         // stay praised.
-                        JApplication.Current.JServer.SendTo(((Session)session).ConnectionId, (int)ResponseCommandType.Prising,
+                        JApplication.Current.JServer.SendTo(session.ConnectionId, (int)ResponseCommandType.Prising,
                             new { user_id = session.UserId, Num = 100 });
                         ClassroomFacade.Instance.Lession.PraiseStudent(session.UserId, 100);
                     }

@@ -68,7 +68,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                     int height = Screen.PrimaryScreen.WorkingArea.Height - 50;
                     // With a working area 1040 pixels high, height is 990, and a 2000x1500 picture
                     // gets width 2000 * 990 / 1500 = 1320, with any fraction truncated.
-                    int width = (int)(image.Width * ((double)height / (double)image.Height));
+                    int width = (int)(image.Width * ((double)height / image.Height));
 
                     Bitmap bmpZoom = new Bitmap(image, width, height);
                     picBox.Image = bmpZoom;

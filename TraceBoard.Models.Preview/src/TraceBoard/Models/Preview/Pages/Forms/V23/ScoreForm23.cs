@@ -159,7 +159,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V23
 
         private void ShowIconScore(int score)
         {
-            double stars = ((double)score) / 20.0;
+            double stars = score / 20.0;
             int fullStars = (int)stars;
             double fraction = stars - fullStars;
             if (fullStars > 5)
