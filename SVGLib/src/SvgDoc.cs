@@ -2942,9 +2942,9 @@ namespace SVGLib
                         g.TranslateTransform(img.m_nXCenter - img.m_nXRotateCenter,
                             img.m_nYCenter - img.m_nYRotateCenter);
 
-                        g.RotateTransform((float)img.m_nRotateAngle, MatrixOrder.Append);
+                        g.RotateTransform(img.m_nRotateAngle, MatrixOrder.Append);
 
-                        g.TranslateTransform((float)img.m_nXRotateCenter, (float)img.m_nYRotateCenter, MatrixOrder.Append);
+                        g.TranslateTransform(img.m_nXRotateCenter, img.m_nYRotateCenter, MatrixOrder.Append);
                     }
                     else
                     {

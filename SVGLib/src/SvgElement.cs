@@ -2214,7 +2214,7 @@ namespace SVGLib
 						//read function arguments
 						string szArg = szTransformTempTrim.Substring(nBracketOpen + 1, nBracketClose - nBracketOpen - 1);
 						szArg = szArg.Trim();
-						szArg = szArg.TrimEnd((Char) ',');
+						szArg = szArg.TrimEnd(',');
 						szArg += ",";
 						//parse rotate()
 						if (string.Compare(szFunction,"rotate",true) == 0)

@@ -384,7 +384,7 @@ namespace SVGLib
 
                 }
                 m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-                m_rectBounding.Inflate((float)m_nStrokeWidth / 2, (float)m_nStrokeWidth / 2);
+                m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
                 float rectLeft = -m_nRotateCircleRadius;
                 float rectTop = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (nHeight + m_nStrokeWidth + m_nSelPenWidth) / 2;
                 m_rectMidtop = new RectangleF(rectLeft, rectTop, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
@@ -420,8 +420,8 @@ namespace SVGLib
                 nWidth = width;
                 nHeight = height;
 
-                float ratex = (float)nWidth / nWidth0;
-                float ratey = (float)nHeight / nHeight0;
+                float ratex = nWidth / nWidth0;
+                float ratey = nHeight / nHeight0;
                 float newx = 0, newy = 0;
                 for (int i = 0; i < pointArray.Length; i++)
                 {
@@ -430,7 +430,7 @@ namespace SVGLib
                     pointArray[i] = new PointF(newx, newy);
                 }
                 m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-                m_rectBounding.Inflate((float)m_nStrokeWidth / 2, (float)m_nStrokeWidth / 2);
+                m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
                 float rectLeft = -m_nRotateCircleRadius;
                 float rectTop = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (nHeight + m_nStrokeWidth + m_nSelPenWidth) / 2;
                 m_rectMidtop = new RectangleF(rectLeft, rectTop, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
@@ -479,7 +479,7 @@ namespace SVGLib
                 m_nXRotateCenter = m_nXRotateCenter0 + fx / 2;
                 m_nYRotateCenter = m_nYRotateCenter0 + fy / 2;
                 nHeight = nNewHeight;
-                float ratex = 1, ratey = (float)nHeight / nHeight0;
+                float ratex = 1, ratey = nHeight / nHeight0;
                 float newx = 0, newy = 0;
                 for (int i = 0; i < pointArray.Length; i++)
                 {
@@ -488,7 +488,7 @@ namespace SVGLib
                     pointArray[i] = new PointF(newx, newy);
                 }
                 m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-                m_rectBounding.Inflate((float)m_nStrokeWidth / 2, (float)m_nStrokeWidth / 2);
+                m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
                 float rectLeft = -m_nRotateCircleRadius;
                 float rectTop = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (nHeight + m_nStrokeWidth + m_nSelPenWidth) / 2;
                 m_rectMidtop = new RectangleF(rectLeft, rectTop, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
@@ -538,7 +538,7 @@ namespace SVGLib
                 m_nXRotateCenter = m_nXRotateCenter0 + fx / 2;
                 m_nYRotateCenter = m_nYRotateCenter0 + fy / 2;
                 nWidth = nNewWidth;
-                float ratex = (float)nWidth / nWidth0, ratey = 1;
+                float ratex = nWidth / nWidth0, ratey = 1;
                 float newx = 0, newy = 0;
                 for (int i = 0; i < pointArray.Length; i++)
                 {
@@ -547,7 +547,7 @@ namespace SVGLib
                     pointArray[i] = new PointF(newx, newy);
                 }
                 m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-                m_rectBounding.Inflate((float)m_nStrokeWidth / 2, (float)m_nStrokeWidth / 2);
+                m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
                 float rectLeft = -m_nRotateCircleRadius;
                 float rectTop = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (nHeight + m_nStrokeWidth + m_nSelPenWidth) / 2;
                 m_rectMidtop = new RectangleF(rectLeft, rectTop, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
@@ -620,7 +620,7 @@ namespace SVGLib
                 nWidth = nNewWidth;
                 nHeight = nNewHeight;
 
-                float ratex = (float)nWidth / nWidth0, ratey = (float)nHeight / nHeight0;
+                float ratex = nWidth / nWidth0, ratey = nHeight / nHeight0;
                 float newx = 0, newy = 0;
                 for (int i = 0; i < pointArray.Length; i++)
                 {
@@ -629,7 +629,7 @@ namespace SVGLib
                     pointArray[i] = new PointF(newx, newy);
                 }
                 m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-                m_rectBounding.Inflate((float)m_nStrokeWidth / 2, (float)m_nStrokeWidth / 2);
+                m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
                 float rectLeft = -m_nRotateCircleRadius;
                 float rectTop = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (nHeight + m_nStrokeWidth + m_nSelPenWidth) / 2;
                 m_rectMidtop = new RectangleF(rectLeft, rectTop, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
@@ -669,7 +669,7 @@ namespace SVGLib
                     pointArray[i] = new PointF(newx, newy);
                 }
                 m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-                m_rectBounding.Inflate((float)m_nStrokeWidth / 2, (float)m_nStrokeWidth / 2);
+                m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
                 float rectLeft = -m_nRotateCircleRadius;
                 float rectTop = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (nHeight + m_nStrokeWidth + m_nSelPenWidth) / 2;
                 m_rectMidtop = new RectangleF(rectLeft, rectTop, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
@@ -762,7 +762,7 @@ namespace SVGLib
             }
             //辅助直线和选择矩形
             m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-            m_rectBounding.Inflate((float)m_nStrokeWidth / 2, (float)m_nStrokeWidth / 2);
+            m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
             float rectLeft = -m_nRotateCircleRadius;
             float rectTop = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (nHeight + m_nStrokeWidth + m_nSelPenWidth) / 2;
             m_rectMidtop = new RectangleF(rectLeft, rectTop, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);

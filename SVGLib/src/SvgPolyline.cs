@@ -665,11 +665,11 @@ namespace SVGLib
 			/// |		 |		 |
 			/// 7--------6--------5
 			float fdoubleRotateCircleRadius = -m_nRotateCircleRadius;
-			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (float)nHeight / 2;
+			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
 			m_rectMidtop = new RectangleF(fdoubleRotateCircleRadius, ftemp,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = (float)nWidth / 2;
-			ftemp = (float)nHeight / 2;
+			fdoubleRotateCircleRadius = nWidth / 2;
+			ftemp = nHeight / 2;
 			m_rectRightbottom = new RectangleF(fdoubleRotateCircleRadius, ftemp,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
 			fdoubleRotateCircleRadius = -(float)(nWidth - m_nStrokeWidth) / 2;
@@ -714,11 +714,11 @@ namespace SVGLib
 			/// |		 |		 |
 			/// 7--------6--------5
 			float fdoubleRotateCircleRadius = -m_nRotateCircleRadius;
-			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (float)nHeight / 2;
+			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
 			m_rectMidtop = new RectangleF(fdoubleRotateCircleRadius, ftemp,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = (float)nWidth / 2;
-			ftemp = (float)nHeight / 2;
+			fdoubleRotateCircleRadius = nWidth / 2;
+			ftemp = nHeight / 2;
 			m_rectRightbottom = new RectangleF(fdoubleRotateCircleRadius, ftemp,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
 			fdoubleRotateCircleRadius = -(float)(nWidth - m_nStrokeWidth) / 2;
@@ -819,8 +819,8 @@ namespace SVGLib
 				m_nYRotateCenter0 = m_nYRotateCenter;
 			}
 
-			m_rectBounding = RectangleF.FromLTRB(-(float)nWidth / 2, -(float)nHeight / 2,
-				(float)nWidth / 2, (float)nHeight / 2);
+			m_rectBounding = RectangleF.FromLTRB(-nWidth / 2, -nHeight / 2,
+				nWidth / 2, nHeight / 2);
 			m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
 
 
@@ -830,11 +830,11 @@ namespace SVGLib
 			/// |		 |		 |
 			/// 7--------6--------5
 			float fdoubleRotateCircleRadius = -m_nRotateCircleRadius;
-			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - (float)nHeight / 2;
+			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
 			m_rectMidtop = new RectangleF(fdoubleRotateCircleRadius, ftemp,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = (float)nWidth / 2;
-			ftemp = (float)nHeight / 2;
+			fdoubleRotateCircleRadius = nWidth / 2;
+			ftemp = nHeight / 2;
 			m_rectRightbottom = new RectangleF(fdoubleRotateCircleRadius, ftemp,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
 			fdoubleRotateCircleRadius = -(float)(nWidth - m_nStrokeWidth) / 2;
@@ -953,19 +953,19 @@ namespace SVGLib
 				float fXRatio = m_doc.GetSvgRoot().m_nXRatio;
 				float fYRatio = m_doc.GetSvgRoot().m_nYRatio;
 
-				m_nXCenter = (float)(m_nXCenter * fXRatio + ((float)m_nXDiff * fXRatio - (float)m_nXDiff));
-				m_nYCenter = (float)(m_nYCenter * fYRatio);
-				m_nXRotateCenter = (float)(m_nXRotateCenter * fXRatio + ((float)m_nXDiff * fXRatio - (float)m_nXDiff));
+				m_nXCenter = m_nXCenter * fXRatio + (m_nXDiff * fXRatio - m_nXDiff);
+				m_nYCenter = m_nYCenter * fYRatio;
+				m_nXRotateCenter = m_nXRotateCenter * fXRatio + (m_nXDiff * fXRatio - m_nXDiff);
 				m_nYRotateCenter = m_nYRotateCenter * fYRatio;
 
-				nWidth = (float)(nWidth * fXRatio);
-				nHeight = (float)(nHeight * fYRatio);
+				nWidth = nWidth * fXRatio;
+				nHeight = nHeight * fYRatio;
 				for (int i = 0; i < pointArray.Length; i++)
 				{
-					pointArray[i].X = (float)(pointArray[i].X * fXRatio + ((float)m_nXDiff * fXRatio - (float)m_nXDiff));
+					pointArray[i].X = (float)(pointArray[i].X * fXRatio + (m_nXDiff * fXRatio - m_nXDiff));
 					pointArray[i].Y = (float)(pointArray[i].Y * fYRatio);
 
-					pointArray0[i].X = (float)(pointArray0[i].X * fXRatio + ((float)m_nXDiff * fXRatio - (float)m_nXDiff));
+					pointArray0[i].X = (float)(pointArray0[i].X * fXRatio + (m_nXDiff * fXRatio - m_nXDiff));
 					pointArray0[i].Y = (float)(pointArray0[i].Y * fYRatio);
 				}
 

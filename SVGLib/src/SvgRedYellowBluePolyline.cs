@@ -509,7 +509,7 @@ namespace SVGLib
 
             #region 矩形及坐标计算
             m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-            m_rectBounding.Inflate(m_nStrokeWidth / (float)2, m_nStrokeWidth / (float)2);
+            m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
 
             float nX = -m_nRotateCircleRadius;
             float nY = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
@@ -546,7 +546,7 @@ namespace SVGLib
            
             #region 矩形及坐标计算
             m_rectBounding = new RectangleF(-nWidth / 2, -nHeight / 2, nWidth, nHeight);
-            m_rectBounding.Inflate(m_nStrokeWidth / (float)2, m_nStrokeWidth / (float)2);
+            m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
             float nX = -m_nRotateCircleRadius;
             float nY = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
             m_rectMidtop = new RectangleF(nX, nY, 2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
@@ -642,7 +642,7 @@ namespace SVGLib
                 }
 
                 m_rectBounding = RectangleF.FromLTRB(-nWidth / 2, -nHeight / 2, nWidth / 2, nHeight / 2);
-                m_rectBounding.Inflate(m_nStrokeWidth / (float)2, m_nStrokeWidth / (float)2);
+                m_rectBounding.Inflate(m_nStrokeWidth / 2, m_nStrokeWidth / 2);
 
                 float nX = -m_nRotateCircleRadius;
                 float nY = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;

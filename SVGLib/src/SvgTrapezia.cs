@@ -107,7 +107,7 @@ namespace SVGLib
 			}
 			set
 			{
-				SetAttributeValue (SvgAttribute.SvgAttributeType.attrTrapeziaType, (object)value);
+				SetAttributeValue (SvgAttribute.SvgAttributeType.attrTrapeziaType, value);
 			}
 		}
 		#endregion
@@ -294,7 +294,7 @@ namespace SVGLib
 			nHeight = ySpan;
 			
 			m_rectBounding = new RectangleF(-nWidth/2, -nHeight/2, nWidth, nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2, (float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2, m_nStrokeWidth/2);
 			
 			float xTemp1, yTemp1;
 			xTemp1 = -m_nRotateCircleRadius;
@@ -377,7 +377,7 @@ namespace SVGLib
 			nHeight = newHeight;
 
 			m_rectBounding = new RectangleF(-nWidth/2, -nHeight/2, nWidth, nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2, (float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2, m_nStrokeWidth/2);
 			
 			float xTemp1, yTemp1;
 			xTemp1 = -m_nRotateCircleRadius;
@@ -447,7 +447,7 @@ namespace SVGLib
 			nWidth = newWidth;
 
 			m_rectBounding = new RectangleF(-nWidth/2, -nHeight/2, nWidth, nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2, (float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2, m_nStrokeWidth/2);
 			
 			float xTemp1, yTemp1;
 			xTemp1 = -m_nRotateCircleRadius;
@@ -542,7 +542,7 @@ namespace SVGLib
 			nHeight = newHeight;
 
 			m_rectBounding = new RectangleF(-nWidth/2, -nHeight/2, nWidth, nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2, (float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2, m_nStrokeWidth/2);
 			
 			float xTemp1, yTemp1;
 		    xTemp1 = -m_nRotateCircleRadius;
@@ -580,7 +580,7 @@ namespace SVGLib
 			nHeight = (float)(nHeight0*dYref);
 
 			m_rectBounding = new RectangleF(-nWidth/2, -nHeight/2, nWidth, nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2, (float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2, m_nStrokeWidth/2);
 			
 			float xTemp1, yTemp1;
 			xTemp1 = -m_nRotateCircleRadius;
@@ -757,7 +757,7 @@ namespace SVGLib
 			}
 			
 			m_rectBounding = new RectangleF(-nWidth/2, -nHeight/2, nWidth, nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2, (float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2, m_nStrokeWidth/2);
 			
 			float xTemp1, yTemp1;
 			xTemp1 = -m_nRotateCircleRadius;

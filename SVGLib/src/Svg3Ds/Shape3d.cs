@@ -217,7 +217,7 @@ namespace SVGLib.Svg3Ds
 		{
 		//包围矩形
 			m_rectBounding=new RectangleF(-nWidth/2,-nHeight/2,nWidth,nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2,(float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2,m_nStrokeWidth/2);
 		
 			//最高处旋转柄包围矩形
 			float x=-m_nRotateCircleRadius;

@@ -258,7 +258,7 @@ namespace SVGLib.Svg3Ds
 					}
 					else
 					{
-						p.Color = Color.FromArgb((int)Stroke.A,255-Stroke.R,(int)Stroke.G,(int)Stroke.B);
+						p.Color = Color.FromArgb(Stroke.A,255-Stroke.R,Stroke.G,Stroke.B);
 						p.DashStyle = DashStyle.Dash;
 						g.DrawLine(p,lines[i][0],lines[i][1]);
 					}

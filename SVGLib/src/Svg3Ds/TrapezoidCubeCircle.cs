@@ -110,7 +110,7 @@ namespace SVGLib.Svg3Ds
 			m_nXRotateCenter = m_nXCenter;
 			m_nYRotateCenter = m_nYCenter;
 			m_rectBounding = new RectangleF(-nWidth/2,-nHeight/2,nWidth,nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2,(float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2,m_nStrokeWidth/2);
 
 			float x = -m_nRotateCircleRadius;
 			float y = -m_nRotateCircleHeight - 2*m_nRotateCircleRadius-(nHeight+m_nStrokeWidth+m_nSelPenWidth)/2;
@@ -365,7 +365,7 @@ namespace SVGLib.Svg3Ds
 			nHeight = nHeight2;
 
 			m_rectBounding = new RectangleF(-nWidth/2,-nHeight/2,nWidth,nHeight);
-			m_rectBounding.Inflate((float)m_nStrokeWidth/2,(float)m_nStrokeWidth/2);
+			m_rectBounding.Inflate(m_nStrokeWidth/2,m_nStrokeWidth/2);
 
 			float x = -m_nRotateCircleRadius;
 			float y = -m_nRotateCircleHeight - 2*m_nRotateCircleRadius-(nHeight+m_nStrokeWidth+m_nSelPenWidth)/2;

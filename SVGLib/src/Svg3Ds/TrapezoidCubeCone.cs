@@ -202,7 +202,7 @@ namespace SVGLib.Svg3Ds
                 //反应顺序,在前面的是先做的处理,所以当他自己描述自己的时候,应该是先平移在旋转
                 //但是使用win zoom的镜面思想来考虑,应该是镜面先发生了旋转,在平移的效果
                 g.TranslateTransform(m_nXCenter - m_nXRotateCenter, m_nYCenter - m_nYRotateCenter, MatrixOrder.Append);
-                g.RotateTransform((float)m_nRotateAngle, MatrixOrder.Append);//旋转
+                g.RotateTransform(m_nRotateAngle, MatrixOrder.Append);//旋转
                 g.TranslateTransform(m_nXRotateCenter, m_nYRotateCenter, MatrixOrder.Append);
             }
             else
