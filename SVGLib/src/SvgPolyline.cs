@@ -664,17 +664,17 @@ namespace SVGLib
 			/// 8		 0  	 4
 			/// |		 |		 |
 			/// 7--------6--------5
-			float fdoubleRotateCircleRadius = -m_nRotateCircleRadius;
-			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
-			m_rectMidtop = new RectangleF(fdoubleRotateCircleRadius, ftemp,
+			float rectX = -m_nRotateCircleRadius;
+			float rectY = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
+			m_rectMidtop = new RectangleF(rectX, rectY,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = nWidth / 2;
-			ftemp = nHeight / 2;
-			m_rectRightbottom = new RectangleF(fdoubleRotateCircleRadius, ftemp,
+			rectX = nWidth / 2;
+			rectY = nHeight / 2;
+			m_rectRightbottom = new RectangleF(rectX, rectY,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = -(float)(nWidth - m_nStrokeWidth) / 2;
-			ftemp = (float)(nHeight - m_nStrokeWidth) / 2;
-			m_rectLink = new RectangleF(fdoubleRotateCircleRadius, ftemp - m_nLinkRectangleLen,
+			rectX = -(float)(nWidth - m_nStrokeWidth) / 2;
+			rectY = (float)(nHeight - m_nStrokeWidth) / 2;
+			m_rectLink = new RectangleF(rectX, rectY - m_nLinkRectangleLen,
 				m_nLinkRectangleLen, m_nLinkRectangleLen);
 
 			return true;
@@ -713,17 +713,17 @@ namespace SVGLib
 			/// 8		 0  	 4
 			/// |		 |		 |
 			/// 7--------6--------5
-			float fdoubleRotateCircleRadius = -m_nRotateCircleRadius;
-			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
-			m_rectMidtop = new RectangleF(fdoubleRotateCircleRadius, ftemp,
+			float rectX = -m_nRotateCircleRadius;
+			float rectY = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
+			m_rectMidtop = new RectangleF(rectX, rectY,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = nWidth / 2;
-			ftemp = nHeight / 2;
-			m_rectRightbottom = new RectangleF(fdoubleRotateCircleRadius, ftemp,
+			rectX = nWidth / 2;
+			rectY = nHeight / 2;
+			m_rectRightbottom = new RectangleF(rectX, rectY,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = -(float)(nWidth - m_nStrokeWidth) / 2;
-			ftemp = (float)(nHeight - m_nStrokeWidth) / 2;
-			m_rectLink = new RectangleF(fdoubleRotateCircleRadius, ftemp - m_nLinkRectangleLen,
+			rectX = -(float)(nWidth - m_nStrokeWidth) / 2;
+			rectY = (float)(nHeight - m_nStrokeWidth) / 2;
+			m_rectLink = new RectangleF(rectX, rectY - m_nLinkRectangleLen,
 				m_nLinkRectangleLen, m_nLinkRectangleLen);
 
 			return true;
@@ -829,17 +829,17 @@ namespace SVGLib
 			/// 8		 0  	 4
 			/// |		 |		 |
 			/// 7--------6--------5
-			float fdoubleRotateCircleRadius = -m_nRotateCircleRadius;
-			float ftemp = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
-			m_rectMidtop = new RectangleF(fdoubleRotateCircleRadius, ftemp,
+			float rectX = -m_nRotateCircleRadius;
+			float rectY = -m_nRotateCircleHeight - 2 * m_nRotateCircleRadius - nHeight / 2;
+			m_rectMidtop = new RectangleF(rectX, rectY,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = nWidth / 2;
-			ftemp = nHeight / 2;
-			m_rectRightbottom = new RectangleF(fdoubleRotateCircleRadius, ftemp,
+			rectX = nWidth / 2;
+			rectY = nHeight / 2;
+			m_rectRightbottom = new RectangleF(rectX, rectY,
 				2 * m_nRotateCircleRadius, 2 * m_nRotateCircleRadius);
-			fdoubleRotateCircleRadius = -(float)(nWidth - m_nStrokeWidth) / 2;
-			ftemp = (float)(nHeight - m_nStrokeWidth) / 2;
-			m_rectLink = new RectangleF(fdoubleRotateCircleRadius, ftemp - m_nLinkRectangleLen,
+			rectX = -(float)(nWidth - m_nStrokeWidth) / 2;
+			rectY = (float)(nHeight - m_nStrokeWidth) / 2;
+			m_rectLink = new RectangleF(rectX, rectY - m_nLinkRectangleLen,
 				m_nLinkRectangleLen, m_nLinkRectangleLen);
 		}
 		#endregion Set_Fun
