@@ -953,53 +953,53 @@ namespace SVGLib
         }
         public override string GetModifiableAttributes()
         {
-            string s2 = this.Transform;
-            s2 += ":";
-            s2 += this.Points;
-            s2 += ":";
-            s2 += this.RX;
-            s2 += " ";
-            s2 += this.RY;
-            s2 += " ";
+            string attrs = this.Transform;
+            attrs += ":";
+            attrs += this.Points;
+            attrs += ":";
+            attrs += this.RX;
+            attrs += " ";
+            attrs += this.RY;
+            attrs += " ";
             if (this.Fill == System.Drawing.Color.Transparent)
             {
-                s2 += System.Drawing.Color.Transparent.Name;
-                s2 += " ";
+                attrs += System.Drawing.Color.Transparent.Name;
+                attrs += " ";
             }
             else
             {
-                s2 += this.Fill.ToArgb().ToString();
-                s2 += " ";
+                attrs += this.Fill.ToArgb().ToString();
+                attrs += " ";
             }
-            s2 += this.Stroke.ToArgb().ToString();
-            s2 += " ";
-            s2 += this.StrokeWidth;
-            return s2;
+            attrs += this.Stroke.ToArgb().ToString();
+            attrs += " ";
+            attrs += this.StrokeWidth;
+            return attrs;
         }
         public override void SetModifiableAttributes(string attr)
         {
                 char cSep;
                 cSep = ':';
-                string[] s0 = attr.Split(cSep);
-                if (s0.Length != 3)
+                string[] parts = attr.Split(cSep);
+                if (parts.Length != 3)
                     return;
-                this.ParseTransformData(s0[0]);
-                Transform = s0[0];
-                Points = s0[1];
-                string s2 = s0[2];
+                this.ParseTransformData(parts[0]);
+                Transform = parts[0];
+                Points = parts[1];
+                string s2 = parts[2];
                 cSep = ' ';
-                string[] s = s2.Split(cSep);
-                if (s.Length < 5)
+                string[] values = s2.Split(cSep);
+                if (values.Length < 5)
                     return;
 
-                this.RX = s[0];
-                this.RY = s[1];
-                if (s[2].StartsWith(System.Drawing.Color.Transparent.Name))
+                this.RX = values[0];
+                this.RY = values[1];
+                if (values[2].StartsWith(System.Drawing.Color.Transparent.Name))
                     this.Fill = System.Drawing.Color.Transparent;
                 else
-                    this.Fill = System.Drawing.Color.FromArgb(int.Parse(s[2]));
-                this.Stroke = System.Drawing.Color.FromArgb(int.Parse(s[3]));
-                this.StrokeWidth = SvgDoc.ParseFloat(s[4], localFormatProvider);
+                    this.Fill = System.Drawing.Color.FromArgb(int.Parse(values[2]));
+                this.Stroke = System.Drawing.Color.FromArgb(int.Parse(values[3]));
+                this.StrokeWidth = SvgDoc.ParseFloat(values[4], localFormatProvider);
                 FinishEleAttr();
         }
         public override SvgOperation GetOperation(SvgOperation.OperationType type)

@@ -615,16 +615,16 @@ namespace SVGLib
 						(pointArray[i].X - pointArray[i - 1].X)
 						+ (pointArray[i].Y - pointArray[i - 1].Y) *
 						(pointArray[i].Y - pointArray[i - 1].Y);
-					int num = (int)Math.Sqrt(k);
-					num /= 2;
-					if (!(num > 1))
-						num = 2;
+					int segmentCount = (int)Math.Sqrt(k);
+					segmentCount /= 2;
+					if (!(segmentCount > 1))
+						segmentCount = 2;
 
-					if (num > 4)
-						num = 4;
-					float Dt = 1f / num;
+					if (segmentCount > 4)
+						segmentCount = 4;
+					float Dt = 1f / segmentCount;
 
-					for (int n = 1; n < num; n++)
+					for (int n = 1; n < segmentCount; n++)
 					{
 						float t = n * Dt;
 						float t2 = t * t;
