@@ -986,9 +986,8 @@ namespace SVGLib
                 this.ParseTransformData(parts[0]);
                 Transform = parts[0];
                 Points = parts[1];
-                string s2 = parts[2];
                 cSep = ' ';
-                string[] values = s2.Split(cSep);
+                string[] values = parts[2].Split(cSep);
                 if (values.Length < 5)
                     return;
 
