@@ -1431,9 +1431,9 @@ namespace SVGLib
 						if( m_bSvgProtractor == false )
 						{
 							//Link icon has been deleted for Doc is protractor
-							Pen pen2 = new Pen(Color.Black, 1.0F);
-							g.DrawEllipse(pen2, m_rectRightbottom);
-							pen2.Dispose();
+							Pen handlePen = new Pen(Color.Black, 1.0F);
+							g.DrawEllipse(handlePen, m_rectRightbottom);
+							handlePen.Dispose();
 						}
 						g.ResetTransform();
 						return;
@@ -1449,30 +1449,30 @@ namespace SVGLib
 						//Draw rotate center
 						if (m_bCanRotate)
 						{
-							Pen pen3;
+							Pen rotateCenterPen;
 							if (m_bShowRotateCenter)
 							{
-								pen3 = new Pen(Color.Red, 2.0F);
+								rotateCenterPen = new Pen(Color.Red, 2.0F);
 							}
 							else
 							{
-								pen3 = new Pen(Color.FromArgb(125, Color.Red), 2.0F);
+								rotateCenterPen = new Pen(Color.FromArgb(125, Color.Red), 2.0F);
 							}
 							PointF ptRotateCenter = new PointF(m_nXRotateCenter, m_nYRotateCenter);
 							ptRotateCenter = TranslatePointToCenter(ptRotateCenter);
-							g.DrawLine(pen3, ptRotateCenter.X - 5.0F, ptRotateCenter.Y,
+							g.DrawLine(rotateCenterPen, ptRotateCenter.X - 5.0F, ptRotateCenter.Y,
 								ptRotateCenter.X + 5.0F, ptRotateCenter.Y);
-							g.DrawLine(pen3, ptRotateCenter.X, ptRotateCenter.Y - 5.0F,
+							g.DrawLine(rotateCenterPen, ptRotateCenter.X, ptRotateCenter.Y - 5.0F,
 								ptRotateCenter.X , ptRotateCenter.Y + 5.0F);
 						}
 
 					}
 
 					//Draw scale rectangle!
-					Pen pen4 =new Pen(Color.Black, 1.0F);
+					Pen markPen =new Pen(Color.Black, 1.0F);
 					float[] dashes=new float[2];
 					if( !m_bSvgProtractor && !IsLocked && m_bCanStretch)
-						g.DrawEllipse(pen4, m_rectRightbottom);
+						g.DrawEllipse(markPen, m_rectRightbottom);
 					
 					//Draw Rotation icon.
 					Rectangle rtRotate = new Rectangle(
@@ -1481,14 +1481,14 @@ namespace SVGLib
 						(int)m_nRotateCircleRadius * 2-2, 
 						(int)m_nRotateCircleRadius * 2-2);
 					SolidBrush sbRotate = new SolidBrush(Color.Blue);
-					g.DrawEllipse(pen4, rtRotate);
+					g.DrawEllipse(markPen, rtRotate);
 					g.FillPie(sbRotate, rtRotate, -90, 180);
 					sbRotate.Dispose();
 
 					//Draw rectangle!
 					dashes[0] = 3.0F;	dashes[1] = 4.0F;
-					pen4.DashPattern = dashes;
-					pen4.DashStyle=DashStyle.Custom;
+					markPen.DashPattern = dashes;
+					markPen.DashStyle=DashStyle.Custom;
 
 					PointF[] pt = new PointF[6];
 					Point[] p = new Point[5];
@@ -1517,12 +1517,12 @@ namespace SVGLib
 					//Draw rectangle
 					if (!m_bEmbeddedPlaying)
 					{
-						g.DrawLines(pen4, p);
+						g.DrawLines(markPen, p);
 						if(!IsLocked && m_bCanRotate)
-							g.DrawLine(pen4, (int)pt[4].X, (int)pt[4].Y, (int)pt[5].X, (int)pt[5].Y);
+							g.DrawLine(markPen, (int)pt[4].X, (int)pt[4].Y, (int)pt[5].X, (int)pt[5].Y);
 					}
-					g.DrawLine(pen4, (int)pt[1].X, (int)pt[1].Y, (int)pt[1].X +4, (int)pt[1].Y );
-					pen4.Dispose();		
+					g.DrawLine(markPen, (int)pt[1].X, (int)pt[1].Y, (int)pt[1].X +4, (int)pt[1].Y );
+					markPen.Dispose();		
 				}
 			}
 		#endregion

@@ -241,16 +241,16 @@ namespace SVGLib.Svg3Ds
 
 			for(int i = 0;i<12;i++)
 			{
-				bool flag = false;
+				bool hidden = false;
 				for(int j = 0;j<2;j++)
 				{
 					if(lines[i][j] == new PointF(float.MaxValue,float.MaxValue))
 					{
-						flag = true;
+						hidden = true;
 					}
 					else{}
 				}
-				if(!flag)
+				if(!hidden)
 				{
 					if(Vector.IsClockwise(pp[cc[i][0]][0],pp[cc[i][0]][1],pp[cc[i][0]][2],pp[cc[i][0]][3])
 						|| Vector.IsClockwise(pp[cc[i][1]][0],pp[cc[i][1]][1],pp[cc[i][1]][2],pp[cc[i][1]][3]))
@@ -266,16 +266,16 @@ namespace SVGLib.Svg3Ds
 			}
 			for(int i = 0;i<12;i++)
 			{
-				bool flag = false;
+				bool hidden = false;
 				for(int j = 0;j<2;j++)
 				{
 					if(lines[i][j] == new PointF(float.MaxValue,float.MaxValue))
 					{
-						flag = true;
+						hidden = true;
 					}
 					else{}
 				}
-				if(!flag)
+				if(!hidden)
 				{
 					if(Vector.IsClockwise(pp[cc[i][0]][0],pp[cc[i][0]][1],pp[cc[i][0]][2],pp[cc[i][0]][3])
 						|| Vector.IsClockwise(pp[cc[i][1]][0],pp[cc[i][1]][1],pp[cc[i][1]][2],pp[cc[i][1]][3]))

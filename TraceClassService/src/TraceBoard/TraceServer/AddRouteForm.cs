@@ -96,12 +96,12 @@ namespace TraceBoard.TraceServer
                     XmlSerializer xss = new XmlSerializer(typeof(Routes));
                     // FileMode.Create truncates an existing file, so its previous contents are
                     // replaced by the current list.
-                    using (FileStream path = new FileStream(routeConfigFilePath, FileMode.Create))
+                    using (FileStream stream = new FileStream(routeConfigFilePath, FileMode.Create))
                     {
                         Routes rs = new Routes();
                         rs.routes = routes;
-                        xss.Serialize(path, rs);
-                        path.Close();
+                        xss.Serialize(stream, rs);
+                        stream.Close();
                     }
                 }
                 catch (System.IO.IOException ex1)
