@@ -658,7 +658,7 @@ namespace SVGLib.Svg3Ds
 		{
 			if(oper.operationtype==SvgOperation.OperationType.OperationType_Create)
             {
-				SvgOperationCreate op0 = (SvgOperationCreate)(object)oper;
+				SvgOperationCreate op0 = (SvgOperationCreate)oper;
 				m_ptInitStretchCurrent = op0.ptInitStretch;	
 				SvgStretchInit(m_ptInitStretchCurrent);
 				SvgEnd();
