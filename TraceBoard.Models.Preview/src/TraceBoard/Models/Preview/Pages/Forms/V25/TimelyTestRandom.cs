@@ -155,12 +155,12 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
             int index1 = 0;
             int index2 = count - 1;
             int selectindex = 0;
-            int flag = 0;
+            int direction = 0;
             while (randomLock.WaitOne() && generation == randGeneration)
             {
                 if (invoker == null)
                 {
-                    // Built once so the closure keeps index1, index2, selectindex and flag between
+                    // Built once so the closure keeps index1, index2, selectindex and direction between
                     // passes; Invoke runs it on the UI thread and waits, and the 100 ms sleep
                     // gives about ten steps a second.
                     invoker = () =>
@@ -185,29 +185,29 @@ namespace TraceBoard.Models.Preview.Pages.Forms.V25
                         #endregion
 
                         #region 选中学生
-                        // selectindex bounces between the ends of the list, with flag as the
+                        // selectindex bounces between the ends of the list, turning
                         // direction. With three students lblStudent shows 0,1,2,2,1,0,0,1…, and
                         // each end appears twice because the clamped index is shown before the
                         // direction turns.
                         if (selectindex > (count - 1))
                         {
                             selectindex = count - 1;
-                            flag = 1;
+                            direction = 1;
                         }
                         if (selectindex < 0)
                         {
                             selectindex = 0;
-                            flag = 0;
+                            direction = 0;
                         }
 
                         this.finalIndex = selectindex;
                         this.lblStudent.Text = this.allUserCache[finalIndex].UserName;
 
-                        if (flag == 0)
+                        if (direction == 0)
                         {
                             selectindex++;
                         }
-                        else if (flag == 1)
+                        else if (direction == 1)
                         {
                             selectindex--;
                         }
