@@ -454,8 +454,8 @@ namespace PowerPointControlLib
             FenmeNo.Logger.TestLog.WriteLogAndRow(string.Format("文件监控：{0}", currentIndex), "void m_fileSystemWatcherWPS_Changed(object sender, FileSystemEventArgs e)");
             if (System.IO.File.Exists(m_tempZeroPath))
             {
-                int lsLooi1 = 0;
-                for (int lsLooi2 = 0; lsLooi2 < 3; lsLooi1++, lsLooi2++)
+                int lsFailedTries = 0;
+                for (int lsTry = 0; lsTry < 3; lsFailedTries++, lsTry++)
                 {
                     try
                     {
@@ -527,7 +527,7 @@ namespace PowerPointControlLib
                     }
                     break;
                 }
-                if (lsLooi1 == 3)
+                if (lsFailedTries == 3)
                 {
                     FenmeNo.Logger.TestLog.WriteLogAndRow(string.Format("文件监控：{0}, lsLoopi=3", currentIndex), "void m_fileSystemWatcherWPS_Changed(object sender, FileSystemEventArgs e)");
                     currentIndex++;
