@@ -1570,27 +1570,27 @@ namespace WelneZo
                         #region
                         XmlDocument xdoc = new XmlDocument() { XmlResolver = null };
                         xdoc.Load(viewPropsXmlPath);
-                        bool flag2 = false;
+                        bool removed = false;
                         foreach (XmlNode xn in xdoc.DocumentElement.ChildNodes)
                         {
                             if (xn.Name == "p:outlineViewPr")
                             {
-                                XmlNode xn2 = null;
-                                foreach (XmlNode xn3 in xn.ChildNodes)
+                                XmlNode sldLst = null;
+                                foreach (XmlNode child in xn.ChildNodes)
                                 {
-                                    if (xn3.Name == "p:sldLst")
+                                    if (child.Name == "p:sldLst")
                                     {
-                                        xn2 = xn3;
+                                        sldLst = child;
                                     }
                                 }
-                                if (xn2 != null)
+                                if (sldLst != null)
                                 {
-                                    xn.RemoveChild(xn2);
-                                    flag2 = true;
+                                    xn.RemoveChild(sldLst);
+                                    removed = true;
                                 }
                             }
                         }
-                        if (flag2)
+                        if (removed)
                         {
                             XmlWriterSettings settings = new XmlWriterSettings();
                             settings.Indent = true;

@@ -128,9 +128,9 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             {
                 // For example, a press at (20, 30) inside the form with the cursor now at (500,
                 // 400) on screen moves the form to (480, 370).
-                Point point2 = Control.MousePosition;
-                point2.Offset(-mouse_offset.X, -mouse_offset.Y);
-                this.Location = point2;
+                Point location = Control.MousePosition;
+                location.Offset(-mouse_offset.X, -mouse_offset.Y);
+                this.Location = location;
             }
         }
 
@@ -191,10 +191,10 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         private void AssistantForm_MouseUp(object sender, MouseEventArgs e)
         {
             UpdateAssistantPos(this.DesktopLocation);
-            Point point3 = mousePoint;
-            Point point4 = Cursor.Position;
-            int ixDelt = Math.Abs(point3.X - point4.X);
-            int iyDelt = Math.Abs(point3.Y - point4.Y);
+            Point pressPoint = mousePoint;
+            Point releasePoint = Cursor.Position;
+            int ixDelt = Math.Abs(pressPoint.X - releasePoint.X);
+            int iyDelt = Math.Abs(pressPoint.Y - releasePoint.Y);
             if (ixDelt < 5 && iyDelt < 5)
             {
                 // With no known main window handle the toggle is skipped and the stored state is
