@@ -140,7 +140,6 @@ namespace TraceBoard.Models.Preview.Pages.Forms
         /// </summary>
         private void picSend_Click(object sender, EventArgs e)
         {
-            Point point4 = Cursor.Position;
             //提示创建课堂后才可以打开分发电子教材
             if (ClassroomFacade.Instance.ClassRoom.Teacher == null)
             {
