@@ -446,24 +446,24 @@ namespace SVGLib.Svg3Ds
 		{
 			string s=sPoints;
 			s=s.Trim();
-			string[] s2=s.Split(' ');
+			string[] tokens=s.Split(' ');
 			ArrayList list=new ArrayList();
-			foreach(string s1 in s2)
+			foreach(string token in tokens)
 			{
-				string s3=s1.Trim();
-				if(s3=="")
+				string coords=token.Trim();
+				if(coords=="")
 					continue;
-				int firstcomma=s3.IndexOf(',');
-				int lastcomma=s3.LastIndexOf(',');
-				string x=s3.Substring(0,firstcomma);
-				string y=s3.Substring(firstcomma+1,lastcomma-firstcomma-1);
-				string z=s3.Substring(lastcomma+1,s3.Length-lastcomma-1);
+				int firstcomma=coords.IndexOf(',');
+				int lastcomma=coords.LastIndexOf(',');
+				string x=coords.Substring(0,firstcomma);
+				string y=coords.Substring(firstcomma+1,lastcomma-firstcomma-1);
+				string z=coords.Substring(lastcomma+1,coords.Length-lastcomma-1);
                 
-				float xx1=SvgDoc.ParseFloat(x,SvgElement.localFormatProvider);
-				float yy1=SvgDoc.ParseFloat(y,SvgElement.localFormatProvider);
-				float zz1=SvgDoc.ParseFloat(z,SvgElement.localFormatProvider);
-				Point3d xxx2=new Point3d((double)xx1,(double)yy1,(double)zz1);
-				list.Add(xxx2);
+				float fx=SvgDoc.ParseFloat(x,SvgElement.localFormatProvider);
+				float fy=SvgDoc.ParseFloat(y,SvgElement.localFormatProvider);
+				float fz=SvgDoc.ParseFloat(z,SvgElement.localFormatProvider);
+				Point3d pt=new Point3d((double)fx,(double)fy,(double)fz);
+				list.Add(pt);
 			}
 			int sizepts=list.Count;
 			pts=new Point3d[sizepts];

@@ -434,21 +434,21 @@ namespace SVGLib.Svg3Ds
 
 			string[] strPts = str.Split(' ');
 			ArrayList alPts = new ArrayList();
-			foreach(string str0 in strPts)
+			foreach(string token in strPts)
 			{
-				string astr0 = str0.Trim();
-				if(astr0=="")	continue;
-				int a = astr0.IndexOf(',');
-				int b = astr0.LastIndexOf(',');
-				string str1,str2,str3;
-				str1 = astr0.Substring(0,a);
-				str2 = astr0.Substring(a+1, b-a-1);
-				str3 = astr0.Substring(b+1, astr0.Length-b-1);
-				float x1,x2,x3;
-				x1 = SvgDoc.ParseFloat(str1,localFormatProvider);
-				x2 = SvgDoc.ParseFloat(str2,localFormatProvider);
-				x3 = SvgDoc.ParseFloat(str3,localFormatProvider);
-				Point3d pt = new Point3d(x1,x2,x3);
+				string coords = token.Trim();
+				if(coords=="")	continue;
+				int a = coords.IndexOf(',');
+				int b = coords.LastIndexOf(',');
+				string xText,yText,zText;
+				xText = coords.Substring(0,a);
+				yText = coords.Substring(a+1, b-a-1);
+				zText = coords.Substring(b+1, coords.Length-b-1);
+				float x,y,z;
+				x = SvgDoc.ParseFloat(xText,localFormatProvider);
+				y = SvgDoc.ParseFloat(yText,localFormatProvider);
+				z = SvgDoc.ParseFloat(zText,localFormatProvider);
+				Point3d pt = new Point3d(x,y,z);
 				alPts.Add(pt);
 			}
 
