@@ -462,7 +462,7 @@ namespace SVGLib.Svg3Ds
 				float fx=SvgDoc.ParseFloat(x,SvgElement.localFormatProvider);
 				float fy=SvgDoc.ParseFloat(y,SvgElement.localFormatProvider);
 				float fz=SvgDoc.ParseFloat(z,SvgElement.localFormatProvider);
-				Point3d pt=new Point3d((double)fx,(double)fy,(double)fz);
+				Point3d pt=new Point3d(fx,fy,fz);
 				list.Add(pt);
 			}
 			int sizepts=list.Count;
