@@ -42,7 +42,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             lblTitle.Location = new Point((this.Width - lblTitle.Width) / 2, 50);
             // The form starts at Opacity 0.01, so it stays nearly invisible until this background
             // thread waits 100 ms and then, through Invoke on the UI thread, makes it opaque.
-            Thread thread = new Thread((System.Threading.ThreadStart)(() =>
+            Thread thread = new Thread(() =>
             {
                 Thread.Sleep(100);
                 this.Invoke(new MethodInvoker(() =>
@@ -55,7 +55,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                         Win32API.UniteShowWindow(this.Handle);
                     }
                 }));
-            }))
+            })
             { IsBackground = true };
             thread.Start();
         }
