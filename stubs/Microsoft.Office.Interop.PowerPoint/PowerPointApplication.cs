@@ -180,7 +180,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             EApplication_SlideShowEndEventHandler showEnd = slideShowEnd;
             if (showEnd != null)
             {
-                showEnd(window.Presentation as Presentation);
+                showEnd(window.Presentation);
             }
         }
 
