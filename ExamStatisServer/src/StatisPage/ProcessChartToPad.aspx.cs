@@ -32,8 +32,8 @@ namespace ExamStatisServer.StatisPage
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            answerProcessText = Resources.Resource.String21;//学生答题情况
-            noAnswerText = Resources.Resource.String12;//成绩分析
+            answerProcessText = Resources.Resource.String21;//学生答题过程
+            noAnswerText = Resources.Resource.String12;//没有答案
             studentText = Resources.Resource.String28;//学生
         }
 

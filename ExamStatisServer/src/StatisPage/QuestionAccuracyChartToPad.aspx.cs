@@ -46,14 +46,14 @@ namespace ExamStatisServer.StatisPage
         protected override void InitializeCulture()
         {
             base.InitializeCulture();
-            noLessonDataText = Resources.Resource.String8;   //服务器错误
-            noPaperDataText = Resources.Resource.String10; //做题错误
-            noQuestionContentText = Resources.Resource.String9;   //未做题
-            noAnswerText = Resources.Resource.String12; //显示答案
-            answerStatisticsText = Resources.Resource.String25; //准确率统计
+            noLessonDataText = Resources.Resource.String8;   //没有该课程的数据
+            noPaperDataText = Resources.Resource.String10; //没有该试卷的数据
+            noQuestionContentText = Resources.Resource.String9;   //没有题目内容
+            noAnswerText = Resources.Resource.String12; //没有答案
+            answerStatisticsText = Resources.Resource.String25; //答题统计
             rightText = Resources.Resource.String26; //正确
             wrongText = Resources.Resource.String27; //错误
-            unansweredText = Resources.Resource.String11; //完成作答
+            unansweredText = Resources.Resource.String11; //未作答
         }
         #endregion
         #region 页面加载事件
