@@ -375,8 +375,6 @@ namespace SVGLib
             }
             this.nWidth = Math.Abs(this.nX2 - this.nX1);
             this.nHeight = Math.Abs(this.nY2 - this.nY1);
-            this.nWidth = Math.Abs(this.nX2 - this.nX1);
-            this.nHeight = Math.Abs(this.nY2 - this.nY1);
             this.nWidth0 = this.nWidth;
             this.nHeight0 = this.nHeight;
             this.m_rectBounding = new RectangleF(-this.nWidth / 2f, -this.nHeight / 2f, this.nWidth, this.nHeight);
