@@ -305,7 +305,6 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             finally
             {
                 iSource.Dispose();
-                iSource.Dispose();
 
             }
         }
