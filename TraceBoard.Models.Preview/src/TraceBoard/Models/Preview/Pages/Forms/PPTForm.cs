@@ -256,12 +256,12 @@ namespace TraceBoard.Models.Preview.Pages.Forms
 
 
         /// <summary>
-        /// Saves iSource with the encoder whose description is "JPEG", at quality flag. If no such
+        /// Saves iSource with the encoder whose description is "JPEG", at the given quality. If no such
         /// encoder exists, it saves in the image's RawFormat. Any save failure returns false. The
         /// finally block always disposes iSource, so callers must not use the image after this
         /// call.
         /// </summary>
-        public bool GetPicThumbnail(Image iSource, int flag, string outPath)
+        public bool GetPicThumbnail(Image iSource, int quality, string outPath)
         {
             // Read before the save. For a bitmap built in memory, such as the scaled snapshot,
             // this is the memory-bitmap format rather than a file format.
@@ -269,7 +269,7 @@ namespace TraceBoard.Models.Preview.Pages.Forms
             //EncoderParameters数组存储将应用到图像的一个或多个参数
             EncoderParameters ep = new EncoderParameters();
             long[] qy = new long[1];
-            qy[0] = flag;//设置压缩的比例1-100
+            qy[0] = quality;//设置压缩的比例1-100
             //创建类Encoder的一个对象，使用Quality成员
             EncoderParameter eParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, qy);
             ep.Param[0] = eParam;
