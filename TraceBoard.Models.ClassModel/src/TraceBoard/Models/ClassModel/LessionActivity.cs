@@ -28,7 +28,7 @@ namespace TraceBoard.Models.ClassModel
         /// <returns></returns>
         public bool CheckTimelyQuestionUserIsCommit(string stuid, string taskid)
         {
-            bool flag = false;
+            bool committed = false;
             using (DataContext context = new DataContext())
             {
                 if (
@@ -36,10 +36,10 @@ namespace TraceBoard.Models.ClassModel
                             tq => tq.TimelyQuestionRecordID == taskid && tq.UserID == stuid)
                         .Count() > 0)
                 {
-                    flag = true;
+                    committed = true;
                 }
             }
-            return flag;
+            return committed;
         }
 
         /// <summary>
