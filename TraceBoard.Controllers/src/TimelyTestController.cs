@@ -154,8 +154,8 @@ namespace TraceBoard.Controllers
             ClassroomFacade.Instance.Preview.GetPage(PreviewType.SubmitStatisticsPage, -1, true).Call<string>("Submit", rstudentid);
 
 
-            bool haveAnswer = ClassroomFacade.Instance.ClassRoom.StudentSubmitAnswer(rstudentid, ranswer, TimelyQuestionState.Instance.TimelyQuestionID);
-            if (haveAnswer)
+            bool firstAnswer = ClassroomFacade.Instance.ClassRoom.StudentSubmitAnswer(rstudentid, ranswer, TimelyQuestionState.Instance.TimelyQuestionID);
+            if (firstAnswer)
             {
                 StudentLessionState stulession = new StudentLessionState();
                 stulession.pstudentid = rstudentid;
@@ -166,7 +166,7 @@ namespace TraceBoard.Controllers
                 Response.PushDataTo(ClassroomFacade.Instance.ClassRoom.Teacher.ConnectionId, (int)ResponseCommandType.StudentFeedback, stulession);
 
             }
-            return new BooleanJsonResult(haveAnswer);
+            return new BooleanJsonResult(firstAnswer);
 
         }
         /// <summary>
