@@ -146,8 +146,8 @@ namespace TraceBoard.Controllers
 
             // The device stays open so every student can answer. The teacher is notified only when
             // StudentSubmitAnswer returns true.
-            bool haveAnswer = ClassroomFacade.Instance.ClassRoom.StudentSubmitAnswer(studentid, answer, TimelyQuestionState.Instance.TimelyQuestionID);
-            if (haveAnswer)
+            bool firstAnswer = ClassroomFacade.Instance.ClassRoom.StudentSubmitAnswer(studentid, answer, TimelyQuestionState.Instance.TimelyQuestionID);
+            if (firstAnswer)
             {
                 StudentLessionState state = new StudentLessionState();
                 state.pstudentid = studentid;
