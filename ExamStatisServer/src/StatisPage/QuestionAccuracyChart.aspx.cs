@@ -19,8 +19,16 @@ namespace ExamStatisServer.StatisPage
 { 
     public  partial class QuestionAccuracyChart : System.Web.UI.Page
     {
-        private static string ItemID = string.Empty;
-        private static bool isShowAnswer = false;
+        private static string ItemID
+        {
+            get { object v = HttpContext.Current.Session["QuestionAccuracyChart.ItemID"]; return v == null ? string.Empty : (string)v; }
+            set { HttpContext.Current.Session["QuestionAccuracyChart.ItemID"] = value; }
+        }
+        private static bool isShowAnswer
+        {
+            get { object v = HttpContext.Current.Session["QuestionAccuracyChart.isShowAnswer"]; return v != null && (bool)v; }
+            set { HttpContext.Current.Session["QuestionAccuracyChart.isShowAnswer"] = value; }
+        }
         public string noLessonDataText = string.Empty;//No this lesson        
         public string noPaperDataText = string.Empty;//No this paper        
         public string noQuestionContentText = string.Empty;// No question content        

@@ -120,9 +120,13 @@ namespace TraceBoard.Tests.ExamStatis
             Assert.Contains("1+1=?", html);
             string viewState = Regex.Match(html, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;
             string validation = Regex.Match(html, "id=\"__EVENTVALIDATION\" value=\"([^\"]*)\"").Groups[1].Value;
-            string answered = site.PostForm(page + "?id=1.1", "__VIEWSTATE=" + System.Uri.EscapeDataString(viewState) + "&__EVENTVALIDATION=" + System.Uri.EscapeDataString(validation) + "&btnShowAnswer=x");
+            var browser = new System.Net.CookieContainer();
+            Request(browser, page + "?oper=loaddata&id=1.1", null);
+            string answered = Request(browser, page + "?id=1.1", "__VIEWSTATE=" + System.Uri.EscapeDataString(viewState) + "&__EVENTVALIDATION=" + System.Uri.EscapeDataString(validation) + "&btnShowAnswer=x");
             Assert.Contains("<span id=\"lblAnswer\">B</span>", answered);
-            Assert.Equal("['A','B','C','未作答'];['1-firebrick','2-green','0-firebrick','0-firebrick'];1.1", site.Get(page + "?oper=loaddata&id=1.1"));
+            Assert.Equal("['A','B','C','未作答'];['1-firebrick','2-green','0-firebrick','0-firebrick'];1.1", Request(browser, page + "?oper=loaddata&id=1.1", null));
+            // Another browser on the same question sees no key.
+            Assert.Equal("['A','B','C','未作答'];['1-firebrick','2-firebrick','0-firebrick','0-firebrick'];1.1", site.Get(page + "?oper=loaddata&id=1.1"));
         }
         [Fact]
         public void QuestionAccuracyToPad_ShowsTheKeyOnlyToThePadThatAskedForIt()
