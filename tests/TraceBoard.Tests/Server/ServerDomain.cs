@@ -93,6 +93,19 @@ namespace TraceBoard.Tests.Server
             return port;
         }
 
+        /// <summary>
+        /// The OS major version that the form's browser check stores, on this machine with no IE.
+        /// </summary>
+        public int CheckBrowserVersion()
+        {
+            RunOnUIThread(() =>
+            {
+                using (StartForm form = new StartForm())
+                    typeof(StartForm).GetMethod("CheckBrowserVersion", hidden).Invoke(form, null);
+            });
+            return TraceBoard.Models.Objects.ClassConfig.Instance.OSVersion;
+        }
+
         public bool ExamPageExists()
         {
             return ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, false) != null;

@@ -103,6 +103,12 @@ namespace TraceBoard.Tests.Server
     public class StartFormTests
     {
         [Fact]
+        public void TheBrowserCheckStoresTheOSVersionWithoutInternetExplorer()
+        {
+            Assert.Equal(Environment.OSVersion.Version.Major, ServerDomain.Run(server => server.CheckBrowserVersion()));
+        }
+
+        [Fact]
         public void ExitClosesTheServerAndItsHelpers()
         {
             // Exit kills every TraceCloudProxy and WebDev.WebServer40 of the machine; the exam site

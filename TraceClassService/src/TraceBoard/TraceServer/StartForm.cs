@@ -577,9 +577,9 @@ namespace TraceBoard.TraceServer
             try
             {
                 RegistryKey key = Registry.LocalMachine;
-                key = key.CreateSubKey(@"software\Microsoft\Internet Explorer");
-                String strVersion = key.GetValue("Version").ToString();
-                key.Close();
+                key = key.OpenSubKey(@"software\Microsoft\Internet Explorer", false);
+                String strVersion = key == null ? string.Empty : Convert.ToString(key.GetValue("Version"));
+                key?.Close();
                 // For example, 11.0.9600.18000 splits into four parts and sets IEMainVersion to
                 // 11, while a string of three or fewer parts, or non-numeric leading parts, leaves
                 // it unchanged.
@@ -597,8 +597,7 @@ namespace TraceBoard.TraceServer
                         ClassConfig.Instance.IEMainVersion = iMainVersion;
                     }
                 }
-                // Set only if the browser lookup above did not throw, since both share one try
-                // block; it keeps just the major number, e.g. 6 for version 6.1.
+                // It keeps just the major number, e.g. 6 for version 6.1.
                 OperatingSystem os = Environment.OSVersion;
 
                 ClassConfig.Instance.OSVersion = os.Version.Major;
