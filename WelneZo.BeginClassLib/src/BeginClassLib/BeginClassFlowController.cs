@@ -160,8 +160,8 @@ namespace WelneZo.BeginClassLib
                                 {
                                     if (WhenNeedShowStuDownError != null)
                                     {
-                                        this.WhenNeedShowStuDownError(this, new EventArgs());
                                         this.IsStuDownErrorShowed = true;
+                                        this.WhenNeedShowStuDownError(this, new EventArgs());
                                     }
                                 }
                                 catch
@@ -199,8 +199,8 @@ namespace WelneZo.BeginClassLib
                                 {
                                     if (WhenNeedShowTbpDownError != null)
                                     {
-                                        this.WhenNeedShowTbpDownError(this, new EventArgs());
                                         this.IsTbpDownErrorShowed = true;
+                                        this.WhenNeedShowTbpDownError(this, new EventArgs());
 
                                         while (this.IsTbpDownErrorShowed)
                                         {
@@ -445,8 +445,8 @@ namespace WelneZo.BeginClassLib
                 {
                     if (WhenNeedShowStuDownError != null)
                     {
-                        this.WhenNeedShowStuDownError(this, new EventArgs());
                         this.IsStuDownErrorShowed = true;
+                        this.WhenNeedShowStuDownError(this, new EventArgs());
                     }
                 }
                 catch

@@ -119,6 +119,70 @@ namespace TraceBoard.Tests.BeginClass
         }
 
         /// <summary>
+        /// A platform lesson's package download that breaks off is taken up again when the error
+        /// handler lets the flow go on before it returns, as after a modal dialog; the whole (here
+        /// no zip) package then reaches the unpacking.
+        /// </summary>
+        [Fact]
+        public void BrokenPackageDownload_ContinuedWithinTheErrorHandler_IsResumed()
+        {
+            byte[] package = Encoding.ASCII.GetBytes(new string('x', 300000));
+            int port = TcpPort.Free();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    for (int request = 0; ; request++)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        int from = request == 0 ? 0 : int.Parse(context.Request.Headers["Range"].Substring("bytes=".Length).TrimEnd('-'));
+                        context.Response.StatusCode = request == 0 ? 200 : 206;
+                        context.Response.ContentLength64 = package.Length - from;
+                        context.Response.OutputStream.Write(package, from, request == 0 ? package.Length / 2 : package.Length - from);
+                        context.Response.OutputStream.Flush();
+                        if (request == 0)
+                            context.Response.Abort();
+                        else
+                            context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+
+            string savePath = Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"), "lesson.tbp");
+            try
+            {
+                using (new RunningClassService())
+                {
+                    var failed = new ManualResetEventSlim();
+                    string failure = null;
+                    var downloader = new WebFileDownloader("http://127.0.0.1:" + port + "/getfile.shtml?ftype=11&lessonid=lesson-1", savePath);
+                    var lesson = PrepareLessonsInfoEntity.CreateInstance(new JObject { ["coursejson"] = new JObject { ["lessonid"] = "lesson-1", ["lessonstatus"] = 1 } }.ToString());
+                    var flow = new BeginClassFlowController(new TbpOpenSelectParameters { TBPStemFrom = TBPStemFromTypes.FPLessons, PLInfo = lesson }, downloader);
+                    flow.WhenNeedShowTbpDownError += (sender, e) => flow.Recover_BeginClass_Flow_TbpDownError();
+                    flow.FailServer += message => { failure = message; failed.Set(); };
+
+                    downloader.Start();
+                    flow.Start();
+
+                    Assert.True(failed.Wait(60000));
+                    Assert.Equal("载入课件出错，请稍后重试。", failure);
+                    Assert.Equal(package, File.ReadAllBytes(savePath));
+                }
+            }
+            finally
+            {
+                listener.Close();
+                Directory.Delete(Path.GetDirectoryName(savePath), true);
+            }
+        }
+
+        /// <summary>
         /// A session id the cloud stand-in gave out, as a client asks for one.
         /// </summary>
         internal static string Sid(CloudServer cloud)
