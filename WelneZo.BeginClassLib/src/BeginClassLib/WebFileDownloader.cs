@@ -611,7 +611,8 @@ namespace WelneZo.BeginClassLib
 
             try
             {
-                if (File.Exists(_LocalSavePath))
+                // 上次未记录任何进度(如首次请求失败)的空文件，按新建处理
+                if (File.Exists(_LocalSavePath) && new FileInfo(_LocalSavePath).Length > 0)
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(this._LocalSavePath));
                     this.streamSaveConfig = new FileStream(_LocalSavePath, FileMode.Open);

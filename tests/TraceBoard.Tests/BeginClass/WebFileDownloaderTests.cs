@@ -80,6 +80,56 @@ namespace TraceBoard.Tests.BeginClass
             }
         }
 
+        /// <summary>
+        /// A download whose first request the server refuses, before any size is known, starts
+        /// afresh on ReStart and comes out whole.
+        /// </summary>
+        [Fact]
+        public void RefusedFirstRequest_StartsAfreshOnReStart()
+        {
+            byte[] package = Enumerable.Range(0, 1000).Select(i => (byte)i).ToArray();
+            int port = TcpPort.Free();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    for (int request = 0; ; request++)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        context.Response.StatusCode = request == 0 ? 503 : 200;
+                        if (request > 0)
+                            context.Response.OutputStream.Write(package, 0, package.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+
+            string savePath = Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"), "lesson.tbp");
+            try
+            {
+                var downloader = new WebFileDownloader("http://127.0.0.1:" + port + "/getfile.shtml?ftype=11&lessonid=lesson-1", savePath);
+                downloader.Start();
+                WaitWhileBusy(downloader);
+                Assert.False(File.Exists(savePath));
+
+                downloader.ReStart();
+                WaitWhileBusy(downloader);
+                Assert.Equal(DownloadStatus.Completed, downloader.DownStatus);
+                Assert.Equal(package, File.ReadAllBytes(savePath));
+            }
+            finally
+            {
+                listener.Close();
+                Directory.Delete(Path.GetDirectoryName(savePath), true);
+            }
+        }
+
         private static void WaitWhileBusy(WebFileDownloader downloader)
         {
             Thread.Sleep(100);
