@@ -14,6 +14,7 @@ using TraceBoard.Models;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Data;
 using TraceBoard.Models.Enums;
+using TraceBoard.Models.Objects;
 using TraceBoard.Models.Preview.Pages;
 using TraceBoard.Models.Preview.Pages.Forms;
 using TraceBoard.Tests.ClassModel;
@@ -115,6 +116,32 @@ namespace TraceBoard.Tests.Preview
                     turn = teacher.Read();
                 Assert.Equal(2, (int)turn["presp"]["pdata"]["data"]);
                 page.Close(false);
+            }
+        }
+
+        [Fact]
+        public void A_deck_on_the_page_of_an_environment_status_of_50_closes_with_the_courseware_page()
+        {
+            string file;
+            using (var deck = new TestDeck())
+            {
+                deck.AddSlide("one");
+                file = Path.Combine(_folder, "deck.pptx");
+                File.Copy(deck.Save(), file);
+            }
+            int status = ClassConfig.Instance.PPTEnvironmentStatus;
+            ClassConfig.Instance.PPTEnvironmentStatus = 50;
+            try
+            {
+                // Global.ResumeClass shows the deck on this page at a status of 50 or more.
+                Facade.Preview.GetPage(PreviewType.PPTErrorPage, -1, true).Open(file, IntPtr.Zero);
+                var form = _host.WaitForForm<PPTErrorForm>();
+                Facade.Preview.GetPage(PreviewType.WelneZo, -1, true).Close(false);
+                _host.WaitUntil(() => form.IsDisposed);
+            }
+            finally
+            {
+                ClassConfig.Instance.PPTEnvironmentStatus = status;
             }
         }
 

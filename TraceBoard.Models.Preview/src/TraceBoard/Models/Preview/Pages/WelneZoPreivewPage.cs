@@ -529,7 +529,7 @@ namespace TraceBoard.Models.Preview.Pages
                 {
                     if (ClassConfig.Instance.PPTEnvironmentStatus >= 50)
                     {
-                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTPage, -1).Close(false);
+                        ClassroomFacade.Instance.Preview.GetPage(PreviewType.PPTErrorPage, -1).Close(false);
                     }
                     else
                     {
