@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Dynamic;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,7 @@ using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Objects;
 using TraceBoard.Models.Objects.NewExamAnswerFormat;
+using TraceBoard.Models.Preview.Pages;
 using TraceBoard.Models.Preview.Pages.Controls;
 using TraceBoard.Models.Preview.Pages.Forms;
 using TraceBoard.Models.Preview.Pages.Forms.V23;
@@ -106,6 +108,32 @@ namespace TraceBoard.Tests.Preview
             var second = _host.WaitFor(() => Application.OpenForms.OfType<MultiPreviewOneExForm>().FirstOrDefault(f => f.Visible && f != first));
             _host.WaitUntil(() => BrowserText(second) == "张三的答卷：B");
             Assert.Equal(1, _host.OnUi(() => Application.OpenForms.OfType<MultiPreviewOneExForm>().Count(f => f.Visible)));
+        }
+
+        [Fact]
+        public void A_students_work_moved_to_another_screen_closes_its_page_on_the_first_one()
+        {
+            string work = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            new System.Drawing.Bitmap(40, 30).Save(work);
+            dynamic zhangsan = new ExpandoObject();
+            zhangsan.id = "stu-1";
+            zhangsan.name = "张三";
+            zhangsan.tbk = work;
+            zhangsan.picurl = work;
+            using (Viewer.Register(".tbp"))
+            {
+                // A self-probe's tile in the results grid, shown on screen 0 and dragged to screen 1.
+                ImagePreviewBox box = _host.OnUi(() => new ImagePreviewBox(false));
+                _host.OnUi(() => { box.SetContent(LessionPreviewType.SelfProbe, zhangsan, true); return box.Handle; });
+                box.PreviewScreenIndex = 0;
+                bool closed = false;
+                Facade.Preview.GetPage(PreviewType.File, 0, false).Closed += (sender, e) => closed = true;
+                box.PreviewScreenIndex = 1;
+
+                foreach (int viewer in Viewer.ProgramsWith(work))
+                    Process.GetProcessById(viewer).Kill();
+                Assert.True(closed);
+            }
         }
 
         [Fact]

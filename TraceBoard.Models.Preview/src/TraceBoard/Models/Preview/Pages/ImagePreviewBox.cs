@@ -322,9 +322,9 @@ namespace TraceBoard.Models.Preview.Pages
                         }
                         else
                         {
-                            // Switch branch. The old screen is remembered so that, for video and
-                            // subType 6 images, the FileSwitch page on that screen can be closed
-                            // with ManualClose before the two-argument Open on the new screen.
+                            // Switch branch. The old screen is remembered so that, for video,
+                            // subType 6 images and other types, the FileSwitch page on that screen
+                            // can be closed with ManualClose before the Open on the new screen.
                             oldScrenIndex = previewScreenIndex;
                             previewScreenIndex = value;
                             if (_type == LessionPreviewType.VideoFile)
@@ -379,11 +379,11 @@ namespace TraceBoard.Models.Preview.Pages
                             }
                             else
                             {
-                                // Other types fetch the File page on the target screen and close
-                                // it with ManualClose, then fetch that screen's page again and
-                                // open tbk on it. Example, moving from 0 to 1: GetPage(File, 1) is
-                                // closed, then reopened with ScreenIndex 1.
-                                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, value);
+                                // Other types fetch the File page on the old screen and close it
+                                // with ManualClose, then fetch the target screen's page and open
+                                // tbk on it. Example, moving from 0 to 1: GetPage(File, 0) is
+                                // closed, then GetPage(File, 1) opened with ScreenIndex 1.
+                                previewPage = ClassroomFacade.Instance.Preview.GetPage(PreviewType.File, oldScrenIndex);
                             }
 
                             if (previewPage != null)
