@@ -15,6 +15,7 @@ using TraceBoard.Models.Preview.TeacherExam;
 using TraceBoard.Tests.ClassModel;
 using TraceBoard.Tests.Core;
 using TraceBoard.Tests.ExamStatis;
+using TraceBoard.UI.Controls;
 using Xunit;
 
 namespace TraceBoard.Tests.Preview
@@ -93,6 +94,26 @@ namespace TraceBoard.Tests.Preview
             page.Statis();
             _host.WaitUntil(() => chart.Series[0].Points.Count == 2);
             Assert.Equal(new[] { "B:1", "A:1" }, _host.OnUi(() => chart.Series[0].Points.Select(p => p.AxisLabel + ":" + p.YValues[0]).ToArray()));
+        }
+
+        [Fact]
+        public void An_option_narrowed_after_its_content_is_set_is_laid_out_at_the_new_width()
+        {
+            // The page's options: radio buttons, and check boxes for multiple choice.
+            foreach (Func<dynamic> option in new Func<dynamic>[] { () => new TraceRadioButton(), () => new TraceCheckBox() })
+            {
+                int[] heights = _host.OnUi(() =>
+                {
+                    dynamic narrowed = option(), laidOut = option();
+                    narrowed.Width = 400;
+                    narrowed.ObjContent = new List<object> { "A. ", "两个分数相加", " ", "先通分再相加" };
+                    narrowed.Width = 120;
+                    laidOut.Width = 120;
+                    laidOut.ObjContent = new List<object> { "A. ", "两个分数相加", " ", "先通分再相加" };
+                    return new int[] { laidOut.Height, narrowed.Height };
+                });
+                Assert.Equal(heights[0], heights[1]);
+            }
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 /*
  * Draws a check box whose caption is a list of strings, chars and bitmaps, placed left to right
- * and wrapped into rows. Setting ObjContent does the layout once. It cuts strings wider than the
+ * and wrapped into rows. ObjContent and a new width do the layout. It cuts strings wider than the
  * control into pieces, records each row's height in rowHeight, and resizes the control to the
  * summed heights plus a margin. OnPaint then walks the stored list with the same wrap test and
  * reads rowHeight by row index to centre each item. Both passes share objContent and rowHeight, so
@@ -29,6 +29,10 @@ namespace TraceBoard.UI.Controls
         /// caller's list.
         /// </summary>
         private List<object> objContent = new List<object>();
+        /// <summary>
+        /// The width the setter last laid the rows out at.
+        /// </summary>
+        private int layoutWidth;
 
         public TraceCheckBox()
         {
@@ -54,6 +58,19 @@ namespace TraceBoard.UI.Controls
             using (Graphics g = this.CreateGraphics())
             {
                 return g.MeasureString(text, this.Font);
+            }
+        }
+
+        /// <summary>
+        /// Rows wrap at the width, so a new width lays the items out again, as OnPaint will wrap
+        /// them.
+        /// </summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (objContent.Count > 0 && this.Width != layoutWidth)
+            {
+                ObjContent = objContent;
             }
         }
 
@@ -160,6 +177,7 @@ namespace TraceBoard.UI.Controls
                     // the base control no caption of its own.
                     this.AutoSize = false;
                     this.Text = string.Empty;
+                    layoutWidth = this.Width;
 
                     int x = 10;
                     int height = 0;

@@ -28,6 +28,10 @@ namespace TraceBoard.UI.Controls
         /// Items to draw. After a non-empty set, this is the split list made in the setter.
         /// </summary>
         private List<object> objContent = new List<object>();
+        /// <summary>
+        /// The width the setter last laid the rows out at.
+        /// </summary>
+        private int layoutWidth;
 
         public TraceRadioButton()
         {
@@ -52,6 +56,19 @@ namespace TraceBoard.UI.Controls
             using (Graphics g = this.CreateGraphics())
             {
                 return g.MeasureString(text, this.Font);
+            }
+        }
+
+        /// <summary>
+        /// Rows wrap at the width, so a new width lays the items out again, as OnPaint will wrap
+        /// them.
+        /// </summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (objContent.Count > 0 && this.Width != layoutWidth)
+            {
+                ObjContent = objContent;
             }
         }
 
@@ -151,6 +168,7 @@ namespace TraceBoard.UI.Controls
                     // base caption.
                     this.AutoSize = false;
                     this.Text = string.Empty;
+                    layoutWidth = this.Width;
 
                     int x = 10;
                     int height = 0;
