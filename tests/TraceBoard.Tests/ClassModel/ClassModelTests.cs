@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Exceptions;
 using TraceBoard.Models.Objects;
 using TraceBoard.Tests.Core;
+using WelneZo.LogNumAttribute;
 using Xunit;
 
 namespace TraceBoard.Tests.ClassModel
@@ -165,6 +168,23 @@ namespace TraceBoard.Tests.ClassModel
 
             _fixture.BeginLesson(ClassMode.Offline, BeginClassMode.CreateNew);
             Assert.Equal(LessionStatusType.InProcessing, Facade.Lession.GetLessonStatus("sid", "lesson-1"));
+        }
+
+        [Fact]
+        public void TheLessonsUsageDataCountsEachStudentsOwnAnswersToSelfStudyPapers()
+        {
+            _fixture.BeginLesson(ClassMode.Offline);
+            Facade.UserManagement.OfflineTeacherLogOn(11, "10.0.0.2", "teacher-sid");
+            string alice = Facade.UserManagement.OfflineStudentLogOn(31, "10.0.0.31", "pad-a", "Alice", "2.0").pstudentid;
+            string bob = Facade.UserManagement.OfflineStudentLogOn(32, "10.0.0.32", "pad-b", "Bob", "2.0").pstudentid;
+            Facade.ClassRoom.TeacherTasks.Add(new TeacherTaskEntity { ptaskid = "self-1", taskfrom = 0, tasktype = 4 });
+            Facade.ClassRoom.AlerdySendTeacherExam.Add(new TeacherSendExam { examid = "self-1", questionid = "q1",
+                students = new List<StudentAnswer> { new StudentAnswer { userid = alice, answer = "A" } } });
+
+            Facade.Lession.EndClass();
+
+            JToken selfStudy = JObject.Parse(File.ReadAllText(LogCollMessage.GetPathName(LogCollType.lessondataanalysis)))["Body"]["Trace01"];
+            Assert.Equal(new[] { 1, 0 }, new[] { alice, bob }.Select(id => (int)selfStudy["E01"].Single(s => (string)s["StuID"] == id)["FinalNum"]));
         }
 
         [Fact]
