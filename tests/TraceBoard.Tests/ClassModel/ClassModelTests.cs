@@ -171,20 +171,24 @@ namespace TraceBoard.Tests.ClassModel
         }
 
         [Fact]
-        public void TheLessonsUsageDataCountsEachStudentsOwnAnswersToSelfStudyPapers()
+        public void TheLessonsUsageDataCountsEachStudentsOwnAnswersToSelfStudyAndPreviewPapers()
         {
             _fixture.BeginLesson(ClassMode.Offline);
             Facade.UserManagement.OfflineTeacherLogOn(11, "10.0.0.2", "teacher-sid");
             string alice = Facade.UserManagement.OfflineStudentLogOn(31, "10.0.0.31", "pad-a", "Alice", "2.0").pstudentid;
             string bob = Facade.UserManagement.OfflineStudentLogOn(32, "10.0.0.32", "pad-b", "Bob", "2.0").pstudentid;
             Facade.ClassRoom.TeacherTasks.Add(new TeacherTaskEntity { ptaskid = "self-1", taskfrom = 0, tasktype = 4 });
+            Facade.ClassRoom.TeacherTasks.Add(new TeacherTaskEntity { ptaskid = "preview-1", taskfrom = 1, tasktype = 4 });
             Facade.ClassRoom.AlerdySendTeacherExam.Add(new TeacherSendExam { examid = "self-1", questionid = "q1",
                 students = new List<StudentAnswer> { new StudentAnswer { userid = alice, answer = "A" } } });
+            Facade.ClassRoom.AlerdySendTeacherExam.Add(new TeacherSendExam { examid = "preview-1", questionid = "q1",
+                students = new List<StudentAnswer> { new StudentAnswer { userid = bob, answer = "B" } } });
 
             Facade.Lession.EndClass();
 
             JToken selfStudy = JObject.Parse(File.ReadAllText(LogCollMessage.GetPathName(LogCollType.lessondataanalysis)))["Body"]["Trace01"];
             Assert.Equal(new[] { 1, 0 }, new[] { alice, bob }.Select(id => (int)selfStudy["E01"].Single(s => (string)s["StuID"] == id)["FinalNum"]));
+            Assert.Equal(new[] { 0, 1 }, new[] { alice, bob }.Select(id => (int)selfStudy["E02"].Single(s => (string)s["StuID"] == id)["FinalNum"]));
         }
 
         [Fact]

@@ -116,7 +116,7 @@ namespace TraceBoard.Models.ClassModel
                             if (sentExams.Count > 0)
                             {
                                 var examStudents = sentExams.First().students;
-                                if (examStudents.Where(x => !string.IsNullOrEmpty(x.answer)).Count() > 0)
+                                if (examStudents.Where(x => x.userid == user.UserId && !string.IsNullOrEmpty(x.answer)).Count() > 0)
                                 {
                                     final += 1;
                                 }
