@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using TraceBoard.Models;
 using TraceBoard.Models.Activities;
+using TraceBoard.Models.ClassModel.Utility;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Exceptions;
 using TraceBoard.Models.Objects;
@@ -49,6 +51,10 @@ namespace TraceBoard.Tests.ClassModel
             // The licence-slot count the pads' log-on is checked against (config's stucount, at least 5).
             Assert.Equal(30, ClassConfig.Instance.FreeStuCount);
             Assert.True(ClassConfig.Instance.ClassInProcessing);
+
+            // Taken in again: the photo folder's 0.zip and students.xml of the first time are made anew, not packed or listed.
+            OnlineUtil.Instance.InitClassData();
+            Assert.Empty(XElement.Load(Path.Combine(Common.GetStudentPhotoDir(), "students.xml")).Elements());
         }
 
         [Fact]

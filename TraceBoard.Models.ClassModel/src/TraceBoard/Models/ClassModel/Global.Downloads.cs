@@ -392,7 +392,7 @@ namespace TraceBoard.Models.ClassModel
 
 			var photoDir = Common.GetStudentPhotoDir();
 
-			var files = Directory.EnumerateFiles(photoDir, "*.*", SearchOption.TopDirectoryOnly).ToList();
+			var files = Directory.EnumerateFiles(photoDir, "*.*", SearchOption.TopDirectoryOnly).Where(f => Path.GetFileName(f) != "0.zip" && Path.GetFileName(f) != "students.xml").ToList();
 			var zipPath = Path.Combine(photoDir, "0.zip");
 
 			if (File.Exists(zipPath)) File.Delete(zipPath);
