@@ -75,10 +75,10 @@ namespace TraceBoard.Controllers
                     paper = examContent,
                     students = studentinfo
                 };
-                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
+                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent == null ? rtestid : examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
 
                 ClassroomFacade.Instance.Preview.EnableCourseware(false);
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, true).Open(examContent.pauuid, StatisticsServicePageType.QuestionAccuracyChart);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, true).Open(examContent == null ? rtestid : examContent.pauuid, StatisticsServicePageType.QuestionAccuracyChart);
             });
 
 
@@ -284,7 +284,7 @@ namespace TraceBoard.Controllers
                     paper = examContent,
                     students = studentinfo
                 };
-                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
+                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent == null ? rtestid : examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
             });
 
 

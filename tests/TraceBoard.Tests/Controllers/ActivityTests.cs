@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
@@ -209,6 +211,20 @@ namespace TraceBoard.Tests.Controllers
             {
                 Pad alice = room.Student("Alice");
                 Pad bob = room.Student("Bob");
+
+                // A paper the lesson hasn't got goes out without a title, and its status is sent to the
+                // statistics site all the same.
+                var site = new TcpListener(IPAddress.Loopback, 0);
+                site.Start();
+                AppSettings.Set("StatisticsLocalUrl", "http://127.0.0.1:" + ((IPEndPoint)site.LocalEndpoint).Port);
+                room.Teacher.Ok(500201, new { rtestid = "exam-none" });
+                Assert.Equal("", (string)bob.Push((int)ResponseCommandType.LessionExamination)["Title"]);
+                var status = site.AcceptTcpClientAsync();
+                Assert.True(status.Wait(10000));
+                using (var request = new StreamReader(status.Result.GetStream()))
+                    Assert.Contains("/status?lessonid=lesson-1&paperid=exam-none ", request.ReadLine());
+                site.Stop();
+                AppSettings.Set("StatisticsLocalUrl", null);
 
                 room.Teacher.Ok(500201, new { rtestid = "exam-1" });
                 JToken paper = bob.Push((int)ResponseCommandType.LessionExamination);
