@@ -75,10 +75,11 @@ namespace TraceBoard.Controllers
                     paper = examContent,
                     students = studentinfo
                 };
-                ClassroomFacade.Instance.StatisticsService.SendStatus(examContent == null ? rtestid : examContent.pauuid, StatusType.Send, System.DateTime.Now, data);
+                string paperId = examContent == null ? rtestid : examContent.pauuid;
+                ClassroomFacade.Instance.StatisticsService.SendStatus(paperId, StatusType.Send, System.DateTime.Now, data);
 
                 ClassroomFacade.Instance.Preview.EnableCourseware(false);
-                ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, true).Open(examContent == null ? rtestid : examContent.pauuid, StatisticsServicePageType.QuestionAccuracyChart);
+                ClassroomFacade.Instance.Preview.GetPage(PreviewType.ExaminationService, -1, true).Open(paperId, StatisticsServicePageType.QuestionAccuracyChart);
             });
 
 
