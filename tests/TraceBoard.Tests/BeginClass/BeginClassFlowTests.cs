@@ -127,32 +127,8 @@ namespace TraceBoard.Tests.BeginClass
         public void BrokenPackageDownload_ContinuedWithinTheErrorHandler_IsResumed()
         {
             byte[] package = Encoding.ASCII.GetBytes(new string('x', 300000));
-            int port = TcpPort.Free();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
-            {
-                try
-                {
-                    for (int request = 0; ; request++)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        int from = request == 0 ? 0 : int.Parse(context.Request.Headers["Range"].Substring("bytes=".Length).TrimEnd('-'));
-                        context.Response.StatusCode = request == 0 ? 200 : 206;
-                        context.Response.ContentLength64 = package.Length - from;
-                        context.Response.OutputStream.Write(package, from, request == 0 ? package.Length / 2 : package.Length - from);
-                        context.Response.OutputStream.Flush();
-                        if (request == 0)
-                            context.Response.Abort();
-                        else
-                            context.Response.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            }) { IsBackground = true }.Start();
+            int port;
+            HttpListener listener = WebFileDownloaderTests.ServeBreakingOffOnce(package, new List<string>(), out port);
 
             string savePath = Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"), "lesson.tbp");
             try

@@ -20,41 +20,8 @@ namespace TraceBoard.Tests.BeginClass
         {
             byte[] package = Enumerable.Range(0, 300000).Select(i => (byte)(i * 7)).ToArray();
             var ranges = new List<string>();
-            int port = TcpPort.Free();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        string range = context.Request.Headers["Range"];
-                        lock (ranges)
-                            ranges.Add(range);
-                        if (range == null)
-                        {
-                            context.Response.ContentLength64 = package.Length;
-                            context.Response.OutputStream.Write(package, 0, package.Length / 2);
-                            context.Response.OutputStream.Flush();
-                            context.Response.Abort();
-                        }
-                        else
-                        {
-                            int from = int.Parse(range.Substring("bytes=".Length).TrimEnd('-'));
-                            context.Response.StatusCode = 206;
-                            context.Response.ContentLength64 = package.Length - from;
-                            context.Response.OutputStream.Write(package, from, package.Length - from);
-                            context.Response.Close();
-                        }
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            }) { IsBackground = true }.Start();
+            int port;
+            HttpListener listener = ServeBreakingOffOnce(package, ranges, out port);
 
             string savePath = Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"), "lesson.tbp");
             try
@@ -128,6 +95,51 @@ namespace TraceBoard.Tests.BeginClass
                 listener.Close();
                 Directory.Delete(Path.GetDirectoryName(savePath), true);
             }
+        }
+
+        /// <summary>
+        /// Serves package on a free port: a request without a Range header gets half of it before
+        /// the connection is cut, one with a Range header the rest. Each request's Range header is
+        /// added to ranges.
+        /// </summary>
+        internal static HttpListener ServeBreakingOffOnce(byte[] package, List<string> ranges, out int port)
+        {
+            port = TcpPort.Free();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        string range = context.Request.Headers["Range"];
+                        lock (ranges)
+                            ranges.Add(range);
+                        if (range == null)
+                        {
+                            context.Response.ContentLength64 = package.Length;
+                            context.Response.OutputStream.Write(package, 0, package.Length / 2);
+                            context.Response.OutputStream.Flush();
+                            context.Response.Abort();
+                        }
+                        else
+                        {
+                            int from = int.Parse(range.Substring("bytes=".Length).TrimEnd('-'));
+                            context.Response.StatusCode = 206;
+                            context.Response.ContentLength64 = package.Length - from;
+                            context.Response.OutputStream.Write(package, from, package.Length - from);
+                            context.Response.Close();
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
         }
 
         private static void WaitWhileBusy(WebFileDownloader downloader)
