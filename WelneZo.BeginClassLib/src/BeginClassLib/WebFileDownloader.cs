@@ -200,6 +200,9 @@ namespace WelneZo.BeginClassLib
             try { if (this.threadTaskDownload != null) { this.threadTaskDownload.Abort(); } }
             catch { } this.threadTaskDownload = null;
 
+            try { if (this.threadChangeNotice != null) { this.threadChangeNotice.Abort(); } }
+            catch { } this.threadChangeNotice = null;
+
 
             this.DisposeThreadResourse();
 
