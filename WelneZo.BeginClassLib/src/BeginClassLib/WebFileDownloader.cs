@@ -412,8 +412,8 @@ namespace WelneZo.BeginClassLib
 
                     if (isDownOk != null && isDownOk == true)
                     {
-                        this.DownStatus = BeginClassLib.DownloadStatus.Completed;
-                        try { File.Move(this.pathSaveDown, this.SavePath); File.Delete(this.pathSaveConfig); }catch { }                    
+                        try { File.Move(this.pathSaveDown, this.SavePath); this.DownStatus = BeginClassLib.DownloadStatus.Completed; File.Delete(this.pathSaveConfig); }
+                        catch (Exception ex) { if (this.DownStatus != BeginClassLib.DownloadStatus.Completed) { this.lastException = ex; this.DownStatus = BeginClassLib.DownloadStatus.Error; } }
                     }
                     else
                     {

@@ -98,6 +98,94 @@ namespace TraceBoard.Tests.BeginClass
         }
 
         /// <summary>
+        /// A finished download that can't be moved to its save path (a file is in the way) is an
+        /// error, not Completed; once the way is clear, ReStart places it without downloading again.
+        /// </summary>
+        [Fact]
+        public void ADownloadThatCannotTakeItsPlace_IsAnError_AndIsPlacedOnReStart()
+        {
+            byte[] package = Enumerable.Range(0, 300000).Select(i => (byte)(i * 7)).ToArray();
+            var ranges = new List<string>();
+            int port;
+            HttpListener listener = ServeBreakingOffOnce(package, ranges, out port);
+
+            string savePath = Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"), "lesson.tbp");
+            Directory.CreateDirectory(Path.GetDirectoryName(savePath));
+            File.WriteAllText(savePath, "in the way");
+            try
+            {
+                var downloader = new WebFileDownloader("http://127.0.0.1:" + port + "/getfile.shtml?ftype=11&lessonid=lesson-1", savePath);
+                downloader.Start();
+                WaitWhileBusy(downloader);
+                downloader.ReStart();
+                WaitWhileBusy(downloader);
+                Assert.Equal(DownloadStatus.Error, downloader.DownStatus);
+                Assert.Equal("in the way", File.ReadAllText(savePath));
+
+                File.Delete(savePath);
+                downloader.ReStart();
+                WaitWhileBusy(downloader);
+                Assert.Equal(DownloadStatus.Completed, downloader.DownStatus);
+                Assert.Equal(package, File.ReadAllBytes(savePath));
+                lock (ranges)
+                    Assert.Equal(2, ranges.Count);
+            }
+            finally
+            {
+                listener.Close();
+                Directory.Delete(Path.GetDirectoryName(savePath), true);
+            }
+        }
+
+        /// <summary>
+        /// Stopping a download that is under way ends its progress notice thread too.
+        /// </summary>
+        [Fact]
+        public void StoppingADownloadUnderWay_EndsItsNoticeThread()
+        {
+            int port = TcpPort.Free();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            var release = new ManualResetEvent(false);
+            new Thread(() =>
+            {
+                try
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    context.Response.ContentLength64 = 2000;
+                    context.Response.OutputStream.Write(new byte[1000], 0, 1000);
+                    context.Response.OutputStream.Flush();
+                    release.WaitOne();
+                    context.Response.Abort();
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+
+            string savePath = Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"), "lesson.tbp");
+            try
+            {
+                var downloader = new WebFileDownloader("http://127.0.0.1:" + port + "/getfile.shtml?ftype=11&lessonid=lesson-1", savePath);
+                var received = new ManualResetEvent(false);
+                downloader.DownloadProgressChanged += (sender, e) => { if (e.BytesReceived > 0) received.Set(); };
+                downloader.Start();
+                Assert.True(received.WaitOne(30000));
+                var notices = (Thread)typeof(WebFileDownloader).GetField("threadChangeNotice", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(downloader);
+
+                downloader.Stop();
+                Assert.True(notices.Join(10000));
+            }
+            finally
+            {
+                release.Set();
+                listener.Close();
+                Directory.Delete(Path.GetDirectoryName(savePath), true);
+            }
+        }
+
+        /// <summary>
         /// Serves package on a free port: a request without a Range header gets half of it before
         /// the connection is cut, one with a Range header the rest. Each request's Range header is
         /// added to ranges.
