@@ -10,6 +10,7 @@ using TraceBoard.Models.ClassModel.Utility;
 using TraceBoard.Models.Enums;
 using TraceBoard.Models.Exceptions;
 using TraceBoard.Models.Objects;
+using TraceBoard.Models.Objects.NewExamAnswerFormat;
 using TraceBoard.Tests.Core;
 using WelneZo.LogNumAttribute;
 using Xunit;
@@ -195,6 +196,20 @@ namespace TraceBoard.Tests.ClassModel
             JToken selfStudy = JObject.Parse(File.ReadAllText(LogCollMessage.GetPathName(LogCollType.lessondataanalysis)))["Body"]["Trace01"];
             Assert.Equal(new[] { 1, 0 }, new[] { alice, bob }.Select(id => (int)selfStudy["E01"].Single(s => (string)s["StuID"] == id)["FinalNum"]));
             Assert.Equal(new[] { 0, 1 }, new[] { alice, bob }.Select(id => (int)selfStudy["E02"].Single(s => (string)s["StuID"] == id)["FinalNum"]));
+        }
+
+        [Fact]
+        public void AnAnswerToAQuestionIsReadFromTheStudentsLatestAnswerSheet()
+        {
+            _fixture.BeginLesson(ClassMode.Offline);
+            Facade.UserManagement.OfflineTeacherLogOn(11, "10.0.0.2", "teacher-sid");
+            string alice = Facade.UserManagement.OfflineStudentLogOn(31, "10.0.0.31", "pad-a", "Alice", "2.0").pstudentid;
+            // The sheets' resource ids are random, so several are handed in, the last one answering E.
+            foreach (string answer in new[] { "A", "B", "C", "D", "E" })
+                Facade.Lession.UploadExaminationAnswer(new StudentExamintionAnswerNew { anuuid = "exam-1", anstuid = alice, ans = new List<Answer> { new Answer { anmainitem = new List<AnswerMainItem> {
+                    new AnswerMainItem { anpaqamainitem = new List<AnswerItem> { new AnswerItem { anpaqacloudnum = "q1", ancont = answer } } } } } } }, false, DateTime.UtcNow.Ticks, "exam-1");
+
+            Assert.Equal("E", Facade.Lession.GetExaminationQuestionAnswer(alice, "exam-1", "q1"));
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace TraceBoard.Models.ClassModel
             using (DataContext dataContext = new DataContext())
             {
                 var resources = dataContext.Resources.Where(r => r.UserId == studentId 
-                    && r.PackageId == examinationId);
+                    && r.PackageId == examinationId).OrderByDescending(r => r.Order);
                 if (resources.Count() <= 0) 
                 {
                     throw new ClassModelException(string.Format(ResourceCulture.Instance.GetString("classmodel_message_046"), studentId));
