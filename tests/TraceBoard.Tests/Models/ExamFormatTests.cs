@@ -9,7 +9,8 @@ namespace TraceBoard.Tests.Models
     [Collection("ResourceCulture")]
     public class ExamFormatTests
     {
-        // Two big questions of 3 and 2 items; the second holds a judgement (40A2) and a fill-in (40B1).
+        // Two big questions of 3 and 2 items; the second holds a judgement (40A2), a fill-in (40B1),
+        // a fill-in answered 1 (40B2) and a subjective question without answers (40B3).
         private const string Paper = @"{
   ""pauuid"": ""P1"", ""paname"": ""Unit 3"",
   ""palevel"": [ { ""paleveltitle"": ""A"", ""pacont"": [
@@ -24,7 +25,9 @@ namespace TraceBoard.Tests.Models
         ""qaitemlist"": [ { ""qachoose"": ""1"", ""qaitem"": [ { ""qaflag"": 1, ""qaitemcont"": ""True"" } ] },
                          { ""qachoose"": ""0"", ""qaitem"": [ { ""qaflag"": 1, ""qaitemcont"": ""False"" } ] } ] } } ] },
       { ""paqamaincont"": [ { ""paqanum"": 1, ""paqacloudnum"": ""40B1"", ""paqaitem"": {
-        ""qatype"": 40, ""qans"": [ { ""qaitemcont"": ""x#GAP#y"" } ], ""qamain"": [ { ""qaflag"": 1, ""qamaincont"": ""fill"" } ] } } ] } ] } ] } ]
+        ""qatype"": 40, ""qans"": [ { ""qaitemcont"": ""x#GAP#y"" } ], ""qamain"": [ { ""qaflag"": 1, ""qamaincont"": ""fill"" } ] } } ] },
+      { ""paqamaincont"": [ { ""paqanum"": 1, ""paqacloudnum"": ""40B2"", ""paqaitem"": { ""qatype"": 40, ""qans"": [ { ""qaitemcont"": ""1"" } ] } } ] },
+      { ""paqamaincont"": [ { ""paqanum"": 1, ""paqacloudnum"": ""40B3"", ""paqaitem"": { ""qatype"": 61, ""qans"": [ ] } } ] } ] } ] } ]
 }";
 
         private static StudentExamintionContentNew Load()
@@ -43,6 +46,7 @@ namespace TraceBoard.Tests.Models
             Assert.Equal(5, paper.GetContentSequence("40A2"));
             Assert.Equal(1, paper.GetContentSequence("10A1"));
             Assert.Null(paper.GetQuestion("none"));
+            Assert.Equal("40B3", paper.GetQuestion("40B3").paqamaincont[0].paqacloudnum);
         }
 
         [Fact]
@@ -68,8 +72,9 @@ namespace TraceBoard.Tests.Models
             var fillIn = paper.GetQuestion("40B1").paqamaincont[0].paqaitem;
             var choice = paper.GetQuestion("10A1").paqamaincont[0].paqaitem;
 
-            // GetQuestion shows a judgement's right answer as a word.
+            // GetQuestion shows a judgement's right answer as a word, and only a judgement's.
             Assert.Equal("对", judgement.qans[0].qaitemcont);
+            Assert.Equal("1", paper.GetQuestion("40B2").paqamaincont[0].paqaitem.qans[0].qaitemcont);
             Assert.Equal("True", judgement.GetChoiseContent("1"));
             Assert.Equal("False", judgement.GetChoiseContent("0"));
             Assert.Equal("B", choice.GetChoiseContent());

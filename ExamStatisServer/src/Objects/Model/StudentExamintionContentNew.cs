@@ -3,7 +3,7 @@
  * (pacont), each section holds question groups (paqacont), and each group holds numbered questions
  * (paqamaincont) whose details sit in a QuestionEntity. GetContentSequence and GetQuestion walk
  * this tree to find a question by matching paqacloudnum. GetContentSequence calls GetQuestion,
- * which rewrites a "1"/"0" answer into the true/false text in place. QuestionEntity and
+ * which rewrites a judgement's "1"/"0" answer into the true/false text in place. QuestionEntity and
  * OptionsEntity join their text parts (qaflag 1) into display strings, and GetChoiseContent
  * formats an answer string according to the question type.
  */
@@ -161,9 +161,9 @@ namespace ExamStatisServer.Objects.Model
         }
 
         /// <summary>
-        /// Returns the question group whose items include questionId, or null. It also rewrites
-        /// that group's first answer from "1"/"0" into the true/false text, changing the paper
-        /// object itself.
+        /// Returns the question group whose items include questionId, or null. For a judgement it
+        /// also rewrites that group's first answer from "1"/"0" into the true/false text, changing
+        /// the paper object itself.
         /// </summary>
         public PaqaContentEntity GetQuestion(string questionId)
         {
@@ -193,11 +193,11 @@ namespace ExamStatisServer.Objects.Model
             {
                 return null;
             }
-            // Null is also returned when the first item has no answers; a null qans or paqaitem
-            // throws NullReferenceException here instead.
-            if (question.paqamaincont[0].paqaitem.qans.Count <= 0)
+            // A question without answers, or other than a judgement, is returned as it is; a null
+            // qans or paqaitem throws NullReferenceException here.
+            if (question.paqamaincont[0].paqaitem.qans.Count <= 0 || question.paqamaincont[0].paqaitem.qatype != QuestionType.Decide)
             {
-                return null;
+                return question;
             }
             // The new text is neither "1" nor "0", so calling this again leaves it unchanged. Only
             // the first answer of the group's first item is changed.

@@ -163,9 +163,9 @@ namespace TraceBoard.Models.Objects.NewExamFormat
             {
                 return null;
             }
-            if (foundQuestion.paqamaincont[0].paqaitem.qans.Count <= 0)
+            if (foundQuestion.paqamaincont[0].paqaitem.qans.Count <= 0 || foundQuestion.paqamaincont[0].paqaitem.qatype != QuestionType.Decide)
             {
-                return null;
+                return foundQuestion;
             }
             if (foundQuestion.paqamaincont[0].paqaitem.qans[0].qaitemcont == "1")
             {

@@ -83,9 +83,9 @@ namespace TraceBoard.Models.Objects.OldExamFormat
             {
                 return null;
             }
-            if (foundQuestion.paqaitem.qans.Count <= 0)
+            if (foundQuestion.paqaitem.qans.Count <= 0 || foundQuestion.paqaitem.qatype != QuestionType.Decide)
             {
-                return null;
+                return foundQuestion;
             }
             if (foundQuestion.paqaitem.qans[0].qaitemcont == "1")
             {
