@@ -1091,6 +1091,7 @@ namespace SVGLib
             reader.XmlResolver = null;
             reader.Namespaces = false;
             bool bSucceeded = doc.Load(reader);
+            reader.Close();
 
             if (bSucceeded == false)
             {

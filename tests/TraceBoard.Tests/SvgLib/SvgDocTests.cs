@@ -68,6 +68,8 @@ namespace TraceBoard.Tests.SvgLib
             {
                 Assert.True(doc.SaveToFile(file));
                 SvgDoc loaded = SvgDoc.LoadFromFile(file);
+                // The file is let go once it is loaded.
+                File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 
                 Assert.Equal(doc.GetXML(), loaded.GetXML());
                 Assert.Equal(doc.Count, loaded.Count);
