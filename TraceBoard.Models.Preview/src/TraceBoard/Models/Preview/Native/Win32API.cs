@@ -225,6 +225,16 @@ namespace TraceBoard.Models.Preview.Native
             return HasUser32 && NativeMethods.DeleteDC(hdc);
         }
 
+        public static bool ReleaseDC(IntPtr hWnd, IntPtr hdc)
+        {
+            return HasUser32 && NativeMethods.ReleaseDC(hWnd, hdc) == 1;
+        }
+
+        public static bool DeleteObject(IntPtr hObject)
+        {
+            return HasUser32 && NativeMethods.DeleteObject(hObject);
+        }
+
         public static bool PrintWindow(IntPtr hWnd, IntPtr hdcBlt, uint flags)
         {
             return HasUser32 && NativeMethods.PrintWindow(hWnd, hdcBlt, flags);
@@ -340,6 +350,12 @@ namespace TraceBoard.Models.Preview.Native
 
             [DllImport("gdi32.dll")]
             public static extern bool DeleteDC(IntPtr hdc);
+
+            [DllImport("user32.dll")]
+            public static extern int ReleaseDC(IntPtr hWnd, IntPtr hdc);
+
+            [DllImport("gdi32.dll")]
+            public static extern bool DeleteObject(IntPtr hObject);
 
             [DllImport("gdi32.dll")]
             public static extern bool BitBlt(IntPtr hdcDest, int x, int y, int width, int height, IntPtr hdcSrc, int xSrc, int ySrc, int rop);

@@ -693,10 +693,11 @@ namespace TraceBoard.Models.Preview.Pages.Forms
                 Win32API.SelectObject(hMemDC, hBitmapOld);
             }
             // FromHbitmap copies the GDI bitmap into a new managed Bitmap, which the caller owns
-            // and must dispose.
+            // and must dispose; the GDI bitmap and the DCs are then let go.
             Bitmap bitmap = Bitmap.FromHbitmap(hBitmap);
-            Win32API.DeleteDC(hScrDC);
+            Win32API.ReleaseDC(hWnd, hScrDC);
             Win32API.DeleteDC(hMemDC);
+            Win32API.DeleteObject(hBitmap);
 
             return bitmap;
         }
