@@ -2195,6 +2195,10 @@ namespace SVGLib
 				bool HandledTranslate = false;
 				bool HandledRotate = false;
 
+				//arguments may also be separated by white space (comma-wsp), and a name may stand
+				//apart from its bracket: "rotate (30, 50 50)" is read as "rotate(30,50,50)"
+				szTransform = System.Text.RegularExpressions.Regex.Replace(szTransform, @"\s*\(\s*([^)]*?)\s*\)",
+					m => "(" + System.Text.RegularExpressions.Regex.Replace(m.Groups[1].Value, @"\s*,\s*|\s+", ",") + ")");
 				string[] szTransformArray = szTransform.Split(new Char[] {' '});
 				foreach (string szTransformTemp in szTransformArray)
 				{

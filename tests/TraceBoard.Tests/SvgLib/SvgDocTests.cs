@@ -215,6 +215,15 @@ namespace TraceBoard.Tests.SvgLib
         }
 
         [Fact]
+        public void ATransformWithSpacesBetweenItsArgumentsKeepsItsTranslationAndRotation()
+        {
+            SvgDoc doc = SvgDoc.LoadFromXML(Page("White", "<rect x=\"100\" y=\"100\" width=\"200\" height=\"100\" transform=\"translate(10 20) rotate(30, 200, 150)\"/>"));
+
+            SvgElement rect = doc.GetSvgTopGroup().getChild();
+            Assert.Equal(new[] { 10f, 20f, 30f }, new[] { rect.m_nXTranslateDist, rect.m_nYTranslateDist, rect.m_nRotateAngle });
+        }
+
+        [Fact]
         public void AnEmptyDisplayOrderKeepsTheElementOnLoad()
         {
             SvgDoc doc = SvgDoc.LoadFromXML(Page("White", "<rect x=\"1\" y=\"1\" width=\"5\" height=\"5\" OrderOfShow=\"\" ShowMode=\"\"/>"));
