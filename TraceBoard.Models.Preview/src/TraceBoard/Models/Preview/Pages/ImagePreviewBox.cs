@@ -93,7 +93,8 @@ namespace TraceBoard.Models.Preview.Pages
         public bool IsDisplay { get; set; }
 
         /// <summary>
-        /// Leaves the three mouse callbacks unset; CloneBox builds its boxes this way.
+        /// Leaves the three mouse callbacks unset, so the picture's mouse events go nowhere;
+        /// CloneBox builds its boxes this way.
         /// </summary>
         public ImagePreviewBox(bool isScroll)
         {
@@ -131,7 +132,7 @@ namespace TraceBoard.Models.Preview.Pages
 
         void picBox_MouseMove(object sender, MouseEventArgs e)
         {
-            _multiScreenMouseMoveEvent(sender, e);
+            _multiScreenMouseMoveEvent?.Invoke(sender, e);
         }
 
         void Normal_MouseMove(object sender, MouseEventArgs e)
@@ -176,7 +177,7 @@ namespace TraceBoard.Models.Preview.Pages
 
         void picBox_MouseDown(object sender, MouseEventArgs e)
         {
-            _multiScreenMouseDownEvent(sender, e);
+            _multiScreenMouseDownEvent?.Invoke(sender, e);
         }
         /// <summary>
         /// Only the left button starts tracking; other buttons leave the drag state unchanged.
@@ -196,7 +197,7 @@ namespace TraceBoard.Models.Preview.Pages
 
         void picBox_MouseUp(object sender, MouseEventArgs e)
         {
-            _multiScreenMouseUp(sender, e);
+            _multiScreenMouseUp?.Invoke(sender, e);
         }
 
         /// <summary>
