@@ -269,7 +269,7 @@ namespace SVGLib.Svg3Ds
 						pen.Color = Stroke;
 						pen.Width = m_nStrokeWidth;
 						pen.DashStyle = DashStyle.Solid; 
-						g.DrawEllipse(pen, 0, 0, 25, 25);
+						g.DrawEllipse(pen, rectBounding.X, rectBounding.Y, rectBounding.Width, rectBounding.Width);
 					}
 					else
 					{

@@ -204,6 +204,19 @@ namespace TraceBoard.Tests.SvgLib
         }
 
         [Fact]
+        public void ASphereIsDrawnAsACircleOfItsOwnWidth()
+        {
+            SvgDoc doc = SvgDoc.LoadFromXML(Page("White", "<TrapezoidCubeCircle x=\"300\" y=\"300\" stroke=\"Blue\" stroke-width=\"3\"/>"));
+
+            using (Bitmap thumbnail = (Bitmap)doc.ThumbnailImage)
+            {
+                // 100 wide from x 300: its right-hand edge at x 400, half way down.
+                Assert.Equal(Color.Blue.ToArgb(), thumbnail.GetPixel(400, 350).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), thumbnail.GetPixel(350, 350).ToArgb());
+            }
+        }
+
+        [Fact]
         public void PolygonsWithPointsSeparatedBySpacesOrWithoutPointsLoadAndDraw()
         {
             SvgDoc doc = SvgDoc.LoadFromXML(Page("Beige", "<polygon points=\"\" fill=\"Red\"/>",
